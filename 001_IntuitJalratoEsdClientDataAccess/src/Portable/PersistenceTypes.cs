@@ -1,0 +1,34 @@
+namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
+{
+
+    public enum DownloadMode
+    {
+        Foreground = 0,
+        High,
+        Medium,
+        Low
+    }
+
+    public enum MetricsStatus
+    {
+        Sent = 0,
+        Unsent,
+        Ignored
+    }
+
+    public enum ServerLoggingMode
+    {
+        Off = 0,
+        Verbose,
+        Extended
+    }
+
+    public enum TransferStatus
+    {
+        Active = 0,
+        Suspended,
+        Complete, 
+        Error, 
+        Unknown
+    }
+}

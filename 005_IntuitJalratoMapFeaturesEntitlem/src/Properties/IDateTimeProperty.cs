@@ -1,0 +1,12 @@
+namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Properties
+{
+	using System;
+
+	public interface IDateTimeProperty
+	{
+		DateTime DateTimeValue
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
+{
+    /// <summary>
+    /// Whether to pass or reject a log request.
+    /// </summary>
+    enum FilterStatus
+    {
+        Pass,
+        Reject
+    }
+}

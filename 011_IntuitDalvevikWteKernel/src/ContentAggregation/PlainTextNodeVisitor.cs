@@ -1,0 +1,47 @@
+using System.Text;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
+{
+    public class PlainTextNodeVisitor : AbstractCavNodeVisitor
+    {
+        private StringBuilder myText;
+        public string Text
+        {
+            get { return myText.ToString(); }
+        }
+
+        #region CavNodeVisitor Members
+
+        public override void EnterHyper(Data.CavHyperNode hyperNode)
+        {
+            if (hyperNode != null)
+            {
+                myText.Append( hyperNode.Destination );
+            }
+        }
+
+        public override void EnterParagraph(Data.CavParagraphNode paragraphNode)
+        {
+            if (paragraphNode != null)
+            {
+                myText.Append("\n");
+            }
+        }
+
+        public override void EnterStyle(Data.CavStyledNode styleNode)
+        {
+            myText = new StringBuilder();
+        }
+
+        public override void EnterTextNode(Data.CavTextNode textNode)
+        {
+            if (textNode != null)
+            {
+                myText.Append(textNode.Text);
+            }
+        }
+
+        #endregion
+    }
+}

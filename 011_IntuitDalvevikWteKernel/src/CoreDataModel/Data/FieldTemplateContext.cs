@@ -1,0 +1,17 @@
+namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data
+{
+    public class FieldTemplateContext : ObjectContext
+    {
+        private string myDescription;
+        public string Description
+        {
+            get { return myDescription; }
+            set { myDescription = value; }
+        }
+
+        public override string ToString()
+        {
+            return Description;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data
+{
+    public class GroupTemplateContext : ContainerTemplateContext
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Intuit.Dalvevik.Wte.Persistence;
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+using System.Xml.Xsl;
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Eula
+{
+    /// <summary>
+    /// Records whether the licence re-consent dialog was shown, as text.
+    /// </summary>
+    public class EulaConsentDialog : ApplicationMetrics
+    {
+        public string EulaReconsentDialogDisplayed
+        {
+            get;
+            set;
+        }
+    }
+}

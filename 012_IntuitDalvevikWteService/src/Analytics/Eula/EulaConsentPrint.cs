@@ -1,0 +1,20 @@
+using Intuit.Dalvevik.Wte.Persistence;
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+using System.Xml.Xsl;
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Eula
+{
+    /// <summary>
+    /// Records whether the re-consent print option was clicked, as text.
+    /// </summary>
+    public class EulaConsentPrint : ApplicationMetrics
+    {
+        public string EulaReconsentPrintClicked
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Intuit.Dalvevik.Wte.Persistence;
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+using System.Xml.Xsl;
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Eula
+{
+    /// <summary>
+    /// Records time spent reading the licence; the lower-case name goes into the JSON as is.
+    /// </summary>
+    public class EulaMetrics : ApplicationMetrics
+    {
+        public string timeToReadLicense { get; set; }
+    }
+}

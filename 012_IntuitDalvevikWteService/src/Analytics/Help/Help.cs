@@ -1,0 +1,17 @@
+using Intuit.Dalvevik.Wte.Persistence;
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+using System.Xml.Xsl;
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Help
+{
+    /// <summary>
+    /// Base for help records, so every help event carries Mode on top of the ApplicationMetrics
+    /// fields.
+    /// </summary>
+    public class Help : ApplicationMetrics
+    {
+        public string Mode { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+#if !_CLIENT_MODE_
+using Intuit.Dalvevik.Wte.Persistence;
+#endif
+
+using System.Xml.Xsl;
+
+using Intuit.Dalvevik.Wte.Kernel;
+
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Import
+{
+    public class Import : ApplicationMetrics
+    {
+        public string ImportMode { get; set; }
+        public string ImportType { get; set; }
+        public string EventName { get; set; }
+        public string Step { get; set; }
+    }
+}

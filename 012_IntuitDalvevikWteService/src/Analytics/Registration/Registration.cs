@@ -1,0 +1,17 @@
+using Intuit.Dalvevik.Wte.Persistence;
+using Intuit.Dalvevik.Analytics.Container.New;
+using Intuit.Dalvevik.Tax.Util;
+using System.Xml.Xsl;
+using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
+
+namespace Intuit.Dalvevik.Wte.Service.Analytics.Registration
+{
+    /// <summary>
+    /// Registration record whose outcome is free text in Status; shared fields come from
+    /// ApplicationMetrics.
+    /// </summary>
+    public class Registration : ApplicationMetrics
+    {
+        public string Status { get; set; }
+    }
+}

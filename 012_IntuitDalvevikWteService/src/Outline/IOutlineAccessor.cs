@@ -1,0 +1,17 @@
+using Intuit.Dalvevik.Tax.SafeCoding;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Kernel.Log;
+
+namespace Intuit.Dalvevik.Wte.Service.Outline
+{
+    /// <summary>
+    /// Gives read-only access to the tax outline. Callers cannot replace it.
+    /// </summary>
+    public interface IOutlineAccessor
+    {
+         IOutline TaxOutline
+         {
+             get;
+         }
+    }
+}

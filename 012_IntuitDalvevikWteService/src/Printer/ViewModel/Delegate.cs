@@ -1,0 +1,10 @@
+using Intuit.Dalvevik.Tax.SafeCoding;
+using PrintPackage = Intuit.Dalvevik.Wte.Kernel.PrintPackage;
+
+namespace Intuit.Dalvevik.Wte.Service.Printer.ViewModel
+{
+    /// <summary>
+    /// Takes no arguments, so the handler has to find its own window.
+    /// </summary>
+    public delegate void CloseWindowHandler();
+}

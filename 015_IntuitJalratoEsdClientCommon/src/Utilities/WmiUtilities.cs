@@ -1,0 +1,51 @@
+using System.Management;
+using System.Text.RegularExpressions;
+
+namespace Intuit.Jalrato.Esd.Client.Common.Utilities
+{
+    static class WmiUtilities
+    {
+        public static bool DoesWmiClassExist(string className)
+        {
+            // Names are restricted to letters, digits and underscore because they are concatenated
+            // into WQL text. Anything else returns false without querying.
+            if (!IsWmiIdentifier(className)) return false;
+            var meta = new ManagementObjectSearcher ("SELECT * FROM meta_class WHERE __CLASS = \"" + className + "\"");
+            ManagementObjectCollection analyzer = meta.Get(); 
+            if (analyzer == null) return false;             
+            if (analyzer.Count <= 0) return false;
+            
+            return true;
+        }
+        public static object QueryWmi (string className, string field)
+        {
+            object text = null;           
+            if (!IsWmiIdentifier(className) || !IsWmiIdentifier(field)) return text;
+            var wmi = new WqlObjectQuery("SELECT " + field + " FROM " + className);
+            var wmiCommand = new ManagementObjectSearcher(wmi);
+            ManagementObjectCollection mngObject = wmiCommand.Get(); 
+            if ((mngObject != null) && (mngObject.Count >= 1))
+            {
+                foreach (var o in mngObject)
+                {
+                    // Returns the field of the first instance only; null when the class has no
+                    // instances or either name is rejected.
+                    return o[field];
+                }
+            }
+            return text;
+        }
+
+        public static string QueryWmiText(string domain, string field)
+        {
+            // The cast throws InvalidCastException if the property is not a string, such as a
+            // numeric or array value.
+            return (string)QueryWmi(domain, field);
+        }
+
+        private static bool IsWmiIdentifier(string value)
+        {
+            return value != null && Regex.IsMatch(value, "^[A-Za-z0-9_]+$");
+        }
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.Runtime.Serialization;
+
+using Intuit.Jalrato.Foundations.Portability.Resolves;
+
+namespace Intuit.Jalrato.Foundations.Portability.Reflect
+{
+    #region Exceptions
+
+    /// <summary>
+    /// <para>
+    /// Class for exception raised when a SpcfClass failes to invoke a method.
+    /// Details are defined in the exception message.
+    /// </para>
+    /// </summary>
+    [Serializable]
+    internal class SpcfClassMethodInvokeException : SpcfPortabilityModuleException
+    {
+        /// <summary>
+        /// <para>
+        /// Internically used by serialization. It declares the serialized form name.
+        /// </para>
+        /// </summary>
+        private new const long serialVersionUID = 7895268043011411182L;
+
+        /// <summary>
+        /// <para>
+        /// Internal construcation of the serialization manager.
+        /// </para>
+        /// </summary>
+        /// <param name="info">Serialization information.</param>
+        /// <param name="context">Streaming context.</param>
+        public SpcfClassMethodInvokeException(SerializationInfo info, StreamingContext context) : base(info, context)
+        { }
+
+        /// <summary>
+        /// <para>
+        /// Internal construction of the serialization manager
+        /// </para>
+        /// </summary>
+        /// <param name="info">Serialization information.</param>
+        /// <param name="context">Streaming context.</param>
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            // Adds nothing of its own; all state is stored by the base class.
+            base.GetObjectData(info, context);
+        }
+        #region private members
+        /// <summary>
+        /// <para>
+        /// The defauts exception message.
+        /// </para>
+        /// </summary>
+        static private string sMessage;
+        #endregion
+        #region constructors/destructors
+        /// <summary>
+        /// <para>
+        /// Static constructor.
+        /// </para>
+        /// </summary>
+        static SpcfClassMethodInvokeException()
+        {
+            // The static constructor runs before any instance constructor, so the default message
+            // is ready when it is first used.
+            sMessage = GetDefaultMessage(SpcfPortabilityErrorEnum.ClassMethodInvoke.Id);
+        }
+
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts exception message 
+        /// is set to the message.
+        /// </para>
+        /// </summary>
+        public SpcfClassMethodInvokeException() : base(sMessage)
+        { }
+
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts 
+        /// exception message is overloaded by the message from the calling method
+        /// </para>
+        /// </summary>
+        /// <param name="message">Description of the exception.</param>
+        public SpcfClassMethodInvokeException(string message) : base(message)
+        { }
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts 
+        /// exception message is overloaded by the message from the calling method.
+        /// The exception details are added to the SpcfPortabilityException object.
+        /// </para>
+        /// </summary>
+        /// <param name="message">Description of the exception.</param>
+        /// <param name="e">e.</param>
+        public SpcfClassMethodInvokeException(string message, Exception e) : base(message, e)
+        { }
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. All exceptions are wrapped 
+        /// in a SpcfPortabilityException. The defauts exception message is set to the Exception object.
+        /// </para> 
+        /// </summary>
+        /// <param name="e">The exception caught prior to throwing the SpcfPortabilityException.</param> 
+        public SpcfClassMethodInvokeException(Exception e) : base(e)
+        { }
+
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts exception message 
+        /// is set to the message.
+        /// </para>
+        /// </summary>
+        /// <param name="applicationId">The application identifier.</param>
+        /// <param name="architectureId">The architecture identifer.</param> 
+        /// <param name="moduleId">The module identifier.</param> 
+        public SpcfClassMethodInvokeException(int applicationId, int architectureId, int moduleId)
+            : base(sMessage, applicationId, architectureId, moduleId)
+        { }
+
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts 
+        /// exception message is overloaded by the message from the calling method
+        /// </para>
+        /// </summary>
+        /// <param name="message">Description of the exception.</param>
+        /// <param name="applicationId">The application identifier.</param>
+        /// <param name="architectureId">The architecture identifer.</param> 
+        /// <param name="moduleId">The module identifier.</param> 
+        public SpcfClassMethodInvokeException(string message, int applicationId, int architectureId, int moduleId)
+            : base(message, applicationId, architectureId, moduleId)
+        { }
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. The defauts 
+        /// exception message is overloaded by the message from the calling method.
+        /// The exception details are added to the SpcfPortabilityException object.
+        /// </para>
+        /// </summary>
+        /// <param name="message">Description of the exception.</param>
+        /// <param name="e">e.</param>
+        /// <param name="applicationId">The application identifier.</param>
+        /// <param name="architectureId">The architecture identifer.</param> 
+        /// <param name="moduleId">The module identifier.</param> 
+        public SpcfClassMethodInvokeException(string message, Exception e, int applicationId, int architectureId, int moduleId)
+            : base(message, e, applicationId, architectureId, moduleId)
+        { }
+        /// <summary>
+        /// <para>
+        /// Constructor for class SpcfClassMethodInvokeException. All exceptions are wrapped 
+        /// in a SpcfPortabilityException. The defauts exception message is set to the Exception object.
+        /// </para> 
+        /// </summary>
+        /// <param name="e">The exception caught prior to throwing the SpcfPortabilityException.</param> 
+        /// <param name="applicationId">The application identifier.</param>
+        /// <param name="architectureId">The architecture identifer.</param> 
+        /// <param name="moduleId">The module identifier.</param> 
+        public SpcfClassMethodInvokeException(Exception e, int applicationId, int architectureId, int moduleId)
+            : base(e, applicationId, architectureId, moduleId)
+        { }
+        #endregion
+        #region Abstract members
+        /// <summary>
+        /// <para>
+        /// Gets the SpcfPortabilityErrorEnum value of the exception.
+        /// </para>
+        /// </summary>
+        /// <returns>The SpcfPortabilityErrorEnum value of the exception.</returns>
+        protected override SpcfPortabilityErrorEnum SpcfPortabilityError
+        {
+            get
+            {
+                // This value identifies a failed method invocation; other code may rely on it
+                // staying fixed.
+                return SpcfPortabilityErrorEnum.ClassMethodInvoke;
+            }
+        }
+        #endregion
+    }
+
+    #endregion
+
+}

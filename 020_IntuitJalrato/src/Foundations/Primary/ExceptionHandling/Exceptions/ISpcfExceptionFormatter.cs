@@ -1,0 +1,10 @@
+namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Exceptions {
+    using System;
+
+    internal interface ISpcfExceptionFormatter {
+        /// <summary>
+        /// Turns an exception into text.
+        /// </summary>
+        string FormatException(Exception ex);
+    }
+}
