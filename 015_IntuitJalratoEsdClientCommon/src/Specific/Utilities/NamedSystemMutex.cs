@@ -6,7 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Threading;
-using Intuit.Jalrato.Esd.Client.Common.Specific.Logging;
+using Intuit.Jalrato.Esd.Client.Common.Logging;
 
 #endregion
 

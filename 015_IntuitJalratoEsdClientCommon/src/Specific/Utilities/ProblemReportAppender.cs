@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 using Intuit.Jalrato.Esd.Core.Specific.Native;
 using Intuit.Jalrato.Esd.Core.Specific.Utilities;
 using Intuit.Jalrato.Map.Features.Reporter;
-using Intuit.Jalrato.Esd.Client.Common.Specific.Logging;
+using Intuit.Jalrato.Esd.Client.Common.Logging;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Specific.Utilities
 {
