@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using Intuit.Jalrato.Map.Reporter;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Gateway;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Reflection;
 
-using Intuit.Jalrato.Map.Reporter;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Gateway;

@@ -18,8 +18,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     using Intuit.Dalvevik.Wte.InterviewControlLibrary;
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Service.Interview.Interview.Tabs.DetailsTab;
-    using Intuit.Jalrato.Map.Reporter;
-    using Intuit.Jalrato.Map.Reporter.EventArgs;
 
     using Infragistics.Win;
     using Infragistics.Win.Misc;

@@ -8,7 +8,6 @@ using Intuit.Jalrato.Esd.Client.Common.Exceptions;
 using Intuit.Jalrato.Esd.Client.Common.Portable;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Client.DataAccess.FeatureModel.Portable;
-using Intuit.Jalrato.Map.Reporter.Portable;
 using Intuit.Jalrato.Esd.Core.Portable;
 
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi;

@@ -20,7 +20,6 @@ using Intuit.Dalvevik.Wte.Service.TpsCloud.TpsCloudService;
 using Intuit.Dalvevik.Wte.Service.User;
 using Intuit.Dalvevik.Wte.Service.Workspace;
 using Intuit.Dalvevik.Wte.Service.Workspace.WorkspaceManager.KeyPersonDataModel;
-using Intuit.Jalrato.Map.Reporter;
 using Intuit.Jalrato.Map.RestService;
 using Intuit.Jalrato.Authorization;
 using Intuit.Dalvevik.Wte.Service.EasyStep.Util;
