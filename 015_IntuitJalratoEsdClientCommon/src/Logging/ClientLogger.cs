@@ -98,6 +98,11 @@ namespace Intuit.Jalrato.Esd.Client.Common.Logging
             mLog.Warn(message);
         }
 
+        public void Warning(Exception ex)
+        {
+            mLog.Warn(ex.Message, ex);
+        }
+
         public void Warning(string message, Exception ex)
         {
             mLog.Warn(message, ex);

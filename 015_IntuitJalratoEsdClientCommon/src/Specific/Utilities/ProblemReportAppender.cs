@@ -11,6 +11,7 @@ using Intuit.Jalrato.Esd.Core.Specific.Native;
 using Intuit.Jalrato.Esd.Core.Specific.Utilities;
 using Intuit.Jalrato.Map.Features.Reporter;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Client.Common.Utilities;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Specific.Utilities
 {
