@@ -335,7 +335,7 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
       {
          try
          {
-            ProblemReporter.CreateReportAppender().AppendToReport( report );
+            Intuit.Jalrato.Map.Features.Metrix.ProblemReporter.CreateReportAppender().AppendToReport( report );
          }
          catch( Exception err )
          {

@@ -5,12 +5,11 @@ using System.Drawing;
 using System.Globalization;
 
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
-using Intuit.Jalrato.Esd.Core.Portable.Plugins.SpecificationManagement;
 using Intuit.Jalrato.Esd.Core.Specific.Native;
-using Intuit.Jalrato.Esd.Client.Common.Diagnostics;
 using Intuit.Jalrato.Map.Features.Reporter;
 using Intuit.Jalrato.Map.Features.Reporter.UI.Winforms;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Resource = Intuit.Jalrato.Esd.Client.Common.Resources.XAML_Resource;
 using System.Windows.Forms;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Utilities
