@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Intuit.Jalrato.Esd.Core.Portable.Configuration;
 
 namespace Intuit.Jalrato.Esd.Core.Portable.FileManagement
 {

@@ -1,6 +1,5 @@
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
 using Intuit.Jalrato.Esd.Core.Specific.Logging;
-using Intuit.Jalrato.Esd.Core.Specific.Sequencing;
 using Intuit.Jalrato.Esd.Core.Util;
 using System;
 using System.Security.Cryptography;

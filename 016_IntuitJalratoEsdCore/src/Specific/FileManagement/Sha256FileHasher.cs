@@ -1,9 +1,6 @@
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
-using Intuit.Jalrato.Esd.Core.Portable.ProcessExecution;
-using Intuit.Jalrato.Esd.Core.Portable.Progress;
 using Intuit.Jalrato.Esd.Core.Specific.Logging;
-using Intuit.Jalrato.Esd.Core.Specific.ProcessExecution;
 using Intuit.Jalrato.Esd.Core.Util;
 using System;
 using System.IO;
