@@ -17,21 +17,13 @@ using System.Xml;
 using System.Xml.Serialization;
 using Intuit.Jalrato.Esd.Core.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
-using Intuit.Jalrato.Esd.Core.Portable.Enumerations;
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
-using Intuit.Jalrato.Esd.Core.Portable.GlobalMessages;
-using Intuit.Jalrato.Esd.Core.Portable.Interfaces;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
-using Intuit.Jalrato.Esd.Core.Portable.Utilities;
-using Intuit.Jalrato.Esd.Core.Specific.Cryptography;
 using Intuit.Jalrato.Esd.Core.Specific.Logging;
-using Intuit.Jalrato.Esd.WinClient.Api.Common;
 using Intuit.Jalrato.Esd.WinClient.Api.Install;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Logging;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Utilities;
-using Intuit.Jalrato.Map.Reporter.Entity;
-using Intuit.Jalrato.Map.Reporter.Enum;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install
 {

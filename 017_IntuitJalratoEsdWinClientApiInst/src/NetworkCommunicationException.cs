@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Net;
 using System.Runtime.Serialization;
 
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install
 {

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
+using Intuit.Jalrato.Esd.Core.Specific.Logging;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Logging;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Utilities;
 using Intuit.Jalrato.Map.Features.Reporter;

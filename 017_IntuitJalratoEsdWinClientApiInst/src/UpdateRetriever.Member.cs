@@ -8,21 +8,18 @@ using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Threading;
-using Intuit.Jalrato.Esd.Core.Portable.Delivery;
 using System.Xml;
 using Intuit.Jalrato.Esd.Core.Portable.DeliveryInfo;
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
 using Intuit.Jalrato.Esd.Core.Specific.FileManagement;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
-using Intuit.Jalrato.Esd.Core.Specific.Diagnostics;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Esd.Core.Specific.Utilities;
 using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 using Intuit.Jalrato.Esd.Core.Specific.ContentDelivery;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal;
 using Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Logging;
-using Guid = Intuit.Jalrato.Esd.Core.Portable.Core.Guid;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install
 {
@@ -305,7 +302,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
             httpClient.CancelableDownloadProgressChanged += CancelableDownloadProgressChanged;
 
             bool requestCanceled;
-            var result = httpClient.DownloadXml( new Uri( url ), out requestCanceled );
+            var result = httpClient.DownloadXml( new Uri( url ), out requestCanceled, out _ );
             return result;
         }
 

@@ -9,7 +9,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
 	/// <summary>
 	/// Logger of one class (named after it), over log4net; the first one created applies the settings of Logger.
 	/// </summary>
-	public class DotNetLogger : EsdLog4NetLog
+	public class DotNetLogger : Logger
 	{
 		public static DotNetLogger GetInstance(Type classType)
 		{
@@ -19,7 +19,6 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
 		protected internal DotNetLogger(string loggerName)
 			: base(loggerName)
 		{
-			Logger.Initialize();
 		}
 
 		/// <summary>
@@ -41,9 +40,9 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
 	}
 
 	/// <summary>
-	/// Settings of the ESD log, applied once, when the first DotNetLogger is created.
+	/// Base of the ESD loggers; its settings are applied once, when the first logger is created.
 	/// </summary>
-	public static class Logger
+	public abstract class Logger : EsdLog4NetLog
 	{
 		private static readonly object sLock = new object();
 
@@ -58,7 +57,13 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Logging
 		/// <summary>Windows only: grants everyone access to the log directory; not applied elsewhere.</summary>
 		public static bool AddEveryoneAllAccessDirectoryPermissions { get; set; }
 
-		internal static void Initialize()
+		protected Logger(string loggerName)
+			: base(loggerName)
+		{
+			Initialize();
+		}
+
+		private static void Initialize()
 		{
 			lock (sLock)
 			{
