@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
 using Intuit.Jalrato.Esd.Core.Portable.DeliveryInfo;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;

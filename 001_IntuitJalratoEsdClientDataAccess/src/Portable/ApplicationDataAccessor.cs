@@ -1,5 +1,6 @@
 using System.IO;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
 

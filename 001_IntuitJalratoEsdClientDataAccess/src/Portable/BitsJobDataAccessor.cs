@@ -1,5 +1,6 @@
 using System;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
 
 namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable

@@ -6,8 +6,8 @@ using System.Data.Common;
 using System.IO;
 
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Common;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 

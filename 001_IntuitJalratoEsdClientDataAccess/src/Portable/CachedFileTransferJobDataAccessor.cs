@@ -1,9 +1,9 @@
 using Intuit.Jalrato.Esd.Client.Common;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
-using Intuit.Jalrato.Esd.Core.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -144,7 +144,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                 var downloadMode = (DownloadMode)Enum.Parse(typeof(DownloadMode), (string)entry[1], true);
 
                 // if any P0, return immediately
-                if (downloadMode == DownloadMode.Immediate)
+                if (downloadMode == DownloadMode.Foreground)
                 {
                     // Immediate outranks everything, so there is no need to read the remaining
                     // rows.

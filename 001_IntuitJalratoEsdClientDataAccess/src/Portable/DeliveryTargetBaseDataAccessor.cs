@@ -3,11 +3,10 @@ using System.Data.Common;
 using System.Globalization;
 
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Internal;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable.Exceptions;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Utilities;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
 

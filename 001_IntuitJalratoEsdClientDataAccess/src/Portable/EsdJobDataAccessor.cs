@@ -1,8 +1,8 @@
 using System;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Utilities;
 using System.Data.Common;
 
 namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable.Exceptions;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;

@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Reflection;
 
 using Intuit.Jalrato.Esd.Client.Common.Exceptions;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific;

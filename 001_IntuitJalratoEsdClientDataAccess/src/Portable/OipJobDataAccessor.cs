@@ -1,6 +1,7 @@
 using System;
 
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
 
 using Intuit.Jalrato.Esd.Client.Common.Utilities;

@@ -6,7 +6,6 @@ using System.Net;
 
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Common;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific;
 
     public class SettingsDataAccessor

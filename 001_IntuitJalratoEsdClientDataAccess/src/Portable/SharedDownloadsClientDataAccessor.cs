@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Data.Common;
 
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities;
-using Intuit.Jalrato.Esd.Client.DataAccess.Common;
 using Intuit.Jalrato.Esd.Client.DataAccess.Specific;
 
     public class SharedDownloadsClientDataAccessor

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
+using Intuit.Jalrato.Esd.Core.Util;
 
 namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast
 {

@@ -1,4 +1,5 @@
 using Intuit.Jalrato.Foundations.Primary.Config.Util;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi.Impl;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 

@@ -5,6 +5,7 @@ using System.Runtime.Remoting;
 using System.Threading;
 
 using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;

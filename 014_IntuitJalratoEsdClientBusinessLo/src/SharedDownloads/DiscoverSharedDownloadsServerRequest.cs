@@ -1,4 +1,5 @@
 using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using System.Collections.Generic;
 

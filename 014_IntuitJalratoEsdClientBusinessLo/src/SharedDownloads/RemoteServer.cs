@@ -5,6 +5,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Collections.Generic;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;

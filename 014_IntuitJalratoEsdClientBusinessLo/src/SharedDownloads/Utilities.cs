@@ -1,5 +1,6 @@
 using System.Reflection;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;

@@ -26,6 +26,16 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Definitions
 
 		public string MinimumSupportedClientVersion { get; set; }
 
+		/// <summary>The publishing phase the package was published in (Author, Test, Verified or Live).</summary>
+		public string PublishingPhase { get; set; }
+
+		/// <summary>ISO 8601 times, e.g. 2008-08-19T11:03:00-05:00.</summary>
+		public string PublishDateTime { get; set; }
+
+		public string ValidFromDateTime { get; set; }
+
+		public string ValidToDateTime { get; set; }
+
 		public DeliveryTargetData DeliveryTarget { get; set; }
 
 		[XmlArrayItem("Text")]
