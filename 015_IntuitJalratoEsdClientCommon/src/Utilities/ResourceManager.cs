@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.Globalization;
+using Intuit.Jalrato.Esd.Core.Util;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 {
