@@ -4,7 +4,6 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
-using Intuit.Jalrato.Esd.WinClient.Api.Content;
 using Intuit.Jalrato.Esd.WinClient.Api.UXSettingsDescriptor;
 
 namespace Intuit.Jalrato.Esd.WinClient.Application.UX

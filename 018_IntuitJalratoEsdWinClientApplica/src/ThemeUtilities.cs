@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using Intuit.Jalrato.Esd.WinClient.Api;
+using UXSettingsDescriptor = Intuit.Jalrato.Esd.WinClient.Api.UXSettingsDescriptor;
 
 namespace Intuit.Jalrato.Esd.WinClient.Application.UX
 {

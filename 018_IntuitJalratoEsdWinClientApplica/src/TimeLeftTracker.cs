@@ -1,5 +1,3 @@
-using Intuit.Jalrato.Esd.WinClient.Api.Content;
-using Intuit.Jalrato.Esd.WinClient.Api.Internal.Content;
 using Intuit.Jalrato.Esd.WinClient.Api.Updates.Advanced;
 
 namespace Intuit.Jalrato.Esd.WinClient.Application.UX

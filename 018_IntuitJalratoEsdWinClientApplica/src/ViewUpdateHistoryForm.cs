@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Intuit.Jalrato.Esd.Client.BusinessLogic;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
+using Intuit.Jalrato.Esd.Core.Util;
 using Intuit.Jalrato.Esd.WinClient.Api.Updates.Advanced;
 
 namespace Intuit.Jalrato.Esd.WinClient.Application.UX

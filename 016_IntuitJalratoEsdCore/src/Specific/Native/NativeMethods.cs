@@ -18,8 +18,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
 
     public static class User32Constants
     {
-        public const int WM_SETREDRAW = 0x000B;
-        public const int EM_SETEVENTMASK = 0x0445;
+        public const uint WM_SETREDRAW = 0x000B;
+        public const uint EM_SETEVENTMASK = 0x0445;
     }
 
     public static class User32NativeMethods
@@ -29,7 +29,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         public const uint EWX_RESTARTAPPS = 0x00000040;
         public const uint MF_BYCOMMAND = 0x00000000;
         public const uint SC_CLOSE = 0xF060;
-        public const int BCM_SETSHIELD = 0x160C;
+        public const uint BCM_SETSHIELD = 0x160C;
 
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -54,7 +54,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         public static extern bool ExitWindowsEx(uint uFlags, uint dwReason);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        public static extern IntPtr SendMessage(HandleRef hWnd, int msg, IntPtr wParam, IntPtr lParam);
+        public static extern IntPtr SendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll")]
         public static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
