@@ -89,6 +89,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Application.UX
         {
             mDialogData = dialogData ?? new UXDialogData();
             ViewerUtilities.ErrorMessageResources = UXResourceManager;
+            Text = DisplayName + " - " + UXResourceManager.GetString("Updater", new CultureInfo(ProductLocale));
             LargerFont = new Font(Font.FontFamily, Font.Size * 1.25f, FontStyle.Bold);
             BoldFont = new Font(Font, FontStyle.Bold);
             if (mDialogData.Icon != null)
