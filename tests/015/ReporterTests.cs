@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip;
 using Intuit.Jalrato.Esd.Client.Common.Exceptions;
+using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Map.Features.Reporter;
 using Newtonsoft.Json.Linq;
 using ReportServices;
@@ -29,37 +30,44 @@ namespace Tests.Part015
         [Fact]
         public void CrashReportOfAClientExceptionCarriesEsdDiagnosticsToTheLocalServices()
         {
-            string attachment = Path.Combine(Path.GetTempPath(), "hrep-attach-" + Guid.NewGuid().ToString("N") + ".log");
-            File.WriteAllText(attachment, "attached log line");
             using (LocalReportServices services = new LocalReportServices())
             {
-                // The client exception appends the update client's diagnostics itself.
-                ProblemReport report = new ProblemReport(new RequestedServiceNotAvailableException(), new ProductInfo("Updater Test", "ESD", "1.2.3", "4"));
-                report.AddAttachment(attachment);
                 CrashReporterService service = CrashReporterService.Instance;
                 service.LogsUploadUri = services.LogsUploadUri;
                 service.ReportIndexUri = services.ReportIndexUri;
+                service.PermitCrashDataUpload = true;
                 service.EmailAddress = "user@example.com";
+                // The client exception appends the update client's diagnostics itself.
+                Reporter reporter = new Reporter(null, new RequestedServiceNotAvailableException(), services.FeedbackUri, "Updater Test", "1.2.3");
 
-                string zipPath = service.AttachFiles(report);
-                string logsUrl = service.sendLogsToS3(report.ErrorCode, Convert.ToBase64String(File.ReadAllBytes(zipPath)));
-                bool sent = service.SendDatatoES(report, report.Exception, logsUrl, null);
+                Assert.True(reporter.Send(false));
 
-                Assert.True(sent);
-                Assert.StartsWith(services.LogsUploadUri + "/", logsUrl);
                 JObject document = JObject.Parse(services.Reports.Single());
                 Assert.Equal("Updater Test", (string)document["product"]);
-                Assert.Equal(logsUrl, (string)document["logsUrl"]);
+                Assert.Equal("ESD", (string)document["subProduct"]);
                 Assert.Equal("user@example.com", (string)document["email"]);
-                byte[] zip = Convert.FromBase64String(services.Logs.Single());
-                string xml = ZipEntryText(zip, "Report.xml");
+                Assert.StartsWith(services.LogsUploadUri + "/", (string)document["logsUrl"]);
+                string xml = ZipEntryText(Convert.FromBase64String(services.Logs.Single()), "Report.xml");
                 Assert.Contains("The requested service is not available", xml);
                 Assert.Contains("name=\"CultureInfo\"", xml);
                 Assert.Contains("name=\"ExtendedUserInfo\"", xml);
-                using (ZipFile file = new ZipFile(new MemoryStream(zip)))
-                {
-                    Assert.Contains(file.Cast<ZipEntry>(), e => e.Name.EndsWith("/" + Path.GetFileName(attachment)));
-                }
+            }
+        }
+
+        [Fact]
+        public void ReportZipHoldsItsAttachmentsOnce()
+        {
+            string attachment = Path.Combine(Path.GetTempPath(), "hrep-attach-" + Guid.NewGuid().ToString("N") + ".log");
+            File.WriteAllText(attachment, "attached log line");
+            Report report = new Report();
+            report.AddAttachment(attachment);
+            report.AddAttachment(attachment);
+            report.AddAttachment(attachment + ".missing");
+
+            using (ZipFile file = new ZipFile(new MemoryStream(report.GetZipData())))
+            {
+                ZipEntry entry = Assert.Single(file.Cast<ZipEntry>(), e => e.Name.StartsWith("Attachments/"));
+                Assert.EndsWith("/" + Path.GetFileName(attachment), entry.Name);
             }
         }
 
