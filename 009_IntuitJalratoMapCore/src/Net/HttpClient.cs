@@ -6,6 +6,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 
+using Intuit.Dalvevik.Map.Net;
 using Intuit.Jalrato.Map.Core.Tracing;
 
 namespace Intuit.Jalrato.Map.Core.Net
