@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Serialization;
+using Intuit.Jalrato.Map.Core.Transport.QuickBase;
 
 namespace Intuit.QuickBase.Util
 {
@@ -86,6 +87,14 @@ namespace Intuit.QuickBase.Util
             // posts to VirtualHost.
             Authenticate( username, password );
         }
+        /// <summary>
+        /// Constructor for a client that uses a ticket obtained earlier instead of logging in.
+        /// </summary>
+        protected QuickBaseClient( string ticket, Uri quickBaseVirtualHost )
+        {
+            _ticket = ticket;
+            _virtualHost = quickBaseVirtualHost.ToString().TrimEnd( '/' ) + "/";
+        }
         #endregion Constructors
 
         #region Handling
@@ -114,7 +123,7 @@ namespace Intuit.QuickBase.Util
         /// With no subscribers, only the exception message goes to standard error; the stack trace
         /// is not written.
         /// </summary>
-        private void LogException( System.Exception exception )
+        protected void LogException( System.Exception exception )
         {
             if ( OnLogException != null )
             {
@@ -194,6 +203,11 @@ namespace Intuit.QuickBase.Util
         {
             get { return _userid; }
         }
+
+        /// <summary>
+        /// The HTTP headers of the last response.
+        /// </summary>
+        protected WebHeaderCollection ResponseHeaders { get; private set; }
         #endregion Accessor
 
         #region CommonAPIServices
@@ -202,7 +216,7 @@ namespace Intuit.QuickBase.Util
         /// Any nonzero errcode becomes a QuickBaseException. Callers that treat a specific code as
         /// a normal outcome must test it before calling this.
         /// </summary>
-        private void ThrowIfError( CommonApiOutput commonApiOutput )
+        protected void ThrowIfError( CommonApiOutput commonApiOutput )
         {
             if ( commonApiOutput.errcode != 0 )
             {
@@ -236,6 +250,8 @@ namespace Intuit.QuickBase.Util
             // Convert input class to XML
 
             StringWriter stringWriter = new StringWriter();
+            // StripStandardXmlHeader looks for the CRLF after the declaration on every platform.
+            stringWriter.NewLine = "\r\n";
             XmlSerializer xmlSerializer = new XmlSerializer( obj.GetType() );
 
             // don't want to add largely unnecessary namespaces, so using own namespace
@@ -262,7 +278,7 @@ namespace Intuit.QuickBase.Util
         /// deserialized object, but it still requires objectType to have a public parameterless
         /// constructor.
         /// </summary>
-        private object ConvertXmlToObject( string xmlString, System.Type objectType )
+        protected object ConvertXmlToObject( string xmlString, System.Type objectType )
         {
             object obj = Activator.CreateInstance( objectType );
 
@@ -278,7 +294,7 @@ namespace Intuit.QuickBase.Util
             return obj;
         }
 
-        private string PostXmlToQuickBase( string inputAsXml,
+        protected virtual string PostXmlToQuickBase( string inputAsXml,
                                            string quickBaseAction,
                                            string dbid )
         {
@@ -309,6 +325,7 @@ namespace Intuit.QuickBase.Util
             // UploadData blocks until the whole response is read. Transport failures surface as
             // WebException and reach the callers' catch blocks unchanged.
             postResultAsByteArray = client.UploadData( postUrl, "POST", inputAsUtf8Bytes );
+            ResponseHeaders = client.ResponseHeaders;
 
             // Both the request and the response are treated as UTF-8. The response is then
             // deserialized or returned as HTML, depending on the caller.

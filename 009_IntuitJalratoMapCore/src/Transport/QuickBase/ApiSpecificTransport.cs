@@ -3,6 +3,7 @@ using System.Collections;
 using System.Xml.Serialization;
 
 using Intuit.Jalrato.Map.Core.Tracing;
+using Intuit.QuickBase.Util;
 
 namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 {

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Xml.Serialization;
 using Intuit.Jalrato.Map.Core.Tracing;
+using Intuit.QuickBase.Util;
 
 /// What is the reason for declaring all the objects that appear in the QuickBase
 /// XML structure? The reason is that we can exploit the XMLSerializer class in .NET
@@ -745,7 +746,7 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 		}
 
 		public DoQueryInput(string ticket, string dbid, string query, int[] clist, int[] slist, 
-			QueryOutputFormat queryOutputFormat, string options) : 
+			QueryOutputFormat queryOutputFormat, DoQueryOptions options) : 
 			base("API_DoQuery", ticket, dbid, query)
 		{
 			CoreTraceSource.Instance.Enter("ticket information hidden for security reasons, dbid={0}, query={1}, clist={2}, slist={3}, queryOutputFormat={4}, options={5}",
@@ -758,7 +759,7 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 			// The enum name is lowercased to form the fmt value, so renaming a QueryOutputFormat
 			// member changes what is sent.
 			this.fmt = queryOutputFormat.ToString().ToLower();
-			this.options = options;
+			this.options = options == 0 ? null : options.ToString().Replace(", ", ".").Replace("_", "-");
 
 			CoreTraceSource.Instance.Exit();
 		}

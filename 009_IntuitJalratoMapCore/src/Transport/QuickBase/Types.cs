@@ -50,6 +50,19 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 		sortorder_D = 256
 	}
 
+	/// <summary>
+	/// Options of API_DoQuery; underscores become hyphens and flags are joined with dots when the
+	/// option string is built.
+	/// </summary>
+	[Flags]
+	public enum DoQueryOptions
+	{
+		onlynew = 1,
+		nosort = 2,
+		sortorder_A = 4,
+		sortorder_D = 8
+	}
+
 	public enum PermissionLevel
 	{
 		none,
