@@ -3,7 +3,6 @@ using System.Linq;
 using Intuit.Jalrato.Map.Features.Metrix.EntityUtilities;
 using System.IO;
 using System.Reflection;
-using System.Data.Entity.Infrastructure;
 using System.Data.Common;
 
 namespace Intuit.Jalrato.Map.Features.Metrix

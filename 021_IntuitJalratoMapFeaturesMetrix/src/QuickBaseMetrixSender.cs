@@ -8,6 +8,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
     using System.Net;
     using Intuit.Jalrato.Map.Features.Metrix.Models;
     using Intuit.Jalrato.Map.Features.Metrix.Tracing;
+    using Intuit.Jalrato.Map.Core.Transport.QuickBase;
     using Intuit.Jalrato.Map.Features.QuickBaseApi;
 
     /// <summary>

@@ -12,7 +12,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 	/// </summary>
 	internal static class EasyXmlSerialization
 	{
-		internal static string ToXml( Object obj )
+		internal static string ToXml( this Object obj )
 		{
 			using ( MemoryStream stream = new MemoryStream() )
 			using ( XmlTextWriter writer = new XmlTextWriter( stream, Encoding.UTF8 ) )
@@ -30,7 +30,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 			}
 		}
 
-		internal static string ToXml( Object obj, Type[] extraTypes )
+		internal static string ToXml( this Object obj, Type[] extraTypes )
 		{
 			using ( MemoryStream stream = new MemoryStream() )
 			using ( XmlTextWriter writer = new XmlTextWriter( stream, Encoding.UTF8 ) )
