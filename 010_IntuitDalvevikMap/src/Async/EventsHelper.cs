@@ -84,7 +84,7 @@ namespace Intuit.Dalvevik.Map.Async
         }
         catch (Exception exc)
         {
-          Logger.Log(exc);
+          Logger.Instance().Error(exc);
         }
       }
     }

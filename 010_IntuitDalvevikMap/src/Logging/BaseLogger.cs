@@ -10,7 +10,7 @@ namespace Intuit.Dalvevik.Map.Logging
     /// classes supply the threshold check and the output.
     /// </summary>
     [Localizable(false)]
-    public abstract class BaseLogger
+    public abstract class BaseLogger : ILogger
     {
         public const string EventIdContextKeyString = "EventID";
 

@@ -27,7 +27,7 @@ namespace Intuit.Dalvevik.Map.Logging
 		/// upon the passed in Logger.
 		/// </summary>
 		/// <param name="logger">log4NET logger, as the internal logger.</param>
-		protected internal BaseLoggerImpl(ILogger logger)
+		protected internal BaseLoggerImpl(log4net.Core.ILogger logger)
 		{
 			mSpecificLogger = logger;
 		}
@@ -130,7 +130,7 @@ namespace Intuit.Dalvevik.Map.Logging
 		/// </summary>
 		/// <returns>The log4net logger, or null if not a security logger.</returns>
 		/// <see cref="IsSecurityLogger"></see>
-		public ILogger ToSpecific()
+		public log4net.Core.ILogger ToSpecific()
 		{
 		    if (this.IsSecurityLogger())
 		    {
