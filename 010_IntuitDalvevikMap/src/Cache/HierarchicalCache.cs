@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
-using Intuit.Jalrato.Foundations.Portability.Portability;
 
 namespace Intuit.Dalvevik.Map.Cache
 {

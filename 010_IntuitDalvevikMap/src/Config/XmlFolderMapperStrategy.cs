@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Intuit.Jalrato.Foundations.Portability.Portability;
 using System.Text.RegularExpressions;
 using System.IO;
 using System.Xml;

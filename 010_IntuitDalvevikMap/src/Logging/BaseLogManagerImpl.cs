@@ -17,6 +17,9 @@ using log4net.Core;
 
 namespace Intuit.Dalvevik.Map.Logging
 {
+    using ILogger = log4net.Core.ILogger;
+    using Logger = log4net.Repository.Hierarchy.Logger;
+
     /// <summary>
     /// This class is an implementation of the BaseLogManager abstract class.
     /// This implementation uses log4net.

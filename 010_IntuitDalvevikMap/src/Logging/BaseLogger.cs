@@ -53,6 +53,15 @@ namespace Intuit.Dalvevik.Map.Logging
         protected abstract bool IsEnabledFor(LogLevel level);
 
         /// <summary>
+        /// Logs a method entry with its parameters; writes the method name at Trace unless a
+        /// derived logger formats the parameters itself.
+        /// </summary>
+        public virtual void LogMethod(string methodName, string[] parameterNames, object[] parameterValues)
+        {
+            Log(LogLevel.Trace, methodName, null);
+        }
+
+        /// <summary>
         /// Set the log-level of this logger.
         /// </summary>
         /// <param name="newLevel">The new log-level</param>

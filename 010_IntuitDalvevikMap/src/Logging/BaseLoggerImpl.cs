@@ -7,6 +7,9 @@ using log4net.Repository.Hierarchy;
 
 namespace Intuit.Dalvevik.Map.Logging
 {
+    using ILogger = log4net.Core.ILogger;
+    using Logger = log4net.Repository.Hierarchy.Logger;
+
     /// <summary>
 	/// Object that defines a type of Logger, this class uses the log4NET library
 	/// as the implementation of the logging.
@@ -27,7 +30,7 @@ namespace Intuit.Dalvevik.Map.Logging
 		/// upon the passed in Logger.
 		/// </summary>
 		/// <param name="logger">log4NET logger, as the internal logger.</param>
-		protected internal BaseLoggerImpl(log4net.Core.ILogger logger)
+		protected internal BaseLoggerImpl(ILogger logger)
 		{
 			mSpecificLogger = logger;
 		}
@@ -130,7 +133,7 @@ namespace Intuit.Dalvevik.Map.Logging
 		/// </summary>
 		/// <returns>The log4net logger, or null if not a security logger.</returns>
 		/// <see cref="IsSecurityLogger"></see>
-		public log4net.Core.ILogger ToSpecific()
+		public ILogger ToSpecific()
 		{
 		    if (this.IsSecurityLogger())
 		    {

@@ -141,6 +141,20 @@ namespace Intuit.Dalvevik.Map.Logging
 		    }
 
 		    /// <summary>
+		    /// Nothing to prepare: the file is opened by OpenFile.
+		    /// </summary>
+		    public override void ActivateOptions()
+		    {
+		    }
+
+		    /// <summary>
+		    /// The appender is closing: nothing is held beyond what CloseFile wrote out.
+		    /// </summary>
+		    public override void OnClose()
+		    {
+		    }
+
+		    /// <summary>
 		    /// Acquire the lock.
 		    /// </summary>
 		    /// <remarks>This method returns a MemoryStream if the exclusive lock cannot be obtained.</remarks>

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Runtime.Serialization.Formatters.Binary;
-using Intuit.Jalrato.Foundations.Portability.Portability;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Intuit.Dalvevik.Map.SerializationEx

@@ -337,7 +337,7 @@ namespace  Intuit.Dalvevik.Map.Base.Config
             // provider pass this check.
             if (!mInitialized) 
             {
-                throw new IllegalStateException("Instance has not been properly initialized.");
+                throw new InvalidOperationException("Instance has not been properly initialized.");
             }
         }
 

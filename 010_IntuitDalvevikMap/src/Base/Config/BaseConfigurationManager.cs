@@ -476,7 +476,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				// the first Instance or TryGetInstance call.
 				if (sInstance != null)
 				{
-					throw new IllegalStateException("setMetaConfiguration can not be called after CMS instance has been initialized.");
+					throw new InvalidOperationException("setMetaConfiguration can not be called after CMS instance has been initialized.");
 				}
 				sMetaConfigurationXml = value;
 			}
@@ -492,7 +492,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				}
 				if (sInstance != null)
 				{
-					throw new IllegalStateException("setMetaConfigurationConstants can not be called after CMS instance has been initialized.");
+					throw new InvalidOperationException("setMetaConfigurationConstants can not be called after CMS instance has been initialized.");
 				}
 				sMetaConfigurationConstants = value;
 			}

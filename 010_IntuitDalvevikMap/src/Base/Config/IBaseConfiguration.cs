@@ -1,66 +1,92 @@
-using System;
-using System.Collections.Generic;
-using Intuit.Dalvevik.Wte.Service.Interface;
-
 namespace Intuit.Dalvevik.Map.Base.Config
 {
 	/// <summary>
-	/// This interface is able to load a set of configuration data.
-	/// It also allows the client so save and refresh the configuration.
+	/// The configuration model that defines writeable configuration. Operations available are substantially similar to <see cref="IBaseImmutableConfiguration"/>
 	/// </summary>
-	public interface IBaseConfiguration : IBaseImmutableConfiguration, IXmlConfiguration
+	public interface IBaseConfiguration : IBaseImmutableConfiguration
 	{
 		/// <summary>
-		/// Add a new configuration entry to configuration only. This method 
-		/// will have no affect to
-		/// backed up configuration files until save method is called.
+		/// Converts a writable configuration instance to a read only instance.
 		/// </summary>
-		/// <param name="key">The name of configuration for which is passed as a key to this method.
-		/// If the key already exists configuration will not be added, but overwritten.</param>
-		/// <param name="value">value to be added along with the key if it does not exist already.
-		/// Please note that the key is case sensitive.
-		/// Value should always be able to convert to a valid string format.</param>
-		void Add(string key, Object value);
+		/// <returns>A read only instance of this current configuration</returns>
+		IBaseImmutableConfiguration ToImmutable();
+		/// <summary>
+		/// Gets an isolated instance of an <see cref="IBaseConfiguration"/> object.
+		/// </summary>
+		IBaseConfiguration Copy { get; }
+		/// <summary>
+		/// Adds the value of the key to the configuration.
+		/// </summary>
+		/// <param name="key">Key of the value to add</param>
+		/// <param name="configValue">Value to add to the configuration</param>
+		void SetEntry(string key, object configValue);
 
 		/// <summary>
-		/// Add all entries from another map onto the end of this one's list, overwrite if key exists.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="dictionaryItems">The entries to be added.</param>
-		void AddAll(Dictionary<object, object> dictionaryItems);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetBoolean(string key, bool configValue);
 
 		/// <summary>
-		/// Add entries from another dictionary to this one only if none of the entry items are found in this
-		/// configuration, meaning overwrite is not allowed.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="configurationEntries">The entries to be added.</param>
-		void Extend(Dictionary<object, object> configurationEntries);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetDouble(string key, double configValue);
 
 		/// <summary>
-		/// Prepend one configuration entry to configuration.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="key">The key name of configuration to be added. Please note that this name is case sensitive.</param>
-		/// <param name="value">The value that can convert to String format.</param>
-		void Prepend(string key, Object value);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetFloat(string key, float configValue);
 
 		/// <summary>
-		/// Prepend all entries from one configuration to this configuration.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="config">The configuration that will be added to beginning of the whole configuration items.</param>
-		/// <param name="overwriteEntries">If true, then configuration entries so far in the current configuration will be overwitten by the settings
-		/// defined in the IBaseConfiguration. If false, no entry will be overwritten.</param>
-		void PrependAll(IBaseConfiguration config, bool overwriteEntries);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetInteger(string key, int configValue);
 
 		/// <summary>
-		/// Set the value of an object property.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="key">key to be placed in this configuration.</param>
-		/// <param name="value">object to store.</param>
-		void SetEntry(string key, Object value);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetLong(string key, long configValue);
 
 		/// <summary>
-		/// Delete the value for a key.
+		/// Sets a configuration entry.
 		/// </summary>
-		/// <param name="key">key to remove along with its value from current configuration.</param>
-		void Clear(string key);
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetShort(string key, short configValue);
+
+		/// <summary>
+		/// Sets a configuration entry.
+		/// </summary>
+		/// <param name="key">The key to set the value to.</param>
+		/// <param name="configValue">Value of the key</param>
+		void SetString(string key, string configValue);
+
+		/// <summary>
+		/// Gets the value of <see cref="BaseConfigurationProviderAttribute.File"/> attribute.
+		/// </summary>
+		string XmlFilePathProperty { get; }
+	}
+
+	/// <summary>
+	/// When a user wants explicit delay initialization of configuration,
+	/// they should maintain an instance of the IBaseLazyConfiguration. This instance
+	/// helps to get access to the underlying configuration provider, cache the 
+	/// configuration, and reconstruct the configuration.
+	/// </summary>
+	public interface IBaseLazyConfiguration
+	{
+		/// <summary>
+		/// Gets or sets a configuration provider instance. 
+		/// </summary>
+		IBaseConfigurationProvider ConfigurationProvider { get; set; }
 	}
 }

@@ -1,224 +1,261 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Intuit.Dalvevik.Map.Base.Config
 {
-	/// <summary>
-	/// This interface is able to load a set of constants.
-	/// </summary>
-	public interface IBaseImmutableConfiguration
-	{
-		#region ConfigChecks
-		/// <summary> Check if key exists in configuration.
-		/// </summary>
-		/// <param name="key">the key to be checked.</param>
-		/// <returns>true if the configuration contains the key and false if not.</returns>
-		bool ContainsKey(string key);
+    ///
+    /// <summary>
+    /// A model that defines an immutable configuration (read only configuration object). This 
+    /// configuration model is to be used for reading in configuration data only. It does not
+    /// require Store operations which may not be defined or make sense for a read-only configuration
+    /// model.
+    /// 
+    /// Essential Elements
+    /// 1) Typed Access API
+    /// 2) Subset Creation
+    ///
+    /// Optional Elements
+    /// 1) External Access API
+    /// 
+    /// </summary>
+    ///
+    public interface IBaseImmutableConfiguration
+    {
+        ///
+        /// <summary>
+        /// Returns a configuration for a specified configuration key. This Subset method does not take the
+        /// configuration key but instead takes an XPath expression that is utilized in
+        /// node selection that is translated into specified configuration.
+        /// </summary>
+        ///
+        /// <param name="prefix">The configuration key.</param>
+        ///
+        /// <returns>The subset.</returns>
+        ///
+        IBaseImmutableConfiguration Subset(string prefix);
 
-		/// <summary>
-		/// Checks if configuration is empty.
-		/// </summary>
-		bool IsEmpty();
-		#endregion //Configuration Checks
+        /// <summary>
+        /// Gets a value indicating whether this instance is empty.
+        /// Is true if and only if this and all child objects are empty.
+        /// </summary>
+        /// <returns></returns>
+        bool IsEmpty();
 
-		#region ConfigGetters
-		/// <summary> Returns all entries of the configuration in a dictionary. 
-		/// </summary>
-		Dictionary<string, object> ConfigurationEntries { get; }
+        /// <summary>
+        /// Checks if this configuration contains the given key.
+        /// </summary>
+        /// 
+        /// <param name="key">The configuration key.</param>
+        /// 
+        /// <returns>
+        /// True if the configuration key exists; false otherwise.
+        /// </returns>
+        bool ContainsKey(string key);
 
-		/// <summary>
-		/// Get value from configuration base upon the key. The value object
-		/// may be of type string, object, etc. after then Should check with requime data 
-		/// type before using it. key is case sensitive.
-		/// </summary>
-		/// <param name="key">name of key to get configuration entry</param>
-		/// <returns>value for the key</returns>
-		Object GetEntry(string key);
+        /// <summary>
+        /// Configuration get boolean method.
+        /// </summary>
+        /// 
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the boolean value.</returns>
+        bool GetBoolean(string key);
 
-		/// <summary>
-		/// Returns all the keys in the configuration.
-		/// Will return empty enumc if the configuration is empty.
-		/// </summary>
-		IEnumerable<string> Keys { get; }
-		#endregion //ConfigGetters
+        ///
+        /// <summary>
+        /// Configuration get boolean method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the boolean value.</returns>
+        ///
+        bool GetBoolean(string key, bool defaultValue);
 
-		#region RetrieveValuesandDefaults
-		/// <summary>
-		/// If value for the key exists, return value for the key, else return the
-		/// provided default value.
-		/// </summary>
-		/// <param name="key">Key to get the value of configuration.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>Value for key if key is present else defaultValue.</returns>
-		Object GetEntry(string key, Object defaultValue);
+        ///
+        /// <summary>
+        /// Configuration get double method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the double value.</returns>
+        ///
+        double GetDouble(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a boolean.
-		/// e.g. "true" will give true, "false" will give false.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <returns>value of configuration indexed by the key as a boolean</returns>
-		bool GetBoolean(string key);
+        ///
+        /// <summary>
+        /// Configuration get double method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the double value.</returns>
+        ///
+        double GetDouble(string key, double defaultValue);
 
-		/// <summary>
-		/// If value for the key exists, return value for the key, else return the
-		/// provided default value.
-		/// </summary>
-		/// <param name="key"> Key to get the value of configuration. </param>
-		/// <param name="defaultValue"> Default value if value for the key is not present.</param>
-		/// <returns> Boolean value for key if key is present else defaultValue. </returns>
-		bool GetBoolean(string key, bool defaultValue);
+        ///
+        /// <summary>
+        /// Configuration get float value.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the float value.</returns>
+        ///
+        float GetFloat(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a double.
-		/// e.g. "13.44" will give 13.44.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <returns>value of configuration indexed by the key as a  double</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		double GetDouble(string key);
+        ///
+        /// <summary>
+        /// Configuration get float value.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the float value.</returns>
+        ///
+        float GetFloat(string key, float defaultValue);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a double if it exists, else
-		/// the provided default value.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>value of configuration indexed by the key as a double</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		double GetDouble(string key, double defaultValue);
+        ///
+        /// <summary>
+        /// Configuration get integer method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the integer value.</returns>
+        ///
+        int GetInteger(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a float.
-		/// e.g. "13.44" will give 13.44f.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <returns>value of configuration indexed by the key as a float</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		float GetFloat(string key);
+        ///
+        /// <summary>
+        /// Configuration get integer method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the integer value.</returns>
+        ///
+        int GetInteger(string key, int defaultValue);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a float if it exists, else
-		/// the provided default value.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>value of configuration indexed by the key as a float</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		float GetFloat(string key, float defaultValue);
+        ///
+        /// <summary>
+        /// Configuration get long method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the long integer value.</returns>
+        ///
+        long GetLong(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a integer.
-		/// e.g. "10" will give 10.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <returns>value of configuration indexed by the key as a integer</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>		
-		int GetInteger(string key);
+        ///
+        /// <summary>
+        /// Configuration get long method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the long integer value.</returns>
+        ///
+        long GetLong(string key, long defaultValue);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a integer if it exists, else
-		/// the provided default value.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>value of configuration indexed by the key as a integer</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		int GetInteger(string key, int defaultValue);
+        /// <summary>
+        /// Configuration get short method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        ///
+        /// <returns>Returns the short integer value.</returns>
+        ///
+        short GetShort(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a long.
-		/// e.g. "100" will give 100l.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <returns>value of configuration indexed by the key as a long</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		long GetLong(string key);
+        ///
+        /// <summary>
+        /// Configuration get short method.
+        /// </summary>
+        ///
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        ///
+        /// <returns>Returns the short integer value.</returns>
+        ///
+        short GetShort(string key, short defaultValue);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a long if it exists, else
-		/// the provided default value.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>
-		/// value of configuration indexed by the key as a long
-		/// </returns>
-		/// <exception cref="ConfigConversionException">
-		/// Thrown if converting configuration entry value to the requested type fails.
-		/// </exception>
-		long GetLong(string key, long defaultValue);
+        /// <summary>
+        /// Configuration get string method.
+        /// </summary>
+        /// 
+        /// <param name="key">Key that identifies the configuration</param>
+        /// <returns>Returns the string value of specified key</returns>
+        string GetString(string key);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a short.
-		/// e.g. "10" will give 10.
-		/// </summary>
-		/// <param name="key">
-		/// name of key to get configuration value.
-		/// </param>
-		/// <returns>
-		/// value of configuration indexed by the key as a short
-		/// </returns>
-		/// <exception cref="ConfigConversionException">
-		/// Thrown if converting configuration entry value to the requested type fails.
-		/// </exception>
-		short GetShort(string key);
+        /// <summary>
+        /// Configuration get string method.
+        /// </summary>
+        /// 
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// 
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        /// 
+        /// <returns>Returns the string value.</returns>
+        string GetString(string key, string defaultValue);
 
-		/// <summary>
-		/// Get the value of configuration indexed by the key as a short if it exists, else
-		/// the provided default value.
-		/// </summary>
-		/// <param name="key">name of key to get configuration value.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>value of configuration indexed by the key as a short</returns>
-		/// <exception cref="ConfigConversionException">Thrown if converting configuration entry value to the requested type fails.</exception>
-		short GetShort(string key, short defaultValue);
+        /// <summary>
+        /// Configuration get object method.
+        /// </summary>
+        /// 
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// 
+        /// <returns>Returns the object value.</returns>
+        object GetEntry(string key);
 
-		/// <summary>
-		/// Return value for the key. If the value is not a string, it is converted
-		/// to a string by calling toString on it.
-		/// </summary>
-		/// <param name="key">Key to get the value of configuration.</param>
-		/// <returns>Value for key.</returns>
-		String GetString(string key);
+        /// <summary>
+        /// Configuration get object method.
+        /// </summary>
+        /// 
+        /// <param name="key">key is the configuration key to retrieve the configuration
+        /// entry from.</param>
+        /// <param name="defaultValue">If key does not exist return default value.</param>
+        /// 
+        /// <returns>Returns the object value.</returns>
+        object GetEntry(string key, object defaultValue);
 
-		/// <summary>
-		/// Return value for the key. If the value is not a string, it is converted
-		/// to a string by calling toString on it. If the key
-		/// does not exist, return defaultValue.
-		/// </summary>
-		/// <param name="key">Key to get the value of configuration.</param>
-		/// <param name="defaultValue">Default value if value for the key is not present.</param>
-		/// <returns>Value for key if key is present else defaultValue.</returns>
-		String GetString(string key, String defaultValue);
+        /// <summary>
+        /// Gets an enumeration of <see cref="IBaseConfiguration"/> key object.
+        /// </summary>
+        IEnumerable<string> Keys { get; }
+        /// <summary>
+        /// Gets a dictionary of <see cref="IBaseImmutableConfiguration"/> name/value pairs
+        /// </summary>
+        Dictionary<string, object> ConfigurationEntries { get; }
 
-		#endregion //RetrieveValuesandDefaults
+        /// <summary>
+        /// Gets a count of the <see cref="IBaseConfiguration"/> name/value pairs
+        /// </summary>
+        int Count { get;}
 
-		#region GetEntries
-		/// <summary>
-		/// Returns the subset of this configuration identified by the prefix.
-		/// </summary>
-		/// <param name="prefix">Identifies the Item to be searched within the Configuration XML</param>
-		/// <returns>
-		/// The configuration holding the entries of the subset.
-		/// </returns>
-		IBaseImmutableConfiguration Subset(string prefix);
-		#endregion //GetEntries
-
-		#region Properties
-		/// <summary>
-		/// Returns the number of configuration entries.
-		/// </summary>
-		/// <returns>Returns the number of configuration entries.</returns>
-		int Count { get; }
-
-		/// <summary>
-		/// Returns the module id to which this configuration belongs to,
-		/// as provided in the CMS meta configuration.
-		/// The Module ID must be unique in CMS environment.
-		/// </summary>
-		string ModuleID { get; set; }
-		#endregion// Properties
-	}
+        /// <summary>
+        /// Module ID getter/setter
+        /// </summary>
+        string ModuleID { set; get; }
+    }
 }
