@@ -12,6 +12,11 @@ namespace Intuit.Dalvevik.Wte.Kernel
         public const string AlertPrompt = "Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt";
 
         /// <summary>
+        /// Command to close the global search results window
+        /// </summary>
+        public const string CloseSearchResults = "Intuit.Dalvevik.Wte.Kernel.ServiceCommands.CloseSearchResults";
+
+        /// <summary>
         /// Same contract as the other constants: the value must match between sender and handler.
         /// </summary>
         public const string DebugAlertPrompt = "Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DebugAlertPrompt";

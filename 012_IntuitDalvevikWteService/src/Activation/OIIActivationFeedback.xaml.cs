@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Intuit.Dalvevik.Wte.Common.Service;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 
 #nullable enable

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Analytics.Activation;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 

@@ -10,7 +10,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using System.Text.RegularExpressions;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Base.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
 namespace Intuit.Dalvevik.Wte.Service.DeviceId
 {

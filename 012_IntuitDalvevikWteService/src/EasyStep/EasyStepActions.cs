@@ -14,7 +14,7 @@ using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.Kernel.ServiceCommands;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceCommands;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.MachineIdentification;
 using Constant = Intuit.Dalvevik.Wte.Service.Entitlement.Constant;
@@ -569,7 +569,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep
             e.LegacyError = legacyError;
             // The alert is published before logging. Both log lines go out at Error level no
             // matter what message is passed.
-            ServiceMediator.CommandMediator.Publish(typeof(AlertPrompt).FullName, null, e);
+            ServiceMediator.CommandMediator.Publish(AlertPrompt, null, e);
             Logger.Instance().Error("Electronic Filing Status");
             Logger.Instance().Error(message);
         }

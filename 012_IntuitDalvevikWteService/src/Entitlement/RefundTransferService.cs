@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Activation;
 using Intuit.Dalvevik.Wte.Service.Analytics;
 using Intuit.Dalvevik.Wte.Service.Analytics.ECommerce;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Intuit.Dalvevik.Wte.Kernel.ServerClient.Proxies.Dtos.TaxReturnData;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms
 {

@@ -11,7 +11,7 @@ using Intuit.Dalvevik.Wte.Service.Tag;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 
 namespace Intuit.Dalvevik.Wte.Service.Import

@@ -18,7 +18,7 @@ using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.UseCaseUC;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
 {

@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using System;
 using System.Collections.Generic;
 using System.IO;

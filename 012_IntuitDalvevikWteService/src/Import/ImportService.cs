@@ -19,7 +19,7 @@ using Intuit.Dalvevik.Wte.Service.Import.QuickBooks;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel.Config;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline
 {

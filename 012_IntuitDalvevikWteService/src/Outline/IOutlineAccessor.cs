@@ -1,6 +1,5 @@
 using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.Log;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline
 {

@@ -6,7 +6,6 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.DataContract.DataHandling;
 using Intuit.Dalvevik.Map.DataContract.Tax.Eng;
 using Intuit.Dalvevik.Map.Schema.Taxonomy.Elements;
-using Intuit.Dalvevik.Wte.Kernel.Data;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Service.Calc.Interop;
 using Intuit.Dalvevik.Wte.Service.Config;

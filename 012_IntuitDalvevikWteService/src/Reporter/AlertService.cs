@@ -8,7 +8,6 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter
     using Intuit.Dalvevik.Map.UI.Wpf;
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Kernel.Config;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
     using Window = System.Windows.Window;
     using DialogResult = System.Windows.Forms.DialogResult;

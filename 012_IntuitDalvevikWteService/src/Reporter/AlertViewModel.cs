@@ -15,7 +15,6 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter
     using Intuit.Dalvevik.Map.ViewModel;
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Kernel.Config;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
     using Binding = System.Windows.Data.Binding;
     using ComboBox = System.Windows.Controls.ComboBox;

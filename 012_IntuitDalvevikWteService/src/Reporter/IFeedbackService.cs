@@ -2,7 +2,6 @@ using System.Web;
 
 using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.Log;
 
 namespace Intuit.Dalvevik.Wte.Service.Reporter
 {

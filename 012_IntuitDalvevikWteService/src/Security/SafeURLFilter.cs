@@ -7,7 +7,7 @@ namespace Intuit.Dalvevik.Wte.Service.Security
     using Intuit.Dalvevik.Map;
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Kernel.Config;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Outline;
 
     /// <summary>

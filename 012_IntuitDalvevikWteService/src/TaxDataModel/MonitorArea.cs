@@ -1,8 +1,5 @@
 using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel.Persistence;
-using Intuit.Dalvevik.Wte.Kernel.Persistence.TaxData.Monitor;
-using Intuit.Dalvevik.Wte.Kernel.Log;
-using Intuit.Dalvevik.Wte.Kernel.Persistence.UI;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.Interview;
 
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Configuration;

@@ -2,7 +2,6 @@ using Intuit.Dalvevik.Wte.Persistence;
 using Intuit.Dalvevik.Analytics.Container.New;
 using Intuit.Dalvevik.Tax.Util;
 using System.Xml.Xsl;
-using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Help
 {

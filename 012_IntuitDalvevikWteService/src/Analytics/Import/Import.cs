@@ -9,7 +9,6 @@ using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Analytics.Container.New;
 using Intuit.Dalvevik.Tax.Util;
 
-using Intuit.Dalvevik.Wte.Kernel.Fsm.DataContainers;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Import
 {

@@ -9,7 +9,6 @@ using Intuit.Dalvevik.Map.Model.Biz;
 using Intuit.Dalvevik.Map.QuickAdapter;
 using Intuit.Dalvevik.Map.Template;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Constants;
 using Intuit.Dalvevik.Wte.Service.Fuego;
 

@@ -1,7 +1,7 @@
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using System;
 using System.Windows.Input;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Base.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Activation;

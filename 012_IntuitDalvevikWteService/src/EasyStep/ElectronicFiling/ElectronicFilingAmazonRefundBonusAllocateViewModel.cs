@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Constants;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Help;

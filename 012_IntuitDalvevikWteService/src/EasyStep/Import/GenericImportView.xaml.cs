@@ -11,7 +11,6 @@ using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Map.Resources;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using System;
 using System.Text;
 using System.Windows;

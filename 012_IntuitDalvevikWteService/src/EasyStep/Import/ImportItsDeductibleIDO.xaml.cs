@@ -6,7 +6,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
     using Intuit.Dalvevik.Map.UI;
     using Intuit.Dalvevik.Map.UI.Wpf;
     using Intuit.Dalvevik.Map.ViewModel;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Import;
     using Intuit.Dalvevik.Wte.Service.Interview;
     using Intuit.Dalvevik.Wte.Service.Interview.Interview.EditControl;

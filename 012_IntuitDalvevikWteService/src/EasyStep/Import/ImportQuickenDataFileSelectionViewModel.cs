@@ -24,8 +24,6 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.Persist;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
-using Intuit.Dalvevik.Wte.Kernel.Models;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 using System.Diagnostics.CodeAnalysis;

@@ -10,7 +10,6 @@ using Intuit.Dalvevik.Wte.Service.Import;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Map.Logging;
 using System.Diagnostics.CodeAnalysis;

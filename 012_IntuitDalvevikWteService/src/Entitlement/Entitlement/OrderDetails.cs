@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Intuit.Dalvevik.Wte.Persistence;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 
 namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement

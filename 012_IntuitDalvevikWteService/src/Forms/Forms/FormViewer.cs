@@ -1,7 +1,6 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceBus;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF;
 using Intuit.Dalvevik.Wte.Service.Help;
 using System;

@@ -8,7 +8,6 @@ using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF;
 using Intuit.Dalvevik.Wte.Service.Help;
-using Intuit.Dalvevik.Wte.Kernel.ServiceBus;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms.Forms

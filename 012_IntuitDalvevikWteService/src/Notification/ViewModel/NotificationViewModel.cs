@@ -4,7 +4,6 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.State;
 using Intuit.Dalvevik.Wte.Map.Logging;
 using Intuit.Dalvevik.Wte.Service.Notification.ServerComm;
 using System;

@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Tax.SafeCoding;
-using PrintPackage = Intuit.Dalvevik.Wte.Kernel.PrintPackage;
 
 namespace Intuit.Dalvevik.Wte.Service.Printer.ViewModel
 {

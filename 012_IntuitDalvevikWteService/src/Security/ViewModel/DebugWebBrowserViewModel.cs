@@ -6,7 +6,7 @@ namespace Intuit.Dalvevik.Wte.Service.Security.ViewModel
     using Intuit.Dalvevik.Wte.Service.Outline;
     using Intuit.Dalvevik.Wte.Service.Security;
     using Intuit.Dalvevik.Map.UI.WinForm;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using System;
     using Intuit.Dalvevik.Map;
     using System.Windows.Controls;

@@ -8,8 +8,6 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Commands;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.Locale;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Resources;
 using Intuit.Dalvevik.Wte.Service.Util;
 using System.Windows;

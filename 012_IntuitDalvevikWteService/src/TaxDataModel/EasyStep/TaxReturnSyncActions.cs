@@ -1,5 +1,5 @@
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using System;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;

@@ -1,9 +1,7 @@
 using Intuit.Dalvevik.Tax.SafeCoding;
-using Intuit.Dalvevik.Wte.Kernel.Persistence.NativeWindowsDataModel;
 using Intuit.Dalvevik.Wte.Service.Attachments;
 using Intuit.Dalvevik.Wte.Service.TaxLinks;
 using Intuit.Dalvevik.Wte.Service.Attachments.NativeWindowsDataModel;
-using WebServiceStatus = Intuit.Dalvevik.Wte.Kernel.WebServiceStatus;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxPersistence.NativeWindowsDataModel
 {

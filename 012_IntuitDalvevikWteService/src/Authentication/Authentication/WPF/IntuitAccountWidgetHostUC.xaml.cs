@@ -15,7 +15,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
     using Intuit.Dalvevik.Map.UI.Wpf;
     using Intuit.Dalvevik.Map.UI.WinForm;
     using Intuit.Dalvevik.Wte.Kernel.Config;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Analytics.Import;
     using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF.Events;
     using Intuit.Dalvevik.Wte.Service.Authentication.ViewModel;

@@ -10,7 +10,7 @@ using Intuit.Dalvevik.Map.Logging;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Analytics.Application;
 using Intuit.Dalvevik.Wte.Service.Analytics.Event;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;

@@ -20,8 +20,6 @@ using System.Xml;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.Constants.Api.Allocation;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.Constants.TaxReturnData;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Analytics.Notification;
 using Intuit.Dalvevik.Wte.Service.OsService.Configuration;
 using Intuit.Dalvevik.Wte.UseCaseUC.Interface;

@@ -1,8 +1,7 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Mediator.Messages;
-using Intuit.Dalvevik.Wte.Kernel.Logger;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Service.Analytics.TTLive;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.Resources;

@@ -15,7 +15,6 @@ using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.UseCase.Notification;
 using System.Web;
 using Intuit.Dalvevik.Wte.UseCase.Interview;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.TurboTaxLive
 {

@@ -9,7 +9,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.Mediator;
     using Intuit.Dalvevik.Map.ViewModel;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Interview;
     using Kernel;
     

@@ -11,7 +11,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
     /// <summary>
     /// Interaction logic for AffordableCareVisitGuideInsuredUC.xaml

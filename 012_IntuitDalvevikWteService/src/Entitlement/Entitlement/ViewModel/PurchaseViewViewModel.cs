@@ -14,12 +14,10 @@ using Intuit.Dalvevik.Wte.Service.FirstRun;
 using Intuit.Dalvevik.Wte.Service.ETS;
 using Ioc = Intuit.Dalvevik.Map.Factory.Ioc;
 using Intuit.Dalvevik.Wte.Service.FormMetrics;
-using Configuration = Intuit.Dalvevik.Wte.Kernel.Configuration;
-using IConfig = Intuit.Dalvevik.Wte.Kernel.IConfig;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel.FormsetInfo;
 using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 
 namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel

@@ -7,7 +7,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Import.Import.WPF;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Wte.Kernel;
 using System.Windows.Forms;
 using System.Windows.Data;

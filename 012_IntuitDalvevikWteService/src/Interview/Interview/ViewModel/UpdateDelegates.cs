@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Tax.SafeCoding;
-using Intuit.Dalvevik.Wte.Kernel.Log;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
 {

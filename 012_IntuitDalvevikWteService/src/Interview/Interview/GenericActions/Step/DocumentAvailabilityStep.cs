@@ -6,7 +6,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
     using Intuit.Dalvevik.Map;
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.UI;
-    using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+    using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Service.Import;
     using Intuit.Dalvevik.Wte.Service.Outline;
     using Intuit.Dalvevik.Wte.Service.TaxDataModel;

@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
 {

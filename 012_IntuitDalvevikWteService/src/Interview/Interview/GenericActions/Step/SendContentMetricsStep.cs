@@ -6,7 +6,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Service.Import;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
 {

@@ -7,7 +7,7 @@ using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import;
 using Intuit.Dalvevik.Wte.Service.Iwsc;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;
 using Intuit.Dalvevik.Map;
 

@@ -3,7 +3,7 @@ using System.Text;
 using System.Windows.Input;
 
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.UI;
