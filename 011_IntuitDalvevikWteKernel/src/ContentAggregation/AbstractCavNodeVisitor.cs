@@ -1,7 +1,4 @@
-using Intuit.Dalvevik.Data;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Kernel.Messaging;
-using Intuit.Dalvevik.Wte.Kernel.Types;
 
 namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 {

@@ -32,7 +32,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 
         #region CavNodeVisitor Members
 
-        public override void EnterHyper(Data.CavHyperNode hyperNode)
+        public override void EnterHyper(CavHyperNode hyperNode)
         {
             if (hyperNode != null)
             {
@@ -42,7 +42,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void ExitHyper(Data.CavHyperNode hyperNode)
+        public override void ExitHyper(CavHyperNode hyperNode)
         {
             if (hyperNode != null)
             {
@@ -50,7 +50,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void EnterParagraph(Data.CavParagraphNode paragraphNode)
+        public override void EnterParagraph(CavParagraphNode paragraphNode)
         {
             if (paragraphNode != null)
             {
@@ -58,7 +58,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void ExitParagraph(Data.CavParagraphNode paragraphNode)
+        public override void ExitParagraph(CavParagraphNode paragraphNode)
         {
             if (paragraphNode != null)
             {
@@ -66,22 +66,22 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void EnterStyle(Data.CavStyledNode styleNode)
+        public override void EnterStyle(CavStyledNode styleNode)
         {
             if (styleNode != null && styleNode.HasStyle && styleNode.Style != null && styleNode.Style.CategoryList != null)
             {
-                foreach (Data.CavStyleCategory style in styleNode.Style.CategoryList)
+                foreach (CavStyleCategory style in styleNode.Style.CategoryList)
                 {
                     switch (style.Category)
                     {
-                        case Data.CavStyleCategoryType.FONT:
+                        case CavStyleCategoryType.FONT:
 #pragma warning disable 612,618
-                            EnterCavFontProperties((Data.CavFontProperties) style);
+                            EnterCavFontProperties((CavFontProperties) style);
 #pragma warning restore 612,618
                             break;
-                        case Data.CavStyleCategoryType.BACKGROUND:
+                        case CavStyleCategoryType.BACKGROUND:
 #pragma warning disable 612,618
-                            EnterCavBackgroundProperties((Data.CavBackgroundProperties) style);
+                            EnterCavBackgroundProperties((CavBackgroundProperties) style);
 #pragma warning restore 612,618
                             break;
                         default:
@@ -91,23 +91,23 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void ExitStyle(Data.CavStyledNode styleNode)
+        public override void ExitStyle(CavStyledNode styleNode)
         {
             if (styleNode != null && styleNode.HasStyle && styleNode.Style != null && styleNode.Style.CategoryList != null)
             {
                 for (int i = styleNode.Style.CategoryList.Length - 1; i >= 0; i--)
                 {
-                    Data.CavStyleCategory style = styleNode.Style.CategoryList[i];
+                    CavStyleCategory style = styleNode.Style.CategoryList[i];
                     switch (style.Category)
                     {
-                        case Data.CavStyleCategoryType.FONT:
+                        case CavStyleCategoryType.FONT:
 #pragma warning disable 612,618
-                            ExitCavFontProperties((Data.CavFontProperties)style);
+                            ExitCavFontProperties((CavFontProperties)style);
 #pragma warning restore 612,618
                             break;
-                        case Data.CavStyleCategoryType.BACKGROUND:
+                        case CavStyleCategoryType.BACKGROUND:
 #pragma warning disable 612,618
-                            ExitCavBackgroundProperties((Data.CavBackgroundProperties)style);
+                            ExitCavBackgroundProperties((CavBackgroundProperties)style);
 #pragma warning restore 612,618
                             break;
                         default:
@@ -117,7 +117,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void EnterTextNode(Data.CavTextNode textNode)
+        public override void EnterTextNode(CavTextNode textNode)
         {
             if(textNode != null)
             {
@@ -125,7 +125,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void ExitTextNode(Data.CavTextNode textNode) 
+        public override void ExitTextNode(CavTextNode textNode) 
         {
         }
 
@@ -133,35 +133,35 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 
         #region CavStyleVisitor Members
 
-        private void EnterCavFontProperties(Data.CavFontProperties font)
+        private void EnterCavFontProperties(CavFontProperties font)
         {
             if (font != null)
             {
                 StringBuilder italicBoldStyles = new StringBuilder("");
                 myHtmlStyledText.Append(" <font ");
-                foreach (Data.CavFontAttributeValuePair item in font.FontAttributeValues)
+                foreach (CavFontAttributeValuePair item in font.FontAttributeValues)
                 {
                     switch(item.Attribute)
                     {
-                        case Data.CavFontAttribute.COLOR:
+                        case CavFontAttribute.COLOR:
                             myHtmlStyledText.AppendFormat("color=\"{0}\" ", item.Value);
                             break;
 
-                        case Data.CavFontAttribute.FAMILY:
+                        case CavFontAttribute.FAMILY:
                             myHtmlStyledText.AppendFormat("face=\"{0}\" ", GetSingleFontFamily(item));
                             break;
 
-                        case Data.CavFontAttribute.SIZE:
+                        case CavFontAttribute.SIZE:
                             myHtmlStyledText.AppendFormat("size=\"{0}\" ", item.Value);
                             break;
 
-                        case Data.CavFontAttribute.STYLE:
+                        case CavFontAttribute.STYLE:
                             if (string.Compare(item.Value, "italic", true) == 0)
                             {
                                 italicBoldStyles.Append("<i>");
                             }
                             break;
-                        case Data.CavFontAttribute.WEIGHT:
+                        case CavFontAttribute.WEIGHT:
                             if (string.Compare(item.Value, "bold", true) == 0)
                             {
                                 italicBoldStyles.Append("<b>");
@@ -177,22 +177,22 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        private void ExitCavFontProperties(Data.CavFontProperties font)
+        private void ExitCavFontProperties(CavFontProperties font)
         {
             if (font != null)
             {
                 for (int i = font.FontAttributeValues.Length - 1; i >= 0; i--)
                 {
-                    Data.CavFontAttributeValuePair item = font.FontAttributeValues[i];
+                    CavFontAttributeValuePair item = font.FontAttributeValues[i];
                     switch (item.Attribute)
                     {
-                        case Data.CavFontAttribute.STYLE:
+                        case CavFontAttribute.STYLE:
                             if (string.Compare(item.Value, "italic", true) == 0)
                             {
                                 myHtmlStyledText.Append("</i>");
                             }
                             break;
-                        case Data.CavFontAttribute.WEIGHT:
+                        case CavFontAttribute.WEIGHT:
                             if (string.Compare(item.Value, "bold", true) == 0)
                             {
                                 myHtmlStyledText.Append("</b>");
@@ -207,7 +207,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        private void EnterCavBackgroundProperties(Data.CavBackgroundProperties background)
+        private void EnterCavBackgroundProperties(CavBackgroundProperties background)
         {
             if (background.HasColor && background.Color != null)
             { 
@@ -215,7 +215,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        private void ExitCavBackgroundProperties(Data.CavBackgroundProperties background)
+        private void ExitCavBackgroundProperties(CavBackgroundProperties background)
         {
             if (background.HasColor && background.Color != null)
             {
@@ -225,12 +225,12 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 
         #endregion
 
-        private static string GetSingleFontFamily(Data.CavFontAttributeValuePair pair)
+        private static string GetSingleFontFamily(CavFontAttributeValuePair pair)
         {
             string family = "Arial";
             if (pair != null)
             {
-                if (pair.Attribute != Data.CavFontAttribute.FAMILY)
+                if (pair.Attribute != CavFontAttribute.FAMILY)
                 {
                     throw new ArgumentException("argument must be a 'FAMILY' attribute-value pair", nameof(pair));
                 }

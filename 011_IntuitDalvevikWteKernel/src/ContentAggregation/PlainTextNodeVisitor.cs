@@ -13,7 +13,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 
         #region CavNodeVisitor Members
 
-        public override void EnterHyper(Data.CavHyperNode hyperNode)
+        public override void EnterHyper(CavHyperNode hyperNode)
         {
             if (hyperNode != null)
             {
@@ -21,7 +21,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void EnterParagraph(Data.CavParagraphNode paragraphNode)
+        public override void EnterParagraph(CavParagraphNode paragraphNode)
         {
             if (paragraphNode != null)
             {
@@ -29,12 +29,12 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             }
         }
 
-        public override void EnterStyle(Data.CavStyledNode styleNode)
+        public override void EnterStyle(CavStyledNode styleNode)
         {
-            myText = new StringBuilder();
+            myText = myText ?? new StringBuilder();
         }
 
-        public override void EnterTextNode(Data.CavTextNode textNode)
+        public override void EnterTextNode(CavTextNode textNode)
         {
             if (textNode != null)
             {
