@@ -5,7 +5,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel
    using System.IO;
    using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
    using Persistence;
-   using Spc.Foundations.Portability.Io;
+   using Intuit.Jalrato.Foundations.Portability.Io;
    using System.Diagnostics.CodeAnalysis;
 
    /// <summary>
