@@ -5,7 +5,6 @@ using System.Reflection;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAccess;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Licensing;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Server;
 

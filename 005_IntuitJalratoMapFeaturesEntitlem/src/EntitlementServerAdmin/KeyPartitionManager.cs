@@ -59,7 +59,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
 
                 Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
-                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // Only the lower-cased name is compared, so the check is case-insensitive as long
                 // as the stored default name is lower case.
                 if (partitionName == null || partitionName.ToLower(CultureInfo.InvariantCulture).Equals(defaultPartitionName))
@@ -105,7 +105,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
 
                 Common.Utilities.ErrorUtilities.ValidateStringArguments("oldPartitionName", oldPartitionName, "newPartitionName", newPartitionName);
 
-                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The default partition can be neither the source nor the target of a rename.
                 if (oldPartitionName == null || newPartitionName == null ||
                     oldPartitionName.ToLower(CultureInfo.InvariantCulture).Equals(defaultPartitionName) || newPartitionName.ToLower(CultureInfo.InvariantCulture).Equals(defaultPartitionName))
@@ -146,7 +146,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
 
                 Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
-                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The new count is not range-checked here, unlike AddKeyPartition; validation is
                 // left to the server.
                 if (partitionName == null || partitionName.ToLower(CultureInfo.InvariantCulture).Equals(defaultPartitionName))
@@ -182,7 +182,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
 
                 Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
-                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The default partition is rejected before any connection is opened.
                 if (partitionName == null || partitionName.ToLower(CultureInfo.InvariantCulture).Equals(defaultPartitionName))
                 {
@@ -220,7 +220,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
 
                     // Looked up by name through the same path as any other partition, so each read
                     // triggers a fresh server fetch.
-                    String defPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                    String defPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                     return GetKeyPartitionByName(defPartitionName);
                 } catch(Exception ex)
                 {
@@ -243,7 +243,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
                 // Pull partition information before we retrieve partition informaton.
                 GetKeyPartitions();
 
-                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement.DefaultPartitionName);
+                String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // A null name falls back to the default partition, provided the argument check
                 // above lets null through.
                 if (partitionName == null)

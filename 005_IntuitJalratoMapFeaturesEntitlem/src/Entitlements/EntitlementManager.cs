@@ -396,7 +396,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
                 {
                     throw new ArgumentException( "Invalid offering code", "offeringCode" );
                 }
-                result = new Custom.OfferingEntitlement( mManifestFileInfo,
+                result = new Custom.OfferingEntitlement1( mManifestFileInfo,
                     new EntitlementLicenseParam( licenseNumber, offeringCode ) );
                 return result;
             }
@@ -439,7 +439,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
                     throw new ArgumentException( "Invalid offering code", "offeringCode" );
                 }
 
-                result = new Custom.KeyRestrictedEntitlement( mManifestFileInfo, licenseNumber, 
+                result = new Custom.KeyRestrictedEntitlement1( mManifestFileInfo, licenseNumber, 
                     offeringCode );
                 return result;
             }
@@ -786,10 +786,10 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
         /// <param name="userId">The UserId</param>
         /// <param name="pin">The pin.</param>
         /// <param name="offeringCode">The offering code.</param>
-        public Custom.IUserEntitlement GetUserEntitlement( string userId, string pin, 
+        public Custom.IUserEntitlement1 GetUserEntitlement( string userId, string pin, 
             string offeringCode )
         {
-            Custom.IUserEntitlement result;
+            Custom.IUserEntitlement1 result;
             try
             {
                 mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), userId, "****", offeringCode );
@@ -808,7 +808,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
                     throw new ArgumentException( "Invalid offering code", "offeringCode" );
                 }
 
-                result = new Custom.UserEntitlement( mManifestFileInfo, 
+                result = new Custom.UserEntitlement1( mManifestFileInfo, 
                     new EntitlementUserIdParam( userId, pin, offeringCode ) );
                 return result;
             }

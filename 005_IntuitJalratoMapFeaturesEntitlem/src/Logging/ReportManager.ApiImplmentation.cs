@@ -6,8 +6,6 @@ using System.Runtime.InteropServices;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging.Custom;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging.WMI;
-using LogLevel = Intuit.Jalrato.Map.Features.EntitlementClient.Common.ApplicationConfig.LogLevel;
 using CustomLanReportEntry = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging.Custom.LanReportEntry;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Logging

@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 
-using Intuit.Jalrato.Map.Reporter;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Gateway;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Resources;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements;
 using Intuit.Jalrato.Map.Features.EntitlementClient.WinInet;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging.Gateway;

@@ -7,7 +7,6 @@ using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging.Gateway;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.PhoneTransaction;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
-using Intuit.Jalrato.Map.Reporter;
 using System.Runtime.InteropServices;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging

@@ -11,6 +11,7 @@ using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
+using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements;
 using data = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Properties

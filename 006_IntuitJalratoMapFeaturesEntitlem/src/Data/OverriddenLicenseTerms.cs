@@ -4,7 +4,6 @@ using System.Text;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Cache;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Gateway;

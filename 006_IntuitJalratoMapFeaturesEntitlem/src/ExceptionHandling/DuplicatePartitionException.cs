@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Exceptions;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Exceptions;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Server

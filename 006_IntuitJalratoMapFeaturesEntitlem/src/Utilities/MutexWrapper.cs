@@ -2,7 +2,6 @@
 using System;
 using System.Reflection;
 using System.Threading;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Exceptions;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 #endregion
 

@@ -11,7 +11,6 @@ using Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Server;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Api.XMLParser;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using System.ComponentModel;

@@ -7,12 +7,9 @@ using System.Runtime.InteropServices;
 using System.Text;
 
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Api.ConkFile;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Configuration;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
-using Intuit.Jalrato.Map.Features.EntitlementClient.Common.LicenseCodeManipulation;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.PhoneTransaction;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
