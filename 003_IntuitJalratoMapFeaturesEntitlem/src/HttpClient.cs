@@ -24,7 +24,8 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.WinInet
 		public enum HttpMethod
 		{
 			kHttpGet,
-			kHttpPost
+			kHttpPost,
+			Post = kHttpPost
 		};
 
 		private static readonly ILog mLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

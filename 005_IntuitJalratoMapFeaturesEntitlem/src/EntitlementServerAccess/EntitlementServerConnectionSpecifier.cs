@@ -38,7 +38,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAcc
         /// The log call in each accessor reports use of the public API, and the catch logs the
         /// error before rethrowing it unchanged.
         /// </summary>
-        private static readonly ILog mLog = LogManager.GetLogger( MethodInfo.GetCurrentMethod().DeclaringType );
+        private static readonly ILog mLog = EntitlementClient.Common.Logging.LogManager.GetLogger( MethodInfo.GetCurrentMethod().DeclaringType );
     
         private string mComputerName;
         private string mIPAddress;

@@ -71,7 +71,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAcc
             {
                 throw new ArgumentNullException("serverEnumerator");
             }
-            Common.Utilities.ErrorUtilities.ValidateStringArguments("coreId", coreId);
+            EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("coreId", coreId);
             
             // -1 means use the default of 3; other values must be at least 1.
             if (maxServerCount != -1 && maxServerCount < 1)

@@ -564,7 +564,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
         /// <summary>
         /// The logger is per type and static, so every AdminManager instance shares it.
         /// </summary>
-        private static readonly ILog mLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILog mLog = EntitlementClient.Common.Logging.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private EntitlementServerAdminConnection mEntitlementServerAdminConnection;
 
         //*************************************************************

@@ -57,7 +57,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
             {
                 mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod(), partitionName, numberKeysAssigned);
 
-                Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
+                EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
                 String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // Only the lower-cased name is compared, so the check is case-insensitive as long
@@ -103,7 +103,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
             {
                 mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod(), oldPartitionName, newPartitionName);
 
-                Common.Utilities.ErrorUtilities.ValidateStringArguments("oldPartitionName", oldPartitionName, "newPartitionName", newPartitionName);
+                EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("oldPartitionName", oldPartitionName, "newPartitionName", newPartitionName);
 
                 String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The default partition can be neither the source nor the target of a rename.
@@ -144,7 +144,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
             {
                 mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod(), partitionName, newKeyCount);
 
-                Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
+                EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
                 String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The new count is not range-checked here, unlike AddKeyPartition; validation is
@@ -180,7 +180,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
             {
                 mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod(), partitionName);
 
-                Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
+                EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
                 String defaultPartitionName = General.GetCommonStringsEntry(KeyRestrictedEntitlement1.DefaultPartitionName);
                 // The default partition is rejected before any connection is opened.
@@ -238,7 +238,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
             {
                 mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod(), partitionName);
 
-                Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
+                EntitlementClient.Common.Utilities.ErrorUtilities.ValidateStringArguments("partitionName", partitionName);
 
                 // Pull partition information before we retrieve partition informaton.
                 GetKeyPartitions();

@@ -14,7 +14,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Logging
     public class ReportEntryEnumerator : IReportEntryEnumerator
     {
         private ReportEntry[] mReportEntries;
-        private readonly ILog mLog = LogManager.GetLogger( MethodBase.GetCurrentMethod().DeclaringType );
+        private readonly ILog mLog = EntitlementClient.Common.Logging.LogManager.GetLogger( MethodBase.GetCurrentMethod().DeclaringType );
         private int mIndex = -1;
 
         internal ReportEntryEnumerator( ReportEntry[] entries )

@@ -16,7 +16,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Logging
     ]
     public class ReportManager
     {
-        private ILog mLog = LogManager.GetLogger( MethodBase.GetCurrentMethod().DeclaringType );
+        private ILog mLog = EntitlementClient.Common.Logging.LogManager.GetLogger( MethodBase.GetCurrentMethod().DeclaringType );
         public ReportManager()
         {
         }

@@ -8,6 +8,8 @@ using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.PhoneTransaction;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
 using System.Runtime.InteropServices;
+using Manifest = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Manifest;
+using Property = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Property;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging
 {

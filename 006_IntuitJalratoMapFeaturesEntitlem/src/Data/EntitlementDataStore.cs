@@ -7,6 +7,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
     using System.Globalization;
     using System.Text;
     using System.Collections;
+using System.Collections.Generic;
     using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Server;
     using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
     using Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling;
@@ -95,6 +96,17 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
                 wrapper.Close();
             }
             return mEntitlementDataStore;
+        }
+
+		/// <summary>
+		/// Gets the shared entitlement data store for the offerings of the given manifest.
+		/// </summary>
+		/// <param name="manifestFileInfo">The manifest the API caller names</param>
+		/// <returns>The entitlement data store</returns>
+        public static EntitlementDataStore GetEntitlementDataStore(FileInfo manifestFileInfo)
+        {
+            DirectoryUtilities.SetManifestFileLocation(manifestFileInfo.FullName);
+            return GetEntitlementDataStore();
         }
 
 		/// <summary>
@@ -206,6 +218,24 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
                 wrapper.Close();
             }
             return result;
+        }
+
+		/// <summary>
+		/// Gets the whole resource id that identifies this system.
+		/// </summary>
+        public string GetIdentifiedResourceValue()
+        {
+	        MutexWrapper wrapper = General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+            try
+            {
+                UpdateIfNecessary();
+                return mSystemData.ResourceId;
+            }
+            finally
+            {
+                wrapper.ReleaseMutex();
+                wrapper.Close();
+            }
         }
 
 		/// <summary>
@@ -527,7 +557,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
 		/// <param name="userData">Place holder for out gating user data</param>
 		/// <param name="hash">Place holder for out gating user data hash</param>
 		/// <returns>Collection of EntitlementRecords that are owned by a license</returns>
-        public ArrayList GetEntitlements(string licenseNumber, string sourcePath, out string userData, out string hash)
+        public List<EntitlementRecord> GetEntitlements(string licenseNumber, string sourcePath, out string userData, out string hash)
         {
             userData = null;
             hash = null;
@@ -557,7 +587,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
 					out hash);
 	        }
 
-            ArrayList list = new ArrayList();
+            List<EntitlementRecord> list = new List<EntitlementRecord>();
             foreach(XmlElement entitlementNode in entitlements)
             {
                 EntitlementRecord record = new EntitlementRecord(entitlementNode.OuterXml);
@@ -573,7 +603,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
 		/// <param name="entitlements">Entitlements</param>
 		/// <param name="userData">Gating User Data</param>
 		/// <param name="hash">Hash of gating user data</param>
-        public void SaveEntitlements(ArrayList entitlements, string userData, string hash)
+        public void SaveEntitlements(List<EntitlementRecord> entitlements, string userData, string hash)
         {
             ErrorUtilities.ValidateArgumentsNotNull(
                  "entitlements", entitlements);

@@ -15,6 +15,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         private string mOfferingCode;
         private string mLicenseNumber;
         private string mLicenseModel;
+        private string mProductName;
 
         public EntitlementRecord(string entitlementNodeXML)
         {
@@ -76,6 +77,21 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
                     mLicenseModel = vXNI.Current.Value;
                 }
             }
+
+            // the product name is the Value of the PRODUCT_NAME string property
+            vXN = vXD.CreateNavigator();
+            vXE = vXN.Compile("ec:Entitlement/ec:CertifiedOfferingTerms/ec:OfferingTerms/ec:Properties/ec:StringProperty[ec:Name='PRODUCT_NAME']/ec:Value");
+            vXE.SetContext(nsmgr);
+            vXNI = vXN.Select(vXE);
+            while (vXNI.MoveNext())
+            {
+                mProductName = vXNI.Current.Value;
+            }
+        }
+
+        public string ProductName
+        {
+            get { return mProductName; }
         }
 
         public string OfferingCode

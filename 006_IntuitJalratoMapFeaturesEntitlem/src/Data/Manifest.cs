@@ -34,6 +34,15 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         {
         }
 
+        /// <summary>
+        /// Gets the manifest held in the given file, the one the API caller names.
+        /// </summary>
+        public static Manifest GetManifest(FileInfo manifestFileInfo)
+        {
+            DirectoryUtilities.SetManifestFileLocation(manifestFileInfo.FullName);
+            return new Manifest();
+        }
+
         public static void ClearCache()
         {
             mPresentOfferingCodes.Clear();

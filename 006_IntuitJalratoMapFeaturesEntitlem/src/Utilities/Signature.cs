@@ -14,7 +14,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
     {
         public enum Signer
         {
-            EntitlementClient, EntitlementGateway
+            EntitlementClient, EntitlementGateway, Gateway = EntitlementGateway
         };
 
         /// <summary>

@@ -221,7 +221,10 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
         {
             NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_AUTO = 0,
             NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_MANUAL = 1,
-            NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_DISABLED = 2
+            NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_DISABLED = 2,
+            Automatic = NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_AUTO,
+            Manual = NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_MANUAL,
+            Disabled = NT_ENTITLEMENT_SERVICE_STARTUP_TYPE_DISABLED
         }
 
         [Flags]

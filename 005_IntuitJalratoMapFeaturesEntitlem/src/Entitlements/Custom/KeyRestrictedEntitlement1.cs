@@ -97,7 +97,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
 #pragma warning disable 0618
                     if (value == null)
                     {
-                        mData.PartitionName = Common.Utilities.General.GetCommonStringsEntry(DefaultPartitionName);
+                        mData.PartitionName = EntitlementClient.Common.Utilities.General.GetCommonStringsEntry(DefaultPartitionName);
                     }
 #pragma warning restore 0618
                     else
@@ -175,7 +175,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
                 // With the retry count from mMutexRetryCount, this can fail if another process
                 // holds the lock. The finally block releases the mutex only when one was actually
                 // obtained.
-                mutex = Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+                mutex = EntitlementClient.Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
 
                 // The data set is read and written back under the mutex rather than rebuilt.
                 // Because SaveKeyDataToDisk copies mData.ServerSpecifier into it, only the
@@ -511,7 +511,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
 
                 // Validation comes before the lock, so invalid data never takes the mutex.
                 mData.ValidateKeyData();
-                mutex = Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+                mutex = EntitlementClient.Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
 
                 KeyRestrictedEntitlementDataSet dataSet = ReadKeyDataFromDisk();
                 // The data set is saved only when RegisterOfferingStart reports a change, which
@@ -727,7 +727,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
                 // Key data is validated before locking, and the lock spans the read, the server
                 // calls and the save.
                 mData.ValidateKeyData();
-                mutex = Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+                mutex = EntitlementClient.Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
                 KeyRestrictedEntitlementDataSet dataSet = ReadKeyDataFromDisk();
 
                 // The state is checked under the same lock that guards the later save, so a
@@ -877,7 +877,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
 
                 mData.ValidateKeyData();
                 // The same mutex as RequestKey and ReleaseKey guards this read and the later save.
-                mutex = Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+                mutex = EntitlementClient.Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
                 dataSet = ReadKeyDataFromDisk();
 
                 // Like RequestKey, an inactive secondary is rejected before any server contact.
@@ -990,7 +990,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
 
                 // The check, the decrement and the save all happen under one lock, so two
                 // processes cannot both release the same ticket.
-                mutex = Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
+                mutex = EntitlementClient.Common.Utilities.General.GetLockedMutexOnString(mMutexName, mMutexRetryCount);
 
                 dataSet = ReadKeyDataFromDisk();
                 // Releasing without an acquired key is not an error. It returns false, and the
@@ -1141,9 +1141,8 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
 
                     mData.ServerSpecifier.Validate();
                     ConnectToPrimary(out connection);
-                    // The server returns the properties as one string, and OfferingProperties
-                    // parses it.
-                    string properties = connection.EntitlementServer.GetOfferingProperties(mData.ServerSpecifier.OfferingCode, mData.ServerSpecifier.LicenseNumber);
+                    // The server returns the properties, and OfferingProperties wraps them.
+                    var properties = connection.EntitlementServer.GetOfferingProperties(mData.ServerSpecifier.OfferingCode, mData.ServerSpecifier.LicenseNumber);
                     IOfferingProperties offeringProperties = new OfferingProperties(properties);
                     mLog.Info(string.Format(CultureInfo.CurrentCulture,
                             @"{0}.{1} is returning the offering properties",

@@ -237,7 +237,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements.Custom
         {
             // Properties missing from the manifest stay at the nullInt marker set by the
             // constructor, so they count as absent in later checks.
-            Properties properties = EntitlementDataStore.GetEntitlementDataStore(manifestFileInfo).GetEntitlementData(mSecondaryLicenseNumber, mSecondaryOfferingCode).Properties;
+            EntitlementClient.Common.Data.Properties properties = EntitlementDataStore.GetEntitlementDataStore(manifestFileInfo).GetEntitlementData(mSecondaryLicenseNumber, mSecondaryOfferingCode).Properties;
             IntegerProperty intProp;
 
             // These values must be set before ValidateProperties runs, and before any state

@@ -6,7 +6,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging.Gateway
 {
     /// <summary>
     /// The XML-signature (xmldsig) element that signs a gateway message. The signature itself is
-    /// checked on the XML document (see Common.Utilities.Signature); these types carry it through
+    /// checked on the XML document (see EntitlementClient.Common.Utilities.Signature); these types carry it through
     /// the message classes.
     /// </summary>
     [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
@@ -14,93 +14,14 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging.Gateway
     [ComVisible(false)]
     public class SignatureType
     {
-        public SignedInfoType SignedInfo;
-
-        public SignatureValueType SignatureValue;
-
-        public KeyInfoType KeyInfo;
-
-        [XmlElement("Object")]
-        public ObjectType[] Object;
-
-        [XmlAttribute(DataType = "ID")]
-        public string Id;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class SignedInfoType
-    {
-        public CanonicalizationMethodType CanonicalizationMethod;
-
-        public SignatureMethodType SignatureMethod;
-
-        [XmlElement("Reference")]
-        public ReferenceType[] Reference;
-
-        [XmlAttribute(DataType = "ID")]
-        public string Id;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class CanonicalizationMethodType
-    {
+        /// <summary>
+        /// SignedInfo, SignatureValue, KeyInfo and Object, kept as they came.
+        /// </summary>
         [XmlAnyElement]
-        public XmlElement[] Any;
-
-        [XmlAttribute(DataType = "anyURI")]
-        public string Algorithm;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class SignatureMethodType
-    {
-        [XmlAnyElement]
-        public XmlElement[] Any;
-
-        [XmlAttribute(DataType = "anyURI")]
-        public string Algorithm;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class SignatureValueType
-    {
-        [XmlAttribute(DataType = "ID")]
-        public string Id;
-
-        [XmlText(DataType = "base64Binary")]
-        public byte[] Value;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class KeyInfoType
-    {
-        [XmlAnyElement]
-        public XmlElement[] Any;
+        public XmlElement[] Items;
 
         [XmlAttribute(DataType = "ID")]
         public string Id;
-    }
-
-    [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
-    [ComVisible(false)]
-    public class ObjectType
-    {
-        [XmlAnyElement]
-        public XmlElement[] Any;
-
-        [XmlAttribute(DataType = "ID")]
-        public string Id;
-
-        [XmlAttribute]
-        public string MimeType;
-
-        [XmlAttribute(DataType = "anyURI")]
-        public string Encoding;
     }
 
     [XmlType(Namespace = "http://www.w3.org/2000/09/xmldsig#")]
