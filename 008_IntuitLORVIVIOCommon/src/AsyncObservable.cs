@@ -1,4 +1,6 @@
 using System;
+using System.Reactive;
+using System.Reactive.Subjects;
 
 namespace Intuit.LORVIVIO.Common
 {

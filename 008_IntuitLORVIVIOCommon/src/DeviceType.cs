@@ -7,6 +7,8 @@ namespace Intuit.LORVIVIO.Common
     {
         IngenicoPinPad,
         IngenicoContactlessPINPad,
-        MagtekEDynamo
+        MagtekEDynamo,
+        Contact,
+        Contactless
     }
 }

@@ -1,4 +1,5 @@
 using LiveLabs.Logging;
+using Intuit.QuickBooks.POS.EDC.Common;
 using System;
 using System.IO;
 using System.Management;

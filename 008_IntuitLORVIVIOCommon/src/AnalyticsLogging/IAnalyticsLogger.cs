@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using Intuit.QuickBooks.POS.EDC.Common;
 
 namespace Intuit.LORVIVIO.Common.AnalyticsLogging
 {
