@@ -336,7 +336,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
         internal string QuickBaseConfigurationServiceHostName
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
         internal string QuickBaseMetrixReceiveServiceHostName
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>

@@ -70,20 +70,20 @@ namespace LocalServers
         /// <summary>
         /// Creates a table, optionally as a child of another under an alias; returns its dbid.
         /// </summary>
-        public string CreateTable(string name, string parentDbid = null, string alias = null)
+        public string CreateTable(string name, string parentDbid = null, string alias = null, string dbid = null)
         {
             lock (this)
             {
-                Table table = NewTable(name, null);
+                Table table = NewTable(name, null, dbid);
                 if (parentDbid != null)
                     mTables[parentDbid].Children[alias ?? name] = table.Dbid;
                 return table.Dbid;
             }
         }
 
-        public int AddField(string dbid, string label, string type)
+        public int AddField(string dbid, string label, string type, int? fid = null)
         {
-            lock (this) return NewField(mTables[dbid], label, type).Id;
+            lock (this) return NewField(mTables[dbid], label, type, fid).Id;
         }
 
         /// <summary>
@@ -193,9 +193,9 @@ namespace LocalServers
             }
         }
 
-        private Table NewTable(string name, string desc)
+        private Table NewTable(string name, string desc, string dbid = null)
         {
-            Table table = new Table { Dbid = "bq" + (mNextDbid++).ToString("x6", CultureInfo.InvariantCulture), Name = name, Desc = desc };
+            Table table = new Table { Dbid = dbid ?? "bq" + (mNextDbid++).ToString("x6", CultureInfo.InvariantCulture), Name = name, Desc = desc };
             table.Fields.Add(new FieldDef { Id = 1, Label = "Date Created", Type = "timestamp", BaseType = "int64" });
             table.Fields.Add(new FieldDef { Id = 2, Label = "Date Modified", Type = "timestamp", BaseType = "int64" });
             table.Fields.Add(new FieldDef { Id = constRidFid, Label = "Record ID#", Type = "recordid", BaseType = "int64" });
@@ -203,7 +203,7 @@ namespace LocalServers
             return table;
         }
 
-        private static FieldDef NewField(Table table, string label, string type)
+        private static FieldDef NewField(Table table, string label, string type, int? fid = null)
         {
             string baseType;
             switch (type)
@@ -213,7 +213,7 @@ namespace LocalServers
                 case "float": case "currency": case "rating": case "numeric": baseType = "float"; break;
                 default: baseType = "text"; break;
             }
-            FieldDef field = new FieldDef { Id = table.NextFid++, Label = label, Type = type, BaseType = baseType };
+            FieldDef field = new FieldDef { Id = fid ?? table.NextFid++, Label = label, Type = type, BaseType = baseType };
             table.Fields.Add(field);
             return field;
         }

@@ -1,11 +1,12 @@
-using System.Configuration;
 using System.Data;
+using System.Data.Common;
+using System.Reflection;
 
 namespace Intuit.Jalrato.Map.Features.Metrix.EntityUtilities
 {
     /// <summary>
-    /// The process's table of ADO.NET provider factories (the system.data section), so that a
-    /// provider can be registered at run time instead of in machine or application configuration.
+    /// The process's table of ADO.NET provider factories, so that a provider can be registered at
+    /// run time instead of in machine or application configuration.
     /// </summary>
     internal class DbProviderFactoryRepository
     {
@@ -13,8 +14,10 @@ namespace Intuit.Jalrato.Map.Features.Metrix.EntityUtilities
 
         public DbProviderFactoryRepository()
         {
-            DataSet dataSet = (DataSet)ConfigurationManager.GetSection("system.data");
-            mDbProviderFactoryTable = dataSet.Tables[0];
+            // The table is read from configuration on first use and kept by DbProviderFactories.
+            DbProviderFactories.GetFactoryClasses();
+            mDbProviderFactoryTable = (DataTable)typeof(DbProviderFactories)
+                .GetField("_providerTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
         /// <summary>
@@ -22,12 +25,15 @@ namespace Intuit.Jalrato.Map.Features.Metrix.EntityUtilities
         /// </summary>
         public void Add(DbProviderFactoryDescription provider)
         {
-            foreach (DataRow row in mDbProviderFactoryTable.Select())
+            lock (mDbProviderFactoryTable)
             {
-                if (new DbProviderFactoryDescription(row).Invariant == provider.Invariant)
-                    mDbProviderFactoryTable.Rows.Remove(row);
+                foreach (DataRow row in mDbProviderFactoryTable.Select())
+                {
+                    if (new DbProviderFactoryDescription(row).Invariant == provider.Invariant)
+                        mDbProviderFactoryTable.Rows.Remove(row);
+                }
+                mDbProviderFactoryTable.Rows.Add(provider.Name, provider.Description, provider.Invariant, provider.Type);
             }
-            mDbProviderFactoryTable.Rows.Add(provider.Name, provider.Description, provider.Invariant, provider.Type);
         }
     }
 }
