@@ -30,7 +30,7 @@ namespace LocalServers
                 string payload = (string)set.Element("eventPayload");
                 try
                 {
-                    XDocument.Parse(payload);
+                    XDocument.Parse(payload.TrimStart((char)0xFEFF));
                     EventSets.Add(new KeyValuePair<int, string>((int)set.Element("appConfigurationID"), payload));
                 }
                 catch (System.Xml.XmlException exception)

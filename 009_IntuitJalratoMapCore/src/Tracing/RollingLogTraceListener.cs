@@ -204,7 +204,8 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 
 		private void InitializeLogFile()
 		{
-			string directoryName = Path.GetDirectoryName( mFileName );
+			// Callers name Windows paths; the separator of this platform finds their folder.
+			string directoryName = Path.GetDirectoryName( mFileName.Replace( '\\', Path.DirectorySeparatorChar ) );
 			// An empty directory name means the current directory, which needs no creation.
 			if ( directoryName.Length > 0 && !Directory.Exists( directoryName ) )
 				Directory.CreateDirectory( directoryName );

@@ -67,7 +67,7 @@ namespace Intuit.Jalrato.Map.Features.QuickBaseApi
                              out SortedList[] records,
                              out SortedList fieldIDs )
         {
-            DoQuery( dbid, query, clist, slist, options ?? 0, out dataTable, out records, out fieldIDs );
+            base.DoQuery( dbid, query, clist, slist, options ?? 0, out dataTable, out records, out fieldIDs );
         }
 
         /// <summary>
