@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Intuit.Jalrato.Map.Addins;
 
 namespace Intuit.Jalrato.Foundations.Portability
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Intuit.Jalrato.Foundations.Portability;
-using Intuit.Jalrato.Foundations.Portability.Resolves;
 
 namespace Intuit.Jalrato.Foundations.Portability
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Web;
 using Intuit.Jalrato.Foundations.Portability;
-using Intuit.Jalrato.Foundations.Portability.Resolves;
 
 namespace Intuit.Jalrato.Foundations.Portability
 {

@@ -1,10 +1,8 @@
 using System;
 using Intuit.Jalrato.Foundations.Portability;
-using Intuit.Jalrato.Foundations.Portability.Utils;
 
 using IOStreamWriter = System.IO.StringWriter;
 using Intuit.Jalrato.Foundations.PortabilitySpecific.Io;
-using Intuit.Jalrato.Foundations.Portability.Exceptions;
 using Microsoft.Win32;
 
 

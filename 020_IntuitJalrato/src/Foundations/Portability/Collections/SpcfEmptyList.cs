@@ -97,7 +97,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         /// </summary>
         /// <param name="obj"> The object whose index should be found </param>
         /// <returns> -1 </returns>
-        public override int LastIndexOf(T obj)
+        public virtual int LastIndexOf(T obj)
         {
             return -1;
         }

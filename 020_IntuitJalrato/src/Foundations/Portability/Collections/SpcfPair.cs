@@ -55,6 +55,11 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
             // throw NullReferenceException.
             return mKey.GetHashCode();
         } /* GetHashCode() */
+
+        /// <summary>Orders pairs by their keys, which must be IComparable.</summary>
+        public int CompareTo(object o) {
+            return ((IComparable)mKey).CompareTo(((SpcfPair<K, V>)o).mKey);
+        } /* CompareTo() */
         #endregion
 
         #region Public Mutation Methods

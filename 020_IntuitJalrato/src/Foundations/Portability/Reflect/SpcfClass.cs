@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions;
-using Intuit.Jalrato.Foundations.Portability.Resolves;
 
 namespace Intuit.Jalrato.Foundations.Portability.Reflect
 {

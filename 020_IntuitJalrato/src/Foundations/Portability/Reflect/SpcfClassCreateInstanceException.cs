@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using Intuit.Jalrato.Foundations.Portability.Resolves;
 
 namespace Intuit.Jalrato.Foundations.Portability.Reflect
 {

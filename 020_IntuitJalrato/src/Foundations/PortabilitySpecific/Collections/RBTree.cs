@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Intuit.Jalrato.Foundations.Portability;
+using Intuit.Jalrato.Foundations.Portability.Collections;
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 {    
@@ -513,6 +515,462 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                 }
                 V resultValue = CurrentNode.Value;
                 return resultValue;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A red-black tree of unique keys, each with a value, ordered by the comparator or, without
+    /// one, by the keys' own IComparable. Every change invalidates the enumerators handed out
+    /// before it. Node colour: black == true, red == false.
+    /// </summary>
+    [Serializable]
+    internal class RBTree<K, V> : ICloneable, IEnumerable<K>
+    {
+        private const bool Black = true;
+        private const bool Red = false;
+
+        internal RBTreeNode<K, V> root;
+        private int count;
+        private readonly IComparer<K> comparator;
+        [NonSerialized]
+        private RBTreeModifiedHandler<K, V> modified;
+
+        public RBTree()
+            : this(null)
+        {
+        }
+
+        public RBTree(IComparer<K> c)
+        {
+            comparator = c;
+        }
+
+        public IComparer<K> Comparator
+        {
+            get { return comparator; }
+        }
+
+        public int Count
+        {
+            get { return count; }
+        }
+
+        /// <summary>The lowest key; throws on an empty tree.</summary>
+        public K Min
+        {
+            get
+            {
+                RBTreeNode<K, V> n = FirstNode(root);
+                if (n == null)
+                {
+                    throw new SpcfNoSuchElementException("The tree is empty.");
+                }
+                return n.Key;
+            }
+        }
+
+        /// <summary>The highest key; throws on an empty tree.</summary>
+        public K Max
+        {
+            get
+            {
+                RBTreeNode<K, V> n = root;
+                while (n != null && n.Right != null)
+                {
+                    n = n.Right;
+                }
+                if (n == null)
+                {
+                    throw new SpcfNoSuchElementException("The tree is empty.");
+                }
+                return n.Key;
+            }
+        }
+
+        public bool Contains(K key)
+        {
+            return Find(key) != null;
+        }
+
+        /// <summary>The value of the key, or the default value when the key is absent.</summary>
+        public V Get(K key)
+        {
+            RBTreeNode<K, V> n = Find(key);
+            return n == null ? default(V) : n.Value;
+        }
+
+        /// <summary>Adds a key that is not yet in the tree; a present key throws ArgumentException.</summary>
+        public void Add(K key, V value)
+        {
+            RBTreeNode<K, V> father = null;
+            RBTreeNode<K, V> n = root;
+            int c = 0;
+            while (n != null)
+            {
+                father = n;
+                c = Compare(key, n.Key);
+                if (c == 0)
+                {
+                    throw new ArgumentException("An element with the same key already exists in the tree.");
+                }
+                n = c < 0 ? n.Left : n.Right;
+            }
+            RBTreeNode<K, V> z = new RBTreeNode<K, V>(key, value, father);
+            z.Color = Red;
+            if (father == null)
+            {
+                root = z;
+            }
+            else if (c < 0)
+            {
+                father.Left = z;
+            }
+            else
+            {
+                father.Right = z;
+            }
+            InsertFixup(z);
+            count++;
+            OnModified();
+        }
+
+        /// <summary>Adds a key with the default value (the tree as a set).</summary>
+        public void Add(K key)
+        {
+            Add(key, default(V));
+        }
+
+        /// <summary>Removes the key and returns its value, or the default value when it is absent.</summary>
+        public V Remove(K key)
+        {
+            RBTreeNode<K, V> z = Find(key);
+            if (z == null)
+            {
+                return default(V);
+            }
+            V value = z.Value;
+            DeleteNode(z);
+            count--;
+            OnModified();
+            return value;
+        }
+
+        public void Clear()
+        {
+            root = null;
+            count = 0;
+            OnModified();
+        }
+
+        /// <summary>The keys in order, as a read-only view.</summary>
+        public ICollection<K> KeySet()
+        {
+            return new RBTreeKeyValueList<K, V, K>(this, NewKeyEnumerator(), RBTreeKeyValueList<K, V, K>.KeyList);
+        }
+
+        /// <summary>The values in key order, as a read-only view.</summary>
+        public ICollection<V> ValueSet()
+        {
+            RBTreeValueEnumerator<K, V> e = new RBTreeValueEnumerator<K, V>(this);
+            modified += e.Invalidate;
+            return new RBTreeKeyValueList<K, V, V>(this, e, RBTreeKeyValueList<K, V, V>.ValueList);
+        }
+
+        public IEnumerator<K> GetEnumerator()
+        {
+            return NewKeyEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        /// <summary>A tree of its own with the same comparator, keys and values.</summary>
+        public object Clone()
+        {
+            RBTree<K, V> copy = new RBTree<K, V>(comparator);
+            copy.root = CopyNode(root, null);
+            copy.count = count;
+            return copy;
+        }
+
+        private static RBTreeNode<K, V> CopyNode(RBTreeNode<K, V> n, RBTreeNode<K, V> father)
+        {
+            if (n == null)
+            {
+                return null;
+            }
+            RBTreeNode<K, V> c = new RBTreeNode<K, V>(n.Key, n.Value, father);
+            c.Color = n.Color;
+            c.Left = CopyNode(n.Left, c);
+            c.Right = CopyNode(n.Right, c);
+            return c;
+        }
+
+        private RBTreeKeyEnumerator<K, V> NewKeyEnumerator()
+        {
+            RBTreeKeyEnumerator<K, V> e = new RBTreeKeyEnumerator<K, V>(this);
+            modified += e.Invalidate;
+            return e;
+        }
+
+        private void OnModified()
+        {
+            RBTreeModifiedHandler<K, V> handler = modified;
+            modified = null;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        private int Compare(K a, K b)
+        {
+            if (comparator != null)
+            {
+                return comparator.Compare(a, b);
+            }
+            IComparable<K> g = a as IComparable<K>;
+            if (g != null)
+            {
+                return g.CompareTo(b);
+            }
+            IComparable c = a as IComparable;
+            if (c != null)
+            {
+                return c.CompareTo(b);
+            }
+            throw new SpcfClassCastException("The key cannot be compared: " + a);
+        }
+
+        private RBTreeNode<K, V> Find(K key)
+        {
+            RBTreeNode<K, V> n = root;
+            while (n != null)
+            {
+                int c = Compare(key, n.Key);
+                if (c == 0)
+                {
+                    return n;
+                }
+                n = c < 0 ? n.Left : n.Right;
+            }
+            return null;
+        }
+
+        private static RBTreeNode<K, V> FirstNode(RBTreeNode<K, V> n)
+        {
+            while (n != null && n.Left != null)
+            {
+                n = n.Left;
+            }
+            return n;
+        }
+
+        private static bool IsRed(RBTreeNode<K, V> n)
+        {
+            return n != null && n.Color == Red;
+        }
+
+        private void RotateLeft(RBTreeNode<K, V> x)
+        {
+            RBTreeNode<K, V> y = x.Right;
+            x.Right = y.Left;
+            if (y.Left != null)
+            {
+                y.Left.Father = x;
+            }
+            Replace(x, y);
+            y.Left = x;
+            x.Father = y;
+        }
+
+        private void RotateRight(RBTreeNode<K, V> x)
+        {
+            RBTreeNode<K, V> y = x.Left;
+            x.Left = y.Right;
+            if (y.Right != null)
+            {
+                y.Right.Father = x;
+            }
+            Replace(x, y);
+            y.Right = x;
+            x.Father = y;
+        }
+
+        /// <summary>Puts n in old's place under old's father.</summary>
+        private void Replace(RBTreeNode<K, V> old, RBTreeNode<K, V> n)
+        {
+            RBTreeNode<K, V> f = old.Father;
+            if (n != null)
+            {
+                n.Father = f;
+            }
+            if (f == null)
+            {
+                root = n;
+            }
+            else if (old == f.Left)
+            {
+                f.Left = n;
+            }
+            else
+            {
+                f.Right = n;
+            }
+        }
+
+        private void InsertFixup(RBTreeNode<K, V> z)
+        {
+            while (z != root && IsRed(z.Father))
+            {
+                RBTreeNode<K, V> p = z.Father;
+                RBTreeNode<K, V> g = p.Father;
+                if (p == g.Left)
+                {
+                    RBTreeNode<K, V> y = g.Right;
+                    if (IsRed(y))
+                    {
+                        p.Color = Black;
+                        y.Color = Black;
+                        g.Color = Red;
+                        z = g;
+                    }
+                    else
+                    {
+                        if (z == p.Right)
+                        {
+                            z = p;
+                            RotateLeft(z);
+                            p = z.Father;
+                        }
+                        p.Color = Black;
+                        g.Color = Red;
+                        RotateRight(g);
+                    }
+                }
+                else
+                {
+                    RBTreeNode<K, V> y = g.Left;
+                    if (IsRed(y))
+                    {
+                        p.Color = Black;
+                        y.Color = Black;
+                        g.Color = Red;
+                        z = g;
+                    }
+                    else
+                    {
+                        if (z == p.Left)
+                        {
+                            z = p;
+                            RotateRight(z);
+                            p = z.Father;
+                        }
+                        p.Color = Black;
+                        g.Color = Red;
+                        RotateLeft(g);
+                    }
+                }
+            }
+            root.Color = Black;
+        }
+
+        private void DeleteNode(RBTreeNode<K, V> z)
+        {
+            // y is the node taken out of the tree: z itself, or z's in-order successor whose key
+            // and value then move into z.
+            RBTreeNode<K, V> y = (z.Left == null || z.Right == null) ? z : FirstNode(z.Right);
+            RBTreeNode<K, V> x = y.Left != null ? y.Left : y.Right;
+            RBTreeNode<K, V> xFather = y.Father;
+            Replace(y, x);
+            if (y != z)
+            {
+                z.Key = y.Key;
+                z.Value = y.Value;
+            }
+            if (y.Color == Black)
+            {
+                DeleteFixup(x, xFather);
+            }
+        }
+
+        private void DeleteFixup(RBTreeNode<K, V> x, RBTreeNode<K, V> father)
+        {
+            while (x != root && !IsRed(x))
+            {
+                if (x == father.Left)
+                {
+                    RBTreeNode<K, V> w = father.Right;
+                    if (IsRed(w))
+                    {
+                        w.Color = Black;
+                        father.Color = Red;
+                        RotateLeft(father);
+                        w = father.Right;
+                    }
+                    if (!IsRed(w.Left) && !IsRed(w.Right))
+                    {
+                        w.Color = Red;
+                        x = father;
+                        father = x.Father;
+                    }
+                    else
+                    {
+                        if (!IsRed(w.Right))
+                        {
+                            w.Left.Color = Black;
+                            w.Color = Red;
+                            RotateRight(w);
+                            w = father.Right;
+                        }
+                        w.Color = father.Color;
+                        father.Color = Black;
+                        w.Right.Color = Black;
+                        RotateLeft(father);
+                        x = root;
+                        father = null;
+                    }
+                }
+                else
+                {
+                    RBTreeNode<K, V> w = father.Left;
+                    if (IsRed(w))
+                    {
+                        w.Color = Black;
+                        father.Color = Red;
+                        RotateRight(father);
+                        w = father.Left;
+                    }
+                    if (!IsRed(w.Right) && !IsRed(w.Left))
+                    {
+                        w.Color = Red;
+                        x = father;
+                        father = x.Father;
+                    }
+                    else
+                    {
+                        if (!IsRed(w.Left))
+                        {
+                            w.Right.Color = Black;
+                            w.Color = Red;
+                            RotateLeft(w);
+                            w = father.Left;
+                        }
+                        w.Color = father.Color;
+                        father.Color = Black;
+                        w.Left.Color = Black;
+                        RotateRight(father);
+                        x = root;
+                        father = null;
+                    }
+                }
+            }
+            if (x != null)
+            {
+                x.Color = Black;
             }
         }
     }

@@ -11,8 +11,33 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
     class SpcfArraysUtilImpl : SpcfArraysUtil
     {
         /// <summary>
-        /// The primitive overloads all forward to the generic DoEquals&lt;T&gt;, which this class
-        /// does not define, so all eight element types compare the same way.
+        /// Two arrays are equal when both are null, or both hold equal elements (null equal to
+        /// null) in the same order.
+        /// </summary>
+        protected override bool DoEquals<T>(T[] thisArray, T[] thatArray)
+        {
+            if (thisArray == null || thatArray == null)
+            {
+                return thisArray == thatArray;
+            }
+            if (thisArray.Length != thatArray.Length)
+            {
+                return false;
+            }
+            System.Collections.Generic.EqualityComparer<T> cmp = System.Collections.Generic.EqualityComparer<T>.Default;
+            for (int i = 0; i < thisArray.Length; i++)
+            {
+                if (!cmp.Equals(thisArray[i], thatArray[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The primitive overloads all forward to the generic DoEquals&lt;T&gt;, so all eight
+        /// element types compare the same way.
         /// </summary>
         protected override bool DoEquals(long[] a, long[] a2)
         {

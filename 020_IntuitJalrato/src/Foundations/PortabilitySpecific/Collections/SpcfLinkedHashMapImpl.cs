@@ -251,6 +251,53 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             return hashCode;
         }
 
+        /// <summary>
+        /// Maps the key to the value and returns the value it replaced. A new key goes to the end
+        /// of the order; a key already present keeps its place.
+        /// </summary>
+        public override V Add(K key, V val)
+        {
+            bool present = mHashMap.ContainsKey(key);
+            V old = mHashMap.Add(key, val);
+            if (!present)
+            {
+                mKeyList.AddLast(key);
+                mValueList.AddLast(val);
+                return old;
+            }
+            System.Collections.Generic.LinkedListNode<V> valueNode = mValueList.First;
+            for (System.Collections.Generic.LinkedListNode<K> node = mKeyList.First; node != null; node = node.Next, valueNode = valueNode.Next)
+            {
+                if (System.Collections.Generic.EqualityComparer<K>.Default.Equals(node.Value, key))
+                {
+                    valueNode.Value = val;
+                    break;
+                }
+            }
+            return old;
+        }
+
+        /// <summary>Removes the key with its value from the map and the order.</summary>
+        public override V Remove(K key)
+        {
+            if (!mHashMap.ContainsKey(key))
+            {
+                return default(V);
+            }
+            V old = mHashMap.Remove(key);
+            System.Collections.Generic.LinkedListNode<V> valueNode = mValueList.First;
+            for (System.Collections.Generic.LinkedListNode<K> node = mKeyList.First; node != null; node = node.Next, valueNode = valueNode.Next)
+            {
+                if (System.Collections.Generic.EqualityComparer<K>.Default.Equals(node.Value, key))
+                {
+                    mKeyList.Remove(node);
+                    mValueList.Remove(valueNode);
+                    break;
+                }
+            }
+            return old;
+        }
+
         public override V GetItem(K key)
         {
             V val = mHashMap.GetItem(key);

@@ -2,7 +2,7 @@ using System;
 using Intuit.Jalrato.Foundations.Portability;
 using Intuit.Jalrato.Foundations.Portability.Io;
 using Intuit.Jalrato.Foundations.Portability.Io.Zip;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
 {
@@ -51,9 +51,9 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
             {
                 // An out-of-range off or len is reported as SpcfIndexOutOfBoundsException,
                 // matching the layer's other array methods.
-                mPlatformSpecific.Update(buffer, off, len);
+                mPlatformSpecific.Update(new ArraySegment<byte>(buffer, off, len));
             }
-            catch (ArgumentOutOfRangeException ex)
+            catch (ArgumentException ex)
             {
                 throw new SpcfIndexOutOfBoundsException(ex);
             }

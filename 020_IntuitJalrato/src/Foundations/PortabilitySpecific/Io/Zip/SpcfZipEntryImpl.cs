@@ -2,7 +2,7 @@ using System;
 using Intuit.Jalrato.Foundations.Portability;
 using Intuit.Jalrato.Foundations.Portability.Io;
 using Intuit.Jalrato.Foundations.Portability.Util;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 using Intuit.Jalrato.Foundations.PortabilitySpecific.Util;
 using SpcfCompressionMethod = Intuit.Jalrato.Foundations.Portability.Io.Zip.SpcfCompressionMethod;
 
@@ -188,11 +188,11 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
                 // Deflated may be set.
                 SpcfCompressionMethod result = SpcfCompressionMethod.Unknown;
 
-                if (mPlatformSpecific.CompressionMethod == ThirdParty.Zip.CompressionMethod.Stored)
+                if (mPlatformSpecific.CompressionMethod == ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored)
                 {
                     result = SpcfCompressionMethod.Stored;
                 }
-                else if (mPlatformSpecific.CompressionMethod == ThirdParty.Zip.CompressionMethod.Deflated)
+                else if (mPlatformSpecific.CompressionMethod == ICSharpCode.SharpZipLib.Zip.CompressionMethod.Deflated)
                 {
                     result = SpcfCompressionMethod.Deflated;
                 }
@@ -208,11 +208,11 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
             {
                 if (value == SpcfCompressionMethod.Stored)
                 {
-                    mPlatformSpecific.CompressionMethod = ThirdParty.Zip.CompressionMethod.Stored;
+                    mPlatformSpecific.CompressionMethod = ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored;
                 }
                 else if (value == SpcfCompressionMethod.Deflated)
                 {
-                    mPlatformSpecific.CompressionMethod = ThirdParty.Zip.CompressionMethod.Deflated;
+                    mPlatformSpecific.CompressionMethod = ICSharpCode.SharpZipLib.Zip.CompressionMethod.Deflated;
                 }
                 else
                 {

@@ -6,7 +6,7 @@ using Intuit.Jalrato.Foundations.Portability.Io;
 using Intuit.Jalrato.Foundations.Portability.Io.Zip;
 using Intuit.Jalrato.Foundations.Portability.Collections;
 using Intuit.Jalrato.Foundations.PortabilitySpecific.Collections;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
 

@@ -4,9 +4,10 @@ using Intuit.Jalrato.Foundations.Portability;
 using Intuit.Jalrato.Foundations.Portability.Io;
 using Intuit.Jalrato.Foundations.Portability.Io.Zip;
 using Intuit.Jalrato.Foundations.Portability.Collections;
+using Intuit.Jalrato.Foundations.Portability.Util;
 using Intuit.Jalrato.Foundations.PortabilitySpecific.Collections;
 using Intuit.Jalrato.Foundations.PortabilitySpecific.Util;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
     /// <summary>

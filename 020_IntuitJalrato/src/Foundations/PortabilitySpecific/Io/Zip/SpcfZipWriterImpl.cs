@@ -4,8 +4,8 @@ using System.Collections;
 using Intuit.Jalrato.Foundations.Portability;
 using Intuit.Jalrato.Foundations.Portability.Io;
 using Intuit.Jalrato.Foundations.Portability.Io.Zip;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Zip;
-using Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Zip.Compression;
+using ICSharpCode.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Zip.Compression;
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
     /// <summary>
@@ -182,7 +182,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         /// <exception cref="SpcfIOException"> If an IO error as occured</exception> 
 
         public override void Close() {
-            ArrayList entries = mPlatformSpecific.GetEntries();
+            ArrayList entries = new ArrayList(mNames.Keys);
             // An archive with no entries is refused before closing. The flag stays false, so an
             // entry can be added and Close called again.
             bool b = ( entries == null || entries.Count != 0 );

@@ -1,7 +1,6 @@
 using System;
 using Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions;
 using Intuit.Jalrato.Foundations.Portability;
-using Intuit.Jalrato.Foundations.Portability.Utils;
 
 
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions {

@@ -2,7 +2,6 @@ using System;
 using Intuit.Jalrato.Foundations.Portability;
 using Intuit.Jalrato.Foundations.Portability.Collections;
 using Intuit.Jalrato.Foundations.Portability.Io;
-using Intuit.Jalrato.Foundations.Portability.Math;
 
 namespace Intuit.Jalrato.Foundations.Primary.Config.Util
 {

@@ -14,7 +14,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     [XmlInclude(typeof(CustomConfigProvider))]
     [XmlInclude(typeof(XmlConfigProvider))]
     [XmlInclude(typeof(StringResourceConfigProvider))]
-    internal abstract class ConfigProvider
+    public abstract class ConfigProvider
     {
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Uses default XML namespace.
     /// </summary>
     [XmlRoot("constants")]
-    internal class Constant
+    public class Constant
     {
         /// <summary>
         /// Gets a IList of <see cref="ConfigProvider"/> instances.
@@ -133,7 +133,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Description of the string resource configuration provider.
     /// </summary>
     [XmlRoot("stringResource")]
-    internal class StringResourceConfigProvider : ConfigProvider
+    public class StringResourceConfigProvider : ConfigProvider
     {
         private String resourceName;
         private String resourceAssembly;
@@ -232,7 +232,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Uses default XML namespace.
     /// 
     [XmlRoot("custom")]
-    internal class CustomConfigProvider : ConfigProvider
+    public class CustomConfigProvider : ConfigProvider
     {
     }
 
@@ -246,7 +246,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// </para>
     /// </remarks>
     [XmlRoot("meta-config")]
-    internal class MetaConfig
+    public class MetaConfig
     {
         #region Instance Properties
         [XmlElement("module", typeof (Module), IsNullable = false)]

@@ -162,7 +162,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Represents an individual configuration module in the meta-config.
     /// </summary>
     [XmlRoot("module")]
-    internal class Module
+    public class Module
     {
         /// <summary>
         /// Gets a IList of <see cref="ConfigProvider"/> instances.
@@ -220,7 +220,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Maps to the <c>property</c> tag of a provider.
     /// </summary>
     [XmlRoot("property")]
-    internal class Property
+    public class Property
     {
         private String name;
         private String propertyValue;
@@ -309,7 +309,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.MetaData
     /// Uses default XML config namespace.
     /// </summary>
     [XmlRoot("xml")]
-    internal class XmlConfigProvider : ConfigProvider
+    public class XmlConfigProvider : ConfigProvider
     {
         private static readonly String DefaultProviderType = typeof(Intuit.Jalrato.Foundations.PrimarySpecific.Config.Xml.SpcfXmlConfigurationProvider).FullName;
 

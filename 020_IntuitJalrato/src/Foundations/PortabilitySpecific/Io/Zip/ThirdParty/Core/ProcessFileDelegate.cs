@@ -1,3 +1,4 @@
+using ICSharpCode.SharpZipLib.Core;
 namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.ThirdParty.Core
 {
     /// <summary>

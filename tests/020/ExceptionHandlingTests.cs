@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using Intuit.Jalrato.Foundations.Primary.ExceptionHandling;
+using Xunit;
+
+namespace Tests.Foundations
+{
+    public class ExceptionHandlingTests
+    {
+        private const string Ns = "Intuit.Jalrato.Foundations.Primary.ExceptionHandling.";
+
+        // An IOException is mapped to a policy whose handler suppresses it (false: swallow);
+        // any other exception has no policy and falls back to log and rethrow (true).
+        [Fact]
+        public void AConfiguredPolicySuppressesTheExceptionsItIsMappedTo()
+        {
+            SpcfExceptionManager.ConfigurationXml =
+                "<ExceptionManager>" +
+                "<Policy type=\"" + Ns + "Policies.SpcfPolicy\" PolicyName=\"Swallow\">" +
+                "<Handler type=\"" + Ns + "Handlers.SpcfSuppressHandler\" />" +
+                "</Policy>" +
+                "<PolicyMapping PolicyName=\"Swallow\">" +
+                "<Filter type=\"" + Ns + "Filters.SpcfTypeExceptionFilter\" OnMatch=\"Accept\" OnNoMatch=\"Reject\"><TargetedType value=\"System.IO.IOException\" /></Filter>" +
+                "</PolicyMapping>" +
+                "</ExceptionManager>";
+            SpcfExceptionManager.Instance = SpcfExceptionManager.CreateInstance();
+
+            Assert.False(SpcfExceptionManager.HandleException(new FileNotFoundException("gone")));
+            Assert.True(SpcfExceptionManager.HandleException(new InvalidOperationException("other")));
+        }
+    }
+}
