@@ -84,5 +84,25 @@ namespace Tests.Foundations
             Assert.Equal("aBc1", sb.ToString());
             Assert.Equal(4, sb.Length);
         }
+
+        // A new key goes to the end, a key put again keeps its place, a removed key leaves the order.
+        [Fact]
+        public void ALinkedHashMapKeepsTheOrderOfFirstInsertion()
+        {
+            SpcfLinkedHashMap<string, int> map = SpcfFactory.Instance.CreateLinkedHashMap<string, int>();
+            map.Add("b", 1);
+            map.Add("a", 2);
+            map.Add("c", 3);
+            Assert.Equal(1, map.Add("b", 10));
+            Assert.Equal(2, map.Remove("a"));
+
+            var keys = new List<string>();
+            var values = new List<int>();
+            for (ISpcfIterator<string> it = map.KeyList.Iterator; it.HasNext();) keys.Add(it.Next());
+            for (ISpcfIterator<int> it = map.ValueList.Iterator; it.HasNext();) values.Add(it.Next());
+            Assert.Equal(new[] { "b", "c" }, keys);
+            Assert.Equal(new[] { 10, 3 }, values);
+            Assert.Equal(2, map.Size);
+        }
     }
 }

@@ -28,5 +28,31 @@ namespace Tests.Foundations
             Assert.False(SpcfExceptionManager.HandleException(new FileNotFoundException("gone")));
             Assert.True(SpcfExceptionManager.HandleException(new InvalidOperationException("other")));
         }
+
+        // A wrap handler replaces the exception with a new one of the configured type that holds
+        // the original, and the manager throws it.
+        [Fact]
+        public void AWrapPolicyThrowsTheConfiguredTypeAroundTheOriginal()
+        {
+            SpcfExceptionManager mgr = SpcfExceptionManager.CreateUnconfiguredInstance();
+            Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Config.SpcfDomConfigurator.LoadXml(mgr,
+                "<ExceptionManager>" +
+                "<Policy type=\"" + Ns + "Policies.SpcfPolicy\" PolicyName=\"Wrap\">" +
+                "<Handler type=\"" + Ns + "Handlers.SpcfWrapHandler\" WrapType=\"System.ApplicationException\" WrapMessage=\"wrapped\" />" +
+                "</Policy>" +
+                "</ExceptionManager>");
+            SpcfExceptionManager.Instance = mgr;
+
+            var original = new FormatException("bad");
+            var thrown = Assert.Throws<ApplicationException>(() => SpcfExceptionManager.HandleException(original, "Wrap"));
+            Assert.Equal("wrapped", thrown.Message);
+            Assert.Same(original, thrown.InnerException);
+        }
+
+        [Fact]
+        public void APortableExceptionCarriesItsDefaultMessage()
+        {
+            Assert.Equal("An argument is not valid.", new Intuit.Jalrato.Foundations.Portability.SpcfIllegalArgumentException().Message);
+        }
     }
 }

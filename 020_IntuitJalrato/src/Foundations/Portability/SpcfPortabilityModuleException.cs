@@ -106,7 +106,7 @@ namespace Intuit.Jalrato.Foundations.Portability
                 // name before the resource manager loads it.
                 String className = SpcfPortabilityResolver.TranslateTypeFullName("com.intuit.jalrato.foundations.portability.SpcfPortabilityExceptionStrings");
 
-                String specification = SpcfClass.CreateAssemblyFullName("Intuit.Jalrato.Foundations.Portability", typeof(SpcfPortabilityModuleException));
+                String specification = SpcfClass.CreateAssemblyFullName(typeof(SpcfPortabilityModuleException).Assembly.GetName().Name, typeof(SpcfPortabilityModuleException));
                 SpcfResourceManager resource = SpcfResourceManager.CreateInstance(className, specification);
                 message = resource.GetString(key);
             }

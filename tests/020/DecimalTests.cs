@@ -1,0 +1,25 @@
+using Intuit.Jalrato.Foundations.Portability.Util;
+using Xunit;
+
+namespace Tests.Foundations
+{
+    public class DecimalTests
+    {
+        // Each rounding mode on a tie and a negative value, and the scale a division is cut to.
+        [Fact]
+        public void DecimalsRoundAndDivideByTheRequestedMode()
+        {
+            SpcfDecimal minus25 = SpcfDecimal.CreateInstance("-2.5");
+            Assert.Equal("-3", minus25.SetScale(0, SpcfDecimal.SpcfRoundingType.HalfUp).ToString());
+            Assert.Equal("-2", minus25.SetScale(0, SpcfDecimal.SpcfRoundingType.HalfEven).ToString());
+            Assert.Equal("-2", minus25.SetScale(0, SpcfDecimal.SpcfRoundingType.HalfDown).ToString());
+            Assert.Equal("-3", minus25.SetScale(0, SpcfDecimal.SpcfRoundingType.Floor).ToString());
+            Assert.Equal("-2", minus25.SetScale(0, SpcfDecimal.SpcfRoundingType.Ceiling).ToString());
+
+            SpcfDecimal third = SpcfDecimal.CreateInstance(1L).Divide(SpcfDecimal.CreateInstance(3L), 4, SpcfDecimal.SpcfRoundingType.HalfUp);
+            Assert.Equal("0.3333", third.ToString());
+            Assert.Equal(0, SpcfDecimal.CreateInstance("1.10").CompareTo(SpcfDecimal.CreateInstance("1.1")));
+            Assert.Equal("0.1", SpcfDecimal.CreateInstance(0.1).SetScale(1).ToString());
+        }
+    }
+}
