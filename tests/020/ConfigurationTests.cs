@@ -7,19 +7,25 @@ namespace Tests.Foundations
 {
     public class ConfigurationTests
     {
-        // The meta-config names one module whose entries come from an XML provider file.
+        // The meta-config gives one module two XML provider files; the later file overrides
+        // the earlier one key by key.
         [Fact]
-        public void ModuleConfigurationIsReadFromTheXmlProviderFileNamedInTheMetaConfig()
+        public void ModuleConfigurationIsReadLayeredFromTheProviderFilesOfTheMetaConfig()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h020-config-" + Guid.NewGuid() + ".xml");
-            File.WriteAllText(file, "<configuration><entry key=\"greeting\">hello</entry><entry key=\"retries\">3</entry></configuration>");
+            string dir = Path.Combine(Path.GetTempPath(), "h020-config-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            string baseFile = Path.Combine(dir, "base.xml");
+            string userFile = Path.Combine(dir, "user.xml");
+            File.WriteAllText(baseFile, "<configuration><entry key=\"greeting\">hello</entry><entry key=\"retries\">3</entry></configuration>");
+            File.WriteAllText(userFile, "<configuration><entry key=\"retries\">5</entry></configuration>");
             SpcfConfigurationManager.MetaConfiguration =
-                "<meta-config><module id=\"Test-Module\"><xml file=\"" + file + "\" /></module></meta-config>";
+                "<meta-config><module id=\"Test-Module\"><xml file=\"" + baseFile + "\" /><xml file=\"" + userFile + "\" /></module></meta-config>";
 
             ISpcfConfiguration config = SpcfConfigurationManager.Instance.GetConfiguration("Test-Module");
 
             Assert.Equal("hello", config.GetString("greeting"));
-            Assert.Equal(3, config.GetInteger("retries"));
+            Assert.Equal(5, config.GetInteger("retries"));
+            Assert.Throws<SpcfConfigEntryMissingException>(() => config.GetString("absent"));
             Assert.False(SpcfConfigurationManager.Instance.HasModuleId("Other-Module"));
         }
     }
