@@ -7,8 +7,9 @@ using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging.Gateway;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.PhoneTransaction;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities;
-using Intuit.Jalrato.Map.Reporter;
 using System.Runtime.InteropServices;
+using Manifest = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Manifest;
+using Property = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data.Property;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Messaging
 {
