@@ -39,7 +39,7 @@ using System.Collections.Generic;
 	        {
 		        if (mEntitlementDataStoreFileInfo == null)
 		        {
-			        mEntitlementDataStoreFileInfo = DirectoryUtilities.GetDataFileLocation("EntitlementDataStore.ecml");
+			        mEntitlementDataStoreFileInfo = ConfigurationUtilities.GetDataFileLocation("EntitlementDataStore.ecml");
 		        } else
 		        {
 			        mEntitlementDataStoreFileInfo.Refresh();

@@ -20,6 +20,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         private static readonly ILog mLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private static Hashtable mPresentOfferingCodes = new Hashtable();
+        private static readonly Hashtable mManifests = new Hashtable();
 
         private static FileInfo ManifestFileInfo
         {
@@ -40,7 +41,29 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         public static Manifest GetManifest(FileInfo manifestFileInfo)
         {
             DirectoryUtilities.SetManifestFileLocation(manifestFileInfo.FullName);
-            return new Manifest();
+            lock (mManifests)
+            {
+                Manifest manifest = (Manifest)mManifests[manifestFileInfo.FullName];
+                if (manifest == null)
+                {
+                    manifest = new Manifest();
+                    mManifests[manifestFileInfo.FullName] = manifest;
+                }
+                return manifest;
+            }
+        }
+
+        /// <summary>
+        /// Gets the manifests handed out by GetManifest so far.
+        /// </summary>
+        public static Manifest[] GetCachedManifests()
+        {
+            lock (mManifests)
+            {
+                Manifest[] manifests = new Manifest[mManifests.Count];
+                mManifests.Values.CopyTo(manifests, 0);
+                return manifests;
+            }
         }
 
         public static void ClearCache()

@@ -39,7 +39,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
             Enabled = enabled.ToLower((CultureInfo.InvariantCulture)).Equals("true");
 
             string fileName = node.Attributes["fileName"].InnerText;
-            mLogFileInfo = Utilities.DirectoryUtilities.GetDataFileLocation(fileName);
+            mLogFileInfo = Utilities.ConfigurationUtilities.GetDataFileLocation(fileName);
             mLogFileName = mLogFileInfo.FullName;
 
             XmlAttribute maxFileSizeInMbAttribute_ = node.Attributes["maxFileSizeInMb"];

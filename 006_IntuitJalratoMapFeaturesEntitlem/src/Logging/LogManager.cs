@@ -7,7 +7,7 @@ using System.Threading;
 using System.Xml;
 
 using Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling;
-using DirectoryUtilities = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities.DirectoryUtilities;
+using ConfigurationUtilities = Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities.ConfigurationUtilities;
 
 namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
 {
@@ -205,18 +205,18 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
 		{
 			// With no config file present, all three logs are enabled with default file names in
 			// the data folder.
-			FileInfo configFile = DirectoryUtilities.GetConfigFileLocation("IntuitEntitlementLog.config");
+			FileInfo configFile = ConfigurationUtilities.GetConfigFileLocation("IntuitEntitlementLog.config");
 			if (configFile.Exists)
 			{
 				ConfigureFromFile(configFile);
 			}
 			else
 			{	// Default Configuration
-				mFileLog.LogFileInfo = DirectoryUtilities.GetDataFileLocation("IntuitEntitlementLog.txt");
+				mFileLog.LogFileInfo = ConfigurationUtilities.GetDataFileLocation("IntuitEntitlementLog.txt");
 				mFileLog.Enabled = true;
-				mReportLog.LogFileInfo = DirectoryUtilities.GetDataFileLocation("IntuitEntitlementReport.txt");
+				mReportLog.LogFileInfo = ConfigurationUtilities.GetDataFileLocation("IntuitEntitlementReport.txt");
 				mReportLog.Enabled = true;
-				mErrorLog.LogFileInfo = DirectoryUtilities.GetDataFileLocation("IntuitEntitlementErrorLog.txt");
+				mErrorLog.LogFileInfo = ConfigurationUtilities.GetDataFileLocation("IntuitEntitlementErrorLog.txt");
 				mErrorLog.Enabled = true;
 			}
 		}

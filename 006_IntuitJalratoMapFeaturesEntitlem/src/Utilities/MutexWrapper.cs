@@ -24,7 +24,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
         {
             mLog.Method("MUTEX", MethodBase.GetCurrentMethod(), initiallyOwned, name);
             mMutexName = name;
-            if (Environment.OSVersion.Platform == PlatformID.Win32Windows)
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 mMutex = new Mutex(initiallyOwned, name);
             }
@@ -37,7 +37,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
         public bool WaitOne(Int32 millisecondsTimeout, bool exitContext)
         {
             bool ret;
-            if (Environment.OSVersion.Platform == PlatformID.Win32Windows)
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 ret = mMutex.WaitOne(millisecondsTimeout, exitContext);
             }
@@ -56,7 +56,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
 
         public void ReleaseMutex()
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32Windows)
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 mMutex.ReleaseMutex();
             }
@@ -75,7 +75,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
 
         public void Dispose()
         {
-            if (Environment.OSVersion.Platform == PlatformID.Win32Windows)
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
                 if (mMutex == null)
                 {
