@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using CefSharp;
 using CefSharp.Wpf;
-using Intuit.Dalvevik.Map.Mediator.Loggers;
 
 namespace Intuit.Dalvevik.Map.UI.Wpf
 {

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
 using System;
-using Intuit.Dalvevik.Map.Mediator.Loggers;
 
 namespace Intuit.Dalvevik.Map.UI.Wpf
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Printing;
-using Intuit.Dalvevik.Map.Mediator.Loggers;
 
 namespace Intuit.Dalvevik.Map.UI.Wpf
 {

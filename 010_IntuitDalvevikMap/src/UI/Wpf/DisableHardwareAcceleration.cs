@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
-using Intuit.Dalvevik.Map.Mediator.Loggers;
 
 namespace Intuit.Dalvevik.Map.UI.Wpf
 {
