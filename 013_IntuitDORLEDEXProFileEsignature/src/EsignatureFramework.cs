@@ -3,6 +3,7 @@ using Intuit.DORLEDEX.Accelerators.Registrations;
 using Intuit.DORLEDEX.Accelerators.ServiceContainer;
 using Intuit.DORLEDEX.ProFile.Esignature.Providers;
 using Intuit.DORLEDEX.ProFile.Esignature.Service;
+using Intuit.DORLEDEX.ProFile.Esignature.Interfaces;
 
 namespace Intuit.DORLEDEX.ProFile.Esignature
 {

@@ -5,7 +5,6 @@ using Intuit.DORLEDEX.ProFile.Esignature.Model;
 using Intuit.DORLEDEX.ProFile.Esignature.Providers;
 using Intuit.DORLEDEX.ProFile.Esignature.Service;
 using System.Windows;
-using Intuit.DORLEDEX.ProFile.Esignature.Shared;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Intuit.DORLEDEX.ProFile.Esignature.Command;
