@@ -10,7 +10,7 @@ namespace Intuit.Dalvevik.Map.Logging
     /// classes supply the threshold check and the output.
     /// </summary>
     [Localizable(false)]
-    public abstract class BaseLogger
+    public abstract class BaseLogger : ILogger
     {
         public const string EventIdContextKeyString = "EventID";
 
@@ -51,6 +51,15 @@ namespace Intuit.Dalvevik.Map.Logging
         /// <param name="level">LogLevel to compare with the appender's LogLevel.</param>
         /// <returns>True if the logger is enabled for the level, otherwise false</returns>
         protected abstract bool IsEnabledFor(LogLevel level);
+
+        /// <summary>
+        /// Logs a method entry with its parameters; writes the method name at Trace unless a
+        /// derived logger formats the parameters itself.
+        /// </summary>
+        public virtual void LogMethod(string methodName, string[] parameterNames, object[] parameterValues)
+        {
+            Log(LogLevel.Trace, methodName, null);
+        }
 
         /// <summary>
         /// Set the log-level of this logger.

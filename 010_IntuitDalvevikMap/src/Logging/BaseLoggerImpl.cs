@@ -7,6 +7,9 @@ using log4net.Repository.Hierarchy;
 
 namespace Intuit.Dalvevik.Map.Logging
 {
+    using ILogger = log4net.Core.ILogger;
+    using Logger = log4net.Repository.Hierarchy.Logger;
+
     /// <summary>
 	/// Object that defines a type of Logger, this class uses the log4NET library
 	/// as the implementation of the logging.
