@@ -46,6 +46,7 @@ namespace Intuit.SharedServices.SupportAssistant.Derived
 		private SystemInfoPage mSystemInfoPage = new SystemInfoPage();
 		private EmailPage mEmailPage = new EmailPage();
 		private SummaryPage mSummaryPage = new SummaryPage();
+		private SendPage mSendPage = new SendPage();
 		#endregion Member Variables
 
 		#region Construction
@@ -68,7 +69,8 @@ namespace Intuit.SharedServices.SupportAssistant.Derived
 											  this.mDetailsPage,
 											  this.mSystemInfoPage,
 											  this.mEmailPage,
-											  this.mSummaryPage
+											  this.mSummaryPage,
+											  this.mSendPage
 										  };
 		}
 		#endregion Construction
