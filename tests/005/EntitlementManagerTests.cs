@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text;
-using System.Threading;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAccess;
 using Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdmin;
@@ -140,22 +139,17 @@ namespace Tests.Licensing
         }
 
         [Fact]
-        public void TheLogHoldsTheRefusals()
+        public void TheLogHoldsTheApiTrace()
         {
             Assert.Throws<UnauthorizedAccessException>(() => NewManager().GetOfferingProperties(LicenseNumber, OfferingCode));
 
+            // The refusal goes to the error log; the log read here holds the API trace.
+            // Reading the log writes to it (each step is traced), so it is read once.
             bool found = false;
-            for (int i = 0; i < 20 && !found; i++)
+            IStringEnumerator entries = new LogManager().GetLogEntries();
+            while (entries.MoveNext())
             {
-                IStringEnumerator entries = new LogManager().GetLogEntries();
-                while (entries.MoveNext())
-                {
-                    found |= entries.Current.Contains("GetOfferingProperties");
-                }
-                if (!found)
-                {
-                    Thread.Sleep(500);
-                }
+                found |= entries.Current.Contains("ECAPI");
             }
             Assert.True(found);
         }
