@@ -715,7 +715,7 @@ namespace Intuit.Dalvevik.Map.Factory
                     }
 
 
-                } while (iNodeNavigator.MoveNext());
+                } while (iNodeNavigator.MoveToNext());
             }
             return resultingObject.ResultingObject;
         }

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace Intuit.Dalvevik.Map.Win32.NativeDataType
+namespace Intuit.Dalvevik.Map.Win32.NativeTypes
 {
     /// <summary>
     /// The memory figures GlobalMemoryStatusEx fills in.

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Intuit.Dalvevik.Map.Win32.NativeDataType;
+using Intuit.Dalvevik.Map.Win32.NativeTypes;
 
 namespace Intuit.Dalvevik.Map.Win32
 {
