@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using Intuit.Jalrato.Foundations.Primary.ExceptionHandling;
+using Xunit;
+
+namespace Tests.Foundations
+{
+    public class ExceptionHandlingTests
+    {
+        private const string Ns = "Intuit.Jalrato.Foundations.Primary.ExceptionHandling.";
+
+        // An IOException is mapped to a policy whose handler suppresses it (false: swallow);
+        // any other exception has no policy and falls back to log and rethrow (true).
+        [Fact]
+        public void AConfiguredPolicySuppressesTheExceptionsItIsMappedTo()
+        {
+            SpcfExceptionManager.ConfigurationXml =
+                "<ExceptionManager>" +
+                "<Policy type=\"" + Ns + "Policies.SpcfPolicy\" PolicyName=\"Swallow\">" +
+                "<Handler type=\"" + Ns + "Handlers.SpcfSuppressHandler\" />" +
+                "</Policy>" +
+                "<PolicyMapping PolicyName=\"Swallow\">" +
+                "<Filter type=\"" + Ns + "Filters.SpcfTypeExceptionFilter\" OnMatch=\"Accept\" OnNoMatch=\"Reject\"><TargetedType value=\"System.IO.IOException\" /></Filter>" +
+                "</PolicyMapping>" +
+                "</ExceptionManager>";
+            SpcfExceptionManager.Instance = SpcfExceptionManager.CreateInstance();
+
+            Assert.False(SpcfExceptionManager.HandleException(new FileNotFoundException("gone")));
+            Assert.True(SpcfExceptionManager.HandleException(new InvalidOperationException("other")));
+        }
+
+        // A wrap handler replaces the exception with a new one of the configured type that holds
+        // the original, and the manager throws it.
+        [Fact]
+        public void AWrapPolicyThrowsTheConfiguredTypeAroundTheOriginal()
+        {
+            SpcfExceptionManager mgr = SpcfExceptionManager.CreateUnconfiguredInstance();
+            Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Config.SpcfDomConfigurator.LoadXml(mgr,
+                "<ExceptionManager>" +
+                "<Policy type=\"" + Ns + "Policies.SpcfPolicy\" PolicyName=\"Wrap\">" +
+                "<Handler type=\"" + Ns + "Handlers.SpcfWrapHandler\" WrapType=\"System.ApplicationException\" WrapMessage=\"wrapped\" />" +
+                "</Policy>" +
+                "</ExceptionManager>");
+            SpcfExceptionManager.Instance = mgr;
+
+            var original = new FormatException("bad");
+            var thrown = Assert.Throws<ApplicationException>(() => SpcfExceptionManager.HandleException(original, "Wrap"));
+            Assert.Equal("wrapped", thrown.Message);
+            Assert.Same(original, thrown.InnerException);
+        }
+
+        [Fact]
+        public void APortableExceptionCarriesItsDefaultMessage()
+        {
+            Assert.Equal("An argument is not valid.", new Intuit.Jalrato.Foundations.Portability.SpcfIllegalArgumentException().Message);
+        }
+    }
+}
