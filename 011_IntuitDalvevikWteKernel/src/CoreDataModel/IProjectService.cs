@@ -12,7 +12,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel
    /// Project lifecycle. Each sync call has a Begin/End pair, and the End call returns the same
    /// result as the sync version.
    /// </summary>
-   public interface IProjectService
+   internal interface IProjectService
    {
       /// <summary>
       /// Creates a project in the given runtime and returns the new project key.
