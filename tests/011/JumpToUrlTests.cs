@@ -34,6 +34,8 @@ namespace Tests.Kernel
                     "</module></meta-config>";
                 ProcessStart.Instance = started;
 
+                new JumpToURLCommand().Execute("OnLine.Missing");
+                Assert.Null(started.Url);
                 new JumpToURLCommand().Execute("OnLine.Help");
 
                 Assert.Equal("http://127.0.0.1/help?a=1&b=2", started.Url);
