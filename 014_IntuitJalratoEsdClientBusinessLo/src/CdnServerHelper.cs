@@ -9,7 +9,7 @@ using Intuit.Jalrato.Esd.Core.Portable.Logging;
 using Intuit.Jalrato.Esd.Core.Portable.DeliveryInfo;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
@@ -404,7 +404,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 		/// </summary>
 		String DownloadXmlFile(String url)
 		{
-			Intuit.Jalrato.Esd.Client.DataAccess.Portable.ServerLoggingMode serverLoggingMode = ServerLoggingMode.None;
+			Intuit.Jalrato.Esd.Client.DataAccess.Portable.ServerLoggingMode serverLoggingMode = ServerLoggingMode.Off;
 
 			try
 			{
@@ -419,13 +419,13 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 
 			HttpClient client = new HttpClient(NetworkUtilities.GetIntuitUpdaterUserAgentText());
 
-			if (serverLoggingMode != ServerLoggingMode.None)
+			if (serverLoggingMode != ServerLoggingMode.Off)
 			{
 				client.EnableAkamaiDebugLogging = true;
 			}
 
 			bool isCached;
-			return client.DownloadXml(new Uri(url), out isCached);
+			return client.DownloadXml(new Uri(url), out isCached, out _);
 		}
 		#endregion
 

@@ -7,7 +7,7 @@ using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions.Metrics;
 using Intuit.Jalrato.Esd.Core.Portable.DeliveryInfo;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 
 namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 {
@@ -37,7 +37,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 			byte[] dataBytes = Encoding.UTF8.GetBytes(stringContent);
 
 			// The body is UTF-8 XML even though the declared content type is form-urlencoded.
-			byte[] responseBytes = httpClient.PostData(mServerUri, "application/x-www-form-urlencoded", dataBytes, out retrial);
+			byte[] responseBytes = httpClient.PostData(mServerUri, "application/x-www-form-urlencoded", dataBytes, out retrial, out _);
 			sLogger.Debug("Response received was: " + Encoding.UTF8.GetString(responseBytes));
 		}
 

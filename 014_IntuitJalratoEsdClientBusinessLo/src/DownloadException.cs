@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Net;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Esd.Client.Common.Exceptions;
 using Intuit.Jalrato.Map.Features.Reporter;
 

@@ -6,7 +6,14 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
         Foreground = 0,
         High,
         Medium,
-        Low
+        Low,
+        Background = Low,
+        AllFilesInBulk,
+        SharedDownloads,
+        Full,
+        Strained,
+        Severe,
+        Poll
     }
 
     public enum MetricsStatus
@@ -29,6 +36,11 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
         Suspended,
         Complete, 
         Error, 
-        Unknown
+        Unknown,
+        InProgress = Active,
+        Pending,
+        Completed = Complete,
+        Faulted = Error,
+        Downloaded
     }
 }

@@ -3,7 +3,7 @@ using Intuit.Jalrato.Esd.BusinessLogic.Specific.Oip;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Foundations.Primary.Config;
 using System.Reflection;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;

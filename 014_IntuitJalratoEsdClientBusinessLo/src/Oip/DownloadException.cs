@@ -1,6 +1,6 @@
 using System;
 using Intuit.Jalrato.Esd.Client.Common.Exceptions;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using System.Runtime.Serialization;
 using Intuit.Jalrato.Map.Features.Reporter;
 using System.Net;

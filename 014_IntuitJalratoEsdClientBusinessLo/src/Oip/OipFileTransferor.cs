@@ -5,7 +5,7 @@ using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Client.Esdac.Specific;
 using Intuit.Jalrato.Esd.Core.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
-using Intuit.Jalrato.Esd.Core.Specific.Net;
+using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Esd.Core.Specific.Utilities;
 using Intuit.Jalrato.Esd.Esdac.Specific;
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi.Factory;
