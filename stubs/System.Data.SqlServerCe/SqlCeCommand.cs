@@ -96,8 +96,9 @@ namespace System.Data.SqlServerCe
 			}
 		}
 
-		private static readonly Regex sIdentity = new Regex(@"\bBIGINT\s+PRIMARY\s+KEY\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", RegexOptions.IgnoreCase);
-		private static readonly Regex sInteger = new Regex(@"\bINTEGER\b", RegexOptions.IgnoreCase);
+		private static readonly Regex sIdentity = new Regex(@"\b(BIGINT|INTEGER|INT)\s+PRIMARY\s+KEY\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", RegexOptions.IgnoreCase);
+		private static readonly Regex sInteger = new Regex(@"\bINTEGER\b(?!\s+PRIMARY\s+KEY\s+AUTOINCREMENT)", RegexOptions.IgnoreCase);
+		private static readonly Regex sTableConstraint = new Regex(@"^\s*(UNIQUE|PRIMARY\s+KEY|CONSTRAINT|FOREIGN\s+KEY|CHECK)\b", RegexOptions.IgnoreCase);
 		private static readonly Regex sText = new Regex(@"\b(NVARCHAR\s*\(\s*\d+\s*\)|NTEXT)", RegexOptions.IgnoreCase);
 		private static readonly Regex sForeignKey = new Regex(
 			@"^\s*ALTER\s+TABLE\s+\[?(\w+)\]?\s+ADD\s+CONSTRAINT\s+\[?([\w.]+)\]?\s+FOREIGN\s+KEY\s*\(\s*\[?(\w+)\]?\s*\)\s*REFERENCES\s+\[?(\w+)\]?\s*\(\s*\[?(\w+)\]?\s*\)\s*ON\s+DELETE\s+CASCADE.*$",
@@ -105,8 +106,9 @@ namespace System.Data.SqlServerCe
 
 		/// <summary>
 		/// SQL Server Compact DDL to SQLite's: IDENTITY keys become rowid keys (INTEGER is kept for them, the
-		/// 4-byte INTEGER columns become INT), text compares without case as in SQL Server Compact, and a cascading
-		/// foreign key added afterwards (which SQLite can't add) becomes a trigger that deletes the child rows.
+		/// 4-byte INTEGER columns become INT), table constraints move after the columns, text compares without case
+		/// as in SQL Server Compact, and a cascading foreign key added afterwards (which SQLite can't add) becomes a
+		/// trigger that deletes the child rows.
 		/// </summary>
 		internal static string Translate(string sql)
 		{
@@ -122,9 +124,33 @@ namespace System.Data.SqlServerCe
 				return sql;
 			}
 
-			sql = sInteger.Replace(sql, "INT");
 			sql = sIdentity.Replace(sql, "INTEGER PRIMARY KEY AUTOINCREMENT");
-			return sText.Replace(sql, "$1 COLLATE NOCASE");
+			sql = sInteger.Replace(sql, "INT");
+			sql = sText.Replace(sql, "$1 COLLATE NOCASE");
+			int open = sql.IndexOf('('), close = sql.LastIndexOf(')');
+			if (!Regex.IsMatch(sql, @"^\s*CREATE\s+TABLE\b", RegexOptions.IgnoreCase) || open < 0 || close < open)
+			{
+				return sql;
+			}
+
+			var columns = new System.Collections.Generic.List<string>();
+			var constraints = new System.Collections.Generic.List<string>();
+			int depth = 0, start = open + 1;
+			for (var i = open + 1; i <= close; i++)
+			{
+				var c = sql[i];
+				if (c == '(') depth++;
+				else if (c == ')' && depth > 0) depth--;
+				else if ((c == ',' && depth == 0) || i == close)
+				{
+					var item = sql.Substring(start, i - start);
+					(sTableConstraint.IsMatch(item) ? constraints : columns).Add(item);
+					start = i + 1;
+				}
+			}
+
+			columns.AddRange(constraints);
+			return sql.Substring(0, open + 1) + string.Join(",", columns) + sql.Substring(close);
 		}
 	}
 }
