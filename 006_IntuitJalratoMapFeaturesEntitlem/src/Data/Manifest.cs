@@ -20,6 +20,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         private static readonly ILog mLog = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private static Hashtable mPresentOfferingCodes = new Hashtable();
+        private static readonly Hashtable mManifests = new Hashtable();
 
         private static FileInfo ManifestFileInfo
         {
@@ -32,6 +33,37 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Data
         public Manifest()
             : base(ManifestFileInfo)
         {
+        }
+
+        /// <summary>
+        /// Gets the manifest held in the given file, the one the API caller names.
+        /// </summary>
+        public static Manifest GetManifest(FileInfo manifestFileInfo)
+        {
+            DirectoryUtilities.SetManifestFileLocation(manifestFileInfo.FullName);
+            lock (mManifests)
+            {
+                Manifest manifest = (Manifest)mManifests[manifestFileInfo.FullName];
+                if (manifest == null)
+                {
+                    manifest = new Manifest();
+                    mManifests[manifestFileInfo.FullName] = manifest;
+                }
+                return manifest;
+            }
+        }
+
+        /// <summary>
+        /// Gets the manifests handed out by GetManifest so far.
+        /// </summary>
+        public static Manifest[] GetCachedManifests()
+        {
+            lock (mManifests)
+            {
+                Manifest[] manifests = new Manifest[mManifests.Count];
+                mManifests.Values.CopyTo(manifests, 0);
+                return manifests;
+            }
         }
 
         public static void ClearCache()

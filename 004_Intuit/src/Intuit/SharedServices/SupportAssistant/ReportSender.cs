@@ -5,6 +5,7 @@ using System.Xml.XPath;
 using System.Net;
 using System.Collections;
 using Intuit.QuickBase.Util;
+using Intuit.Jalrato.Map.Core.Transport.QuickBase;
 
 namespace Intuit.SharedServices.SupportAssistant
 {
