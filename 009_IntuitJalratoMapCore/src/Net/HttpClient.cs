@@ -23,6 +23,9 @@ namespace Intuit.Jalrato.Map.Core.Net
 		}
 		
 		public override event EventHandler<CancelableDownloadProgressChangedEventArgs> CancelableDownloadProgressChanged;
+
+		/// <summary>Rate of the latest transfer in bytes per second; null until a transfer has received data.</summary>
+		public static float? DownloadRateInBytesPerSecond { get; private set; }
 		
 		#region Method-Local instance
 
@@ -302,6 +305,7 @@ namespace Intuit.Jalrato.Map.Core.Net
 
 				mResponseHeaders = httpWebResponse.Headers;
 				responseStream = httpWebResponse.GetResponseStream();
+				Stopwatch transferStopwatch = Stopwatch.StartNew();
 
                 do
                 {
@@ -321,6 +325,8 @@ namespace Intuit.Jalrato.Map.Core.Net
 						break;
 
 					mDownloadedContentStream.Write(bytes, 0, bytesReceived);
+					if (transferStopwatch.ElapsedMilliseconds > 0)
+						DownloadRateInBytesPerSecond = mDownloadedContentStream.Length * 1000f / transferStopwatch.ElapsedMilliseconds;
 					RaiseDownloadProgressChangedEvent(mDownloadedContentStream.Length, httpWebResponse.ContentLength, null, out mCanceled);
 				} while (!mCanceled);
 

@@ -11,10 +11,13 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 	{
 		private const string VERSION_DIRECTORY = "v5";
 
+		/// <summary>The machine's common application data folder, under which the update service keeps its data.</summary>
+		public static string CommonApplicationDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+
 		/// <summary>The update service's folder of the machine's common application data.</summary>
 		public static string GetAppDataVersionIndependentDirectory()
 		{
-			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Intuit", "Update Service");
+			return Path.Combine(CommonApplicationDataDirectory, "Intuit", "Update Service");
 		}
 
 		public static string GetUpdateServiceProgramFilesDirectory()
