@@ -6,12 +6,9 @@ using System;
 using System.Text;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Map.Base;
-using Intuit.Dalvevik.Wte.Common;
 using System.Linq;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Bridge.Parser;
-using Intuit.Dalvevik.Wte.Bridge.Interface;
 
 namespace Intuit.Dalvevik.Wte.Service.Converters
 {

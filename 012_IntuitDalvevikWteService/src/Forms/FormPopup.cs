@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Wte.InterviewControlLibrary;
 using System;
 using System.Windows.Forms;
 

@@ -1,5 +1,4 @@
 using System.Data;
-using Intuit.Dalvevik.Wte.Common;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using IntuitTaxInterop;
-using Intuit.Dalvevik.Wte.Common;
 using System.Windows;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms

@@ -1,7 +1,6 @@
 using System.Text;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Common;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
 {

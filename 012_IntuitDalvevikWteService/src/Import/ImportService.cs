@@ -25,7 +25,6 @@ using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.ServiceBusWindows;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Map.Win32;
 using Newtonsoft.Json;

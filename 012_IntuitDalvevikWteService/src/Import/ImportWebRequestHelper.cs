@@ -17,7 +17,6 @@ using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Jalrato.Authorization;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;
-using Intuit.Dalvevik.Wte.Service.CommonUtils;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Import.IDPS;
 using Intuit.Dalvevik.Wte.Service.Experimentation.Experiments.URLFallback;

@@ -4,7 +4,6 @@ using Intuit.Dalvevik.Wte.Kernel;
 using System.IO;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using IKVM.Extensions;
-using Intuit.Dalvevik.Wte.Persistence;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

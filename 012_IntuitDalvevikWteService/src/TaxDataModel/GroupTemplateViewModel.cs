@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Presenter;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

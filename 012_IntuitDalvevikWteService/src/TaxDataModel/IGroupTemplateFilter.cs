@@ -1,15 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Service.Template;
-using Intuit.Dalvevik.Wte.Service.Views.Form;
-using Intuit.Dalvevik.Wte.Scripting;
-using Intuit.Dalvevik.Wte.Service.Editors.Dportal;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel.Persistence;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel

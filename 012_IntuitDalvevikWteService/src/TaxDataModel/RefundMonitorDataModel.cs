@@ -1,8 +1,6 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Wte.Bridge.ProjectContext;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Service.Presenter;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Map.Csf;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel.Wpf;
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 

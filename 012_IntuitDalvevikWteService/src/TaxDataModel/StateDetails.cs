@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Service.Csf;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Filing;
 

@@ -8,13 +8,9 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Wte.Bridge;
-using Intuit.Dalvevik.Wte.Common.String;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.TaxPersistence;
 using Microsoft.Win32;
-using Intuit.Dalvevik.Wte.Service.Config;
-using Intuit.Dalvevik.ServiceBus;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Wte.Service.Entitlement;
-using Intuit.Dalvevik.Wte.Service.Entitlement.Properties;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.Interview;
@@ -7,7 +6,6 @@ using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Kernel;
 
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.Configuration;
 using Intuit.Dalvevik.Map.UI;
 
 using System;

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Map.YourCloud;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {

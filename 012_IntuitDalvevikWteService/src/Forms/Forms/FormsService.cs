@@ -4,7 +4,6 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF;
 using Intuit.Dalvevik.Wte.Service.Help;

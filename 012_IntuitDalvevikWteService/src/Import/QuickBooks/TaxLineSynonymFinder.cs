@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Intuit.Dalvevik.Wte.Persistence;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel.Config;

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 using System.CodeDom.Compiler;
 using System.Xml.Serialization;
 using System;

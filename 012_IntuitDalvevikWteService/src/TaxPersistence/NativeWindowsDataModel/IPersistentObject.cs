@@ -1,7 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
-using Intuit.Dalvevik.Wte.Service.Attachments;
-using Intuit.Dalvevik.Wte.Service.TaxLinks;
-using Intuit.Dalvevik.Wte.Service.Attachments.NativeWindowsDataModel;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxPersistence.NativeWindowsDataModel
 {

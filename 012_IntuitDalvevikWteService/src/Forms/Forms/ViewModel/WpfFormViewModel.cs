@@ -5,8 +5,6 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms.ViewModel
     using Intuit.Dalvevik.Map.Commands;
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.Mediator;
-    using Intuit.Dalvevik.Map.Mediator.Implementation.Args;
-    using Intuit.Dalvevik.Map.ViewModel.PropertyGrid;
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Service.Analytics;
     using Intuit.Dalvevik.Wte.Service.Analytics.Help;

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms.ViewModel;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Common;
 using System.Windows.Navigation;
 
 

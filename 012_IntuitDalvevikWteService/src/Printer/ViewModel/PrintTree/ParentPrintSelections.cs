@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
-using Intuit.Dalvevik.Wte.Service.FormDocument.FormView;
 using Intuit.Dalvevik.Wte.Service.Printer.ViewModel.PrintTree;
 
 namespace Intuit.Dalvevik.Wte.Service.Printer.ViewModel.PrintTree

@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+
+namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
+{
+  /// <summary>
+  /// The tax data of the open return as the engine holds it: the active return and form set,
+  /// form field and named values, form set and form copies, states and check results.
+  /// </summary>
+  public interface ITaxDataModelService
+  {
+    TaxReturnProject ActiveTaxReturnProject { get; }
+    TaxRuntime ActiveRuntime { get; }
+    string ActiveFormsetId { get; }
+    string FederalFormsetId { get; }
+    bool IsActiveFormsetFederal { get; }
+    ITaxReturnStates States { get; }
+    string PersistentDataStore { get; set; }
+    ICollection<GroupCopyErrorItem> GroupCopyErrors { get; }
+    ICollection<GroupCopyErrorItem> GroupCopyWarnings { get; }
+    ICollection<GroupCopyErrorItem> NotFinalFormErrors { get; }
+
+    event EventHandler<EventArgs> CalcsComplete;
+    event EventHandler<FieldChangedEventArgs> FieldChanged;
+    event EventHandler<RefundMonitorEventArgs> UpdateRefundMonitor;
+
+    string GetFormFieldValue(string formId, string fieldId, int copy);
+    void SetFormFieldValue(string formId, string fieldId, int copy, string value);
+    int GetNumOfFormCopies(string formId);
+    string NamedValue(FieldAddressType addressType, string name);
+    List<string> NamedValues(FieldAddressType addressType, string name);
+    void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist);
+    void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist);
+    string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName);
+    void CompleteCalculations();
+    IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context);
+    IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context);
+    GroupCopy CreateGroupCopy(CreateGroupCopyContext context);
+    void RemoveGroupCopy(RemoveGroupCopyContext context);
+    IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context);
+    IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context);
+    bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId);
+    void SetFormML(string formML);
+  }
+
+  /// <summary>
+  /// Where a named value is read from.
+  /// </summary>
+  public enum FieldAddressType
+  {
+    User,
+    Intermediate,
+    Hardcoded,
+    InstanceId,
+    NamedAttribute,
+    FederalField,
+    State,
+    Filing,
+    ClientSpecific
+  }
+
+  /// <summary>
+  /// A form set that has errors or warnings, with the forms that hold them.
+  /// </summary>
+  public class GroupCopyErrorItem
+  {
+    public string FormSetId { get; set; }
+    public string GroupCopyName { get; set; }
+    public string Type { get; set; }
+    public IList<string> ContainerCopyErrors { get; set; }
+  }
+
+  /// <summary>
+  /// A form field whose value the engine changed.
+  /// </summary>
+  public class FieldChangedEventArgs : EventArgs
+  {
+    public string FormId { get; set; }
+    public string FieldId { get; set; }
+    public int ElementIndex { get; set; }
+  }
+
+  public class EnumerateGroupTemplatesContext
+  {
+    public EnumerateGroupTemplatesContext(string runtimeId)
+    {
+      RuntimeId = runtimeId;
+    }
+
+    public EnumerateGroupTemplatesContext(TaxRuntime runtime)
+      : this(runtime == null ? null : runtime.Id)
+    {
+    }
+
+    public string RuntimeId { get; private set; }
+    public string TaxReturnProjectId { get; set; }
+  }
+
+  public class EnumerateContainerTemplatesContext
+  {
+    public EnumerateContainerTemplatesContext(string runtimeId)
+    {
+      RuntimeId = runtimeId;
+    }
+
+    public string RuntimeId { get; private set; }
+    public string TemplateId { get; set; }
+  }
+
+  /// <summary>
+  /// A request that names the return it works on.
+  /// </summary>
+  public class TaxReturnProjectRequest
+  {
+    public TaxReturnProjectRequest(TaxReturnProject project)
+    {
+      TaxReturnProject = project;
+    }
+
+    public TaxReturnProject TaxReturnProject { get; private set; }
+  }
+
+  public class EnumerateGroupCopiesContext : TaxReturnProjectRequest
+  {
+    public EnumerateGroupCopiesContext(TaxReturnProject project) : base(project) { }
+  }
+
+  public class EnumerateContainerCopiesContext : TaxReturnProjectRequest
+  {
+    public EnumerateContainerCopiesContext(TaxReturnProject project) : base(project) { }
+    public string GroupCopyAddress { get; set; }
+    public bool Hierarchal { get; set; }
+  }
+
+  public class CreateGroupCopyContext : TaxReturnProjectRequest
+  {
+    public CreateGroupCopyContext(TaxReturnProject project) : base(project) { }
+    public string TemplateId { get; set; }
+  }
+
+  public class RemoveGroupCopyContext : TaxReturnProjectRequest
+  {
+    public RemoveGroupCopyContext(TaxReturnProject project) : base(project) { }
+    public string GroupCopyAddress { get; set; }
+  }
+
+  public class RemoveContainerCopyContext : TaxReturnProjectRequest
+  {
+    public RemoveContainerCopyContext(TaxReturnProject project) : base(project) { }
+    public string UUID { get; set; }
+  }
+}
