@@ -51,8 +51,14 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   {
     public string Id { get; set; }
     public string Name { get; set; }
+    public GroupCopy()
+    {
+      Children = new List<GroupCopy>();
+    }
+
     public string Address { get; set; }
     public GroupTemplate Template { get; set; }
+    public IList<GroupCopy> Children { get; private set; }
   }
 
   /// <summary>

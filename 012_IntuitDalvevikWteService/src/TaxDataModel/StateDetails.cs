@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Filing;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Service.TaxPersistence;
 using System.IO;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel

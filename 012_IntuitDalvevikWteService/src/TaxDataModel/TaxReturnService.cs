@@ -9,7 +9,6 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Service.TaxPersistence;
 using Microsoft.Win32;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+namespace Intuit.Dalvevik.Wte.Service.Delivery
+{
+  /// <summary>
+  /// Downloads and installs the state form sets that a return needs.
+  /// </summary>
+  public interface IDeliveryService
+  {
+    bool IsStateAvailable(string formsetId);
+    bool StateFulfill(StateFulfillEventArgs args, bool isStateAlreadyEntitled, bool useSpecialRebuildTabBar = false);
+  }
+
+  /// <summary>
+  /// The form set ids of the states to download and install.
+  /// </summary>
+  public class StateFulfillEventArgs : EventArgs
+  {
+    public StateFulfillEventArgs()
+    {
+      StateList = new List<string>();
+    }
+
+    public List<string> StateList { get; set; }
+  }
+
+  /// <summary>
+  /// One file to download: the web client, the address and the local file it is written to.
+  /// </summary>
+  public class DownloadXMLFileEventArgs : EventArgs
+  {
+    public object Client { get; set; }
+    public string Address { get; set; }
+    public string FileLocation { get; set; }
+  }
+}
