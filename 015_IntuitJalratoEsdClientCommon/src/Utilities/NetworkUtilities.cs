@@ -7,50 +7,36 @@ using System.Reflection;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 {
-    /// <summary>
-    /// Facts about this machine on the network, and the names the update client uses on it.
-    /// </summary>
-    public static class NetworkUtilities
-    {
-        /// <summary>
-        /// The name of the pipe on which the update client's services are reached between processes.
-        /// </summary>
-        public const string IpcPipeName = "IntuitUpdateServiceV5";
+	public static class NetworkUtilities
+	{
+		/// <summary>Name of the local IPC channel of the update service's remoting objects.</summary>
+		public const string IpcPipeName = "IntuitUpdateService";
 
-        public static string GetMachineName()
-        {
-            return Environment.MachineName;
-        }
+		public static string GetMachineName()
+		{
+			return Environment.MachineName;
+		}
 
-        /// <summary>
-        /// The first IPv4 address of this machine, or the loopback address when it has none.
-        /// </summary>
-        public static IPAddress GetHostIPAddress()
-        {
-            IPAddress address = Dns.GetHostAddresses(Dns.GetHostName()).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
-            return address ?? IPAddress.Loopback;
-        }
+		/// <summary>The first IPv4 address the machine's name resolves to; the loopback address when it resolves to none.</summary>
+		public static IPAddress GetHostIPAddress()
+		{
+			var address = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
+			return address ?? IPAddress.Loopback;
+		}
 
-        /// <summary>
-        /// The user agent of the update client's requests, with this assembly's version.
-        /// </summary>
-        public static string GetIntuitUpdaterUserAgentText()
-        {
-            return "Intuit-Updater/" + Assembly.GetExecutingAssembly().GetName().Version;
-        }
+		/// <summary>User agent of the update client's requests, with the client's version.</summary>
+		public static string GetIntuitUpdaterUserAgentText()
+		{
+			return "Intuit-Updater/" + Assembly.GetExecutingAssembly().GetName().Version;
+		}
 
-        /// <summary>
-        /// The speed of the fastest working network adapter other than loopback, in bytes per
-        /// second; 0 when there is none.
-        /// </summary>
-        public static long GetConnectionSpeedInBytesPerSecond()
-        {
-            long bitsPerSecond = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
-                .Select(n => n.Speed)
-                .DefaultIfEmpty(0)
-                .Max();
-            return bitsPerSecond / 8;
-        }
-    }
+		/// <summary>Speed of the fastest network interface that is up, in bytes per second; 0 when there is none.</summary>
+		public static long GetConnectionSpeedInBytesPerSecond()
+		{
+			var speeds = NetworkInterface.GetAllNetworkInterfaces()
+				.Where(i => i.OperationalStatus == OperationalStatus.Up && i.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+				.Select(i => i.Speed / 8).ToList();
+			return speeds.Count == 0 ? 0 : speeds.Max();
+		}
+	}
 }

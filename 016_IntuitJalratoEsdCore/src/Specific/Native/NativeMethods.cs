@@ -18,8 +18,8 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
 
     public static class User32Constants
     {
-        public const int WM_SETREDRAW = 0x000B;
-        public const int EM_SETEVENTMASK = 0x0445;
+        public const uint WM_SETREDRAW = 0x000B;
+        public const uint EM_SETEVENTMASK = 0x0445;
     }
 
     public static class User32NativeMethods
@@ -29,7 +29,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         public const uint EWX_RESTARTAPPS = 0x00000040;
         public const uint MF_BYCOMMAND = 0x00000000;
         public const uint SC_CLOSE = 0xF060;
-        public const int BCM_SETSHIELD = 0x160C;
+        public const uint BCM_SETSHIELD = 0x160C;
 
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -54,7 +54,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         public static extern bool ExitWindowsEx(uint uFlags, uint dwReason);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        public static extern IntPtr SendMessage(HandleRef hWnd, int msg, IntPtr wParam, IntPtr lParam);
+        public static extern IntPtr SendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll")]
         public static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);
@@ -67,24 +67,6 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         public static extern IntPtr LoadIcon(IntPtr hInstance, IntPtr lpIconName);
-    }
-
-    public static class Kernel32NativeMethods
-    {
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool GetDiskFreeSpaceEx(string lpDirectoryName, out ulong lpFreeBytesAvailable, out ulong lpTotalNumberOfBytes, out ulong lpTotalNumberOfFreeBytes);
-
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        public static extern IntPtr LoadLibrary(string lpFileName);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool FreeLibrary(IntPtr hModule);
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool SetProcessWorkingSetSize(IntPtr hProcess, IntPtr dwMinimumWorkingSetSize, IntPtr dwMaximumWorkingSetSize);
     }
 
     public static class Gdi32NativeMethods
