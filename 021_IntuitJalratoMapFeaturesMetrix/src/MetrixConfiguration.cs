@@ -3,7 +3,6 @@ using System.Linq;
 using Intuit.Jalrato.Map.Features.Metrix.EntityUtilities;
 using System.IO;
 using System.Reflection;
-using System.Data.Entity.Infrastructure;
 using System.Data.Common;
 
 namespace Intuit.Jalrato.Map.Features.Metrix
@@ -337,7 +336,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
         internal string QuickBaseConfigurationServiceHostName
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>
@@ -346,7 +345,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
         internal string QuickBaseMetrixReceiveServiceHostName
         {
             get;
-            private set;
+            set;
         }
 
         /// <summary>

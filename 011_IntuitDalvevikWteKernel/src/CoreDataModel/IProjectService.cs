@@ -5,14 +5,14 @@ namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel
    using System.IO;
    using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
    using Persistence;
-   using Spc.Foundations.Portability.Io;
+   using Intuit.Jalrato.Foundations.Portability.Io;
    using System.Diagnostics.CodeAnalysis;
 
    /// <summary>
    /// Project lifecycle. Each sync call has a Begin/End pair, and the End call returns the same
    /// result as the sync version.
    /// </summary>
-   public interface IProjectService
+   internal interface IProjectService
    {
       /// <summary>
       /// Creates a project in the given runtime and returns the new project key.

@@ -3,15 +3,13 @@ using Intuit.Dalvevik.Wte.Service.Outline;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Intuit.Dalvevik.Wte.Service.Net.WebService;
 using System.IO;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Service.Net;
-using Intuit.Dalvevik.Wte.Service.Tag;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 
 namespace Intuit.Dalvevik.Wte.Service.Import

@@ -7,18 +7,16 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.Security;
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Map.Multitier;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Common;
 using System.Windows.Threading;
 using System.Security;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.UseCaseUC;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
 {

@@ -4,11 +4,9 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF;
 using Intuit.Dalvevik.Wte.Service.Help;
-using Intuit.Dalvevik.Wte.Kernel.ServiceBus;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms.Forms
