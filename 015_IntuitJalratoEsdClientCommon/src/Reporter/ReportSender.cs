@@ -203,22 +203,26 @@ namespace Intuit.Jalrato.Map.Features.Reporter
         public int RecordId { get; private set; }
 
         /// <summary>
-        /// Looks up the first record with the report's error code that names a solution; the
-        /// fallback address stands for the solution when the lookup fails.
+        /// Looks up the first record with the report's error code that names a solution (the
+        /// table's schema gives the ids of the two fields); the fallback address stands for the
+        /// solution when the lookup fails.
         /// </summary>
         public override ReportSolution CheckForSolution(Report report)
         {
             try
             {
+                XmlDocument schema = Post("API_GetSchema", writer => { });
+                string errorCodeFid = FieldId(schema, ErrorCodeFieldName);
+                string solutionFid = FieldId(schema, SolutionUriFieldName);
                 XmlDocument response = Post("API_DoQuery", writer =>
                 {
-                    writer.WriteElementString("query", "{'" + ErrorCodeFieldName + "'.EX.'" + ErrorCodeOf(report) + "'}");
+                    writer.WriteElementString("query", "{'" + errorCodeFid + "'.EX.'" + ErrorCodeOf(report).ToString(CultureInfo.InvariantCulture) + "'}");
+                    writer.WriteElementString("clist", solutionFid);
+                    writer.WriteElementString("fmt", "structured");
                 });
-                string solutionField = ColumnName(SolutionUriFieldName);
-                foreach (XmlNode record in response.DocumentElement.SelectNodes("//record"))
+                foreach (XmlNode solution in response.SelectNodes("//record/f[@id='" + solutionFid + "']"))
                 {
-                    XmlNode solution = record.SelectSingleNode(solutionField);
-                    if (solution != null && Uri.IsWellFormedUriString(solution.InnerText, UriKind.Absolute))
+                    if (Uri.IsWellFormedUriString(solution.InnerText, UriKind.Absolute))
                     {
                         return new ReportSolution(true, new Uri(solution.InnerText));
                     }
@@ -232,26 +236,25 @@ namespace Intuit.Jalrato.Map.Features.Reporter
             }
         }
 
+        private static string FieldId(XmlDocument schema, string label)
+        {
+            foreach (XmlNode field in schema.SelectNodes("//fields/field"))
+            {
+                XmlNode fieldLabel = field.SelectSingleNode("label");
+                if (fieldLabel != null && string.Equals(fieldLabel.InnerText, label, StringComparison.OrdinalIgnoreCase))
+                {
+                    return field.Attributes["id"].Value;
+                }
+            }
+            throw new InvalidOperationException("The table has no field '" + label + "'.");
+        }
+
         private static void AddField(List<KeyValuePair<string, object>> fields, string name, object value)
         {
             if (!string.IsNullOrEmpty(name) && value != null)
             {
                 fields.Add(new KeyValuePair<string, object>(name, value));
             }
-        }
-
-        /// <summary>
-        /// The element name under which the hosted database returns a field: its label in lower
-        /// case, with each character other than a letter or digit made an underscore.
-        /// </summary>
-        private static string ColumnName(string label)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (char c in (label ?? "").ToLowerInvariant())
-            {
-                sb.Append(char.IsLetterOrDigit(c) ? c : '_');
-            }
-            return sb.ToString();
         }
 
         private XmlDocument Post(string action, Action<XmlWriter> writeBody)
