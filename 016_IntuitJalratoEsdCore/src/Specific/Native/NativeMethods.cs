@@ -53,8 +53,17 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool ExitWindowsEx(uint uFlags, uint dwReason);
 
-        [DllImport("user32.dll", CharSet = CharSet.Auto)]
-        public static extern IntPtr SendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+        [DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+        private static extern IntPtr NativeSendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
+        /// <summary>
+        /// Sends a window message; where there is no user32 (WinForms under Mono draws its own
+        /// windows) nothing is sent and the answer is zero.
+        /// </summary>
+        public static IntPtr SendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam)
+        {
+            return Environment.OSVersion.Platform == PlatformID.Win32NT ? NativeSendMessage(hWnd, msg, wParam, lParam) : IntPtr.Zero;
+        }
 
         [DllImport("user32.dll")]
         public static extern IntPtr GetSystemMenu(IntPtr hWnd, bool bRevert);

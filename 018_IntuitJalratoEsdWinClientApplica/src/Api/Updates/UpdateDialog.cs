@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Intuit.Jalrato.Esd.WinClient.Api.Internal.UX;
 using Intuit.Jalrato.Esd.WinClient.Application.UX;
+using Install = Intuit.Jalrato.Esd.WinClient.Api.Install;
 
 namespace Intuit.Jalrato.Esd.WinClient.Api.Updates
 {
@@ -75,6 +76,25 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Updates
                 }
                 return Show(owner, form);
             }
+        }
+
+        /// <summary>
+        /// Checks the update server for updates of the application and downloads them with their
+        /// progress shown; then shows the no-updates or the recent-updates dialog. Abort when the
+        /// check failed.
+        /// </summary>
+        public DialogResult CheckForUpdates(IWin32Window owner, Install.UpdateRetriever retriever)
+        {
+            DialogResult result;
+            using (UpdateProgressForm form = new UpdateProgressForm(retriever))
+            {
+                result = Show(owner, form);
+            }
+            if (result == DialogResult.No)
+            {
+                return ShowNoUpdatesAvailable(owner, false);
+            }
+            return result == DialogResult.Abort ? result : ShowRecentUpdates(owner);
         }
 
         private DialogResult Show(IWin32Window owner, BaseForm form)
