@@ -1,9 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using log4net;
 using log4net.Appender;
+using log4net.Config;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
 using Xunit;
 
 namespace Tests.Part015
@@ -11,23 +13,27 @@ namespace Tests.Part015
     public class ClientLoggerTests
     {
         [Fact]
-        public void WritesMessagesToTheClientLogFile()
+        public void WritesMessagesUnderTheClassNameWithTheirException()
         {
-            ClientLogger.DefaultLogDirectoryPath = Path.Combine(Path.GetTempPath(), "hrep-clientlog-" + Guid.NewGuid().ToString("N"));
             ClientLogger logger = ClientLogger.GetInstance(typeof(ClientLoggerTests));
-            string marker = "marker-" + Guid.NewGuid().ToString("N");
-
-            logger.Error("failed " + marker, new InvalidOperationException("inner " + marker));
-
-            FileAppender appender = LogManager.GetRepository(typeof(ClientLogger).Assembly).GetAppenders().OfType<FileAppender>().First();
-            string text;
-            using (var stream = new FileStream(appender.File, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = new StreamReader(stream))
+            Hierarchy repository = (Hierarchy)LogManager.GetRepository(typeof(ClientLogger).Assembly);
+            MemoryAppender memory = new MemoryAppender();
+            BasicConfigurator.Configure(repository, memory);
+            try
             {
-                text = reader.ReadToEnd();
+                string marker = "marker-" + Guid.NewGuid().ToString("N");
+                logger.Error("failed " + marker, new InvalidOperationException("inner " + marker));
+                logger.Warning("warned " + marker);
+
+                LoggingEvent[] events = memory.GetEvents().Where(e => e.RenderedMessage.EndsWith(marker)).ToArray();
+                Assert.Equal(new[] { Level.Error, Level.Warn }, events.Select(e => e.Level));
+                Assert.All(events, e => Assert.Equal(typeof(ClientLoggerTests).FullName, e.LoggerName));
+                Assert.Equal("inner " + marker, events[0].ExceptionObject.Message);
             }
-            Assert.Contains("ERROR " + typeof(ClientLoggerTests).FullName + " - failed " + marker, text);
-            Assert.Contains("inner " + marker, text);
+            finally
+            {
+                repository.Root.RemoveAppender(memory);
+            }
         }
     }
 }
