@@ -149,6 +149,11 @@ namespace Intuit.Dalvevik.Map
             if (filePath.StartsWith(AssemblyCodeBaseFileToken))
             {
                 trimmedPath = filePath.Substring(AssemblyCodeBaseFileToken.Length);
+                // A Unix code base ("file:///usr/...") keeps its root slash.
+                if (!Path.IsPathRooted(trimmedPath))
+                {
+                    trimmedPath = "/" + trimmedPath;
+                }
             }
 
             return trimmedPath;

@@ -55,8 +55,7 @@ namespace Intuit.Dalvevik.Map.Security {
             }
 
             string encryptedString =  xmlEncyptedDoc.DocumentElement.FirstChild.InnerText;
-            Decryptor cyp = new Decryptor(myKey, myIV);
-            string decryptedString = cyp.DecryptToString(encryptedString);
+            string decryptedString = DecryptToString(encryptedString);
             XmlDocument decryptedXmlDoc = new XmlDocument();
             decryptedXmlDoc.LoadXml(decryptedString);
             return decryptedXmlDoc;
