@@ -35,6 +35,7 @@ namespace CefSharp
         bool IsMain { get; }
         string Url { get; }
         void ExecuteJavaScriptAsync(string code, string scriptUrl = "about:blank", int startLine = 1);
+        System.Threading.Tasks.Task<string> GetSourceAsync();
         void LoadUrl(string url);
     }
 

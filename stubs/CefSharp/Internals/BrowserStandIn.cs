@@ -1,5 +1,5 @@
 // Stand-in for the engine-side browser behind a ChromiumWebBrowser control: one main frame whose
-// address is the control's; scripts are not run and nothing is rendered.
+// address is the control's; scripts are not run, nothing is rendered and its source is empty.
 using System;
 
 namespace CefSharp.Internals
@@ -67,6 +67,11 @@ namespace CefSharp.Internals
 
             public void ExecuteJavaScriptAsync(string code, string scriptUrl = "about:blank", int startLine = 1)
             {
+            }
+
+            public System.Threading.Tasks.Task<string> GetSourceAsync()
+            {
+                return System.Threading.Tasks.Task.FromResult(string.Empty);
             }
 
             public void LoadUrl(string url)

@@ -15,7 +15,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
         /// The element id is put inside quotes unescaped, so ids must not contain quotes or
         /// backslashes. Returns the element's value, not a named attribute.
         /// </summary>
-        public static async Task<string> GetAttribute(this ChromiumWebBrowser Browser, string elementId)
+        public static async Task<string> GetAttribute(this IWebBrowser Browser, string elementId)
         {
             string attributeValue = "(function(){ return document.getElementById('" + elementId + "').value; })();";
 
@@ -25,7 +25,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
             return result;
         }
 
-        public static async Task<string> GetTaskResult(this ChromiumWebBrowser Browser, string script)
+        public static async Task<string> GetTaskResult(this IWebBrowser Browser, string script)
         {
             string result = string.Empty;
 
@@ -50,7 +50,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
             frame.ExecuteJavaScriptAsync(script);
         }
 
-        public static async Task<string> GetElementById(string elementId, ChromiumWebBrowser Browser)
+        public static async Task<string> GetElementById(string elementId, IWebBrowser Browser)
         {
             string script = "(function(){return document.getElementById('" + elementId + "').value;})()";
 
@@ -80,7 +80,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
         /// The document object itself usually comes back empty or as an opaque value, not as
         /// markup.
         /// </summary>
-        public static async Task<string> GetDocument(this ChromiumWebBrowser cefWebControl)
+        public static async Task<string> GetDocument(this IWebBrowser cefWebControl)
         {
             string result = await GetTaskResult(cefWebControl, "(function(){return document;})()");
             return result;
