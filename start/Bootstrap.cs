@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Map.Base.Config;
+using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Map.Logging;
+using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.UI;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.UseCase;
+
+namespace Intuit.Dalvevik.Start
+{
+    /// <summary>
+    /// What the program does before its window opens: logging, configuration, the services in
+    /// Ioc and the handlers of the commands that the parts publish for the shell to act on.
+    /// Nothing here needs WPF.
+    /// </summary>
+    public static class Bootstrap
+    {
+        public const string StartupTrackingId = "Intuit.Dalvevik.Start.Startup";
+
+        private static bool sStarted;
+
+        /// <summary>
+        /// Answers dialogs and alerts from a script when one is configured; else they are shown.
+        /// </summary>
+        public static AutomationDriver Automation { get; private set; }
+
+        /// <summary>
+        /// Sets the product going from the settings files in the Config folder of applicationFolder.
+        /// Runs once; later calls return at once.
+        /// </summary>
+        public static void Start(string applicationFolder)
+        {
+            if (sStarted)
+            {
+                return;
+            }
+
+            sStarted = true;
+            PerformanceTracking.Start(StartupTrackingId);
+            Logger.Instance().Info("Starting from " + applicationFolder);
+
+            string configFolder = Path.Combine(applicationFolder, "Config");
+            PathFinder.AddMacroDefinition("ConfigFolder", configFolder);
+            BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(configFolder, "MetaConfig.xml"));
+
+            Automation = new AutomationDriver();
+            Automation.LoadScriptFromConfig("WntaConfiguration", "Intuit.Dalvevik.Start.AutomationScript");
+
+            RegisterServices();
+            SubscribeCommands(ServiceMediator.CommandMediator, ServiceCommands.DialogPrompt, ServiceCommands.AlertPrompt);
+            SubscribeCommands(UseCaseMeditor.CommandMediator, Commands.DialogPrompt, Commands.AlertPrompt);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
+
+            Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
+        }
+
+        private static void RegisterServices()
+        {
+            Ioc.Register<ILogger>(Logger.Instance());
+            Ioc.Register<IProcessStart>(ProcessStart.Instance);
+            Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
+        }
+
+        private static void SubscribeCommands(ICommandMediator mediator, string dialogPrompt, string alertPrompt)
+        {
+            mediator.Subscribe(dialogPrompt, OnDialogPrompt);
+            mediator.Subscribe(alertPrompt, OnAlertPrompt);
+        }
+
+        /// <summary>
+        /// The sender is the dialog to show; its outcome is the command's result.
+        /// </summary>
+        private static object OnDialogPrompt(object sender, EventArgs args)
+        {
+            IDialogPrompt dialog = sender as IDialogPrompt;
+            if (dialog == null)
+            {
+                return null;
+            }
+
+            return Automation.DoDialog(dialog) ?? dialog.ShowModal();
+        }
+
+        /// <summary>
+        /// Shows the alert as a message box and hands back the args with the chosen button in Result.
+        /// </summary>
+        private static object OnAlertPrompt(object sender, EventArgs args)
+        {
+            AlertEventArgs alert = args as AlertEventArgs;
+            if (alert == null)
+            {
+                return null;
+            }
+
+            if (!Automation.DoAlert(alert))
+            {
+                alert.Result = alert.Parent == null
+                    ? MessageBox.Show(alert.Prompt, alert.Caption, alert.Buttons, alert.Icon, alert.DefaultButton)
+                    : MessageBox.Show(alert.Parent, alert.Prompt, alert.Caption, alert.Buttons, alert.Icon, alert.DefaultButton);
+            }
+
+            return alert;
+        }
+    }
+}

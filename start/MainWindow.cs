@@ -1,0 +1,58 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Intuit.Dalvevik.Map.Events;
+using Intuit.Dalvevik.Map.UI;
+using Intuit.Dalvevik.Map.UI.Wpf;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.UseCase;
+
+namespace Intuit.Dalvevik.Start
+{
+    /// <summary>
+    /// The main window: hosts the product's views, tells the parts when its layout changes and
+    /// shows the progress the parts report.
+    /// </summary>
+    public class MainWindow : Window
+    {
+        private readonly DockPanel myLayout = new DockPanel();
+
+        public MainWindow()
+        {
+            Title = "Intuit";
+            Width = 1024;
+            Height = 768;
+            Content = myLayout;
+            SizeChanged += (sender, e) => MainWindowResizeEvent.Instance.RaiseLayoutChanged(new WindowSizeEventArgs());
+            ServiceMediator.EventMediator.Subscribe(ServiceEvents.Progress, OnProgress);
+            UseCaseMeditor.EventMediator.Subscribe(UseCaseEvents.Progress, OnProgress);
+            ProgressManager.Instance.InitProgress();
+            Closed += (sender, e) => ProgressManager.Instance.TerminateProgress();
+        }
+
+        /// <summary>
+        /// A progress event starts the progress dialog, moves it on, or ends it when complete.
+        /// </summary>
+        private void OnProgress(object sender, EventArgs args)
+        {
+            ProgressEventArgs progress = args as ProgressEventArgs;
+            if (progress == null)
+            {
+                return;
+            }
+
+            if (progress.Complete)
+            {
+                ProgressManager.Instance.EndProgress();
+            }
+            else if (ProgressManager.Instance.ShowingProgress)
+            {
+                ProgressManager.Instance.SetProgress(progress);
+            }
+            else
+            {
+                ProgressManager.Instance.StartProgress(progress);
+            }
+        }
+    }
+}
