@@ -8,6 +8,7 @@ using Intuit.Dalvevik.Map.Logging;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.ProcessStart;
 using Intuit.Dalvevik.Wte.UseCase;
 
 namespace Intuit.Dalvevik.Start
@@ -52,7 +53,7 @@ namespace Intuit.Dalvevik.Start
 
             RegisterServices();
             SubscribeCommands(ServiceMediator.CommandMediator, ServiceCommands.DialogPrompt, ServiceCommands.AlertPrompt);
-            SubscribeCommands(UseCaseMeditor.CommandMediator, Commands.DialogPrompt, Commands.AlertPrompt);
+            SubscribeCommands(UseCaseMeditor.CommandMediator, Wte.UseCase.Commands.DialogPrompt, Wte.UseCase.Commands.AlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Windows.Input;
+using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.UI;
+using Intuit.Dalvevik.Start;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.ProcessStart;
+using Intuit.Dalvevik.Wte.UseCase;
+using Xunit;
+
+namespace Tests.Start
+{
+    public class BootstrapTests
+    {
+        private class AskingViewModel
+        {
+            public DialogResult Answer;
+
+            public ICommand Ask
+            {
+                get
+                {
+                    return new RelayCommand(() =>
+                    {
+                        var alert = new AlertEventArgs("Save the return?", MessageBoxButtons.YesNo);
+                        Answer = ((AlertEventArgs)UseCaseMeditor.CommandMediator.Publish(Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt, this, alert)).Result;
+                    });
+                }
+            }
+        }
+
+        private class ShownDialog : IDialogPrompt
+        {
+            public object ShowModal() { return DialogResult.OK; }
+            public object Parent { get; set; }
+            public void ShowModeless() { }
+            public void CloseModeless() { }
+            public object NativeElement { get { return null; } }
+        }
+
+        // The start reads the shipped settings, registers the real services and answers the
+        // shell's commands: an alert from a scripted answer, a dialog by showing it.
+        [Fact]
+        public void StartRegistersServicesReadsSettingsAndHandlesShellCommands()
+        {
+            Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
+
+            Assert.IsType<ProcessStart>(Ioc.Resolve<IProcessStart>());
+            Assert.NotNull(ConfigManager.GetConfiguration("WntaPreferences"));
+
+            string script = Path.Combine(Path.GetTempPath(), "start-script-" + Guid.NewGuid() + ".xml");
+            File.WriteAllText(script, "<Script><Command Binding=\"Ask\"><Alert Result=\"No\" /></Command></Script>");
+            Bootstrap.Automation.LoadScriptFromFile(script);
+            var viewModel = new AskingViewModel();
+            Bootstrap.Automation.ExecuteCommand(viewModel);
+            Assert.Equal(DialogResult.No, viewModel.Answer);
+
+            Assert.Equal(DialogResult.OK, ServiceMediator.CommandMediator.Publish(ServiceCommands.DialogPrompt, new ShownDialog(), EventArgs.Empty));
+        }
+    }
+}
