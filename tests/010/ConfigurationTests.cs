@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Xunit;
 
-namespace Tests.Map
+namespace Tests.Framework
 {
     /// <summary>
     /// Layered configuration: a meta configuration whose $$m.x$$ constants name the files, two XML

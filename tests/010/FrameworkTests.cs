@@ -19,7 +19,7 @@ using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
 using Xunit;
 
-namespace Tests.Map
+namespace Tests.Framework
 {
     public class Shelf
     {
@@ -104,7 +104,7 @@ namespace Tests.Map
 
         private const string BuilderDefinition =
             "<builder xmlns:b='urn:DeclaredBuilderDefinition'><b:node-builder>"
-            + "<type type='Tests.Map.Shelf, Tests' child-property='Books' /><type type='Tests.Map.Book, Tests' />"
+            + "<type type='Tests.Framework.Shelf, Tests' child-property='Books' /><type type='Tests.Framework.Book, Tests' />"
             + "</b:node-builder></builder>";
 
         [Fact]

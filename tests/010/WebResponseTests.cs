@@ -9,7 +9,7 @@ using Intuit.Dalvevik.Map.Net;
 using WebResponse = Intuit.Dalvevik.Map.Net.WebResponse;
 using Xunit;
 
-namespace Tests.Map
+namespace Tests.Framework
 {
     /// <summary>
     /// An endpoint read from configuration, and requests through WebResponse to a local listener
