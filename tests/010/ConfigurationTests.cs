@@ -80,5 +80,17 @@ namespace Tests.Framework
             Assert.Contains(">a<", File.ReadAllText(Path.Combine(myDir, "base.xml")));
             Assert.Equal("b", ConfigManager.GetString("Prefs", "Path", ""));
         }
+
+        [Fact]
+        public void InvalidMetaConfigurationIsRefused()
+        {
+            UseMetaConfiguration(myDir, "<module id='A'><bogus /></module>");
+            Assert.Null(BaseConfigurationManager.TryGetInstance());
+            Assert.Throws<MetaConfigEntryInvalidException>(() => BaseConfigurationManager.Instance);
+
+            File.WriteAllText(Path.Combine(myDir, "a.xml"), "<A />");
+            UseMetaConfiguration(myDir, XmlModule("A", "a.xml") + XmlModule("A", "a.xml"));
+            Assert.Contains("Duplicate module id", Assert.Throws<MetaConfigEntryInvalidException>(() => BaseConfigurationManager.Instance).Message);
+        }
     }
 }
