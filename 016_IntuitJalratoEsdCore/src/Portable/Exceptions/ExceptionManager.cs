@@ -21,7 +21,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions
       return new ExceptionManager(policyName);
     }
 
-    public static ExceptionManager GetInstance(SpcfPolicy defaultPolicy)
+    internal static ExceptionManager GetInstance(SpcfPolicy defaultPolicy)
     {
       return new ExceptionManager(defaultPolicy);
     }
@@ -43,7 +43,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions
       }
     }
 
-    protected ExceptionManager(SpcfPolicy policy)
+    internal ExceptionManager(SpcfPolicy policy)
     {
       SpcfParamValidator.CheckIsNotNull(policy, "policy");
 

@@ -80,7 +80,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions
 		/// An ExceptionManager instance suitable for using directly within an application which
 		/// uses ExceptionManager instead of statically HandleException(Exception e).
 		/// </returns>
-		public static SpcfExceptionManager CreateInstance ()
+		internal static SpcfExceptionManager CreateInstance ()
 		{
 			// The default policy is added only when absent, so calling this repeatedly on the same
 			// manager never adds a duplicate.
