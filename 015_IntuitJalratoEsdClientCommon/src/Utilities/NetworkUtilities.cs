@@ -17,9 +17,17 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 			return Environment.MachineName;
 		}
 
-		/// <summary>The first IPv4 address the machine's name resolves to; the loopback address when it resolves to none.</summary>
+		/// <summary>When set, the address the update client uses as this machine's own (e.g. the loopback address).</summary>
+		public static IPAddress HostIPAddress;
+
+		/// <summary>HostIPAddress when set; else the first IPv4 address the machine's name resolves to, or the loopback address.</summary>
 		public static IPAddress GetHostIPAddress()
 		{
+			if (HostIPAddress != null)
+			{
+				return HostIPAddress;
+			}
+
 			var address = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
 			return address ?? IPAddress.Loopback;
 		}
