@@ -55,49 +55,6 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install.Internal
 			set;
 		}
 	}
-	internal class DeliveryTargetSettings
-	{
-		public bool AuthorPhaseSupported
-		{
-			get;
-			set;
-		}
-
-		public bool TestPhaseSupported
-		{
-			get;
-			set;
-		}
-
-		public bool VerifiedPhaseSupported
-		{
-			get;
-			set;
-		}
-
-		public bool LivePhaseSupported
-		{
-			get;
-			set;
-		}
-
-		public DeliveryTargetSettings()
-		{
-			InitializeDefaults();
-		}
-
-		/// <summary>
-		/// Only the live phase is enabled by default; the author, test and verified phases must be
-		/// turned on explicitly.
-		/// </summary>
-		private void InitializeDefaults()
-		{
-			AuthorPhaseSupported = false;
-			TestPhaseSupported = false;
-			VerifiedPhaseSupported = false;
-			LivePhaseSupported = true;
-		}
-	}
 }
 namespace Intuit.Jalrato.Esd.WinClient.Api.Install.Internal.Utilities
 {
