@@ -1,5 +1,4 @@
 using System;
-using Intuit.Jalrato.Esd.BusinessLogic.Specific.Oip;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.FileManagement;

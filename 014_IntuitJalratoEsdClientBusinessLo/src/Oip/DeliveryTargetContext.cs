@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Intuit.Jalrato.Esd.Client.BusinessLogic.Portable;
 
 using Intuit.Jalrato.Esd.Client.Common.Exceptions;
 
-using Intuit.Jalrato.Esd.Client.Common.Portable;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
-using Intuit.Jalrato.Esd.Client.DataAccess.FeatureModel.Portable;
 using Intuit.Jalrato.Esd.Core.Portable;
 
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi;

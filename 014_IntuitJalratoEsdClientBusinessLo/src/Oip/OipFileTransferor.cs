@@ -1,18 +1,14 @@
 using System;
-using Intuit.Jalrato.Esd.BusinessLogic.Specific.Oip;
 using Intuit.Jalrato.Esd.Client.Common.Logging;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
-using Intuit.Jalrato.Esd.Client.Esdac.Specific;
 using Intuit.Jalrato.Esd.Core.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Logging;
 using Intuit.Jalrato.Map.Core.Net;
 using Intuit.Jalrato.Esd.Core.Specific.Utilities;
-using Intuit.Jalrato.Esd.Esdac.Specific;
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi.Factory;
 using Intuit.Jalrato.Oip.Messaging.Client.Externalapi.Transfer;
 using Intuit.Jalrato.Foundations.Portability.Collections;
 using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.SharedDownloads;
-using Intuit.Jalrato.Actuator.Specific.Navigation;
 using System.Reflection;
 
 namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip

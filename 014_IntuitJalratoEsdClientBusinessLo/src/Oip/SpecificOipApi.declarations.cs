@@ -12,11 +12,6 @@ using Intuit.Jalrato.Oip.Messaging.Client.Externalapi.Exception;
 using RetryException = Intuit.Jalrato.Esd.Core.Portable.Exception.RetryException;
 using System.Runtime.Remoting.Messaging;
 using Intuit.Jalrato.Foundations.Portability;
-using Intuit.Jalrato.Esd.Client.Common.Helpers;
-using Intuit.Jalrato.Esd.Client.Common.Obfuscation;
-using Intuit.Jalrato.Esd.Core.Portable.Obfuscation;
-using Intuit.Jalrato.Esd.Core.Portable.SerializerWrapper;
-using Intuit.Jalrato.Map.Observability;
 using System.Reflection;
 using System.Threading;
 
