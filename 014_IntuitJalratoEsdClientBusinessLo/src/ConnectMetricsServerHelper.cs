@@ -150,6 +150,19 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 			return new Bits.BitsDownloadServerHelper();
 		}
 
+		/// <summary>
+		/// The helper of the OIP server at the given address, keeping its job state in the directory.
+		/// </summary>
+		public IDownloadServerHelper GetDownloadServerHelper(string server, string directory)
+		{
+			if (IsUsingMockServerHelper)
+			{
+				return mMockServerHelper;
+			}
+
+			return new Oip.ClientOipHelper(new Oip.OipConfiguration(server, directory));
+		}
+
 		public void UseMockServerHelper(IMockServerHelper helper)
 		{
 			// Passing null turns the test helper off again.

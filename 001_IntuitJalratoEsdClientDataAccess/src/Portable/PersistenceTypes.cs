@@ -41,6 +41,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
         Pending,
         Completed = Complete,
         Faulted = Error,
-        Downloaded
+        Downloaded,
+        NoTransfer
     }
 }

@@ -56,7 +56,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
             }
 
             // this doesn't work from a service
-            if (OSUtilities.IsInWindowsService)
+            if (OsUtilities.IsInWindowsService)
             {
                 // Because this is only used to restart a job, this behavior is better than just using the wrong data.
                 // Realistically, we just don't expect this to be called in a service today.

@@ -56,7 +56,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
 
             newDownloadJob.DisplayName = "ESD Foreground Job:" + UniqueId;
             newDownloadJob.Priority = DownloadPriorityEnum.Foreground;
-            newDownloadJob.NoProgressTimeout = ForegroundTimeout;
+            newDownloadJob.NoProgressTimeout = ForegroundTimeoutInSeconds;
 
             using (var broker = GetSharedOipBroker())
             {
@@ -162,7 +162,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
                 sLog.Debug("Promoting existing job");
 
                 broker.OipBroker.TransferBroker.AdjustJobPriority(mOipJobId, DownloadPriorityEnum.Foreground);
-                broker.OipBroker.TransferBroker.AdjustJobNoProgressTimeout(mOipJobId, ForegroundTimeout);
+                broker.OipBroker.TransferBroker.AdjustJobNoProgressTimeout(mOipJobId, ForegroundTimeoutInSeconds);
                 return true;
             } // else, the job is not running under this user. so promote through the proxy.
 
@@ -212,7 +212,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
 
                 sLog.Debug("Adjusting timeout of " + mOipJobId);
                 // The timeout goes back to the background value on both paths.
-                broker.OipBroker.TransferBroker.AdjustJobNoProgressTimeout(mOipJobId, BackgroundTimeout);
+                broker.OipBroker.TransferBroker.AdjustJobNoProgressTimeout(mOipJobId, BackgroundTimeoutInSeconds);
 
                 return true;
             } // else, the job is not running under this user. so demote through the proxy
@@ -321,7 +321,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
             // Every mode other than High, Medium and Low maps to Low.
             newDownloadJob.Priority = GetOipDownloadPriority(mode);
 
-            newDownloadJob.NoProgressTimeout = BackgroundTimeout;
+            newDownloadJob.NoProgressTimeout = BackgroundTimeoutInSeconds;
 
             using (var broker = GetSharedOipBroker())
             {
@@ -400,15 +400,15 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
         /// The OIP download priority.
         private DownloadPriorityEnum GetOipDownloadPriority(DownloadMode mode)
         {
-            if (mode.Equals(DownloadMode.HighPriority))
+            if (mode.Equals(DownloadMode.High))
             {
                 return DownloadPriorityEnum.Foreground;
             }
-            else if (mode.Equals(DownloadMode.MediumPriority))
+            else if (mode.Equals(DownloadMode.Medium))
             {
                 return DownloadPriorityEnum.High;
             }
-            else if (mode.Equals(DownloadMode.LowPriority))
+            else if (mode.Equals(DownloadMode.Low))
             {
                 return DownloadPriorityEnum.Normal;
             }
