@@ -92,5 +92,19 @@ namespace Tests.Part017
 			Assert.NotNull(downloaded.Error);
 			Assert.Contains("Signature check failed", downloaded.Error.Message);
 		}
+
+		[Fact]
+		public void RefusesATamperedPackageDocument()
+		{
+			mServer.Publish(mServer.AppDll, mServer.AppDll);
+			var path = UpdateServerFixture.TargetPath + "hot1/v1/0/deliverypackage.xml";
+			var signed = new System.Net.WebClient().DownloadString(mServer.Server.BaseUri + path);
+			mServer.Server.PutFile(path, System.Text.Encoding.UTF8.GetBytes(signed.Replace("Hot fix 1", "Hot fix 2")));
+
+			var checkedArgs = Check(CreateRetriever(), new List<int>());
+
+			Assert.NotNull(checkedArgs.Error);
+			Assert.Contains("signature check failed", checkedArgs.Error.Message);
+		}
 	}
 }
