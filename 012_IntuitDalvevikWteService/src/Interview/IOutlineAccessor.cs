@@ -1,3 +1,4 @@
+using Intuit.Dalvevik.Wte.Service.Outline;
 namespace Intuit.Dalvevik.Wte.Service.Interview {
     /// <summary>
     /// Provides a way to retrieve an Outline, for use by multiple presenters

@@ -12,12 +12,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     using Intuit.Dalvevik.Map;
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.Mediator;
-    using Intuit.Dalvevik.Map.Messaging;
-    using Intuit.Dalvevik.Map.Task;
-    using Intuit.Dalvevik.Service;
-    using Intuit.Dalvevik.Wte.InterviewControlLibrary;
     using Intuit.Dalvevik.Wte.Kernel;
-    using Intuit.Dalvevik.Wte.Service.Interview.Interview.Tabs.DetailsTab;
 
     using Infragistics.Win;
     using Infragistics.Win.Misc;

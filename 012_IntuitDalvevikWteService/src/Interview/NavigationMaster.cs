@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Service.Interface;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Intuit.Dalvevik.Wte.Partnerize.Interface;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview
 {

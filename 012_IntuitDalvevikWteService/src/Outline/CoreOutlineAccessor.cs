@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Map.DataContract.DataHandling;
-using Intuit.Dalvevik.Map.Schema.Taxonomy.Elements;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline
 {

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline

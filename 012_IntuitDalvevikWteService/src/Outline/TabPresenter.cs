@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Intuit.Dalvevik.Map.DataContract.DataHandling;
-using Intuit.Dalvevik.Map.Schema.Taxonomy.Elements;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline
 {

@@ -3,17 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.DataContract.DataHandling;
-using Intuit.Dalvevik.Map.Schema.Taxonomy.Elements;
-using Intuit.Dalvevik.Map.WinClient.Exception.Handlers;
 using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
-using Intuit.Dalvevik.Wte.Service.Config;
-using Intuit.Dalvevik.Wte.Service.Egate.Analytics;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Interview;
-using Intuit.Dalvevik.Wte.Service.Interview.Core;
-using Intuit.Dalvevik.Wte.Service.Service;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline

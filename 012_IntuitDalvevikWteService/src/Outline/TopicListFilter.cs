@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Common;
-using Intuit.Dalvevik.Wte.Common.Service;
 using Intuit.Dalvevik.Wte.Service.Outline.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline

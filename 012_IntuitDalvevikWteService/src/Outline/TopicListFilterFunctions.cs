@@ -3,22 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Base.Config;
-using Intuit.Dalvevik.Map.DataContract.DataHandling;
-using Intuit.Dalvevik.Map.DataContract.Tax.Eng;
-using Intuit.Dalvevik.Map.Schema.Taxonomy.Elements;
 using Intuit.Dalvevik.Wte.Service;
-using Intuit.Dalvevik.Wte.Service.Calc.Interop;
-using Intuit.Dalvevik.Wte.Service.Config;
-using Intuit.Dalvevik.Wte.Service.Egate.Analytics;
-using Intuit.Dalvevik.Wte.Service.Egate.Desktop;
-using Intuit.Dalvevik.Wte.Service.Egate.Desktop.ES;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Interview;
-using Intuit.Dalvevik.Wte.Service.Interview.Core;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Service.Service.PrepareTaxes;
 
 
 namespace Intuit.Dalvevik.Wte.Service.Outline

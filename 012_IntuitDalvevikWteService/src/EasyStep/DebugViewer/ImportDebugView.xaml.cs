@@ -16,9 +16,7 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Service.Global;
 using System.Runtime.InteropServices;
-using Intuit.Dalvevik.Map.Logic;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
 {

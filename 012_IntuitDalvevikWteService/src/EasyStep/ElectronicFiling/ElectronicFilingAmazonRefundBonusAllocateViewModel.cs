@@ -10,7 +10,6 @@ using Intuit.Dalvevik.Wte.Service.Constants;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service.Interview;
-using Intuit.Dalvevik.Wte.Service.Metrix;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
 {

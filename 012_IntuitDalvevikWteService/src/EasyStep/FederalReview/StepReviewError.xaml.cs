@@ -4,7 +4,6 @@ using System.Web.Script.Serialization;
 using System;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview;
-using Intuit.Dalvevik.Wte.Service.StandAlone;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Logging;
 using System.Windows.Input;

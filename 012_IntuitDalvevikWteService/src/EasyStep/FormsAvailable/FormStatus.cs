@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.EasyStep.Actions;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;

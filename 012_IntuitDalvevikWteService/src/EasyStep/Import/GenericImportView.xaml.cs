@@ -17,7 +17,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.EasyStep;
 using Common = Intuit.Dalvevik.Wte.Common;
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

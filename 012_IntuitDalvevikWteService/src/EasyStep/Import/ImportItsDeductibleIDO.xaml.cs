@@ -9,8 +9,6 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
     using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Import;
     using Intuit.Dalvevik.Wte.Service.Interview;
-    using Intuit.Dalvevik.Wte.Service.Interview.Interview.EditControl;
-    using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewExec;
     using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
     using Intuit.Dalvevik.Wte.Service.Outline;
     using Kernel;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Intuit.Dalvevik.Wte.Service.EasyStep.Import;
-using Intuit.Dalvevik.Wte.Service.EasyStep.Import.Support;
 using Intuit.Dalvevik.Wte.Service.GlanceScreenShare.GlanceScreenShare;
 using Intuit.Dalvevik.Map.ViewModel;
 using System.Collections.Generic;

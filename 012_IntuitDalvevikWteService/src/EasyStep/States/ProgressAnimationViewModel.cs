@@ -2,32 +2,18 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.Context;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.ServiceBus;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.EasyStep.States;
-using Intuit.Dalvevik.Wte.Service.GlanceReports;
 using Intuit.Dalvevik.Wte.Service.Interview;
-using Intuit.Dalvevik.Wte.Service.PipPayment;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Service.TaxPackage;
-using Intuit.Dalvevik.Wte.Service.TpsCloud.TpsCloudService;
-using Intuit.Dalvevik.Wte.Service.User;
-using Intuit.Dalvevik.Wte.Service.Workspace;
-using Intuit.Dalvevik.Wte.Service.Workspace.WorkspaceManager.KeyPersonDataModel;
 using Intuit.Jalrato.Map.RestService;
 using Intuit.Jalrato.Authorization;
-using Intuit.Dalvevik.Wte.Service.EasyStep.Util;
-using Intuit.Dalvevik.Wte.Service.Validate;
-using Intuit.Dalvevik.Wte.Bridge;
-using Intuit.Dalvevik.Wte.Service.SBUpdater_Interface;
 using Intuit.Dalvevik.Wte.Service.Reporter.ExceptionHandlers;
-using Intuit.Dalvevik.Wte.Service.Interview.KeyPerson.SettingsProperties;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 {

@@ -9,11 +9,8 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview;
-using Intuit.Dalvevik.Wte.Service.TaxCore;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
-using Intuit.Dalvevik.Wte.Service.EasyStep.Steps;
-using Intuit.Dalvevik.Wte.Service.Interview.Activity;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 {

@@ -2,7 +2,6 @@
 using System.Text;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Config;
-using Intuit.Dalvevik.Map.Core.Config;
 
     namespace Intuit.Dalvevik.Wte.Service.Outline.Outline
     {

@@ -5,7 +5,6 @@ using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Wte.Service.Import.QuickBooks;
-using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import.QuickBooks;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import.QuickBooks
 {

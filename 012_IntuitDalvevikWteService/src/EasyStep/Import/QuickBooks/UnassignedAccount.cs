@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.ObjectModel;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import.QuickBooks;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Wte.Service.Import.QuickBooks;

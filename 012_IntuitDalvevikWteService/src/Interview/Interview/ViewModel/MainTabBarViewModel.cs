@@ -7,7 +7,6 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.View;
 using System;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter;
 

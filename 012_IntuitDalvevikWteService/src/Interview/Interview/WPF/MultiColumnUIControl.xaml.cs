@@ -9,12 +9,9 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.UI.Wpf;
 
-using Intuit.Dalvevik.Wte.Service.Patterns;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 
-using Intuit.Dalvevik.Wte.Bridge.AppShell;
-using Intuit.Dalvevik.Wte.Service.Common;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF
 {

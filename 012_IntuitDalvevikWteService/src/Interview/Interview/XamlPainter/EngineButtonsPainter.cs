@@ -6,11 +6,8 @@ using System.Windows.Data;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens.Bind;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Page;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.View;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.UserAction;
 using Button = System.Windows.Controls.Button;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Xml.Serialization;
-using Intuit.Dalvevik.Wte.Service.Interview.Analytics;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Control;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
@@ -19,7 +17,6 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.Dialog2;
 using Intuit.Dalvevik.Wte.Service.Forms;
-using Intuit.Dalvevik.Wte.Common;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 {

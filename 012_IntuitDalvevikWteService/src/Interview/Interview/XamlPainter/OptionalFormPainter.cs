@@ -4,7 +4,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Control;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;

@@ -9,8 +9,6 @@ using System.Windows.Markup;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens.Behavior;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Control;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Animations;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.ViewModel;
 

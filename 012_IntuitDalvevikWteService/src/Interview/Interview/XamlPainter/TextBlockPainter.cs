@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.Styles;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using System;

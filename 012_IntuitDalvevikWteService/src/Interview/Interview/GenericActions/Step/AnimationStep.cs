@@ -5,8 +5,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
     
     using Intuit.Dalvevik.Wte.Service.Outline;
 
-    using Intuit.Dalvevik.Wte.Dm;
-    using Intuit.Dalvevik.Wte.Service.Interview.Exchange;
     using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
     /// <summary>

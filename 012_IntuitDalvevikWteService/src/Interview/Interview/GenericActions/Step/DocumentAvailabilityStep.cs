@@ -2,7 +2,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
 {
     using System;
     using System.Collections.Generic;
-    using Intuit.Dalvevik.Wte.Dm;
     using Intuit.Dalvevik.Map;
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.UI;

@@ -2,7 +2,6 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Service.Progress;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using System;
 using System.Collections.Generic;

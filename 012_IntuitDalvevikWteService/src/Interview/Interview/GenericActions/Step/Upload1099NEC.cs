@@ -4,7 +4,6 @@ using Intuit.Dalvevik.Map.Factory;
 
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import;
-using Intuit.Dalvevik.Wte.Service.Iwsc;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Kernel;

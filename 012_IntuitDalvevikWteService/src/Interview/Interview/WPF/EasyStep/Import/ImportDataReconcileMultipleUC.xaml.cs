@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Wte.Service.Interface.Global;
-using Intuit.Dalvevik.Wte.Service.Interface.Interview;
 using System;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

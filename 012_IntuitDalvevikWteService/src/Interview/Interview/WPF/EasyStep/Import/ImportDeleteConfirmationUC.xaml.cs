@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Intuit.Dalvevik.Wte.FormBlockFramework.UseCase;
 using Intuit.Dalvevik.Wte.Service.Import;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Import

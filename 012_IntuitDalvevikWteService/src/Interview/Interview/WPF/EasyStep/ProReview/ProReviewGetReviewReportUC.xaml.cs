@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Intuit.Dalvevik.Wte.Service.Utilities;
 using System.Windows;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.ProReview

@@ -12,6 +12,7 @@ using Intuit.Dalvevik.Wte.Service.Entitlement.Properties;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Delivery;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.States
