@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
+using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview
 {

@@ -601,9 +601,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
                 string message = $"ConditionEvaluatorEvaluateManagedBinding() - Failed to call to function: {property}";
                 
                 // Log Exception with Warning Level
-                Logger.Instance().Log(Logging.LogLevel.Warn, message);
-                Logger.Instance().Log(Logging.LogLevel.Warn, "Exception details:");
-                Logger.Instance().Log(Logging.LogLevel.Warn, ex);
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, message);
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, "Exception details:");
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, ex);
                 
                 // Show message
                 ServiceMediator.CommandMediator.Publish(ServiceCommands.DebugAlertPrompt, this, new Map.UI.AlertEventArgs(message));

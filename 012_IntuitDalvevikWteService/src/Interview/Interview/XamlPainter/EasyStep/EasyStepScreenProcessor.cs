@@ -96,9 +96,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
                 string message = string.Format("EasyStepScreenProcessor.ProcessInitFunction() - Failed to call map enter function: {0}", initBinding);
 
                 // Log internal exception
-                Logger.Instance().Log(Logging.LogLevel.Warn, message);
-                Logger.Instance().Log(Logging.LogLevel.Warn, "Exception details:");
-                Logger.Instance().Log(Logging.LogLevel.Warn, ex);
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, message);
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, "Exception details:");
+                Logger.Instance().Log(Map.Logging.LogLevel.Warn, ex);
                 
                 // Show message
                 ServiceMediator.CommandMediator.Publish(ServiceCommands.DebugAlertPrompt, null, new Map.UI.AlertEventArgs(message));

@@ -1,0 +1,248 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
+{
+    /// <summary>A screen control the engine keeps a value for.</summary>
+    public abstract class EngineControl
+    {
+        [XmlAttribute]
+        public int ControlId { get; set; }
+
+        [XmlIgnore]
+        public bool HasControlId
+        {
+            get { return ControlId != 0; }
+        }
+
+        /// <summary>Id of the control in the engine, used to read and push its value.</summary>
+        [XmlAttribute]
+        public int CoreControlId { get; set; }
+
+        /// <summary>Field of the form the control edits.</summary>
+        [XmlAttribute]
+        public string Field { get; set; }
+    }
+
+    /// <summary>Text made of runs, line breaks and hyperlinks.</summary>
+    public class TextBlock
+    {
+        [XmlElement("Run", typeof(Run))]
+        [XmlElement("LineBreak", typeof(LineBreak))]
+        [XmlElement("Hyperlink", typeof(Hyperlink))]
+        public List<object> ItemsList { get; set; } = new List<object>();
+
+        [XmlAttribute]
+        public string Style { get; set; }
+    }
+
+    public class Run
+    {
+        [XmlAttribute]
+        public string Style { get; set; }
+
+        [XmlText]
+        public string Text { get; set; }
+
+        [XmlIgnore]
+        public List<string> TextList
+        {
+            get { return new List<string> { Text }; }
+        }
+    }
+
+    public class LineBreak
+    {
+    }
+
+    /// <summary>What a hyperlink opens.</summary>
+    public enum HyperlinkType
+    {
+        Url,
+        Help,
+        WEB,
+        TAXHELP,
+        APPHELP,
+        BUTTON
+    }
+
+    public class Hyperlink
+    {
+        [XmlAttribute]
+        public HyperlinkType Type { get; set; }
+        [XmlAttribute]
+        public string Target { get; set; }
+        [XmlAttribute]
+        public string Style { get; set; }
+        [XmlElement("Text")]
+        public List<string> TextList { get; set; } = new List<string>();
+    }
+
+    /// <summary>What a text box takes.</summary>
+    public enum TextBoxType
+    {
+        Unknown,
+        plain,
+        number,
+        currency,
+        date,
+        ssn,
+        DATE
+    }
+
+    public class TextBox : EngineControl
+    {
+        [XmlAttribute]
+        public TextBoxType Type { get; set; }
+        [XmlAttribute]
+        public int MaxChars { get; set; }
+        [XmlAttribute]
+        public int NumChars { get; set; }
+        [XmlAttribute]
+        public bool ReadOnly { get; set; }
+        [XmlAttribute]
+        public string EditDescriptor { get; set; }
+    }
+
+    public class Spacer
+    {
+        [XmlAttribute]
+        public int Width { get; set; }
+        [XmlAttribute]
+        public int Height { get; set; }
+    }
+
+    public class Image
+    {
+        [XmlAttribute]
+        public string Source { get; set; }
+    }
+
+    public class CheckBox : EngineControl
+    {
+        public TextBlock TextBlock { get; set; }
+    }
+
+    public class RadioButton : EngineControl
+    {
+        [XmlAttribute]
+        public string GroupId { get; set; }
+        [XmlAttribute]
+        public string GroupName { get; set; }
+        public TextBlock TextBlock { get; set; }
+    }
+
+    public class RadioGroup
+    {
+        [XmlAttribute]
+        public string Orientation { get; set; }
+        [XmlElement("RadioButton")]
+        public List<RadioButton> RadioButtonList { get; set; } = new List<RadioButton>();
+    }
+
+    /// <summary>Cells that open and close together.</summary>
+    public class TogglePanel : EngineControl
+    {
+        [XmlElement("Cell")]
+        public List<Cell> CellList { get; set; } = new List<Cell>();
+    }
+
+    public class Button : EngineControl
+    {
+        [XmlElement("Text")]
+        public List<string> TextList { get; set; } = new List<string>();
+    }
+
+    public class DynamicLookupTable : EngineControl
+    {
+    }
+
+    public class MultiColumnUI : EngineControl
+    {
+    }
+
+    public class LandingTable : EngineControl
+    {
+    }
+
+    public class Popup : EngineControl
+    {
+    }
+
+    public class ListBox : EngineControl
+    {
+    }
+
+    public class FIListControl : EngineControl
+    {
+        [XmlAttribute]
+        public int Height { get; set; }
+        [XmlAttribute]
+        public string SourceFilter { get; set; }
+        [XmlAttribute]
+        public string ImportableList { get; set; }
+    }
+
+    /// <summary>Kinds of chart.</summary>
+    public enum ChartType
+    {
+        COLUMN,
+        Column,
+        PIE,
+        BarChart
+    }
+
+    public class Chart : EngineControl
+    {
+        [XmlAttribute]
+        public ChartType ChartType { get; set; }
+    }
+
+    public class Legend : EngineControl
+    {
+    }
+
+    public class MoreInfo
+    {
+        [XmlText]
+        public string Text { get; set; }
+    }
+
+    /// <summary>A bulleted list.</summary>
+    public class BList
+    {
+        [XmlAttribute]
+        public string BulletStyle { get; set; }
+        [XmlAttribute]
+        public string MarkerStyle { get; set; }
+        [XmlAttribute]
+        public int MarkerOffset { get; set; }
+        [XmlElement("ListItem")]
+        public List<TextBlock> ListItemList { get; set; } = new List<TextBlock>();
+    }
+
+    /// <summary>Web content hosted in a screen.</summary>
+    public class ExternalContent
+    {
+        [XmlAttribute]
+        public string FileName { get; set; }
+        [XmlAttribute]
+        public string SystemName { get; set; }
+        [XmlAttribute]
+        public string NameValuePair { get; set; }
+    }
+
+    public class Separator
+    {
+        [XmlAttribute]
+        public string Style { get; set; }
+        [XmlAttribute]
+        public int Width { get; set; }
+    }
+
+    public class HelpSummary
+    {
+        [XmlText]
+        public string Text { get; set; }
+    }
+}
