@@ -69,7 +69,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
         void EasyStepAction(string id, string eventName);
         string GetEasyStepValue(string id);
         void SetEasyStepValue(string id, string value);
-        IExternalContent ExternalContentManager { get; }
+        IExternalContent ExternalContentManager { get; set; }
     }
 
     /// <summary>Values on the screen changed in the engine.</summary>

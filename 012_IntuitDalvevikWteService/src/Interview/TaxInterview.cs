@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using IntuitTaxInterop;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Outline;
@@ -291,6 +292,11 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     {
       return InterviewAccessor.Interview.DynamicLookupDeleteRecord(controlId, selectedIndex);
     }
+    public void LandingTableVisit(int controlId, int index)
+    {
+      InterviewAccessor.Interview.LandingTableVisit(controlId, index);
+    }
+
     public void AddMcuiRecord(int controlId)
     {
       InterviewAccessor.Interview.AddMcuiRecord(controlId);

@@ -10,6 +10,7 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
     {
         [XmlElement("Topic", typeof(TopicListEntry))]
         [XmlElement("NestedTopicList", typeof(NestedTopicEntry))]
+        [XmlElement("StateTopicList", typeof(StateTopic))]
         public object[] Items { get; set; }
     }
 
@@ -76,5 +77,12 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         /// <summary>The nested list once it is read.</summary>
         [XmlIgnore]
         public TopicListType TopicList { get; set; }
+    }
+
+    /// <summary>
+    /// A nested topic list that is built in once for each state of the return.
+    /// </summary>
+    public class StateTopic : NestedTopicEntry
+    {
     }
 }

@@ -89,7 +89,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
         /// Row definitions must match ListItemList.Count, because each item is placed by its index.
         /// A LineHeight of zero or less lets each row size to its content.
         /// </summary>
-        private void AddGridRowColDefinitions( Grid g )
+        private void AddGridRowColDefinitions( System.Windows.Controls.Grid g )
         {
             for( int i = 0; i < myList.ListItemList.Count; i++ )
             {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
-using Intuit.Dalvevik.Wte.Service.Interview.Screens.Bind;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
