@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
+using Intuit.Dalvevik.Wte.Service.Interview.Screens;
+using Intuit.Dalvevik.Wte.Service.Outline;
+using Xunit;
+
+namespace Tests.Interview
+{
+    public class InterviewJobsTests
+    {
+        // The interview as the start registers it: the engine's interview behind the accessor.
+        private static IInterview RegisterInterview()
+        {
+            IInterview interview = new CoreInterviewAccessor().Interview;
+            Ioc.Register<IInterview>(interview);
+            return interview;
+        }
+
+        [Fact]
+        public void ScriptConditionsAreEvaluatedAgainstEasyStepProperties()
+        {
+            IInterview interview = RegisterInterview();
+            interview.SetEasyStepValue("FilingStatus", "MFJ");
+            interview.SetEasyStepValue("HasW2", "1");
+            interview.SetEasyStepValue("IsAmended", "false");
+            var evaluator = new ConditionEvaluator();
+
+            Assert.True(evaluator.EvaluateEquation("FilingStatus == 'MFJ' AND HasW2"));
+            Assert.True(evaluator.EvaluateEquation("!IsAmended AND FilingStatus != 'Single'"));
+            Assert.False(evaluator.EvaluateEquation("FilingStatus == 'Single' OR IsAmended"));
+            Assert.True(evaluator.EvaluateEquation("3 > 2 AND 1 < 2"));
+            Assert.False(evaluator.EvaluateEquation(""));
+        }
+
+        [Fact]
+        public void EasyStepScreenKeepsTheBranchItsConditionChooses()
+        {
+            IInterview interview = RegisterInterview();
+            interview.SetEasyStepValue("IsMarried", "true");
+            EasyStepScreenProcessor.IsInDebugMode = false;
+            ConditionProcessor.Evaluator = null;
+
+            var title = new If { Condition = "IsMarried" };
+            title.ItemsList.Add("Your spouse");
+            var otherwise = new Else();
+            otherwise.ItemsList.Add("You");
+            title.ItemsList.Add(otherwise);
+
+            var hidden = new If { Condition = "!IsMarried" };
+            hidden.ItemsList.Add(new Cell());
+            var grid = new Grid();
+            grid.ItemsList.Add(new Cell());
+            grid.ItemsList.Add(hidden);
+
+            var screen = new Screen { UIType = ScreenUIType.EasyStep, If = title, If1 = new If { Condition = "!IsMarried" }, Grid = grid };
+            screen.If1.ItemsList.Add("Subtitle");
+
+            Screen painted = EasyStepScreenProcessor.ProcessScreen(screen);
+            Assert.Equal("Your spouse", painted.Title);
+            Assert.Equal("", painted.Subtitle);
+            Assert.Single(painted.Grid.ItemsList);
+
+            interview.SetEasyStepValue("IsMarried", "false");
+            painted = EasyStepScreenProcessor.ProcessScreen(screen);
+            Assert.Equal("You", painted.Title);
+            Assert.Equal(2, painted.Grid.ItemsList.Count);
+        }
+
+        [Fact]
+        public void GenericStepActionRunsTheRegisteredHandler()
+        {
+            Ioc.Register<IGenericActions>(new GenericActions());
+            var jumpTo = new JumpToStep();
+            var actions = Ioc.Resolve<IGenericActions>();
+
+            GenericStepResult named = actions.ExecuteStepAction("jumpto", new Dictionary<string, string> { { "namedentrypoint", "filing" } });
+            Assert.True(named.Handled);
+            Assert.Equal("easystep\\EP_FILING.xml", named.GenericLocation.MapId);
+            Assert.Equal("FilingWelcome", named.GenericLocation.EntryId);
+
+            GenericStepResult explicitIds = actions.ExecuteStepAction("jumpto", new Dictionary<string, string> { { "EPMapId", "easystep\\EP_STATE.xml" }, { "EPPointId", "StateStart" } });
+            Assert.True(explicitIds.Handled);
+            Assert.Equal("StateStart", explicitIds.GenericLocation.EntryId);
+
+            Assert.False(actions.ExecuteStepAction("jumpto", new Dictionary<string, string> { { "namedentrypoint", "nowhere" } }).Handled);
+
+            jumpTo.Release();
+            EasyStepDebugGenericActionEventArgs reported = null;
+            EventHandler listener = (sender, args) => reported = (EasyStepDebugGenericActionEventArgs)args;
+            ServiceMediator.EventMediator.Subscribe(EasyStepDebugTransactions.GenericAction, listener);
+            try
+            {
+                Assert.False(actions.ExecuteStepAction("jumpto", new Dictionary<string, string> { { "namedentrypoint", "filing" } }).Handled);
+                Assert.True(reported.IsError);
+                Assert.True(reported.IsGenericStep);
+            }
+            finally
+            {
+                ServiceMediator.EventMediator.Unsubscribe(EasyStepDebugTransactions.GenericAction, listener);
+            }
+        }
+
+        [Fact]
+        public void EntryPointsAreFoundInTheirMapFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "h012i-ep-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "EP_IMPORT.xml"),
+                    "<EntryPointMap name=\"EP_IMPORT.xml\"><EntryPoint id=\"ImportStart\" script=\"s1\" /><EntryPoint id=\"EnterEIN\" script=\"s2\" /></EntryPointMap>");
+                var repository = new EntryPointRepository { DataPath = dir };
+
+                EntryPoint point = repository.Find(new EZStepLocation("EP_IMPORT.xml", "EnterEIN"));
+                Assert.Equal("s2", point.Script);
+                Assert.Equal("EP_IMPORT.xml", point.MapId);
+                Assert.Equal("ImportStart", repository.FindDefaultEntryPoint("EP_IMPORT.xml").Id);
+                Assert.Null(repository.Find(new EZStepLocation("EP_IMPORT.xml", "Missing")));
+                Assert.Throws<ArgumentException>(() => repository.FindMap("EP_NONE.xml"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void KeywordSearchFindsTopicsOfTheOutline()
+        {
+            IOutline outline = new CoreOutlineAccessor().TaxOutline;
+            outline.BuildTopic(new TopicListEntry { Level = 0, Description = "Income" }, "", "");
+            outline.BuildTopic(new TopicListEntry { Level = 1, Description = "Dividends", Keywords = new[] { "Dividend income", "Dividends 1099-DIV" } }, "", "");
+            outline.BuildTopic(new TopicListEntry { Level = 1, Description = "Wages", Keywords = new[] { "W-2" } }, "", "");
+            var presenter = new KeywordSearchPresenter(outline);
+
+            Assert.True(presenter.CanSearch);
+            int start, end;
+            KeywordSearchPresenter.FindSearchBoundaries("Divid", presenter.KeywordList, out start, out end);
+            Assert.Equal(new[] { "Dividend income", "Dividends 1099-DIV" }, presenter.KeywordList.GetRange(start, end - start + 1).ConvertAll(item => item.Description));
+
+            OutlineItem found = KeywordSearchPresenter.GetSearchItem("W-2", presenter.KeywordList);
+            Assert.Equal("Wages", found.Description);
+            Assert.Null(KeywordSearchPresenter.GetSearchItem("W-", presenter.KeywordList));
+
+            presenter.GoToItem(found);
+            Assert.Equal("Income", outline.CurrentTopic);
+        }
+    }
+}
