@@ -1,71 +1,60 @@
 using System;
 using System.IO;
+using Intuit.Jalrato.Esd.Core.Util;
 
 namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 {
-    /// <summary>
-    /// The folders of the update client: under the shared application data folder,
-    /// Intuit\Common\Update Service holds the data of all versions; its v5 folder holds the log
-    /// files, the global store and one folder per application id.
-    /// </summary>
-    public static class ClientDirectoryUtilities
-    {
-        private const string ApplicationsFolder = "Applications";
+	/// <summary>
+	/// Where the update client keeps its data: one folder per application (named by its id), the global files and the logs.
+	/// </summary>
+	public static class ClientDirectoryUtilities
+	{
+		private const string VERSION_DIRECTORY = "v5";
 
-        /// <summary>
-        /// The shared application data folder under which the client keeps its data; a setting, so
-        /// that tests and examples keep theirs apart.
-        /// </summary>
-        public static string CommonApplicationDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+		/// <summary>The machine's common application data folder, under which the update service keeps its data.</summary>
+		public static string CommonApplicationDataDirectory = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
-        public static string GetAppDataVersionIndependentDirectory()
-        {
-            return Path.Combine(CommonApplicationDataDirectory, Path.Combine("Intuit", Path.Combine("Common", "Update Service")));
-        }
+		/// <summary>The update service's folder of the machine's common application data.</summary>
+		public static string GetAppDataVersionIndependentDirectory()
+		{
+			return Path.Combine(CommonApplicationDataDirectory, "Intuit", "Update Service");
+		}
 
-        private static string GetVersionDirectory()
-        {
-            return Path.Combine(GetAppDataVersionIndependentDirectory(), "v5");
-        }
+		public static string GetUpdateServiceProgramFilesDirectory()
+		{
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Intuit", "Update Service");
+		}
 
-        public static string GetLogFileDirectory()
-        {
-            return Path.Combine(GetVersionDirectory(), "Log");
-        }
+		/// <summary>The folder of the global persistent store and the files shared by all applications.</summary>
+		public static string GetGlobalFileDirectory()
+		{
+			return Path.Combine(GetAppDataVersionIndependentDirectory(), VERSION_DIRECTORY, "Global");
+		}
 
-        public static string GetGlobalFileDirectory()
-        {
-            return Path.Combine(GetVersionDirectory(), "Global");
-        }
+		public static string GetLogFileDirectory()
+		{
+			return Path.Combine(GetAppDataVersionIndependentDirectory(), VERSION_DIRECTORY, "Log");
+		}
 
-        public static string GetUpdateServiceProgramFilesDirectory()
-        {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles), Path.Combine("Intuit", "Update Service"));
-        }
+		/// <summary>The persistent store folder of the application, whether it exists or not.</summary>
+		public static string GetApplicationDataDirectory(string applicationId)
+		{
+			ParamValidator.CheckIsNotNullOrEmptyString(applicationId, "applicationId");
+			return Path.Combine(GetAppDataVersionIndependentDirectory(), VERSION_DIRECTORY, "Applications", applicationId);
+		}
 
-        /// <summary>
-        /// The data folder of an application (it need not exist yet).
-        /// </summary>
-        public static string GetApplicationDataDirectory(string applicationId)
-        {
-            return Path.Combine(Path.Combine(GetVersionDirectory(), ApplicationsFolder), applicationId);
-        }
+		/// <summary>The persistent store folder of the application; null when it has none.</summary>
+		public static string FindApplicationDataDirectory(string applicationId)
+		{
+			var directory = GetApplicationDataDirectory(applicationId);
+			return Directory.Exists(directory) ? directory : null;
+		}
 
-        /// <summary>
-        /// The data folder of an application, or null when it doesn't exist.
-        /// </summary>
-        public static string FindApplicationDataDirectory(string applicationId)
-        {
-            string directory = GetApplicationDataDirectory(applicationId);
-            return Directory.Exists(directory) ? directory : null;
-        }
-
-        /// <summary>
-        /// The application id of an application data folder: the folder's name.
-        /// </summary>
-        public static string GetApplicationIdFromApplicationDirectory(string applicationDirectory)
-        {
-            return new DirectoryInfo(applicationDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)).Name;
-        }
-    }
+		/// <summary>The application id of a folder given by GetApplicationDataDirectory.</summary>
+		public static string GetApplicationIdFromApplicationDirectory(string applicationDirectory)
+		{
+			ParamValidator.CheckIsNotNullOrEmptyString(applicationDirectory, "applicationDirectory");
+			return Path.GetFileName(applicationDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+		}
+	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
@@ -14,12 +15,24 @@ namespace Tests.Interview
 {
     public class InterviewJobsTests
     {
+        public InterviewJobsTests()
+        {
+            Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
+        }
+
         // The interview as the start registers it: the engine's interview behind the accessor.
         private static IInterview RegisterInterview()
         {
             IInterview interview = new CoreInterviewAccessor().Interview;
             Ioc.Register<IInterview>(interview);
             return interview;
+        }
+
+        private static string TempFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "h012i-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "easystep"));
+            return dir;
         }
 
         [Fact]
@@ -109,8 +122,7 @@ namespace Tests.Interview
         [Fact]
         public void EntryPointsAreFoundInTheirMapFile()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "h012i-ep-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = TempFolder();
             try
             {
                 File.WriteAllText(Path.Combine(dir, "EP_IMPORT.xml"),
@@ -150,6 +162,65 @@ namespace Tests.Interview
 
             presenter.GoToItem(found);
             Assert.Equal("Income", outline.CurrentTopic);
+        }
+    
+        [Fact]
+        public void TopicListFileBuildsTheOutlineTopics()
+        {
+            string dir = TempFolder();
+            string saved = Intuit.Dalvevik.Wte.Service.Outline.Outline.EasyStepScriptPathFinder.EasyStepScriptParentFolderPath;
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "easystep", "TP_1040TOPICLIST.xml"),
+                    "<TopicList>" +
+                    "<Topic level=\"0\" name=\"income\" description=\"Income\" />" +
+                    "<Topic level=\"1\" name=\"wages\" description=\"Wages in %APPNAME%\"><Keyword>W-2 in %APPNAME%</Keyword></Topic>" +
+                    "<Bogus />" +
+                    "</TopicList>");
+                Intuit.Dalvevik.Wte.Service.Outline.Outline.EasyStepScriptPathFinder.EasyStepScriptParentFolderPath = dir;
+                var outline = new IntuitTaxInterop.Outline();
+                Ioc.Register<IOutline>(outline);
+
+                new TopicListBuilder().LoadTopicList(new List<string>());
+
+                Assert.Equal(new[] { "Income", "Wages in TurboTax" }, new List<OutlineItem>(outline.TopicList).ConvertAll(item => item.Description));
+                Assert.Equal("W-2 in TurboTax", Assert.Single(outline.KeywordList).Description);
+                Assert.Throws<ArgumentException>(() => new TopicBuilderBase().MakeTopicList(Path.Combine(dir, "TP_NONE.xml")));
+            }
+            finally
+            {
+                Intuit.Dalvevik.Wte.Service.Outline.Outline.EasyStepScriptPathFinder.EasyStepScriptParentFolderPath = saved;
+                Ioc.Register<IOutline>(null);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void BackNavigationReturnsToThePreviousStep()
+        {
+            var history = new History();
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "ImportStart"), PersistenceType.Memory, "S2023US1040PER"));
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.Memory, "S2023US1040PER"));
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.Memory, "S2023US1040PER"));
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterWages"), PersistenceType.DataModel, "S2023US1040PER"));
+
+            Assert.True(history.IsPreviousAvailable);
+            Assert.Equal("EnterEIN", history.SetPreviousToCurrent().EntryId);
+            Assert.Equal("ImportStart", history.SetPreviousToCurrent().EntryId);
+            Assert.False(history.IsPreviousAvailable);
+            Assert.Null(history.SetPreviousToCurrent());
+
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.DataModel, "S2023US1040PER"));
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterWages"), PersistenceType.Memory, "S2023US1040PER"));
+            Assert.True(history.EatHistory(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN")));
+            Assert.Equal("ImportStart", history.CurrentHistory.EntryId);
+            Assert.False(history.EatHistory(new EZStepLocation("easystep\\EP_IMPORT.xml", "Nowhere")));
+
+            // Only the steps kept in the return's data are stored, and they come back as they were.
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.DataModel, "S2023US1040PER"));
+            var restored = new History { StorageData = history.StorageData };
+            Assert.Equal("EnterEIN", restored.CurrentHistory.EntryId);
+            Assert.False(restored.IsPreviousAvailable);
         }
     }
 }

@@ -21,7 +21,7 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 using System.Diagnostics.CodeAnalysis;
 using Intuit.Dalvevik.Map.Logging;
 using System.Data;

@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 using System;
 using System.Collections.Generic;
 using System.IO;
