@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Forms;
