@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+
+namespace Intuit.Dalvevik.Wte.Service.Print
+{
+  /// <summary>
+  /// The engine's printing: printers, page estimates, and printing, previewing or saving the
+  /// chosen forms as PDF.
+  /// </summary>
+  public interface IPrint
+  {
+    PrinterList Printers { get; }
+    void FireOnHelpClick(string helpId);
+    PrintSetupContext FireOnSetupClick(PrintSetupContext setupRequest);
+    bool FireOnPrintClick(PrintRequestContext requestContext);
+    bool FireOnSavePDFClick(PrintRequestContext requestContext);
+    void FireOnPreviewClick(PrintRequestContext requestContext);
+    void FireOnPrinterSelectChange(string printerName);
+    PrintPreviewContext GetPrintPreviewContext(PrintRequestContext requestContext);
+  }
+
+  /// <summary>
+  /// Shows the print, save and view windows of the return.
+  /// </summary>
+  public interface IPrintManager
+  {
+    int PrintReturnFlagCount { get; }
+    void PrintEFilePaperwork();
+    void SaveEFilePaperwork();
+    void View(string pdfName);
+    void View(PrintSelections selection, List<string> formsets);
+    void ShowPrintWindow(PrintSelections selection, bool isEFile, List<string> formsets);
+    void ShowSaveWindow(PrintSelections selection, bool isEFile, List<string> formsets);
+    void InterviewPrintControlHandler(int controlId, string value);
+  }
+
+  /// <summary>
+  /// What the print and save windows start with.
+  /// </summary>
+  public enum PrintSelections
+  {
+    SelectedForms,
+    AllForms
+  }
+
+  /// <summary>
+  /// The sets of forms a return can be printed as.
+  /// </summary>
+  public enum PrintBundle
+  {
+    Unknown,
+    OfficialFilingForms,
+    RecordsTaxReturn,
+    RecordsKeyWorksheets,
+    RecordsAllWorksheets,
+    SpecificForm,
+    SpecificFormWithStatement,
+    ActiveForm
+  }
+
+  /// <summary>
+  /// The installed printers and the default one.
+  /// </summary>
+  public class PrinterList
+  {
+    public PrinterList()
+    {
+      Names = new List<string>();
+    }
+
+    public IList<string> Names { get; set; }
+    public string DefaultPrinter { get; set; }
+  }
+
+  /// <summary>
+  /// One choice in the tree of form sets to print.
+  /// </summary>
+  public class FormSetNode
+  {
+    private readonly List<FormSetNode> myChildren = new List<FormSetNode>();
+
+    public FormSetNode(string name)
+      : this(name, PrintBundle.Unknown)
+    {
+    }
+
+    public FormSetNode(string name, PrintBundle setId)
+    {
+      Name = name;
+      SetID = setId;
+      CanUserModify = setId == PrintBundle.SpecificForm || setId == PrintBundle.SpecificFormWithStatement;
+    }
+
+    public string Name { get; private set; }
+    public PrintBundle SetID { get; private set; }
+    public bool CanUserModify { get; set; }
+    public bool HasMiniWorksheets { get; set; }
+    public IList<FormSetNode> Children { get { return myChildren; } }
+
+    public void AddChild(FormSetNode child)
+    {
+      myChildren.Add(child);
+    }
+
+    public override string ToString()
+    {
+      return Name;
+    }
+  }
+
+  /// <summary>
+  /// The forms to print or save and how.
+  /// </summary>
+  public class PrintRequestContext
+  {
+    public PrintRequestContext()
+    {
+      PrintList = new List<ContainerCopyList>();
+      NumCopies = 1;
+    }
+
+    public List<ContainerCopyList> PrintList { get; set; }
+    public PrintBundle SelectedFormSet { get; set; }
+    public int NumCopies { get; set; }
+    public bool HasMiniWorksheets { get; set; }
+    public string PrinterName { get; set; }
+    public string SavePDFFileName { get; set; }
+    public bool SavePDFFileView { get; set; }
+  }
+
+  /// <summary>
+  /// The printer set up in the setup dialog.
+  /// </summary>
+  public class PrintSetupContext
+  {
+    public string PrinterName { get; set; }
+  }
+
+  /// <summary>
+  /// What a preview of a print request comes to.
+  /// </summary>
+  public class PrintPreviewContext
+  {
+    public int EstimatedPageCount { get; set; }
+    public string PdfFileName { get; set; }
+  }
+
+  /// <summary>
+  /// Hands the presenter the engine's print service.
+  /// </summary>
+  public class CorePrintAccessor : IPrintAccessor
+  {
+    public IPrint PrintSettings
+    {
+      get { return PrintService.Instance; }
+    }
+  }
+}
