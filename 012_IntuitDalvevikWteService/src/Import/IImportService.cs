@@ -255,6 +255,14 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   /// </summary>
   public interface IImportDebugConfiguration
   {
+    bool IsSpecifyOfxFileAsResponse { get; }
+    bool IsWriteResponseToFile { get; }
+    bool IsFIIInfoUpdateEnabled { get; }
+    bool IsForceAddUnavialableDocument { get; }
+    bool IsForceAllDocumentsToBeUnavailable { get; }
+    string TemporaryFilesFolder { get; }
+    bool IsPayrollProvideAddedToFIList { get; }
+    bool IsSkipDocAvailCheck { get; }
     bool UseNewFIImport { get; }
     bool DisableRSSFIRequest { get; }
     bool EnableRSSReviewRecommendationFIRequest { get; }

@@ -10,6 +10,13 @@ namespace Intuit.Dalvevik.Wte.Service.Print
   public interface IPrint
   {
     PrinterList Printers { get; }
+    ContainerTemplate ActiveForm { get; }
+    IList<ContainerCopyList> FileableDocuments { get; }
+    IList<ContainerCopyList> RecordsDocuments { get; }
+    IList<ContainerCopyList> RecommendedDocumentsForRecords { get; }
+    IList<ContainerCopyList> AllDocumentNodesForRecords { get; }
+    IList<ContainerCopyList> AllFormDocuments { get; }
+    IList<ContainerCopyList> ActiveFormDocuments { get; }
     void FireOnHelpClick(string helpId);
     PrintSetupContext FireOnSetupClick(PrintSetupContext setupRequest);
     bool FireOnPrintClick(PrintRequestContext requestContext);

@@ -26,6 +26,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     string GetFormFieldValue(string formId, string fieldId, int copy);
     void SetFormFieldValue(string formId, string fieldId, int copy, string value);
+    void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value);
+    void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value);
     int GetNumOfFormCopies(string formId);
     string NamedValue(FieldAddressType addressType, string name);
     List<string> NamedValues(FieldAddressType addressType, string name);
@@ -94,6 +96,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     public string RuntimeId { get; private set; }
     public string TaxReturnProjectId { get; set; }
+    public bool SortForHierarchicalDisplay { get; set; }
   }
 
   public class EnumerateContainerTemplatesContext
@@ -105,6 +108,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     public string RuntimeId { get; private set; }
     public string TemplateId { get; set; }
+    public string TaxReturnProjectId { get; set; }
   }
 
   /// <summary>
@@ -123,12 +127,14 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class EnumerateGroupCopiesContext : TaxReturnProjectRequest
   {
     public EnumerateGroupCopiesContext(TaxReturnProject project) : base(project) { }
+    public bool Hierarchal { get; set; }
   }
 
   public class EnumerateContainerCopiesContext : TaxReturnProjectRequest
   {
     public EnumerateContainerCopiesContext(TaxReturnProject project) : base(project) { }
     public string GroupCopyAddress { get; set; }
+    public bool SortForHierarchicalDisplay { get; set; }
     public bool Hierarchal { get; set; }
   }
 

@@ -8,6 +8,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class TaxReturnProject
   {
     public string Id { get; set; }
+    public string RuntimeId { get; set; }
     public string Name { get; set; }
     public string PersistenceName { get; set; }
     public string Key { get; set; }

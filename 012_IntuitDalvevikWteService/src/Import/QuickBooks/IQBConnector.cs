@@ -73,6 +73,20 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
     SynonymsFileNotFound
   }
 
+  /// <summary>
+  /// How an account's amount is split between tax lines.
+  /// </summary>
+  public enum AccountSplitType
+  {
+    None,
+    Insurance,
+    Meals,
+    Taxes,
+    HomeSplit,
+    MealsSplit,
+    VehicleSplit
+  }
+
   public enum AccountingMethod
   {
     Accrual,
@@ -132,8 +146,9 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
     public string Description { get; set; }
     public QBAccountType Type { get; set; }
     public TaxLine TaxLine { get; set; }
-    public decimal Amount { get; set; }
+    public double Amount { get; set; }
     public int SplitOrder { get; set; }
+    public AccountSplitType PendingSplitType { get; set; }
     public bool TLAWasDoneInTurboTax { get; set; }
   }
 
@@ -143,6 +158,9 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
   public class CompanyInfo
   {
     public string FilePath { get; set; }
+    public string FileName { get; set; }
+    public string FileLocation { get; set; }
+    public string DisplayName { get; set; }
     public string CompanyName { get; set; }
     public string CompanyLegalName { get; set; }
     public string Address { get; set; }

@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Print;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+using Intuit.Dalvevik.Wte.UseCase;
 using IPrintManager = Intuit.Dalvevik.Wte.Service.Print.IPrintManager;
 
 namespace Intuit.Dalvevik.Wte.Service.Printer.EasyStep

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+
+namespace Tests.Returns
+{
+    /// <summary>
+    /// Test double of the native engine's tax data: form field values kept in memory.
+    /// </summary>
+    internal class EngineDouble : ITaxDataModelService
+    {
+        public readonly Dictionary<string, string> Fields = new Dictionary<string, string>();
+        public readonly Dictionary<string, string> FormsetInfo = new Dictionary<string, string>();
+
+        public TaxReturnProject ActiveTaxReturnProject { get; set; }
+        public TaxRuntime ActiveRuntime { get; set; }
+        public string ActiveFormsetId { get; set; }
+        public string FederalFormsetId { get; set; }
+        public bool IsActiveFormsetFederal { get { return true; } }
+        public ITaxReturnStates States { get; set; }
+        public string PersistentDataStore { get; set; }
+        public ICollection<GroupCopyErrorItem> GroupCopyErrors { get; set; }
+        public ICollection<GroupCopyErrorItem> GroupCopyWarnings { get; set; }
+        public ICollection<GroupCopyErrorItem> NotFinalFormErrors { get; set; }
+        public List<GroupTemplate> Templates = new List<GroupTemplate>();
+        public List<GroupCopy> Copies = new List<GroupCopy>();
+
+        public event EventHandler<EventArgs> CalcsComplete;
+        public event EventHandler<FieldChangedEventArgs> FieldChanged;
+        public event EventHandler<RefundMonitorEventArgs> UpdateRefundMonitor;
+
+        public string GetFormFieldValue(string formId, string fieldId, int copy)
+        {
+            string value;
+            return Fields.TryGetValue(formId + "." + fieldId + "." + copy, out value) ? value : "";
+        }
+
+        public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
+        {
+            Fields[formId + "." + fieldId + "." + copy] = value;
+        }
+
+        public void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value)
+        {
+            Fields[formId + "[" + copy + "]." + fieldId + "." + element] = value;
+        }
+
+        public void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value)
+        {
+            Fields[formsetId + ":" + formId + "." + fieldId + "." + element] = value;
+        }
+
+        public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
+        {
+            string value;
+            return FormsetInfo.TryGetValue(keyName + "=" + keyValue + ":" + valueName, out value) ? value : null;
+        }
+
+        public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context) { return Templates; }
+        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return Copies; }
+
+        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context)
+        {
+            var copy = new GroupCopy { Template = Templates.Find(t => t.Id == context.TemplateId) };
+            Copies.Add(copy);
+            return copy;
+        }
+
+        public int GetNumOfFormCopies(string formId) { return 0; }
+        public string NamedValue(FieldAddressType addressType, string name) { return ""; }
+        public List<string> NamedValues(FieldAddressType addressType, string name) { return new List<string>(); }
+        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist) { }
+        public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist) { }
+        public void CompleteCalculations() { }
+        public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
+        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
+        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
+        public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
+        public void SetFormML(string formML) { }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.UI;
+using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Print;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+using Xunit;
+
+namespace Tests.Returns
+{
+    public class PrintTests
+    {
+        // Test double of the engine's print service: records what it is asked to save.
+        private class EnginePrint : IPrint
+        {
+            public PrintRequestContext Saved;
+            public PrinterList Printers { get { return new PrinterList { DefaultPrinter = "PDF" }; } }
+            public ContainerTemplate ActiveForm { get { return null; } }
+            public IList<ContainerCopyList> FileableDocuments { get { return new List<ContainerCopyList>(); } }
+            public IList<ContainerCopyList> RecordsDocuments { get { return null; } }
+            public IList<ContainerCopyList> RecommendedDocumentsForRecords { get { return null; } }
+            public IList<ContainerCopyList> AllDocumentNodesForRecords { get { return null; } }
+            public IList<ContainerCopyList> AllFormDocuments { get { return null; } }
+            public IList<ContainerCopyList> ActiveFormDocuments { get { return null; } }
+            public void FireOnHelpClick(string helpId) { }
+            public PrintSetupContext FireOnSetupClick(PrintSetupContext setupRequest) { return setupRequest; }
+            public bool FireOnPrintClick(PrintRequestContext requestContext) { return true; }
+            public bool FireOnSavePDFClick(PrintRequestContext requestContext) { Saved = requestContext; return true; }
+            public void FireOnPreviewClick(PrintRequestContext requestContext) { }
+            public void FireOnPrinterSelectChange(string printerName) { }
+            public PrintPreviewContext GetPrintPreviewContext(PrintRequestContext requestContext) { return new PrintPreviewContext { EstimatedPageCount = 3 }; }
+        }
+
+        // The save path names the PDF after the open return and hands the chosen forms to the
+        // engine; printing nothing is refused with an alert instead of reaching the engine.
+        [Fact]
+        public void ReturnIsSavedAsPdfThroughThePresenter()
+        {
+            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
+            var print = new EnginePrint();
+            CommandHandler tdm = (s, e) => engine;
+            AlertEventArgs alert = null;
+            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return null; };
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
+            PrintService.Instance = print;
+            try
+            {
+                var presenter = new PrintPresenter();
+                Assert.Equal("Smith 2023.pdf", presenter.DefaultSaveName);
+
+                var request = new PrintRequestContext { SavePDFFileName = "/tmp/Smith 2023.pdf", SelectedFormSet = PrintBundle.OfficialFilingForms };
+                request.PrintList.Add(new ContainerCopyList());
+                Assert.True(presenter.OnSavePDF(request));
+                Assert.Same(request, print.Saved);
+
+                presenter.UpdatePageCountEstimate(request);
+                Assert.Equal(3, presenter.EstimatedOneCopyPageCount);
+
+                Assert.False(presenter.OnPrintClick(new PrintRequestContext()));
+                Assert.Equal("Select at least one form to print.", alert.Prompt);
+            }
+            finally
+            {
+                PrintService.Instance = null;
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
+            }
+        }
+    }
+}
