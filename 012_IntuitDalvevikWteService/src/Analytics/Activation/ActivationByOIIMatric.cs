@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Wte.Service.Util;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Activation
 {

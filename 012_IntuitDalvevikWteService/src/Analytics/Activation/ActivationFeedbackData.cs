@@ -1,7 +1,5 @@
 using System.Xml.Xsl;
 
-using Intuit.Dalvevik.Analytics.Container.New;
-using Intuit.Dalvevik.Tax.Util;
 using Intuit.Dalvevik.Wte.Kernel;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Activation

@@ -1,6 +1,3 @@
-using Intuit.Dalvevik.Wte.Persistence;
-using Intuit.Dalvevik.Analytics.Container.New;
-using Intuit.Dalvevik.Tax.Util;
 using System.Xml.Xsl;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Help

@@ -1,13 +1,8 @@
-#if !_CLIENT_MODE_
-using Intuit.Dalvevik.Wte.Persistence;
-#endif
 
 using System.Xml.Xsl;
 
 using Intuit.Dalvevik.Wte.Kernel;
 
-using Intuit.Dalvevik.Analytics.Container.New;
-using Intuit.Dalvevik.Tax.Util;
 
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Import

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Analytics.Container.New;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.Import
 {

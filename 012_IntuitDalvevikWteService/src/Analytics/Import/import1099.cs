@@ -4,8 +4,6 @@ using System.Xml.Xsl;
 
 using Intuit.Dalvevik.Wte.Kernel;
 
-using Intuit.Dalvevik.Analytics.Container.New;
-using Intuit.Dalvevik.Tax.Util;
 using System.Runtime.Serialization.Json;
 
 

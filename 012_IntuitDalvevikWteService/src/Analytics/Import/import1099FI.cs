@@ -2,8 +2,6 @@ using System.Xml.Xsl;
 
 using Intuit.Dalvevik.Wte.Kernel;
 
-using Intuit.Dalvevik.Analytics.Container.New;
-using Intuit.Dalvevik.Tax.Util;
 
 using System.Runtime.Serialization.Json;
 using Intuit.Dalvevik.Wte.Service.Analytics.Application;

@@ -1,7 +1,4 @@
 using System;
-using Intuit.Dalvevik.Wte.Service.Util;
-using Intuit.Dalvevik.Wte.Service.Intuit.ScreenShare;
-using Intuit.Dalvevik.Wte.Service.Intuit.ScreenShare.Util;
 
 namespace Intuit.Dalvevik.Wte.Service.Analytics.OnlineMenuItems
 {
