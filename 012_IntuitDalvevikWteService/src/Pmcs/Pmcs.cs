@@ -5,7 +5,8 @@ using System.Windows.Forms;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.Notification;
-using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+using Message = Intuit.Dalvevik.Wte.Service.Notification.Message;
+using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 
 namespace Intuit.Dalvevik.Wte.Service.Pmcs
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Intuit.Dalvevik.Wte.Common;
-using Intuit.Dalvevik.Wte.Service.Common;
 using Newtonsoft.Json;
 
 namespace Intuit.Dalvevik.Wte.Service.Replatforming

@@ -1,6 +1,5 @@
 using System;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.MarsXpc;
 using Newtonsoft.Json.Linq;
 
 namespace Intuit.Dalvevik.Wte.Service.Experimentation.Experiments

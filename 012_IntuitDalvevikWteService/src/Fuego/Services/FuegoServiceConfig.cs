@@ -1,7 +1,5 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Logging;
-using Intuit.Dalvevik.ReturnLogic;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Fuego.WebPlayer;
 using Intuit.Dalvevik.Wte.Service.Replatforming;

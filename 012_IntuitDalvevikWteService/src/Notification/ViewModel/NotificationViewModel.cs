@@ -4,8 +4,6 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Map.Logging;
-using Intuit.Dalvevik.Wte.Service.Notification.ServerComm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +13,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Documents;
 using System.Security.Authentication;
-using Intuit.Dalvevik.Wte.Service.Message;
 
 namespace Intuit.Dalvevik.Wte.Service.Notification.ViewModel
 {

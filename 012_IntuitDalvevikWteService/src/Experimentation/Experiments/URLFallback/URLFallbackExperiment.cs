@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Map.MarsXpc;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
