@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Text;
+using Intuit.Dalvevik.Map.Base.Config;
+using Intuit.Dalvevik.Wte.Kernel.Config;
+
+namespace Tests.Services
+{
+    /// <summary>
+    /// Points the product configuration (WntaConfiguration, WntaPreferences) at XML files in a temporary
+    /// folder; "{folder}" in a value stands for that folder.
+    /// </summary>
+    internal sealed class ServicesTestConfig : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "h012s-" + Guid.NewGuid());
+
+        public ServicesTestConfig(string[] configuration, string[] preferences)
+        {
+            Directory.CreateDirectory(Folder);
+            BaseConfigurationManager.TestOnlyResetInstance();
+            BaseConfigurationManager.MetaConfiguration = "<meta-config>" +
+                Module(ConfigConst.WntaConfiguration, configuration) + Module(ConfigConst.WntaPreferences, preferences) + "</meta-config>";
+        }
+
+        private string Module(string id, string[] entries)
+        {
+            var xml = new StringBuilder("<configuration>");
+            for (int i = 0; i < entries.Length; i += 2)
+            {
+                xml.Append("<entry key=\"").Append(entries[i]).Append("\">").Append(entries[i + 1].Replace("{folder}", Folder)).Append("</entry>");
+            }
+            string file = Path.Combine(Folder, id + ".xml");
+            File.WriteAllText(file, xml.Append("</configuration>").ToString());
+            return "<module id=\"" + id + "\"><xml file=\"" + file + "\" /></module>";
+        }
+
+        public void Dispose()
+        {
+            BaseConfigurationManager.TestOnlyResetInstance();
+            Directory.Delete(Folder, true);
+        }
+    }
+}
