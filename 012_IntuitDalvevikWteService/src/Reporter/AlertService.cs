@@ -53,6 +53,19 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter
         }
 
         /// <summary>
+        /// Starts the alert service: the engine's alerts are shown by this service.
+        /// </summary>
+        public void Startup()
+        {
+            SetDefaultAlertHandler();
+        }
+
+        DialogResult IAlertService.Show(AlertEventArgs alrt)
+        {
+            return Show(alrt);
+        }
+
+        /// <summary>
         /// Set the alert handler using the default alert service.
         /// </summary>
         public void SetDefaultAlertHandler()

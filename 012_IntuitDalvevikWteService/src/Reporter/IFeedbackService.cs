@@ -1,6 +1,5 @@
 using System.Web;
 
-using Intuit.Dalvevik.Tax.SafeCoding;
 using Intuit.Dalvevik.Wte.Kernel;
 
 namespace Intuit.Dalvevik.Wte.Service.Reporter

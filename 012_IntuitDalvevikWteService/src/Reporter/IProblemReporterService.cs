@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Intuit.Dalvevik.Tax.SafeCoding;
 
 namespace Intuit.Dalvevik.Wte.Service.Reporter
 {

@@ -6,12 +6,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Documents;
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Service.CRUD;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
-using Intuit.Dalvevik.Wte.Bridge;
-using Intuit.Dalvevik.Wte.Service.XMLSupport;
-using Intuit.Dalvevik.Wte.Service.Expression;
 
 #endregion
 
@@ -147,6 +143,14 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
 
             path += ".xml";
             return path;
+        }
+
+        /// <summary>
+        /// The search index of the given name, in the help folder of the form path.
+        /// </summary>
+        public static string GetAbsoluteHelpIndexPath(string indexName)
+        {
+            return GetFormPath() + "\\dhtmlHelp\\" + indexName;
         }
 
         private static string GetFormPath()

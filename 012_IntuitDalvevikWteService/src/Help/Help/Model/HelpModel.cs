@@ -17,9 +17,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.UseCase.Windows.WpfHelper;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Map.Services;
 using Intuit.Dalvevik.Map.Factory;
 
 namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
