@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Intuit.Dalvevik.Wte.Common.Service;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 
 #nullable enable

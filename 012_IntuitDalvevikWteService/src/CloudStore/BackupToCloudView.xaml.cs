@@ -1,11 +1,7 @@
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Tools;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel;
-using Intuit.Dalvevik.Wte.Map.Bridge;
-using Intuit.Dalvevik.Wte.Persistence;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF;
 using Intuit.Dalvevik.Wte.Service.Authentication.ViewModel;

@@ -1,13 +1,9 @@
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
-using Intuit.Dalvevik.Tools;
-using Intuit.Dalvevik.Wte.Persistence;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF;
 using Intuit.Dalvevik.Wte.Service.Authentication.ViewModel;
-using Intuit.Dalvevik.Wte.Service.UserFeedback;
-using Intuit.Jalrato.Esd.WinClient.Api.Net.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Persistence;
 using Intuit.Dalvevik.Map.Mediator;
 using System.Windows.Input;
 using Intuit.Dalvevik.Wte.Service.Authentication;

@@ -1,15 +1,12 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.LoggerWindows;
-using Intuit.Dalvevik.ServiceBusWindows;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF;
-using Intuit.Dalvevik.Wte.Service.Entitlement.Properties;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.OII;
 using Intuit.Dalvevik.Wte.Service.Overlay;

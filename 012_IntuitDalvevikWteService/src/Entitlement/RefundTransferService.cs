@@ -13,7 +13,6 @@ using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling;
-using Intuit.Dalvevik.Wte.Service.Entitlement.Properties;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using System;

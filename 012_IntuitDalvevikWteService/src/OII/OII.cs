@@ -1,21 +1,10 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using Intuit.AppShell.Native.Dialog;
-using Intuit.Dalvevik.ServiceBusWindows.Common;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
-using Intuit.Dalvevik.Wte.Service.OII.Reports;
-using Intuit.Dalvevik.Wte.Service.OII.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Support.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Template;
-using Intuit.Dalvevik.Wte.Service.TextManager;
-using Intuit.Dalvevik.Wte.Service.TimerManager;
-using Intuit.Dalvevik.Wte.Service.Views.QuickTips;
-using Intuit.Dalvevik.Wte.Common;
-using Intuit.Dalvevik.Wte.Persistence.NativeWindowsDataModel;
 
 namespace Intuit.Dalvevik.Wte.Service.OII
 {

@@ -12,15 +12,12 @@ using Intuit.Dalvevik.Map.ViewModel;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;
 using Intuit.Dalvevik.Wte.Service.Authentication;
-using Intuit.Dalvevik.Wte.Service.CommonUtils;
 using System.Windows.Threading;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF;
-using Intuit.Dalvevik.Wte.Service.Interface;
 using Intuit.Dalvevik.Wte.Service.Pmcs;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
-using Intuit.Dalvevik.Wte.Service.Utils;
 
 namespace Intuit.Dalvevik.Wte.Service.OII
 {

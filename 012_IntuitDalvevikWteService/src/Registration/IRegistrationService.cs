@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 
 namespace Intuit.Dalvevik.Wte.Service.Registration
 {

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Tax.SafeCoding;
 using System;
 using Intuit.Dalvevik.Wte.Service.Registration;
 namespace Intuit.Dalvevik.Wte.Service.Registration

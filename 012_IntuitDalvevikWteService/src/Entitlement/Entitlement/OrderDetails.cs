@@ -5,7 +5,6 @@ using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Base.Config;
 using Newtonsoft.Json;
-using Intuit.Dalvevik.Wte.Persistence;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Kernel.Config;

@@ -18,7 +18,6 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
-using Intuit.Dalvevik.Wte.Persistence;
 using Intuit.Dalvevik.Wte.Service.Analytics.TTLive;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
 using Intuit.Dalvevik.Wte.Service.NativeAppShell;

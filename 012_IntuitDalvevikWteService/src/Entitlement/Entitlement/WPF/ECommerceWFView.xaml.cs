@@ -11,7 +11,6 @@ using Intuit.Dalvevik.Map.UI.WinForm;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Analytics.Application;
-using Intuit.Dalvevik.Wte.Service.Analytics.IntuitAnalytics;
 using Intuit.Dalvevik.Wte.Service.Analytics.TTLive;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
 using Intuit.Dalvevik.Wte.Service.GlanceScreenShare;

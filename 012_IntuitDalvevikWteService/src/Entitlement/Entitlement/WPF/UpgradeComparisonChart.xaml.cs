@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Model;
 
 namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
 {
