@@ -8,24 +8,10 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
+using Intuit.Dalvevik.Wte.Service.Authentication;
 
 namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement
 {
-    [JsonObject]
-    class ActivateClientResponse
-    {
-        public String client_id { get; set; }
-        public String client_secret { get; set; }
-    }
-
-    [JsonObject]
-    class BearerTokenResponse
-    {
-        public String access_token { get; set; }
-        public String token_type { get; set; }
-        public int expires_in { get; set; }
-    }
-
     class OrderDetails
     {
         #region Constants
@@ -216,7 +202,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement
             return status;
         }
 
-        private BearerTokenResponse GetAuthToken()
+        internal BearerTokenResponse GetAuthToken()
         {
             BearerTokenResponse response = null;
             String credentials = ActivateClient();
