@@ -1,8 +1,10 @@
 // Stand-in for the product's OAuth2 client server and the store's entitled-products/activations service: nothing is entitled until a test grants it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text;
+using System.Xml.Linq;
 
 namespace LocalServers
 {
@@ -16,6 +18,7 @@ namespace LocalServers
         private readonly string mClientSecret = Guid.NewGuid().ToString("N");
         private readonly HashSet<string> mTokens = new HashSet<string>();
         private readonly Dictionary<string, string> mEditions = new Dictionary<string, string>();
+        private readonly Dictionary<string, string[]> mOrders = new Dictionary<string, string[]>();
 
         /// <summary>
         /// Records a paid edition for a credential (a machine id); only a test calls this.
@@ -24,6 +27,15 @@ namespace LocalServers
         {
             lock (this)
                 mEditions[credential] = edition;
+        }
+
+        /// <summary>
+        /// Records an order the store took, with its billing address line, city, state and postal code; only a test calls this.
+        /// </summary>
+        public void AddOrder(string orderId, string addressLine, string city, string state, string postalCode)
+        {
+            lock (this)
+                mOrders[orderId] = new[] { addressLine, city, state, postalCode };
         }
 
         public string LastQuery { get; private set; }
@@ -48,12 +60,14 @@ namespace LocalServers
                 mTokens.Add(token);
                 return "{\"access_token\":\"" + token + "\",\"token_type\":\"bearer\",\"expires_in\":3600}";
             }
-            if (!authorization.StartsWith("Bearer ") || !mTokens.Contains(authorization.Substring(7).Trim()))
+            if (!authorization.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) || !mTokens.Contains(authorization.Substring(7).Trim()))
             {
                 status = 401;
                 return "{\"error\":\"unauthorized\"}";
             }
             LastQuery = request.Url.Query;
+            if (path.EndsWith("/orderlookup"))
+                return LookUpOrder(body, out status, out contentType);
             string credential = request.QueryString["alternateEntitlementCredential"] ?? "";
             string edition;
             bool paid = mEditions.TryGetValue(credential, out edition);
@@ -65,6 +79,25 @@ namespace LocalServers
                             : "{\"productActivations\":[]}";
             status = 404;
             return "";
+        }
+
+        // Answers a GetSalesOrder document with the order's ShowSalesOrder, or 404 for an order it never took.
+        private string LookUpOrder(string body, out int status, out string contentType)
+        {
+            contentType = "text/xml";
+            XNamespace oa = "http://www.openapplications.org/oagis";
+            string id = XDocument.Parse(body).Descendants(oa + "Id").Select(e => e.Value.Trim()).FirstOrDefault() ?? "";
+            string[] address;
+            if (!mOrders.TryGetValue(id, out address))
+            {
+                status = 404;
+                return "";
+            }
+            status = 200;
+            return new XElement(oa + "ShowSalesOrder", new XElement(oa + "DataArea", new XElement(oa + "SalesOrder", new XElement(oa + "Header",
+                new XElement(oa + "Parties", new XElement(oa + "CustomerParty", new XElement(oa + "Addresses", new XElement(oa + "PrimaryAddress",
+                    new XElement(oa + "AddressLine", address[0]), new XElement(oa + "City", address[1]),
+                    new XElement(oa + "StateOrProvince", address[2]), new XElement(oa + "PostalCode", address[3]))))))))).ToString();
         }
     }
 }

@@ -106,7 +106,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
             var result = new SignInResult();
             try
             {
-                result.Success = true;
+                result.Success = await myOAuthSDKClient.SignInAsyncAsTask(username, new System.Net.NetworkCredential(string.Empty, password).SecurePassword, new System.Collections.ObjectModel.Collection<string>());
             }
             catch (Exception ex)
             {

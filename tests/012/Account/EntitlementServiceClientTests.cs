@@ -17,7 +17,7 @@ namespace Tests.Account
     [Collection("ConfigManager")]
     public class EntitlementServiceClientTests
     {
-        private static string EndpointXml(string address)
+        internal static string EndpointXml(string address)
         {
             var endpoint = new Endpoint { Address = address, BasicHttpBinding = new BasicHttpBindingType { Method = address.Contains("{0}") ? "GET" : "POST" } };
             var text = new StringWriter();
@@ -36,12 +36,17 @@ namespace Tests.Account
                 "OAuth2.BearerToken=" + EndpointXml(server.BaseUrl + "token") + "\r\n" +
                 "EntitledProducts=" + EndpointXml(server.BaseUrl + "entitledproducts?{0}") + "\r\n");
             File.WriteAllText(wnta, "[Intuit]\r\nDalvevik.Wte.Service.TaxReturnSync.CFP.OfferingId=Intuit.tax.desktop\r\n");
+            UseSettings(urls, wnta);
+            return new[] { urls, wnta };
+        }
+
+        internal static void UseSettings(string urls, string wnta)
+        {
             string module = "<module id=\"{0}\"><custom providerClass=\"" + typeof(LegacyConfigurationProvider).FullName + "\"><property name=\"file\" value=\"{1}\"/></custom></module>";
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = "<meta-config>" + string.Format(module, ConfigConst.ProductUrlConfiguration, urls) +
                 string.Format(module, ConfigConst.WntaConfiguration, wnta) + "</meta-config>";
             Ioc.Register<IWebResponse>(new WebResponse());
-            return new[] { urls, wnta };
         }
 
         [Fact]

@@ -14,8 +14,6 @@ using Intuit.Dalvevik.Wte.Service.Analytics.Import;
 using Intuit.Dalvevik.Wte.Service.Authentication.ViewModel;
 using Intuit.Dalvevik.Wte.Service.GlanceScreenShare;
 using Intuit.Dalvevik.Wte.Service.OII;
-using Intuit.Jalrato.Authorization.QuickBase;
-using Intuit.Jalrato.Authorization.TimBL;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

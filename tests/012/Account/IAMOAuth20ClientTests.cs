@@ -1,0 +1,53 @@
+using System.IO;
+using System.Threading;
+using Intuit.Dalvevik.Map.Base.Config;
+using Intuit.Dalvevik.Wte.Kernel.Config;
+using Intuit.Dalvevik.Wte.Service.Authentication;
+using Intuit.Jalrato.Authorization;
+using Xunit;
+
+namespace Tests.Account
+{
+    [Collection("ConfigManager")]
+    public class IAMOAuth20ClientTests
+    {
+        // The session's Authorization header exists only after a known user signs in with the right password, and goes with sign-out.
+        [Fact]
+        public void SessionHeaderFollowsSignInAndSignOut()
+        {
+            string wnta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
+            File.WriteAllText(wnta, "[Intuit]\r\nDalvevik.Wte.Service.TaxReturnSync.CFP.OfferingId=Intuit.tax.desktop\r\n");
+            try
+            {
+                BaseConfigurationManager.TestOnlyResetInstance();
+                BaseConfigurationManager.MetaConfiguration = "<meta-config><module id=\"" + ConfigConst.WntaConfiguration + "\"><custom providerClass=\"" +
+                    typeof(LegacyConfigurationProvider).FullName + "\"><property name=\"file\" value=\"" + wnta + "\"/></custom></module></meta-config>";
+                AuthorizationClient.AddUser("pat@example.invalid", "correct horse");
+                var client = new IAMOAuth20Client();
+                Assert.True(client.Initialize(ScopeType.Tax));
+
+                Assert.False(client.SignInAsync("pat@example.invalid", "wrong", ScopeType.Tax).Result.Success);
+                Assert.False(client.SignInAsync("nobody@example.invalid", "correct horse", ScopeType.Tax).Result.Success);
+                Assert.Equal("", client.GetAuthHeader());
+                Assert.Equal("", client.GetTicket());
+
+                Assert.True(client.SignInAsync("pat@example.invalid", "correct horse", ScopeType.Tax).Result.Success);
+                string header = client.GetAuthHeader();
+                Assert.StartsWith("Bearer ", header);
+                Assert.Equal(header.Substring(7, 10), client.GetTicket());
+                Assert.Equal("pat@example.invalid", client.GetUserId());
+
+                var signedOut = new ManualResetEventSlim();
+                client.SignOut(signedOut.Set);
+                Assert.True(signedOut.Wait(5000));
+                Assert.False(client.IsUserSignedIn());
+                Assert.Equal("", client.GetAuthHeader());
+            }
+            finally
+            {
+                BaseConfigurationManager.TestOnlyResetInstance();
+                File.Delete(wnta);
+            }
+        }
+    }
+}
