@@ -216,6 +216,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         public string PrimaryFormsetId { get; set; }
         public string MachineId { get; set; }
         public string FreeState { get; set; }
+        public string TransactionId { get; set; }
 
         public class Address
         {

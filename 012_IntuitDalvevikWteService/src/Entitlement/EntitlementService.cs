@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using System.Web.Script.Serialization;
+using System.Xml;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
@@ -17,7 +20,10 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         public const string DefaultPricesKey = "Intuit.Dalvevik.Wte.Service.Entitlement.EntitlementService.DefaultPrices";
         private const string MachineIdKey = "Intuit.Dalvevik.Wte.Service.Activation.MachineId";
         private static EntitlementService myInstance;
+        private const string SettingPrefix = "Intuit.Dalvevik.Wte.Service.Entitlement.";
         private readonly List<EntitlementItem> myEntitlements = new List<EntitlementItem>();
+        private readonly Dictionary<ProductType, string> myPrices = new Dictionary<ProductType, string>();
+        private int myEFileCount;
 
         public static EntitlementService Instance
         {
@@ -54,8 +60,229 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             {
                 SKU = EntitledEdition.ToString(),
                 MachineId = MachineId,
-                FreeState = GetAvailableFreeStates().ToString()
+                FreeState = GetAvailableFreeStates().ToString(),
+                TransactionId = Guid.NewGuid().ToString("N")
             };
+        }
+
+        public string ContentTypeHeader
+        {
+            get { return Setting("ContentTypeHeader", "Content-Type:application/json"); }
+        }
+
+        public string EntitlementPurchaseURL() { return Setting("Purchase", string.Empty); }
+        public string EntitlementOrderHistoryURL() { return Setting("OrderHistory", string.Empty); }
+        public string ECommerceEntitlementOrderHistoryURL() { return Setting("ECommerceOrderHistory", string.Empty); }
+        public string ECommerceStatePurchaseURL() { return Setting("ECommerceStatePurchase", string.Empty); }
+        public string ECommerceUpgradePurchaseURL() { return Setting("ECommerceUpgradePurchase", string.Empty); }
+        public string ECommerceStateEFilePurchaseURL() { return Setting("ECommerceStateEFilePurchase", string.Empty); }
+        public string ECommerceAuditDefensePurchaseURL() { return Setting("ECommerceAuditDefensePurchase", string.Empty); }
+        public string ECommerceTTLivePurchaseURL() { return Setting("ECommerceTTLivePurchase", string.Empty); }
+        public string ECommerceStateEFileAndADPurchaseURL() { return Setting("ECommerceStateEFileAndADPurchase", string.Empty); }
+        public string ECommerceRestorePurchaseURL() { return Setting("ECommerceRestorePurchase", string.Empty); }
+
+        private static string Setting(string name, string defaultValue)
+        {
+            return ConfigManager.GetString(ConfigConst.ProductUrlConfiguration, SettingPrefix + name, defaultValue);
+        }
+
+        /// <summary>
+        /// What the store's purchase and history pages are posted: the context as JSON.
+        /// </summary>
+        public byte[] RequestPostData(CommerceContext context)
+        {
+            return Encoding.UTF8.GetBytes(new JavaScriptSerializer().Serialize(GetECommerceData(context, null)));
+        }
+
+        /// <summary>
+        /// The values of the context the store page asks for by name (all of them when names is null).
+        /// </summary>
+        public Dictionary<string, object> GetECommerceData(CommerceContext context, List<string> names)
+        {
+            Dictionary<string, object> all = new Dictionary<string, object>
+            {
+                { "request", context.Request.ToString() }, { "requestSubType", context.RequestSubType.ToString() },
+                { "machineId", context.MachineId }, { "sku", context.SKU }, { "fedFormsetId", context.PrimaryFormsetId },
+                { "transactionId", context.TransactionId }, { "freeState", context.FreeState },
+                { "items", (context.Items ?? new List<ICommerceItem>()).Select(i => i.GetProductType.ToString()).ToList() }
+            };
+            return names == null ? all : all.Where(p => names.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
+        }
+
+        public string GetSingleItemDescription(CommerceContext context)
+        {
+            return context.Items != null && context.Items.Count > 0 ? context.Items[0].Description : string.Empty;
+        }
+
+        public void GetAllPrices(bool force)
+        {
+            lock (myPrices)
+            {
+                foreach (ProductType type in Enum.GetValues(typeof(ProductType)))
+                {
+                    if (force || !myPrices.ContainsKey(type))
+                        myPrices[type] = ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, DefaultPricesKey, "//Item[@Type='" + type + "']/@Price", string.Empty);
+                }
+            }
+        }
+
+        public void DeleteAllPrices()
+        {
+            lock (myPrices)
+                myPrices.Clear();
+        }
+
+        /// <summary>
+        /// Takes the entitlements out of the store's answer page: its ttin:TurboTaxCommerce document must be for this
+        /// machine; each ttin:Item (Name, State, Upgrade, Price, PricePaid attributes) is recorded as entitled.
+        /// </summary>
+        public bool ProcessResponse(string htmldoc, CommerceContext context)
+        {
+            Response = new EntitlementResponse();
+            int start = htmldoc == null ? -1 : htmldoc.IndexOf("<ttin:TurboTaxCommerce", StringComparison.Ordinal);
+            int end = start < 0 ? -1 : htmldoc.IndexOf("</ttin:TurboTaxCommerce>", start, StringComparison.Ordinal);
+            if (end < 0)
+                return false;
+            try
+            {
+                XmlDocument document = new XmlDocument { XmlResolver = null };
+                document.LoadXml(htmldoc.Substring(start, end - start + "</ttin:TurboTaxCommerce>".Length));
+                XmlElement root = document.DocumentElement;
+                XmlNode machine = root.SelectSingleNode("//*[local-name()='MachineId']");
+                if (machine == null || !string.Equals(machine.InnerText.Trim(), context.MachineId, StringComparison.OrdinalIgnoreCase))
+                    return false;
+                foreach (XmlElement item in root.SelectNodes("//*[local-name()='ResponseDetail']/*[local-name()='Item']"))
+                {
+                    EntitlementItem entitlement = new EntitlementItem { Name = item.GetAttribute("Name"), Price = item.GetAttribute("Price"), PricePaid = item.GetAttribute("PricePaid"), PaymentMethod = PaymentMethod.Paid };
+                    if (item.HasAttribute("State"))
+                        entitlement.AddAttribute("state", item.GetAttribute("State"));
+                    if (item.HasAttribute("Upgrade"))
+                        entitlement.AddAttribute("upgrade", item.GetAttribute("Upgrade"));
+                    entitlement.AddAttribute("transactionId", context.TransactionId);
+                    SetEntitlement(entitlement);
+                    Response.ResponseItems.Add(entitlement);
+                }
+            }
+            catch (XmlException ex)
+            {
+                Logger.Instance().Error("EntitlementService.ProcessResponse: unreadable store answer", ex);
+                return false;
+            }
+            Response.Entitled = Response.ResponseItems.Count > 0;
+            return Response.Entitled;
+        }
+
+        /// <summary>
+        /// Records the lines of an online-store order whose product type is one the context asked for.
+        /// </summary>
+        public bool ProcessResponseUtil(OrderResponse orderResponse, CommerceContext context)
+        {
+            Response = new EntitlementResponse();
+            if (orderResponse == null || orderResponse.entitledItems == null || context.Items == null)
+                return false;
+            foreach (LineItem line in orderResponse.entitledItems)
+            {
+                ICommerceItem asked = context.Items.FirstOrDefault(i => string.Equals(i.GetProductType.ToString(), line.type, StringComparison.OrdinalIgnoreCase));
+                if (asked == null)
+                    continue;
+                EntitlementItem entitlement = new EntitlementItem { Name = asked.GetProductType.ToString(), Price = line.price, PricePaid = line.price, PaymentMethod = PaymentMethod.Paid };
+                foreach (KeyValuePair<string, string> attribute in line.attributes ?? new Dictionary<string, string>())
+                    entitlement.AddAttribute(attribute.Key, attribute.Value);
+                entitlement.AddAttribute("transactionId", context.TransactionId);
+                SetEntitlement(entitlement);
+                Response.ResponseItems.Add(entitlement);
+            }
+            Response.Entitled = Response.ResponseItems.Count > 0;
+            return Response.Entitled;
+        }
+
+        /// <summary>
+        /// The entitlements the store's answers of one transaction granted.
+        /// </summary>
+        public IList<EntitlementItem> GetEntitlementsByMessageId(string transactionId, string cookies)
+        {
+            lock (myEntitlements)
+                return myEntitlements.Where(e => e.GetAttribute("transactionId") == transactionId).ToList();
+        }
+
+        public bool OfferPhonePurchase(CommerceContext context)
+        {
+            return !string.IsNullOrEmpty(Setting("PhonePurchase", string.Empty));
+        }
+
+        public bool OfferReentitlement(CommerceContext context)
+        {
+            return context.RequestSubType == TransactionSubType.Reentitlement;
+        }
+
+        /// <summary>
+        /// A phone purchase of the context's items: the number and hours to call, the price of each item.
+        /// </summary>
+        public PhoneInfo StartPhoneSession(CommerceContext context)
+        {
+            PhoneInfo info = new PhoneInfo { CommerceContext = context, PhoneNumber = Setting("PhoneNumber", string.Empty), Hours = Setting("PhoneHours", string.Empty) };
+            foreach (ICommerceItem item in context.Items ?? new List<ICommerceItem>())
+                info.Items.Add(new PhonePurchaseItem { ProductType = item.GetProductType, CommerceItem = item, Price = GetSingleItemPrice(item) });
+            return info;
+        }
+
+        /// <summary>
+        /// Records the phone items whose confirmation the engine validated; true only when all were.
+        /// </summary>
+        public bool VerifyPhoneEntitlement(PhoneInfo phoneInfo)
+        {
+            if (phoneInfo.Items.Count == 0 || phoneInfo.Items.Any(i => !i.Validated))
+                return false;
+            foreach (PhonePurchaseItem item in phoneInfo.Items)
+            {
+                EntitlementItem entitlement = new EntitlementItem { Name = item.ProductType.ToString(), Price = item.Price, PricePaid = item.Price, PaymentMethod = PaymentMethod.Paid };
+                StateItem state = item.CommerceItem as StateItem;
+                if (state != null)
+                    entitlement.AddAttribute("state", state.StateId);
+                SetEntitlement(entitlement);
+            }
+            return true;
+        }
+
+        public void EndPhoneSession(PhoneInfo info)
+        {
+            info.Items.Clear();
+        }
+
+        public int GetEFileCount()
+        {
+            return myEFileCount;
+        }
+
+        public bool UpdateEFileCount(int value)
+        {
+            if (value < 0)
+                return false;
+            myEFileCount = value;
+            return true;
+        }
+
+        public PrepType LastFiling { get; private set; }
+
+        public bool TrackFiling(PrepType prepType)
+        {
+            LastFiling = prepType;
+            return true;
+        }
+
+        /// <summary>
+        /// A new return starts with no e-files counted and prices fetched anew.
+        /// </summary>
+        public void TaxReturnProjectCreated()
+        {
+            myEFileCount = 0;
+            DeleteAllPrices();
+        }
+
+        public void sendPurchaseCompletedMetrics(string productType, string sku, string source, bool success)
+        {
+            ServiceMediator.EventMediator.Publish("Intuit.Dalvevik.Map.MetricsEvent", this, new MetricsAggregatorEventArgs("PurchaseCompleted",
+                new Dictionary<string, string> { { "productType", productType }, { "sku", sku }, { "source", source }, { "success", success.ToString() } }));
         }
 
         /// <summary>
@@ -85,8 +312,13 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         /// </summary>
         public string GetSingleItemPrice(ICommerceItem item)
         {
-            string xpath = "//Item[@Type='" + item.GetProductType + "']/@Price";
-            return ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, DefaultPricesKey, xpath, string.Empty);
+            lock (myPrices)
+            {
+                string price;
+                if (!myPrices.TryGetValue(item.GetProductType, out price))
+                    myPrices[item.GetProductType] = price = ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, DefaultPricesKey, "//Item[@Type='" + item.GetProductType + "']/@Price", string.Empty);
+                return price;
+            }
         }
 
         public bool IsEntitled(ICommerceItem item)
