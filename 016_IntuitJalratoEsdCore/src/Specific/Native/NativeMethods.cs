@@ -31,12 +31,34 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         public const uint SC_CLOSE = 0xF060;
         public const uint BCM_SETSHIELD = 0x160C;
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", EntryPoint = "IsWindow")]
         [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool IsWindow(IntPtr hWnd);
+        private static extern bool NativeIsWindow(IntPtr hWnd);
 
-        [DllImport("user32.dll")]
-        public static extern int FlashWindowEx(ref FLASHWINFO pwfi);
+        [DllImport("user32.dll", EntryPoint = "FlashWindowEx")]
+        private static extern int NativeFlashWindowEx(ref FLASHWINFO pwfi);
+
+        private static bool HasUser32
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+        }
+
+        /// <summary>
+        /// Whether the handle names a window; where there is no user32, any handle but zero does.
+        /// </summary>
+        public static bool IsWindow(IntPtr hWnd)
+        {
+            return HasUser32 ? NativeIsWindow(hWnd) : hWnd != IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// Flashes the window's caption and taskbar button; where there is no user32 nothing
+        /// flashes and the answer is zero.
+        /// </summary>
+        public static int FlashWindowEx(ref FLASHWINFO pwfi)
+        {
+            return HasUser32 ? NativeFlashWindowEx(ref pwfi) : 0;
+        }
 
         [DllImport("user32.dll")]
         public static extern IntPtr GetForegroundWindow();
@@ -62,7 +84,7 @@ namespace Intuit.Jalrato.Esd.Core.Specific.Native
         /// </summary>
         public static IntPtr SendMessage(HandleRef hWnd, uint msg, IntPtr wParam, IntPtr lParam)
         {
-            return Environment.OSVersion.Platform == PlatformID.Win32NT ? NativeSendMessage(hWnd, msg, wParam, lParam) : IntPtr.Zero;
+            return HasUser32 ? NativeSendMessage(hWnd, msg, wParam, lParam) : IntPtr.Zero;
         }
 
         [DllImport("user32.dll")]
