@@ -35,10 +35,19 @@ namespace UpdateDialogs
             File.Delete(store);
             UpdateDialog dialog = new UpdateDialog(data, model);
 
+            bool openedSettings = false;
             Timer closer = new Timer { Interval = seconds * 1000 };
             closer.Tick += (s, e) =>
             {
                 Form form = Application.OpenForms.Count > 0 ? Application.OpenForms[Application.OpenForms.Count - 1] : null;
+                Button settings = form is RecentUpdatesForm && !openedSettings ? FindButton(form, "Change update settings") : null;
+                if (settings != null)
+                {
+                    // The recent-updates dialog opens the automatic update settings dialog.
+                    openedSettings = true;
+                    form.BeginInvoke((Action)settings.PerformClick);
+                    return;
+                }
                 TabControl tabs = form == null ? null : Find<TabControl>(form);
                 if (tabs != null && tabs.SelectedIndex == 0)
                 {
@@ -86,6 +95,19 @@ namespace UpdateDialogs
             foreach (Control child in control.Controls)
             {
                 T found = child as T ?? Find<T>(child);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private static Button FindButton(Control control, string text)
+        {
+            foreach (Control child in control.Controls)
+            {
+                Button found = child is Button && child.Text == text ? (Button)child : FindButton(child, text);
                 if (found != null)
                 {
                     return found;
