@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Windows.Input;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
@@ -14,6 +15,7 @@ using Xunit;
 
 namespace Tests.Start
 {
+    [Collection("ConfigManager")]
     public class BootstrapTests
     {
         private class AskingViewModel
@@ -50,6 +52,9 @@ namespace Tests.Start
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
 
             Assert.IsType<ProcessStart>(Ioc.Resolve<IProcessStart>());
+            // Other tests swap the process-wide configuration: read the shipped one again.
+            BaseConfigurationManager.TestOnlyResetInstance();
+            BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
             Assert.NotNull(ConfigManager.GetConfiguration("WntaPreferences"));
 
             string script = Path.Combine(Path.GetTempPath(), "start-script-" + Guid.NewGuid() + ".xml");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
@@ -13,11 +14,15 @@ using Xunit;
 
 namespace Tests.Interview
 {
+    [Collection("ConfigManager")]
     public class InterviewJobsTests
     {
         public InterviewJobsTests()
         {
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
+            // Other tests swap the process-wide configuration; these read the program's own.
+            BaseConfigurationManager.TestOnlyResetInstance();
+            BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
         }
 
         // The interview as the start registers it: the engine's interview behind the accessor.
