@@ -132,10 +132,17 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         public TextBlock TextBlock { get; set; }
     }
 
+    /// <summary>How the buttons of a radio group are laid out.</summary>
+    public enum RadioGroupOrientation
+    {
+        Vertical,
+        Horizontal
+    }
+
     public class RadioGroup
     {
         [XmlAttribute]
-        public string Orientation { get; set; }
+        public RadioGroupOrientation Orientation { get; set; }
         [XmlElement("RadioButton")]
         public List<RadioButton> RadioButtonList { get; set; } = new List<RadioButton>();
     }
@@ -143,6 +150,12 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     /// <summary>Cells that open and close together.</summary>
     public class TogglePanel : EngineControl
     {
+        /// <summary>How Condition is compared with the control's value ("Equal", ...).</summary>
+        [XmlAttribute]
+        public string EvalType { get; set; }
+        [XmlAttribute]
+        public int Condition { get; set; }
+
         [XmlElement("Cell")]
         public List<Cell> CellList { get; set; } = new List<Cell>();
     }
@@ -208,17 +221,30 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         public string Text { get; set; }
     }
 
+    /// <summary>Bullet of a bulleted list.</summary>
+    public enum BListMarkerStyle
+    {
+        disc,
+        dash,
+        redcircle
+    }
+
     /// <summary>A bulleted list.</summary>
     public class BList
     {
         [XmlAttribute]
-        public string BulletStyle { get; set; }
-        [XmlAttribute]
-        public string MarkerStyle { get; set; }
+        public BListMarkerStyle MarkerStyle { get; set; }
         [XmlAttribute]
         public int MarkerOffset { get; set; }
+        [XmlAttribute]
+        public int LineHeight { get; set; }
         [XmlElement("ListItem")]
-        public List<TextBlock> ListItemList { get; set; } = new List<TextBlock>();
+        public List<ListItem> ListItemList { get; set; } = new List<ListItem>();
+    }
+
+    public class ListItem
+    {
+        public TextBlock TextBlock { get; set; }
     }
 
     /// <summary>Web content hosted in a screen.</summary>

@@ -38,7 +38,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         [XmlAttribute]
         public int Width { get; set; }
         [XmlAttribute]
-        public int PageSize { get; set; }
+        public ScreenPageSize PageSize { get; set; }
         [XmlAttribute]
         public bool SuppressHistory { get; set; }
         [XmlAttribute]
@@ -66,6 +66,24 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         public string ShortName { get; set; }
     }
 
+    /// <summary>Height class of a screen.</summary>
+    public enum ScreenPageSize
+    {
+        Default,
+        Small,
+        DblSmall,
+        Medium,
+        Large
+    }
+
+    /// <summary>Where an engine button stands.</summary>
+    public enum EngineButtonHAlign
+    {
+        RIGHT,
+        LEFT,
+        CENTER
+    }
+
     /// <summary>Horizontal alignment of a cell's content.</summary>
     public enum CellHAlign
     {
@@ -81,8 +99,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     public enum CellVAlign
     {
         Top,
-        Center,
-        Bottom
+        Middle,
+        Bottom,
+        Fill
     }
 
     /// <summary>A grid of cells.</summary>
@@ -158,7 +177,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         [XmlAttribute]
         public EngineButtonType Type { get; set; }
         [XmlAttribute]
-        public CellHAlign HAlign { get; set; }
+        public EngineButtonHAlign HAlign { get; set; }
         [XmlElement("Text")]
         public List<string> TextList { get; set; } = new List<string>();
     }

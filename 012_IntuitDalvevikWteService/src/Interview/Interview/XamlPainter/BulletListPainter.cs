@@ -1,5 +1,7 @@
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
+using Grid = System.Windows.Controls.Grid;
+using TextBlock = System.Windows.Controls.TextBlock;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -89,7 +91,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
         /// Row definitions must match ListItemList.Count, because each item is placed by its index.
         /// A LineHeight of zero or less lets each row size to its content.
         /// </summary>
-        private void AddGridRowColDefinitions( System.Windows.Controls.Grid g )
+        private void AddGridRowColDefinitions( Grid g )
         {
             for( int i = 0; i < myList.ListItemList.Count; i++ )
             {

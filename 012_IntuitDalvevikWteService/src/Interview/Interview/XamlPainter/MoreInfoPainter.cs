@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
+using TextBlock = System.Windows.Controls.TextBlock;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -8,7 +8,7 @@ using System.Windows.Markup;
 
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
-using Intuit.Dalvevik.Wte.Service.Interview.Screens.Behavior;
+using Grid = System.Windows.Controls.Grid;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.ViewModel;
 
@@ -281,7 +281,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
             }
         }
 
-        public static void ShowGridLines(System.Windows.Controls.Grid g) {
+        public static void ShowGridLines(Grid g) {
             if (ShowCells) {
                 g.ShowGridLines = true;
             }
@@ -375,7 +375,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
         /// An image joins only if it has a positive baseline offset. A horizontal stack panel adds
         /// its radio buttons as they are. A nested grid counts only when its Tag is "RIGHT".
         /// </summary>
-        public static void SetTextAlignment(System.Windows.Controls.Grid g, int coreControlId) {
+        public static void SetTextAlignment(Grid g, int coreControlId) {
             myTextAlignmentIndex++;
             string gridName = "Grid_" + myTextAlignmentIndex + "_" + coreControlId;
 
@@ -443,7 +443,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
         /// Recurses through every nested grid, binding each one whose Tag is a TogglePanel, and
         /// also looks inside the grids it binds.
         /// </summary>
-        private static void SetTogglePanelGridBindingsInGrid(System.Windows.Controls.Grid g) {
+        private static void SetTogglePanelGridBindingsInGrid(Grid g) {
             foreach (UIElement element in g.Children) {
                 if (element is Grid) {
                     Grid g1 = element as Grid;

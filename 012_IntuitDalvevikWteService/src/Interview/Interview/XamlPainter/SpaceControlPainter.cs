@@ -4,8 +4,8 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
+using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter;
-using Intuit.Dalvevik.Wte.Service.Interview.Screens.Behavior;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
     //===============================================================
