@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Upgrade;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Grid = System.Windows.Controls.Grid;
 using TextBlock = System.Windows.Controls.TextBlock;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 
 namespace Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF
 {
