@@ -33,6 +33,9 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         /// <summary>True for the main topic that is active.</summary>
         public bool ActiveState { get; set; }
 
+        /// <summary>True for the item the interview stands at.</summary>
+        public bool CurrentItem { get; set; }
+
         /// <summary>True once the user has finished the topic.</summary>
         public bool MarkedAsDone { get; set; }
 

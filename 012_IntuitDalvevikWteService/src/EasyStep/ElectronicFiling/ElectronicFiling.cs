@@ -18,7 +18,7 @@ using Intuit.Dalvevik.Wte.Service.Experimentation.Experiments;
 using Intuit.Dalvevik.Wte.Service.Experimentation.Experiments.Contingency;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
-using Intuit.Dalvevik.Wte.Service.Entitlement.EntitlementService;
+using static Intuit.Dalvevik.Wte.Service.Entitlement.EntitlementService;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Service.Print;
 

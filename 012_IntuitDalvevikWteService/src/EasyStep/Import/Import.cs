@@ -25,6 +25,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
     using Intuit.Dalvevik.Wte.Service.Interview;
     using Intuit.Dalvevik.Wte.Service.Outline;
     using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
     /// <summary>
     /// EasyStep actions used by the import flow.

@@ -20,6 +20,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
     using System.Windows.Input;
     using System.Security;
     using System.Xml;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
     /// <summary>
     /// Interaction logic for ImportItsDeductibleIDO.xaml

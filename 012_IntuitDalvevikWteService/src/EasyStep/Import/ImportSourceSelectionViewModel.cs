@@ -13,6 +13,7 @@ using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Map.Logging;
 using System.Diagnostics.CodeAnalysis;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

@@ -13,6 +13,7 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using System.Text.RegularExpressions;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using System.Linq;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

@@ -18,6 +18,7 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Import;
 using Intuit.Dalvevik.Wte.Service.Analytics;
 using Intuit.Dalvevik.Map.ViewModel;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

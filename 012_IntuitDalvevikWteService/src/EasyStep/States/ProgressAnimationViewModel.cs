@@ -14,6 +14,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Jalrato.Map.RestService;
 using Intuit.Jalrato.Authorization;
 using Intuit.Dalvevik.Wte.Service.Reporter.ExceptionHandlers;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 {

@@ -12,6 +12,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
     using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Interview;
     using Kernel;
+using Intuit.Dalvevik.Wte.Kernel.Core;
     
     /// <summary>
     /// Interaction logic for AffordableCareFindExemptionUC.xaml

@@ -12,6 +12,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
     using System.Windows.Controls;
     using System.Windows.Input;
     using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 
     /// <summary>
     /// Interaction logic for AffordableCareVisitGuideInsuredUC.xaml

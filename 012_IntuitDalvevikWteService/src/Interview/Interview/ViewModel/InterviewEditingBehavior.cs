@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.UI.Editing;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
+using TextBox = System.Windows.Controls.TextBox;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
 {

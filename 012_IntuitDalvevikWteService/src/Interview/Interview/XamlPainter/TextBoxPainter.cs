@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Interactivity;
+using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 {
