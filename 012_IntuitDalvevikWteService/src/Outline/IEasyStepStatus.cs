@@ -9,6 +9,12 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         bool InFederalEasyStep { get; set; }
         bool InStateEasyStep { get; set; }
         EZStepLocation CurrentLocation { get; set; }
+        EZStepLocation CurrentFederalLocation { get; set; }
+        EZStepLocation CurrentStateLocation { get; set; }
+        EasyStepCompleteLocation CurrentCompleteLocation { get; set; }
+        FederalPrintChoices FederalPrintChoice { get; set; }
+        StatePrintChoices StatePrintChoice { get; set; }
+        string StorageData { get; set; }
         string CurrentFormsetId { get; }
         void LoadStatus();
         void StoreStatus();
