@@ -20,10 +20,10 @@ namespace Tests.Interview
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
         }
 
-        // The interview as the start registers it: the engine's interview behind the accessor.
+        // The interview as the start registers it: TaxInterview over the engine's interview.
         private static IInterview RegisterInterview()
         {
-            IInterview interview = new CoreInterviewAccessor().Interview;
+            IInterview interview = new TaxInterview();
             Ioc.Register<IInterview>(interview);
             return interview;
         }
