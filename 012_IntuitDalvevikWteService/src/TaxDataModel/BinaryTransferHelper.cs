@@ -3,7 +3,6 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel;
 using System.IO;
 using Intuit.Dalvevik.Wte.Service.Authentication;
-using IKVM.Extensions;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 {
@@ -18,7 +17,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         /// </summary>
         /// <param name="context">Context obtained from calling client for processing</param>
         /// <returns>True, if succeeded. False otherwise</returns>
-        public bool TransferReturn(ProjectContext.TransferTaxReturnProjectContext context)
+        public bool TransferReturn(TransferTaxReturnProjectContext context)
         {
             // Every call is forwarded unchanged to the core helper obtained in the constructor.
             return myCoreBinaryTransferHelper.TransferReturn(context);

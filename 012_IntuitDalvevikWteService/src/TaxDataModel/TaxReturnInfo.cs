@@ -22,7 +22,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   /// </summary>
   public class TaxReturnDocument
   {
-    public TaxReturnInfo ReturnInfo { get; set; }
-    public string Data { get; set; }
+    public TaxReturnInfo TaxReturnInfo { get; set; }
+    public string TaxMLData { get; set; }
   }
 }

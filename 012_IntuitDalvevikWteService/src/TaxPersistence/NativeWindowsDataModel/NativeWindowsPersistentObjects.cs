@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Intuit.Dalvevik.Wte.Service.Interview;
 
 namespace Intuit.Dalvevik.Wte.Service.TaxPersistence.NativeWindowsDataModel
 {
