@@ -40,7 +40,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   {
     Xml,
     TaxML,
-    Binary
+    Pdf,
+    Native
   }
 
   /// <summary>

@@ -12,9 +12,21 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string Version { get; set; }
     public string TaxYear { get; set; }
     public string FormsetID { get; set; }
-    public string Format { get; set; }
+    public TaxDocumentFormat Format { get; set; }
+    public DateTime LastModifiedDate { get; set; }
+    public ApplicationID ApplicationID { get; set; }
     public string DeviceID { get; set; }
     public string DeviceName { get; set; }
+  }
+
+  /// <summary>
+  /// The application that saved a return to the cloud.
+  /// </summary>
+  public enum ApplicationID
+  {
+    WTE,
+    TTW,
+    iLBox
   }
 
   /// <summary>
