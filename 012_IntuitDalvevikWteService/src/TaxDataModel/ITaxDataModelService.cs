@@ -96,7 +96,6 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     public string RuntimeId { get; private set; }
     public string TaxReturnProjectId { get; set; }
-    public bool SortForHierarchicalDisplay { get; set; }
   }
 
   public class EnumerateContainerTemplatesContext
@@ -109,6 +108,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string RuntimeId { get; private set; }
     public string TemplateId { get; set; }
     public string TaxReturnProjectId { get; set; }
+    public bool SortForHierarchicalDisplay { get; set; }
   }
 
   /// <summary>

@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Map;
-using Factory = Intuit.Dalvevik.Map.Factory;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -8,6 +8,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.Factory;
+using SystemFix = Intuit.Dalvevik.Map.SystemFix;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Microsoft.Win32;
 

@@ -6,7 +6,6 @@ using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Kernel;
 
 using Intuit.Dalvevik.Map;
-using Factory = Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.UI;
 
 using System;

@@ -7,7 +7,6 @@ using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.CloudStore;
 using Intuit.Dalvevik.Map;
-using Factory = Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 

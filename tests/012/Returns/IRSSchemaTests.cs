@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
-using System.Security;
 using Intuit.Dalvevik.Map.Net;
-using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
-using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.IRSSchema;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using LocalServers;
@@ -32,32 +28,21 @@ namespace Tests.Returns
             }
         }
 
-        private static string WriteConfig(string module, IDictionary<string, string> entries)
-        {
-            string file = Path.Combine(Path.GetTempPath(), "h012r-" + module + "-" + Guid.NewGuid() + ".xml");
-            string xml = "<configuration>";
-            foreach (var entry in entries)
-                xml += "<entry key=\"" + SecurityElement.Escape(entry.Key) + "\">" + SecurityElement.Escape(entry.Value) + "</entry>";
-            File.WriteAllText(file, xml + "</configuration>");
-            return file;
-        }
-
         // Opening a new return stamps the return id, the creator's IP and time and the encrypted
         // IP from the security service; reopening keeps what was stamped first.
         [Fact]
         public void SecurityFieldsAreStampedOnceWhenTheReturnIsCreated()
         {
             var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { Id = "{RETURN-1}" } };
+            var previousEngine = Ioc.TryResolve<ITaxDataModelService>();
+            var previousWeb = Ioc.TryResolve<IWebResponse>();
             using (var server = new IPSecurityServer())
+            using (new WntaConfig(new Dictionary<string, string>(), new Dictionary<string, string>
             {
-                string endpoint = "<Endpoint xmlns=\"http://Intuit.Dalvevik.Map.Net/Endpoint.xsd\"><Address>" + server.BaseUrl + "ip</Address>" +
-                                  "<BasicHttpBinding><Method>POST</Method></BasicHttpBinding></Endpoint>";
-                string wnta = WriteConfig("wnta", new Dictionary<string, string>());
-                string urls = WriteConfig("urls", new Dictionary<string, string> { { IRSSchemaHandler.endpointIPService, endpoint } });
-                BaseConfigurationManager.TestOnlyResetInstance();
-                BaseConfigurationManager.MetaConfiguration =
-                    "<meta-config><module id=\"" + ConfigConst.WntaConfiguration + "\"><xml file=\"" + wnta + "\" /></module>" +
-                    "<module id=\"" + ConfigConst.ProductUrlConfiguration + "\"><xml file=\"" + urls + "\" /></module></meta-config>";
+                { IRSSchemaHandler.endpointIPService, "<Endpoint xmlns=\"http://Intuit.Dalvevik.Map.Net/Endpoint.xsd\"><Address>" + server.BaseUrl + "ip</Address>" +
+                                                      "<BasicHttpBinding><Method>POST</Method></BasicHttpBinding></Endpoint>" }
+            }))
+            {
                 Ioc.Register<ITaxDataModelService>(engine);
                 Ioc.Register<IWebResponse>(new Intuit.Dalvevik.Map.Net.WebResponse());
                 try
@@ -82,11 +67,8 @@ namespace Tests.Returns
                 }
                 finally
                 {
-                    Ioc.Register<ITaxDataModelService>(null);
-                    Ioc.Register<IWebResponse>(null);
-                    BaseConfigurationManager.TestOnlyResetInstance();
-                    File.Delete(wnta);
-                    File.Delete(urls);
+                    Ioc.Register(previousEngine);
+                    Ioc.Register(previousWeb);
                 }
             }
         }

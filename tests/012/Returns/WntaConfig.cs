@@ -8,27 +8,41 @@ using Intuit.Dalvevik.Wte.Kernel.Config;
 namespace Tests.Returns
 {
     /// <summary>
-    /// Points the product's WntaConfiguration module at one XML file holding the given entries.
+    /// Points the product's WntaConfiguration module (and, when given, its URL configuration) at
+    /// XML files holding the given entries; the configuration in place before comes back on
+    /// Dispose.
     /// </summary>
     internal sealed class WntaConfig : IDisposable
     {
-        private readonly string myFile = Path.Combine(Path.GetTempPath(), "h012r-wnta-" + Guid.NewGuid() + ".xml");
+        private readonly List<string> myFiles = new List<string>();
+        private readonly string myPrevious = BaseConfigurationManager.MetaConfiguration;
 
-        public WntaConfig(IDictionary<string, string> entries)
+        public WntaConfig(IDictionary<string, string> entries, IDictionary<string, string> urls = null)
         {
+            string meta = "<meta-config>" + Module(ConfigConst.WntaConfiguration, entries);
+            if (urls != null)
+                meta += Module(ConfigConst.ProductUrlConfiguration, urls);
+            BaseConfigurationManager.TestOnlyResetInstance();
+            BaseConfigurationManager.MetaConfiguration = meta + "</meta-config>";
+        }
+
+        private string Module(string id, IDictionary<string, string> entries)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "h012r-" + id + "-" + Guid.NewGuid() + ".xml");
             string xml = "<configuration>";
             foreach (var entry in entries)
                 xml += "<entry key=\"" + SecurityElement.Escape(entry.Key) + "\">" + SecurityElement.Escape(entry.Value) + "</entry>";
-            File.WriteAllText(myFile, xml + "</configuration>");
-            BaseConfigurationManager.TestOnlyResetInstance();
-            BaseConfigurationManager.MetaConfiguration =
-                "<meta-config><module id=\"" + ConfigConst.WntaConfiguration + "\"><xml file=\"" + myFile + "\" /></module></meta-config>";
+            File.WriteAllText(file, xml + "</configuration>");
+            myFiles.Add(file);
+            return "<module id=\"" + id + "\"><xml file=\"" + file + "\" /></module>";
         }
 
         public void Dispose()
         {
             BaseConfigurationManager.TestOnlyResetInstance();
-            File.Delete(myFile);
+            if (myPrevious != null)
+                BaseConfigurationManager.MetaConfiguration = myPrevious;
+            myFiles.ForEach(File.Delete);
         }
     }
 }

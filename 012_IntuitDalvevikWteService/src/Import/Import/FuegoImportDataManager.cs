@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Map;
-using Factory = Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 

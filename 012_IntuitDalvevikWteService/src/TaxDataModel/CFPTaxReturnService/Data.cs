@@ -850,5 +850,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel.CFPTaxReturnService {
         
         /// <remarks/>
         tcml,
+        
+        /// <remarks/>
+        xml,
+        
+        /// <remarks/>
+        bin,
     }
 }

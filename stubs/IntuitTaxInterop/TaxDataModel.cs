@@ -1,0 +1,105 @@
+// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one empty return whose field and named values are kept in memory; it has no form sets and runs no calculations.
+using System;
+using System.Collections.Generic;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+
+namespace IntuitTaxInterop
+{
+    public class TaxDataModel : ITaxDataModelService
+    {
+        private static TaxDataModel sInstance;
+        private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> myNamedValues = new Dictionary<string, string>();
+        private readonly TaxReturnProject myProject = new TaxReturnProject { Id = "{" + Guid.NewGuid().ToString().ToUpper() + "}", RuntimeId = "runtime" };
+        private readonly TaxRuntime myRuntime = new TaxRuntime { Id = "runtime" };
+
+        public static ITaxDataModelService Instance()
+        {
+            return sInstance ?? (sInstance = new TaxDataModel());
+        }
+
+        public event EventHandler<EventArgs> CalcsComplete = delegate { };
+        public event EventHandler<FieldChangedEventArgs> FieldChanged = delegate { };
+        public event EventHandler<RefundMonitorEventArgs> UpdateRefundMonitor = delegate { };
+
+        public TaxReturnProject ActiveTaxReturnProject { get { return myProject; } }
+        public TaxRuntime ActiveRuntime { get { return myRuntime; } }
+        public string ActiveFormsetId { get { return string.Empty; } }
+        public string FederalFormsetId { get { return string.Empty; } }
+        public bool IsActiveFormsetFederal { get { return true; } }
+        public ITaxReturnStates States { get { return Intuit.Dalvevik.Map.Factory.Ioc.TryResolve<ITaxReturnStates>(); } }
+        public string PersistentDataStore { get; set; }
+        public ICollection<GroupCopyErrorItem> GroupCopyErrors { get { return new List<GroupCopyErrorItem>(); } }
+        public ICollection<GroupCopyErrorItem> GroupCopyWarnings { get { return new List<GroupCopyErrorItem>(); } }
+        public ICollection<GroupCopyErrorItem> NotFinalFormErrors { get { return new List<GroupCopyErrorItem>(); } }
+
+        public string GetFormFieldValue(string formId, string fieldId, int copy)
+        {
+            string value;
+            return myFields.TryGetValue(formId + "." + fieldId + "." + copy, out value) ? value : string.Empty;
+        }
+
+        public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
+        {
+            myFields[formId + "." + fieldId + "." + copy] = value;
+            FieldChanged(this, new FieldChangedEventArgs { FormId = formId, FieldId = fieldId, ElementIndex = copy });
+        }
+
+        public void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value)
+        {
+            SetFormFieldValue(formId + "[" + copy + "]", fieldId, element, value);
+        }
+
+        public void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value)
+        {
+            SetFormFieldValue(formsetId + ":" + formId, fieldId, element, value);
+        }
+
+        public int GetNumOfFormCopies(string formId)
+        {
+            return 0;
+        }
+
+        public string NamedValue(FieldAddressType addressType, string name)
+        {
+            string value;
+            return myNamedValues.TryGetValue(name, out value) ? value : string.Empty;
+        }
+
+        public List<string> NamedValues(FieldAddressType addressType, string name)
+        {
+            string value = NamedValue(addressType, name);
+            return string.IsNullOrEmpty(value) ? new List<string>() : new List<string> { value };
+        }
+
+        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist)
+        {
+            myNamedValues[name] = value;
+        }
+
+        public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist)
+        {
+            foreach (var value in values)
+                myNamedValues[value.Key] = value.Value;
+        }
+
+        public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
+        {
+            return null;
+        }
+
+        public void CompleteCalculations()
+        {
+            CalcsComplete(this, EventArgs.Empty);
+        }
+
+        public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context) { return new List<GroupTemplate>(); }
+        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return new List<GroupCopy>(); }
+        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context) { return null; }
+        public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
+        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
+        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
+        public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
+        public void SetFormML(string formML) { }
+    }
+}
