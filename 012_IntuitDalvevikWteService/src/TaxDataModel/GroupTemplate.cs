@@ -67,6 +67,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class ContainerTemplate
   {
     public string Id { get; set; }
+    public bool Internal { get; set; }
     public string ShortName { get; set; }
     public string LongName { get; set; }
   }
@@ -77,12 +78,14 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class ContainerCopy
   {
     public string Address { get; set; }
+    public string RuntimeId { get; set; }
     public string ShortName { get; set; }
     public string LongName { get; set; }
     public string AutomationId { get; set; }
     public bool Used { get; set; }
     public bool PartOfReturn { get; set; }
     public bool Done { get; set; }
+    public bool Hidden { get; set; }
   }
 
   /// <summary>

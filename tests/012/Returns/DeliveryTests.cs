@@ -7,7 +7,6 @@ using Xunit;
 
 namespace Tests.Returns
 {
-    [Collection("ConfigManager")]
     public class DeliveryTests
     {
         private class FormsAvailabilityServer : LocalHttpServer
