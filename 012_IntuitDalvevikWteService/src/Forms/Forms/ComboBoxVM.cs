@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Windows.Media;
 using System.Windows.Controls;
-using System.Windows.Controls.DataVisualization.Charting;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms.Forms
 {
