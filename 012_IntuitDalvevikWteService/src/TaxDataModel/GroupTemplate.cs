@@ -8,17 +8,18 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   /// </summary>
   public class GroupTemplate
   {
+    [Flags]
     public enum AgencyScopeType
     {
-      None,
-      Federal,
-      State,
-      StateIndividual,
-      StateReturn,
-      City,
-      Member,
-      Self,
-      UseWhenStateIsEntitled
+      None = 0,
+      Federal = 1,
+      State = 2,
+      StateIndividual = 4,
+      StateReturn = 8,
+      City = 16,
+      Member = 32,
+      Self = 64,
+      UseWhenStateIsEntitled = 128
     }
 
     public string Id { get; set; }
