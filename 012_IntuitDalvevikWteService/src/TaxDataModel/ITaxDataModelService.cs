@@ -153,6 +153,6 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class RemoveContainerCopyContext : TaxReturnProjectRequest
   {
     public RemoveContainerCopyContext(TaxReturnProject project) : base(project) { }
-    public string UUID { get; set; }
+    public string ContainerFormAddress { get; set; }
   }
 }

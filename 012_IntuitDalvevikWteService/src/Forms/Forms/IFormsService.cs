@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 
-namespace Intuit.Dalvevik.Wte.Service.Forms.Forms
+namespace Intuit.Dalvevik.Wte.Service.Forms
 {
   /// <summary>
   /// Shows forms of the return in WPF viewers.
