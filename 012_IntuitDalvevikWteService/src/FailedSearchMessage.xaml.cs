@@ -1,4 +1,4 @@
-using Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;

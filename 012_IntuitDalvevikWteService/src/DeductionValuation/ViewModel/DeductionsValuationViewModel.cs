@@ -9,7 +9,6 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.DeductionValuation.WPF;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.UseCase.Commands;
 
 namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 {
@@ -411,7 +410,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 	        {
 		        AlertEventArgs args = new AlertEventArgs(
 			        "You have not saved this donation to your tax return. If you close it now, you will lose all the items entered so far.\n\nDo you still want to proceed?", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
-		        AlertEventArgs result = UseCaseMeditor.CommandMediator.Publish(Command.AlertPrompt, null, args) as AlertEventArgs;
+		        AlertEventArgs result = UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, args) as AlertEventArgs;
 		        if (result != null)
 		        {
 			        return result.Result == System.Windows.Forms.DialogResult.Yes;
@@ -434,7 +433,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 		{
 			AlertEventArgs args = new AlertEventArgs(
 				string.Concat("\nYou are about to delete:\n\n" + string.Format("  {0} ({1}) ", donation.Description, CreateSummary(donation)), "\n\nDo you wish to proceed?"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
-			AlertEventArgs response = UseCaseMeditor.CommandMediator.Publish(Command.AlertPrompt, null, args) as AlertEventArgs;
+			AlertEventArgs response = UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, args) as AlertEventArgs;
 			if (response != null)
 			{
 				if (response.Result == System.Windows.Forms.DialogResult.Yes)
@@ -462,7 +461,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 				AlertEventArgs anotherArgs = new AlertEventArgs(
 					"Custom item values must be less than or equal to $500. Please return to TurboTax to enter this value.",
 					System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
-				UseCaseMeditor.CommandMediator.Publish(Command.AlertPrompt, null, anotherArgs);
+				UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, anotherArgs);
 			}
 			else
 			{
@@ -473,7 +472,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 				AlertEventArgs anotherArgs = new AlertEventArgs(
 					"Item donations over $5,000 cannot be entered here, please add this as a separate Item donation within TurboTax",
 					System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
-				UseCaseMeditor.CommandMediator.Publish(Command.AlertPrompt, null, anotherArgs);
+				UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, anotherArgs);
 			}
 			return false;
 		}
@@ -502,7 +501,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 				if (total > 0)
 				{
 					AlertEventArgs args = new AlertEventArgs(string.Format("You've entered {0} items. \n\nWould you like to add them?", total), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
-					AlertEventArgs e = UseCaseMeditor.CommandMediator.Publish(Command.AlertPrompt, null, args) as AlertEventArgs;
+					AlertEventArgs e = UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, args) as AlertEventArgs;
 					if (e != null && e.Result == System.Windows.Forms.DialogResult.Yes)
 					{
 						AddItems(false);

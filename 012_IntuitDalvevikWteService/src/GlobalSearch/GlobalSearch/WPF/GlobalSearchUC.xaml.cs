@@ -15,7 +15,7 @@ using Intuit.Dalvevik.Wte.Service.Analytics;
 using Intuit.Dalvevik.Wte.Service.Analytics.Help;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.ViewModel;
-using Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
@@ -193,7 +193,7 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
             InitializeComponent();
             this.DataContext = new GlobalSearchViewModel();
             // Removed in OnTaxReturnClosed, so each control reacts to one return close at most.
-            UseCaseMeditor.CommandMediator.Subscribe(UseCaseCommands.TaxReturnClosed, OnTaxReturnClosed);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.TaxReturnClosed, OnTaxReturnClosed);
         }
 
         object OnTaxReturnClosed(object sender, EventArgs args)
@@ -203,7 +203,7 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
             {
                 (cefPlaceHolder.Content as CefWebControl).Dispose();
             }
-            UseCaseMeditor.CommandMediator.Unsubscribe(UseCaseCommands.TaxReturnClosed, OnTaxReturnClosed);
+            UseCaseMeditor.CommandMediator.Unsubscribe(Commands.TaxReturnClosed, OnTaxReturnClosed);
             return null;
         }
 

@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.UseCase;
-using Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 
 namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
 {
@@ -64,16 +64,16 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
             // These three subscriptions are removed together in CloseTaxReturnHandler; add any new
             // one there too.
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.CloseSearchResults, OnCloseSearchResults);
-            UseCaseMeditor.CommandMediator.Subscribe(UseCaseCommands.TaxReturnClosed, CloseTaxReturnHandler);
-            UseCaseMeditor.CommandMediator.Subscribe(UseCaseCommands.SwitchActiveModeCommand, SwitchModeHandler);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.TaxReturnClosed, CloseTaxReturnHandler);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, SwitchModeHandler);
         }
 
         object CloseTaxReturnHandler(object sender, EventArgs args)
         {
             // Unsubscribes before closing so a closed window never receives later commands.
-            UseCaseMeditor.CommandMediator.Unsubscribe(UseCaseCommands.TaxReturnClosed, CloseTaxReturnHandler);
+            UseCaseMeditor.CommandMediator.Unsubscribe(Commands.TaxReturnClosed, CloseTaxReturnHandler);
             ServiceMediator.CommandMediator.Unsubscribe(ServiceCommands.CloseSearchResults, OnCloseSearchResults);
-            UseCaseMeditor.CommandMediator.Unsubscribe(UseCaseCommands.SwitchActiveModeCommand, SwitchModeHandler);
+            UseCaseMeditor.CommandMediator.Unsubscribe(Commands.SwitchActiveMode, SwitchModeHandler);
             Close();
 
             // Cleared after Close so Instance creates a new window rather than returning a closed

@@ -163,7 +163,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                         Logger.Instance().Error(logMsg, ex);
 
                         AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintXpsMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        UseCaseMeditor.CommandMediator.Publish(UseCaseCommands.AlertPrompt, null, alertEventArgs);
+                        UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
                     }
 
                     // The writer and the imageable area must both be set before any page geometry
@@ -200,7 +200,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                         {
                             Logger.Instance().Error("HelpViewModelBase.ExecutePrint(): Help Print Aborted due to System.Printing.PrintSystemException. Exception Details..", ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(UseCaseCommands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
                         }
                         catch (ArgumentException ex)
                         {
@@ -209,13 +209,13 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                             "\tSee the Exception details below....";
                             Logger.Instance().Error(msg, ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(InvalidFontErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(UseCaseCommands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
                         }
                         catch (Exception ex)
                         {
                             Logger.Instance().Error("HelpViewModelBase.ExecutePrint(): Help Print Aborted due to System.Exception. Exception Details..", ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(UseCaseCommands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
                         }
                     }
                 }
@@ -242,7 +242,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
             if (listPrinters == null || listPrinters.Count <= 0)
             {
                 AlertEventArgs alertEventArgs = new AlertEventArgs(NoPrintersErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                UseCaseMeditor.CommandMediator.Publish(UseCaseCommands.AlertPrompt, null, alertEventArgs);
+                UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
                 printersFound = false;
             }
 
@@ -308,7 +308,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
             FeedbackEventArgs args = new FeedbackEventArgs(FeedbackStartContext.Help);
 
             UseCaseMeditor.CommandMediator.Publish(
-                UseCaseCommands.Feedback,
+                Commands.Feedback,
                 this,
                 args);
         }
