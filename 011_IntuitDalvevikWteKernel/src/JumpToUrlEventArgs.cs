@@ -9,6 +9,8 @@ namespace Intuit.Dalvevik.Wte.Kernel
     {
         Interview,
         Help,
+        UserRequested,
+        ExternalHyperlink,
     }
     /// <summary>
     /// JumpToURL event args that identifies the source of request and direction

@@ -34,6 +34,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help
     public enum HelpOthersSourceType
     {
         FormsMode,
-        InterviewMode
+        InterviewMode,
+        TaxHelp
     }
 }

@@ -465,7 +465,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter
                     SystemIcon = SystemIcons.Question;
                     break;
                 default:
-                    SystemIcon = icon.tt_win_img;
+                    SystemIcon = Images.tt_win_img;
                     break;
             }
 

@@ -213,7 +213,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter
         {
             if (result)
             {
-                FeedbackIcon = Imaging.CreateBitmapSourceFromHIcon(icon.tt_win_img.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                FeedbackIcon = Imaging.CreateBitmapSourceFromHIcon(Images.tt_win_img.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 FeedbackConfirmation = "Thank you for your feedback! We look forward to making TurboTax better for you.";
                 StartTimer();
             }

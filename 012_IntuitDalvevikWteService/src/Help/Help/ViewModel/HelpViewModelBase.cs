@@ -21,7 +21,6 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
     using Intuit.Dalvevik.Wte.Service.Outline;
     using Intuit.Dalvevik.Wte.Service.Reporter;
     using Intuit.Dalvevik.Wte.UseCase;
-    using Intuit.Dalvevik.Wte.UseCaseUC;
     using System.Collections.Specialized;
     using System.Net;
     using System.Windows.Controls;
@@ -30,7 +29,6 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
     using Intuit.Dalvevik.Wte.Kernel;
     using Intuit.Dalvevik.Wte.Kernel.Config;
     using System.IO;
-    using Intuit.Dalvevik.Wte.Service.Reporter.ExceptionHandlers;
     using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
     using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
 
@@ -163,7 +161,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                         Logger.Instance().Error(logMsg, ex);
 
                         AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintXpsMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
+                        UseCaseMeditor.CommandMediator.Publish(UseCase.Commands.AlertPrompt, null, alertEventArgs);
                     }
 
                     // The writer and the imageable area must both be set before any page geometry
@@ -200,7 +198,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                         {
                             Logger.Instance().Error("HelpViewModelBase.ExecutePrint(): Help Print Aborted due to System.Printing.PrintSystemException. Exception Details..", ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(UseCase.Commands.AlertPrompt, null, alertEventArgs);
                         }
                         catch (ArgumentException ex)
                         {
@@ -209,13 +207,13 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                             "\tSee the Exception details below....";
                             Logger.Instance().Error(msg, ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(InvalidFontErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(UseCase.Commands.AlertPrompt, null, alertEventArgs);
                         }
                         catch (Exception ex)
                         {
                             Logger.Instance().Error("HelpViewModelBase.ExecutePrint(): Help Print Aborted due to System.Exception. Exception Details..", ex);
                             AlertEventArgs alertEventArgs = new AlertEventArgs(CannotPrintMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
+                            UseCaseMeditor.CommandMediator.Publish(UseCase.Commands.AlertPrompt, null, alertEventArgs);
                         }
                     }
                 }
@@ -242,7 +240,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
             if (listPrinters == null || listPrinters.Count <= 0)
             {
                 AlertEventArgs alertEventArgs = new AlertEventArgs(NoPrintersErrorMessage, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                UseCaseMeditor.CommandMediator.Publish(Commands.AlertPrompt, null, alertEventArgs);
+                UseCaseMeditor.CommandMediator.Publish(UseCase.Commands.AlertPrompt, null, alertEventArgs);
                 printersFound = false;
             }
 
@@ -308,7 +306,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
             FeedbackEventArgs args = new FeedbackEventArgs(FeedbackStartContext.Help);
 
             UseCaseMeditor.CommandMediator.Publish(
-                Commands.Feedback,
+                UseCase.Commands.Feedback,
                 this,
                 args);
         }

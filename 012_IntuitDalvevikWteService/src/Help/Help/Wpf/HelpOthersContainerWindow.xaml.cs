@@ -9,7 +9,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Wpf
     using Intuit.Dalvevik.Wte.Service.Entitlement;
     using Intuit.Dalvevik.Wte.Service.Help.Help.Model;
     using Intuit.Dalvevik.Map.Mediator;
-    using Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
+    using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 
     #endregion
 
