@@ -2,9 +2,7 @@ using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Service.Interface.Entities;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.Service.CommonUtils;
 using Intuit.Jalrato.Authorization;
 using System;
 using System.Collections.Specialized;
@@ -108,7 +106,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
             var result = new SignInResult();
             try
             {
-                result.Success = true;
+                result.Success = await myOAuthSDKClient.SignInAsyncAsTask(username, new System.Net.NetworkCredential(string.Empty, password).SecurePassword, new System.Collections.ObjectModel.Collection<string>());
             }
             catch (Exception ex)
             {
