@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using IntuitTaxInterop;
-using Intuit.Dalvevik.Wte.Common.Interview;
-using Intuit.Dalvevik.Wte.Common.Output;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
-using Intuit.Dalvevik.Wte.Common;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Print;
@@ -294,6 +292,11 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     {
       return InterviewAccessor.Interview.DynamicLookupDeleteRecord(controlId, selectedIndex);
     }
+    public void LandingTableVisit(int controlId, int index)
+    {
+      InterviewAccessor.Interview.LandingTableVisit(controlId, index);
+    }
+
     public void AddMcuiRecord(int controlId)
     {
       InterviewAccessor.Interview.AddMcuiRecord(controlId);
