@@ -6,9 +6,18 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Logging;
 using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.EasyStep;
+using Intuit.Dalvevik.Wte.Service.Entitlement;
+using Intuit.Dalvevik.Wte.Service.Experimentation;
+using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
+using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 
 namespace Intuit.Dalvevik.Start
@@ -64,6 +73,18 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<ILogger>(Logger.Instance());
             Ioc.Register<IProcessStart>(ProcessStart.Instance);
             Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
+            Ioc.Register<IWebResponse>(new WebResponse());
+            Ioc.Register<IWebResponseManager>(new WebResponseManager());
+            Ioc.Register<IInterview>(new CoreInterviewAccessor().Interview);
+            Ioc.Register<IGenericActions>(new GenericActions());
+            Ioc.Register<IEasyStepDebugTrace>(new EasyStepDebugTrace());
+            Ioc.Register<IEntitlementService>(EntitlementService.Instance);
+            Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
+            Ioc.Register<IExperimentService>(ExperimentService.Instance);
+            Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
+            Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
+            Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());
+            Ioc.Register<IHelp>(new TaxHelp());
         }
 
         private static void SubscribeCommands(ICommandMediator mediator, string dialogPrompt, string alertPrompt)
