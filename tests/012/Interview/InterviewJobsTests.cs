@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
@@ -18,6 +19,9 @@ namespace Tests.Interview
         public InterviewJobsTests()
         {
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
+            // Other tests reset the configuration manager; read the start's settings again.
+            BaseConfigurationManager.TestOnlyResetInstance();
+            BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
         }
 
         // The interview as the start registers it: TaxInterview over the engine's interview.
