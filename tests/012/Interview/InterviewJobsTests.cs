@@ -14,12 +14,13 @@ using Xunit;
 
 namespace Tests.Interview
 {
+    [Collection("ConfigManager")]
     public class InterviewJobsTests
     {
         public InterviewJobsTests()
         {
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
-            // Other tests reset the configuration manager; read the start's settings again.
+            // Other tests swap the process-wide configuration; these read the program's own.
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
         }
