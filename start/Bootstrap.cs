@@ -14,6 +14,7 @@ using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Experimentation;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
 using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
@@ -32,6 +33,11 @@ namespace Intuit.Dalvevik.Start
         public const string StartupTrackingId = "Intuit.Dalvevik.Start.Startup";
 
         private static bool sStarted;
+
+        /// <summary>
+        /// The generic step handlers the start creates; each adds itself to IGenericActions.
+        /// </summary>
+        private static JumpToStep sJumpToStep;
 
         /// <summary>
         /// Answers dialogs and alerts from a script when one is configured; else they are shown.
@@ -64,6 +70,7 @@ namespace Intuit.Dalvevik.Start
             SubscribeCommands(ServiceMediator.CommandMediator, ServiceCommands.DialogPrompt, ServiceCommands.AlertPrompt);
             SubscribeCommands(UseCaseMeditor.CommandMediator, Wte.UseCase.Commands.DialogPrompt, Wte.UseCase.Commands.AlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
+            ServiceMediator.CommandMediator.Subscribe(GenericStepConst.GenericStepNotification, OnGenericStep);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
         }
@@ -75,8 +82,14 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
             Ioc.Register<IWebResponse>(new WebResponse());
             Ioc.Register<IWebResponseManager>(new WebResponseManager());
-            Ioc.Register<IInterview>(new CoreInterviewAccessor().Interview);
+            Ioc.Register<IInterview>(new TaxInterview());
+            IOutline outline = new CoreOutlineAccessor().TaxOutline;
+            Ioc.Register<IOutline>(outline);
+            Ioc.Register<IEntryPointRepository>(new EntryPointRepository());
+            Ioc.Register<IOutlineBuilder>(new OutlineBuilder());
+            Ioc.Register<KeywordSearchPresenter>(new KeywordSearchPresenter(outline));
             Ioc.Register<IGenericActions>(new GenericActions());
+            sJumpToStep = new JumpToStep();
             Ioc.Register<IEasyStepDebugTrace>(new EasyStepDebugTrace());
             Ioc.Register<IEntitlementService>(EntitlementService.Instance);
             Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
@@ -91,6 +104,15 @@ namespace Intuit.Dalvevik.Start
         {
             mediator.Subscribe(dialogPrompt, OnDialogPrompt);
             mediator.Subscribe(alertPrompt, OnAlertPrompt);
+        }
+
+        /// <summary>
+        /// The interview engine asks for a generic step: the registered handler of its action runs.
+        /// </summary>
+        private static object OnGenericStep(object sender, EventArgs args)
+        {
+            GenericStepEventArgs step = args as GenericStepEventArgs;
+            return step == null ? null : Ioc.Resolve<IGenericActions>().ExecuteStepAction(step.Action, step.KeyValuePairs);
         }
 
         /// <summary>
