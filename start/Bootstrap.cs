@@ -6,9 +6,19 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Logging;
 using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.EasyStep;
+using Intuit.Dalvevik.Wte.Service.Entitlement;
+using Intuit.Dalvevik.Wte.Service.Experimentation;
+using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
+using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
+using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 
 namespace Intuit.Dalvevik.Start
@@ -23,6 +33,11 @@ namespace Intuit.Dalvevik.Start
         public const string StartupTrackingId = "Intuit.Dalvevik.Start.Startup";
 
         private static bool sStarted;
+
+        /// <summary>
+        /// The generic step handlers the start creates; each adds itself to IGenericActions.
+        /// </summary>
+        private static JumpToStep sJumpToStep;
 
         /// <summary>
         /// Answers dialogs and alerts from a script when one is configured; else they are shown.
@@ -55,6 +70,7 @@ namespace Intuit.Dalvevik.Start
             SubscribeCommands(ServiceMediator.CommandMediator, ServiceCommands.DialogPrompt, ServiceCommands.AlertPrompt);
             SubscribeCommands(UseCaseMeditor.CommandMediator, Wte.UseCase.Commands.DialogPrompt, Wte.UseCase.Commands.AlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
+            ServiceMediator.CommandMediator.Subscribe(GenericStepConst.GenericStepNotification, OnGenericStep);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
         }
@@ -64,12 +80,39 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<ILogger>(Logger.Instance());
             Ioc.Register<IProcessStart>(ProcessStart.Instance);
             Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
+            Ioc.Register<IWebResponse>(new WebResponse());
+            Ioc.Register<IWebResponseManager>(new WebResponseManager());
+            Ioc.Register<IInterview>(new TaxInterview());
+            IOutline outline = new CoreOutlineAccessor().TaxOutline;
+            Ioc.Register<IOutline>(outline);
+            Ioc.Register<IEntryPointRepository>(new EntryPointRepository());
+            Ioc.Register<IOutlineBuilder>(new OutlineBuilder());
+            Ioc.Register<KeywordSearchPresenter>(new KeywordSearchPresenter(outline));
+            Ioc.Register<IGenericActions>(new GenericActions());
+            sJumpToStep = new JumpToStep();
+            Ioc.Register<IEasyStepDebugTrace>(new EasyStepDebugTrace());
+            Ioc.Register<IEntitlementService>(EntitlementService.Instance);
+            Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
+            Ioc.Register<IExperimentService>(ExperimentService.Instance);
+            Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
+            Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
+            Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());
+            Ioc.Register<IHelp>(new TaxHelp());
         }
 
         private static void SubscribeCommands(ICommandMediator mediator, string dialogPrompt, string alertPrompt)
         {
             mediator.Subscribe(dialogPrompt, OnDialogPrompt);
             mediator.Subscribe(alertPrompt, OnAlertPrompt);
+        }
+
+        /// <summary>
+        /// The interview engine asks for a generic step: the registered handler of its action runs.
+        /// </summary>
+        private static object OnGenericStep(object sender, EventArgs args)
+        {
+            GenericStepEventArgs step = args as GenericStepEventArgs;
+            return step == null ? null : Ioc.Resolve<IGenericActions>().ExecuteStepAction(step.Action, step.KeyValuePairs);
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Analytics.Replatforming;
-using Intuit.Dalvevik.Wte.Service.CommonUtils.CommonUtils;
+using static Intuit.Dalvevik.Wte.Service.CommonUtils.CommonUtils;
 using Intuit.Dalvevik.Wte.Service.Experimentation;
 using Intuit.Dalvevik.Wte.Service.Fuego.Services;
 using Newtonsoft.Json;

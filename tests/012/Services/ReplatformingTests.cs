@@ -6,7 +6,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Analytics.Replatforming;
-using Intuit.Dalvevik.Wte.Service.CommonUtils.CommonUtils;
+using static Intuit.Dalvevik.Wte.Service.CommonUtils.CommonUtils;
 using Intuit.Dalvevik.Wte.Service.Experimentation;
 using Intuit.Dalvevik.Wte.Service.Replatforming;
 using Xunit;
