@@ -14,6 +14,10 @@ namespace Tests.Services
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "h012s-" + Guid.NewGuid());
 
+        // The configuration in place before (the start's, when another test started the program), put back
+        // afterwards.
+        private readonly string previousMetaConfiguration = BaseConfigurationManager.MetaConfiguration;
+
         public ServicesTestConfig(string[] configuration, string[] preferences)
         {
             Directory.CreateDirectory(Folder);
@@ -37,7 +41,18 @@ namespace Tests.Services
         public void Dispose()
         {
             BaseConfigurationManager.TestOnlyResetInstance();
-            Directory.Delete(Folder, true);
+            if (previousMetaConfiguration != null)
+            {
+                BaseConfigurationManager.MetaConfiguration = previousMetaConfiguration;
+            }
+            try
+            {
+                Directory.Delete(Folder, true);
+            }
+            catch (IOException)
+            {
+                // a background save of the service may still be writing there
+            }
         }
     }
 }
