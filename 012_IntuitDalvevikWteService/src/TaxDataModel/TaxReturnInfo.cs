@@ -12,9 +12,21 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string Version { get; set; }
     public string TaxYear { get; set; }
     public string FormsetID { get; set; }
-    public string Format { get; set; }
+    public TaxDocumentFormat Format { get; set; }
+    public DateTime LastModifiedDate { get; set; }
+    public ApplicationID ApplicationID { get; set; }
     public string DeviceID { get; set; }
     public string DeviceName { get; set; }
+  }
+
+  /// <summary>
+  /// The application that saved a return to the cloud.
+  /// </summary>
+  public enum ApplicationID
+  {
+    WTE,
+    TTW,
+    iLBox
   }
 
   /// <summary>
@@ -22,7 +34,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   /// </summary>
   public class TaxReturnDocument
   {
-    public TaxReturnInfo ReturnInfo { get; set; }
-    public string Data { get; set; }
+    public TaxReturnInfo TaxReturnInfo { get; set; }
+    public string TaxMLData { get; set; }
   }
 }
