@@ -12,12 +12,14 @@ using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Experimentation;
+using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
 using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
+using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 
@@ -94,6 +96,9 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IEntitlementService>(EntitlementService.Instance);
             Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
             Ioc.Register<IExperimentService>(ExperimentService.Instance);
+            ExperimentService.Instance.Initialize();
+            Ioc.Register(FilingService.Instance);
+            Ioc.Register<IFeedbackService>(FeedbackService.Instance);
             Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());
