@@ -5,6 +5,8 @@ using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Reporter;
+using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
 using Intuit.Dalvevik.Wte.UseCase;
 
 namespace Intuit.Dalvevik.Start
@@ -26,8 +28,23 @@ namespace Intuit.Dalvevik.Start
             SizeChanged += (sender, e) => MainWindowResizeEvent.Instance.RaiseLayoutChanged(new WindowSizeEventArgs());
             ServiceMediator.EventMediator.Subscribe(ServiceEvents.Progress, OnProgress);
             UseCaseMeditor.EventMediator.Subscribe(UseCaseEvents.Progress, OnProgress);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.Feedback, OnFeedback);
             ProgressManager.Instance.InitProgress();
             Closed += (sender, e) => ProgressManager.Instance.TerminateProgress();
+        }
+
+        /// <summary>
+        /// Shows the feedback dialog over this window.
+        /// </summary>
+        private object OnFeedback(object sender, EventArgs args)
+        {
+            FeedbackEventArgs feedback = args as FeedbackEventArgs;
+            if (feedback == null)
+            {
+                return null;
+            }
+
+            return new FeedbackView(feedback.StartContext, feedback.HelpContext) { Owner = this }.ShowDialog();
         }
 
         /// <summary>
