@@ -8,6 +8,8 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+using Intuit.Dalvevik.Map.Factory;
 
 namespace Intuit.Dalvevik.Wte.Service.Entitlement
 {
@@ -390,6 +392,22 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         {
             ServiceMediator.EventMediator.Publish("Intuit.Dalvevik.Map.MetricsEvent", this, new MetricsAggregatorEventArgs("Voucher",
                 new Dictionary<string, string> { { "action", action }, { "result", result }, { "intuit_tid", intuitTid }, { "voucher", voucherName } }));
+        }
+
+        /// <summary>
+        /// Handler of the "Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementServiceGetMapValue" command: fills each
+        /// lookup of the EntitlementEventArgs from the return's formset map and hands the args back.
+        /// </summary>
+        public static object GetMapValue(object sender, EventArgs args)
+        {
+            EntitlementEventArgs lookups = args as EntitlementEventArgs;
+            ITaxDataModelService taxData = Ioc.TryResolve<ITaxDataModelService>();
+            if (lookups != null && taxData != null)
+            {
+                foreach (KeyValueMap map in lookups.StateMapList)
+                    map.TargetKeyValue = taxData.GetFormsetInfoMapValue(map.SourceKey, map.SourceKeyValue, map.TargetKey);
+            }
+            return lookups;
         }
 
         private static bool Matches(EntitlementItem entitlement, ICommerceItem item)

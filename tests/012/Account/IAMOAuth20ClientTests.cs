@@ -1,6 +1,4 @@
-using System.IO;
 using System.Threading;
-using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Jalrato.Authorization;
@@ -15,13 +13,8 @@ namespace Tests.Account
         [Fact]
         public void SessionHeaderFollowsSignInAndSignOut()
         {
-            string wnta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
-            File.WriteAllText(wnta, "[Intuit]\r\nDalvevik.Wte.Service.TaxReturnSync.CFP.OfferingId=Intuit.tax.desktop\r\n");
-            try
+            using (new TestSettings(ConfigConst.WntaConfiguration, EntitlementServiceClientTests.OfferingIni))
             {
-                BaseConfigurationManager.TestOnlyResetInstance();
-                BaseConfigurationManager.MetaConfiguration = "<meta-config><module id=\"" + ConfigConst.WntaConfiguration + "\"><custom providerClass=\"" +
-                    typeof(LegacyConfigurationProvider).FullName + "\"><property name=\"file\" value=\"" + wnta + "\"/></custom></module></meta-config>";
                 AuthorizationClient.AddUser("pat@example.invalid", "correct horse");
                 var client = new IAMOAuth20Client();
                 Assert.True(client.Initialize(ScopeType.Tax));
@@ -42,11 +35,6 @@ namespace Tests.Account
                 Assert.True(signedOut.Wait(5000));
                 Assert.False(client.IsUserSignedIn());
                 Assert.Equal("", client.GetAuthHeader());
-            }
-            finally
-            {
-                BaseConfigurationManager.TestOnlyResetInstance();
-                File.Delete(wnta);
             }
         }
     }

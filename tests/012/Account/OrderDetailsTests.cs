@@ -1,5 +1,3 @@
-using System.IO;
-using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Wte.Kernel.Config;
@@ -18,17 +16,13 @@ namespace Tests.Account
         {
             using (var server = new EntitlementServer())
             {
-                string urls = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
-                string wnta = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
-                File.WriteAllText(urls, "[Endpoint]\r\n" +
+                Ioc.Register<IWebResponse>(new WebResponse());
+                using (new TestSettings(ConfigConst.ProductUrlConfiguration, "[Endpoint]\r\n" +
                     "OAuth2.ActivateClient=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "activate") + "\r\n" +
                     "OAuth2.BearerToken=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "token") + "\r\n" +
-                    "eStore.OrderLookup=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "orderlookup") + "\r\n");
-                File.WriteAllText(wnta, "[Intuit]\r\nDalvevik.Wte.Service.TaxReturnSync.CFP.OfferingId=Intuit.tax.desktop\r\n" +
-                    "Dalvevik.Wte.Service.OrderLookup.WaitTimeBeforeRetryInMiliSecond=0\r\n");
-                try
+                    "eStore.OrderLookup=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "orderlookup") + "\r\n",
+                    ConfigConst.WntaConfiguration, EntitlementServiceClientTests.OfferingIni + "Dalvevik.Wte.Service.OrderLookup.WaitTimeBeforeRetryInMiliSecond=0\r\n"))
                 {
-                    EntitlementServiceClientTests.UseSettings(urls, wnta);
                     server.AddOrder("ORD-1001", "1 Main St", "Springfield", "OR", "97477");
 
                     var order = new OrderDetails("ORD-1001");
@@ -41,12 +35,6 @@ namespace Tests.Account
                     var unknown = new OrderDetails("ORD-404");
                     Assert.False(unknown.FetchOrderDetails());
                     Assert.Null(unknown.BillingAddress);
-                }
-                finally
-                {
-                    BaseConfigurationManager.TestOnlyResetInstance();
-                    File.Delete(urls);
-                    File.Delete(wnta);
                 }
             }
         }

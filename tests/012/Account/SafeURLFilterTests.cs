@@ -1,5 +1,3 @@
-using System.IO;
-using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Security;
 using Xunit;
@@ -13,17 +11,10 @@ namespace Tests.Account
         [Fact]
         public void OnlyUrlsMatchingTheConfiguredPatternsPass()
         {
-            string ini = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ini");
-            File.WriteAllText(ini, "[Intuit]\r\n" +
+            using (new TestSettings(ConfigConst.ProductUrlConfiguration, "[Intuit]\r\n" +
                 "Dalvevik.Wte.Service.Security.DomainWhiteList=^https://([a-z]+\\.)?example\\.test/;^http://127\\.0\\.0\\.1:\\d+/\r\n" +
-                "Dalvevik.Wte.Service.Security.LocalDialogFolder=file:///opt/dialogs/\r\n");
-            try
+                "Dalvevik.Wte.Service.Security.LocalDialogFolder=file:///opt/dialogs/\r\n"))
             {
-                BaseConfigurationManager.TestOnlyResetInstance();
-                BaseConfigurationManager.MetaConfiguration =
-                    "<meta-config><module id=\"" + ConfigConst.ProductUrlConfiguration + "\">" +
-                    "<custom providerClass=\"" + typeof(LegacyConfigurationProvider).FullName + "\"><property name=\"file\" value=\"" + ini + "\"/></custom>" +
-                    "</module></meta-config>";
                 SafeURLFilter.BuildWhitelist();
 
                 Assert.True(SafeURLFilter.Filter("https://store.example.test/cart"));
@@ -39,11 +30,6 @@ namespace Tests.Account
                 Assert.True(SafeURLFilter.Filter("https://help.invalid/a"));
                 SafeURLFilter.BuildWhitelist();
                 Assert.False(SafeURLFilter.Filter("https://help.invalid/a"));
-            }
-            finally
-            {
-                BaseConfigurationManager.TestOnlyResetInstance();
-                File.Delete(ini);
             }
         }
     }
