@@ -8,17 +8,18 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   /// </summary>
   public class GroupTemplate
   {
+    [Flags]
     public enum AgencyScopeType
     {
-      None,
-      Federal,
-      State,
-      StateIndividual,
-      StateReturn,
-      City,
-      Member,
-      Self,
-      UseWhenStateIsEntitled
+      None = 0,
+      Federal = 1,
+      State = 2,
+      StateIndividual = 4,
+      StateReturn = 8,
+      City = 16,
+      Member = 32,
+      Self = 64,
+      UseWhenStateIsEntitled = 128
     }
 
     public string Id { get; set; }
@@ -67,6 +68,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class ContainerTemplate
   {
     public string Id { get; set; }
+    public bool Internal { get; set; }
     public string ShortName { get; set; }
     public string LongName { get; set; }
   }
@@ -77,12 +79,14 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class ContainerCopy
   {
     public string Address { get; set; }
+    public string RuntimeId { get; set; }
     public string ShortName { get; set; }
     public string LongName { get; set; }
     public string AutomationId { get; set; }
     public bool Used { get; set; }
     public bool PartOfReturn { get; set; }
     public bool Done { get; set; }
+    public bool Hidden { get; set; }
   }
 
   /// <summary>

@@ -96,7 +96,6 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     public string RuntimeId { get; private set; }
     public string TaxReturnProjectId { get; set; }
-    public bool SortForHierarchicalDisplay { get; set; }
   }
 
   public class EnumerateContainerTemplatesContext
@@ -109,6 +108,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string RuntimeId { get; private set; }
     public string TemplateId { get; set; }
     public string TaxReturnProjectId { get; set; }
+    public bool SortForHierarchicalDisplay { get; set; }
   }
 
   /// <summary>
@@ -153,6 +153,6 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public class RemoveContainerCopyContext : TaxReturnProjectRequest
   {
     public RemoveContainerCopyContext(TaxReturnProject project) : base(project) { }
-    public string UUID { get; set; }
+    public string ContainerFormAddress { get; set; }
   }
 }
