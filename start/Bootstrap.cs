@@ -73,6 +73,9 @@ namespace Intuit.Dalvevik.Start
             SubscribeCommands(UseCaseMeditor.CommandMediator, Wte.UseCase.Commands.DialogPrompt, Wte.UseCase.Commands.AlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(GenericStepConst.GenericStepNotification, OnGenericStep);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", (sender, args) => Ioc.TryResolve<ITaxDataModelService>());
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementService", (sender, args) => Ioc.TryResolve<IEntitlementService>());
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementServiceGetMapValue", EntitlementService.GetMapValue);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
         }
@@ -99,6 +102,7 @@ namespace Intuit.Dalvevik.Start
             ExperimentService.Instance.Initialize();
             Ioc.Register(FilingService.Instance);
             Ioc.Register<IFeedbackService>(FeedbackService.Instance);
+            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());

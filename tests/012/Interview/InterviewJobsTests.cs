@@ -203,6 +203,9 @@ namespace Tests.Interview
         [Fact]
         public void BackNavigationReturnsToThePreviousStep()
         {
+            // As History's own note says for automation: without a tax data model in Ioc the
+            // formsets of the steps are not checked against the open return.
+            Ioc.Register<Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelService>(null);
             var history = new History();
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "ImportStart"), PersistenceType.Memory, "S2023US1040PER"));
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.Memory, "S2023US1040PER"));
