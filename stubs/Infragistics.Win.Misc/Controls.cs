@@ -32,7 +32,7 @@ namespace Infragistics.Win.Misc
         public Size ImageSize { get; set; }
         public bool ShowFocusRect { get; set; }
         public bool ShowOutline { get; set; }
-        public DefaultableBoolean UseAppStyling { get; set; }
+        public bool UseAppStyling { get; set; }
         public DefaultableBoolean UseOsThemes { get; set; }
 
         public DefaultableBoolean UseFlatMode

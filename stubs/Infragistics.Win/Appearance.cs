@@ -75,6 +75,11 @@ namespace Infragistics.Win
         public ImageBackgroundStretchMargins ImageBackgroundStretchMargins { get; set; }
         public ImageBackgroundStyle ImageBackgroundStyle { get; set; }
         public string TextHAlignAsString { get; set; }
+        public string TextVAlignAsString { get; set; }
+        public Color ForeColorDisabled { get; set; }
+        public HAlign ImageHAlign { get; set; }
+        public VAlign ImageVAlign { get; set; }
+        public FontData FontData { get; } = new FontData();
 
         /// <summary>Gives the control the colours, cursor and image of this appearance.</summary>
         public void ApplyTo(Control control)
@@ -88,6 +93,8 @@ namespace Infragistics.Win
             {
                 control.ForeColor = ForeColor;
             }
+
+            control.Font = FontData.ApplyTo(control.Font);
 
             if (Cursor != null)
             {
