@@ -35,6 +35,13 @@ namespace Infragistics.Win.Misc
         public bool UseAppStyling { get; set; }
         public DefaultableBoolean UseOsThemes { get; set; }
 
+        /// <summary>The space around the content: Width at the left and right, Height at the top and bottom.</summary>
+        public new Size Padding
+        {
+            get { return new Size(base.Padding.Left, base.Padding.Top); }
+            set { base.Padding = new Padding(value.Width, value.Height, value.Width, value.Height); }
+        }
+
         public DefaultableBoolean UseFlatMode
         {
             get { return FlatStyle == FlatStyle.Flat ? DefaultableBoolean.True : DefaultableBoolean.False; }
@@ -62,6 +69,13 @@ namespace Infragistics.Win.Misc
     public class UltraLabel : Label
     {
         private Appearance myAppearance = new Appearance();
+
+        /// <summary>The space around the content: Width at the left and right, Height at the top and bottom.</summary>
+        public new Size Padding
+        {
+            get { return new Size(base.Padding.Left, base.Padding.Top); }
+            set { base.Padding = new Padding(value.Width, value.Height, value.Width, value.Height); }
+        }
 
         public Appearance Appearance
         {

@@ -96,6 +96,7 @@ namespace Infragistics.Win.UltraWinListView
     public class UltraListViewDetailsSettings
     {
         public AutoFitColumns AutoFitColumns { get; set; }
+        public bool FullRowSelect { get; set; } = true;
     }
 
     /// <summary>The items of a list view.</summary>
@@ -183,7 +184,6 @@ namespace Infragistics.Win.UltraWinListView
         public UltraListView()
         {
             base.View = System.Windows.Forms.View.Details;
-            FullRowSelect = true;
             HideSelection = false;
             SelectedItems = new UltraListViewSelectedItemsCollection(this);
             Items = new UltraListViewItemsCollection(base.Items);
@@ -224,6 +224,7 @@ namespace Infragistics.Win.UltraWinListView
         public void EndInit()
         {
             MultiSelect = ItemSettings.SelectionType == SelectionType.Extended;
+            FullRowSelect = ViewSettingsDetails.FullRowSelect;
             Columns.Clear();
             Columns.Add(MainColumn.Text);
             foreach (UltraListViewSubItemColumn column in SubItemColumns)

@@ -10,6 +10,7 @@ namespace IntuitTaxInterop
         private static TaxDataModel sInstance;
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
         private readonly Dictionary<string, string> myNamedValues = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> myFormIds = new Dictionary<string, string>();
         private readonly TaxReturnProject myProject = new TaxReturnProject { Id = "{" + Guid.NewGuid().ToString().ToUpper() + "}", RuntimeId = "runtime" };
         private readonly TaxRuntime myRuntime = new TaxRuntime { Id = "runtime" };
 
@@ -81,6 +82,20 @@ namespace IntuitTaxInterop
         {
             foreach (var value in values)
                 myNamedValues[value.Key] = value.Value;
+        }
+
+        /// <summary>Each form copy gets an identifier the first time it is asked for, kept for the session.</summary>
+        public string GetUUIdForm(string formId, int copy)
+        {
+            string key = formId + "[" + copy + "]";
+            string uuid;
+            if (!myFormIds.TryGetValue(key, out uuid))
+            {
+                uuid = Guid.NewGuid().ToString().ToUpper();
+                myFormIds[key] = uuid;
+            }
+
+            return uuid;
         }
 
         public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)

@@ -9,7 +9,6 @@ using Infragistics.Win.UltraWinToolbars;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service;
 
-using Intuit.Jalrato.Esd.WinClient.Api.Net;
 
 namespace Intuit.Dalvevik.Wte.Service.Forms {
     /// <summary>The view of the itemization popup form</summary>

@@ -34,6 +34,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist);
     void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist);
     string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName);
+
+    /// <summary>
+    /// The unique identifier that the engine keeps for copy <paramref name="copy"/> of a form.
+    /// </summary>
+    string GetUUIdForm(string formId, int copy);
     void CompleteCalculations();
     IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context);
     IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context);

@@ -24,6 +24,8 @@ namespace Tests.Returns
         public ICollection<GroupCopyErrorItem> NotFinalFormErrors { get; set; }
         public List<GroupTemplate> Templates = new List<GroupTemplate>();
         public List<GroupCopy> Copies = new List<GroupCopy>();
+        public List<ContainerTemplateList> ContainerTemplates = new List<ContainerTemplateList>();
+        public List<ContainerCopyList> ContainerCopies = new List<ContainerCopyList>();
 
         public event EventHandler<EventArgs> CalcsComplete;
         public event EventHandler<FieldChangedEventArgs> FieldChanged;
@@ -73,8 +75,9 @@ namespace Tests.Returns
         public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist) { }
         public void CompleteCalculations() { }
         public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
-        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
-        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
+        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return ContainerTemplates; }
+        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return ContainerCopies; }
+        public string GetUUIdForm(string formId, int copy) { return formId + "#" + copy; }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
         public void SetFormML(string formML) { }
     }
