@@ -119,6 +119,8 @@ namespace Infragistics.Win.UltraWinToolbars
         public string Text { get; set; }
         public int DockedColumn { get; set; }
         public int DockedRow { get; set; }
+        public Point FloatingLocation { get; set; }
+        public Size FloatingSize { get; set; }
         public ToolsCollection NonInheritedTools { get; } = new ToolsCollection();
         public int ToolRowCount { get; set; }
     }

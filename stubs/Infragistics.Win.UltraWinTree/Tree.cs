@@ -264,7 +264,7 @@ namespace Infragistics.Win.UltraWinTree
         {
             // A tri-state node goes from checked to indeterminate before it is unchecked.
             CheckState next = isChecked ? CheckState.Checked : CheckState.Unchecked;
-            if (!isChecked && myCheckedState == CheckState.Checked && Style == NodeStyle.CheckBoxTriState)
+            if (!isChecked && myCheckedState == CheckState.Checked && NodeStyleResolved == NodeStyle.CheckBoxTriState)
             {
                 next = CheckState.Indeterminate;
             }
@@ -272,7 +272,8 @@ namespace Infragistics.Win.UltraWinTree
             CheckedState = next;
         }
 
-        private NodeStyle Style
+        /// <summary>The node's own style, else its collection's, else the tree's.</summary>
+        public NodeStyle NodeStyleResolved
         {
             get
             {
