@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Wte.Service.Overlay;
 
 namespace Intuit.Dalvevik.Start
 {
@@ -15,7 +16,9 @@ namespace Intuit.Dalvevik.Start
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
             App app = new App();
             app.DispatcherUnhandledException += (sender, e) => Logger.Instance().Error(e.Exception);
-            app.Run(new MainWindow());
+            MainWindow window = new MainWindow();
+            window.ContentRendered += (sender, e) => OSRetireMessageHandler.ShowOSRetireMessageIfCurrentOSSetToBeRetired();
+            app.Run(window);
         }
     }
 }

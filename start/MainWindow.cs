@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Overlay;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
 using Intuit.Dalvevik.Wte.UseCase;
@@ -19,18 +20,50 @@ namespace Intuit.Dalvevik.Start
     {
         private readonly DockPanel myLayout = new DockPanel();
 
+        /// <summary>
+        /// Shows the content of ShowAppOverlay / ShowOIIWindow over the views, until hidden.
+        /// </summary>
+        private readonly ContentControl myOverlay = new ContentControl { Visibility = Visibility.Collapsed };
+
         public MainWindow()
         {
             Title = "Intuit";
             Width = 1024;
             Height = 768;
-            Content = myLayout;
+            Grid root = new Grid();
+            root.Children.Add(myLayout);
+            root.Children.Add(myOverlay);
+            Content = root;
             SizeChanged += (sender, e) => MainWindowResizeEvent.Instance.RaiseLayoutChanged(new WindowSizeEventArgs());
             ServiceMediator.EventMediator.Subscribe(ServiceEvents.Progress, OnProgress);
             UseCaseMeditor.EventMediator.Subscribe(UseCaseEvents.Progress, OnProgress);
             UseCaseMeditor.CommandMediator.Subscribe(Commands.Feedback, OnFeedback);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.ExitApplication, (sender, args) => { Close(); return null; });
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowAppOverlay, OnShowOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowOIIWindow, OnShowOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
             ProgressManager.Instance.InitProgress();
             Closed += (sender, e) => ProgressManager.Instance.TerminateProgress();
+        }
+
+        private object OnShowOverlay(object sender, EventArgs args)
+        {
+            ShowAppOverlayEventArgs overlay = args as ShowAppOverlayEventArgs;
+            if (overlay != null)
+            {
+                myOverlay.Content = overlay.OverlayContent;
+                myOverlay.Visibility = Visibility.Visible;
+            }
+
+            return null;
+        }
+
+        private object OnHideOverlay(object sender, EventArgs args)
+        {
+            myOverlay.Visibility = Visibility.Collapsed;
+            myOverlay.Content = null;
+            return null;
         }
 
         /// <summary>
