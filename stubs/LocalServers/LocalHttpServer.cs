@@ -41,7 +41,20 @@ namespace LocalServers
         /// <summary>
         /// Answers one request: the status code, the content type and the body.
         /// </summary>
-        protected abstract string Handle(HttpListenerRequest request, string body, out int status, out string contentType);
+        protected virtual string Handle(HttpListenerRequest request, string body, out int status, out string contentType)
+        {
+            status = 404;
+            contentType = "text/plain";
+            return null;
+        }
+
+        /// <summary>
+        /// Answers one request from its raw body; by default as UTF-8 text through the other Handle.
+        /// </summary>
+        protected virtual byte[] Handle(HttpListenerRequest request, byte[] body, out int status, out string contentType)
+        {
+            return Encoding.UTF8.GetBytes(Handle(request, Encoding.UTF8.GetString(body), out status, out contentType) ?? "");
+        }
 
         private void Serve()
         {
@@ -64,21 +77,19 @@ namespace LocalServers
         {
             try
             {
-                string body;
-                using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    body = reader.ReadToEnd();
+                MemoryStream body = new MemoryStream();
+                context.Request.InputStream.CopyTo(body);
                 int status = 200;
                 string contentType = "text/xml";
-                string answer = null;
+                byte[] bytes = new byte[0];
                 if (FailWithStatus.HasValue)
                     status = FailWithStatus.Value;
                 else
                 {
                     lock (this)
-                        answer = Handle(context.Request, body, out status, out contentType);
+                        bytes = Handle(context.Request, body.ToArray(), out status, out contentType);
                 }
                 context.Response.StatusCode = status;
-                byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "");
                 context.Response.ContentType = contentType;
                 context.Response.ContentLength64 = bytes.Length;
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -1,14 +1,12 @@
 // Stand-in for the update server (content delivery network) and the metrics server, on 127.0.0.1 only.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Text;
-using System.Threading;
 using System.Xml;
+using LocalServers;
 
 namespace LocalUpdateServer
 {
@@ -16,25 +14,18 @@ namespace LocalUpdateServer
 	/// Serves the delivery target and package xml and the files it holds, by path (case aside); the xml is signed
 	/// with the RSA key handed in, named "rsa:{keyId}" as the client's key store knows it. POSTed bodies are kept.
 	/// </summary>
-	public sealed class UpdateServer : IDisposable
+	public sealed class UpdateServer : LocalHttpServer
 	{
 		private readonly Dictionary<string, byte[]> mContent = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 		private readonly List<string> mPosts = new List<string>();
-		private readonly HttpListener mListener = new HttpListener();
 		private readonly RSA mSigningKey;
 		private readonly int mKeyId;
-		private readonly Thread mThread;
 
 		public UpdateServer(RSA signingKey, int keyId)
 		{
 			mSigningKey = signingKey;
 			mKeyId = keyId;
-			var port = FreePort();
-			BaseUri = new Uri("http://127.0.0.1:" + port + "/");
-			mListener.Prefixes.Add(BaseUri.ToString());
-			mListener.Start();
-			mThread = new Thread(Serve) { IsBackground = true };
-			mThread.Start();
+			BaseUri = new Uri(BaseUrl);
 		}
 
 		public Uri BaseUri { get; private set; }
@@ -85,76 +76,25 @@ namespace LocalUpdateServer
 			return document.OuterXml;
 		}
 
-		private void Serve()
+		protected override byte[] Handle(HttpListenerRequest request, byte[] body, out int status, out string contentType)
 		{
-			while (mListener.IsListening)
+			status = 200;
+			contentType = "text/xml";
+			if (request.HttpMethod == "POST")
 			{
-				HttpListenerContext context;
-				try
-				{
-					context = mListener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-
-				try
-				{
-					Answer(context);
-				}
-				catch (Exception)
-				{
-					context.Response.Abort();
-				}
-			}
-		}
-
-		private void Answer(HttpListenerContext context)
-		{
-			var response = context.Response;
-			if (context.Request.HttpMethod == "POST")
-			{
-				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-				{
-					lock (mPosts) mPosts.Add(reader.ReadToEnd());
-				}
-
-				WriteBody(response, Encoding.UTF8.GetBytes("<Result>OK</Result>"));
-				return;
+				lock (mPosts) mPosts.Add(Encoding.UTF8.GetString(body));
+				return Encoding.UTF8.GetBytes("<Result>OK</Result>");
 			}
 
 			byte[] content;
-			lock (mContent) mContent.TryGetValue(Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'), out content);
+			lock (mContent) mContent.TryGetValue(Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/'), out content);
 			if (content == null)
 			{
-				response.StatusCode = 404;
-				response.Close();
-				return;
+				status = 404;
+				return new byte[0];
 			}
 
-			WriteBody(response, content);
-		}
-
-		private static void WriteBody(HttpListenerResponse response, byte[] body)
-		{
-			response.ContentLength64 = body.Length;
-			response.OutputStream.Write(body, 0, body.Length);
-			response.Close();
-		}
-
-		private static int FreePort()
-		{
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		public void Dispose()
-		{
-			mListener.Close();
+			return content;
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace Tests.Part015
         {
             using (LocalReportServices services = new LocalReportServices())
             {
-                services.Failing = true;
+                services.FailWithStatus = 500;
                 CrashReporterService service = CrashReporterService.Instance;
                 service.LogsUploadUri = services.LogsUploadUri;
                 service.ReportIndexUri = services.ReportIndexUri;
@@ -93,7 +93,7 @@ namespace Tests.Part015
             using (LocalReportServices services = new LocalReportServices())
             {
                 ProblemReport report = new ProblemReport(new InvalidOperationException("boom"), new ProductInfo("Updater Test", "ESD", "2.0", "1"));
-                SimpleFeedbackLoopReportSender sender = new SimpleFeedbackLoopReportSender(report, services.BaseUri + "missing", services.FeedbackUri);
+                SimpleFeedbackLoopReportSender sender = new SimpleFeedbackLoopReportSender(report, services.BaseUrl + "missing", services.FeedbackUri);
 
                 Assert.True(sender.Send());
 
@@ -109,7 +109,7 @@ namespace Tests.Part015
         {
             using (LocalReportServices services = new LocalReportServices())
             {
-                SFLoopReportSender sender = new SFLoopReportSender(services.BaseUri + "missing", null);
+                SFLoopReportSender sender = new SFLoopReportSender(services.BaseUrl + "missing", null);
                 bool wasSent;
                 sender.Send(new ProblemReport(new ProductInfo("p", "s", "1", "1")), out wasSent);
 
