@@ -13,7 +13,7 @@ namespace SupportAssistantExample
     {
         static string logFile, savedFile;
         static ReportReceiver.ReportReceiver receiver;
-        static bool fillDetails;
+        static bool fillDetails, cancelAtSummary;
 
         static string Xml(string postUrl)
         {
@@ -36,6 +36,11 @@ namespace SupportAssistantExample
                 var timer = new Timer { Interval = 500 };
                 timer.Tick += (s, e) => Drive();
                 timer.Start();
+
+                Console.WriteLine("== Default wizard: walk to the summary, then cancel (its sender is the hosted database's public address, which no run here calls)");
+                cancelAtSummary = true;
+                new SupportAssistantManager().LaunchDefaultWizard(null);
+                cancelAtSummary = false;
 
                 Console.WriteLine("== Send to the local receiver " + receiver.Url);
                 new SupportAssistantManager().LaunchCustomizedWizard(null, NewReport(), Xml(receiver.Url));
@@ -129,7 +134,13 @@ namespace SupportAssistantExample
                     var files = Find(page, "mApplicationFiles");
                     var tabs = (TabControl) Find(page, "mNotesTab");
                     Say("SummaryPage: tabs " + string.Join("/", tabs.TabPages.Cast<TabPage>().Select(t => t.Text)) + "; files " + string.Join(", ", AllControls(files).OfType<CheckedListBox>().First().Items.Cast<object>()));
-                    Click(wizard, "mNext");
+                    if (cancelAtSummary)
+                    {
+                        Say("SummaryPage: Cancel");
+                        Click(wizard, "mGoodBye");
+                    }
+                    else
+                        Click(wizard, "mNext");
                     break;
                 case "SendPage":
                     var status = Find(page, "mStatusLabel").Text;
