@@ -13,6 +13,7 @@ namespace IntuitTaxInterop
         private readonly Dictionary<string, string> myFormIds = new Dictionary<string, string>();
         private readonly TaxReturnProject myProject = new TaxReturnProject { Id = "{" + Guid.NewGuid().ToString().ToUpper() + "}", RuntimeId = "runtime" };
         private readonly TaxRuntime myRuntime = new TaxRuntime { Id = "runtime" };
+        private readonly TaxReturnContext myContext = new TaxReturnContext();
 
         public static ITaxDataModelService Instance()
         {
@@ -25,6 +26,7 @@ namespace IntuitTaxInterop
 
         public TaxReturnProject ActiveTaxReturnProject { get { return myProject; } }
         public TaxRuntime ActiveRuntime { get { return myRuntime; } }
+        public TaxReturnContext ActiveTaxReturnContext { get { return myContext; } }
         public string ActiveFormsetId { get { return string.Empty; } }
         public string FederalFormsetId { get { return string.Empty; } }
         public bool IsActiveFormsetFederal { get { return true; } }

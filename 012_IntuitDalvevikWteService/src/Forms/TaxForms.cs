@@ -54,7 +54,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
             
             // The local is never read; only touching FormsService.Instance matters, so that its
             // instance exists before any forms event is raised.
-            FormsService forms = FormsService.Instance; // Dummy to instantiate.
+            IFormsService forms = FormsService.Instance; // Dummy to instantiate.
             
         }
 

@@ -95,7 +95,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         {
             // The copy is identified to the service only by its address, so the address must still
             // be current.
-            Address address = groupCopy.Address;
+            var address = groupCopy.Address;
             RemoveGroupCopyContext context = new RemoveGroupCopyContext(this.TaxReturn)
             {
                 GroupCopyAddress = address

@@ -34,6 +34,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     IList<IState> NoEFilingRequiredStates { get; }
     List<IState> InstalledStates { get; }
     List<IState> PartOfReturnStates { get; }
+
+    /// <summary>
+    /// Adds the state with the given MCT code to the return; returns whether it was added.
+    /// </summary>
+    bool AddStateToReturnByMCTCode(string mctCode);
   }
 
   /// <summary>

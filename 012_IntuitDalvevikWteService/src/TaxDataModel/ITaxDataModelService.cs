@@ -11,6 +11,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   {
     TaxReturnProject ActiveTaxReturnProject { get; }
     TaxRuntime ActiveRuntime { get; }
+
+    /// <summary>
+    /// The form set the user works in and where its forms are kept.
+    /// </summary>
+    TaxReturnContext ActiveTaxReturnContext { get; }
     string ActiveFormsetId { get; }
     string FederalFormsetId { get; }
     bool IsActiveFormsetFederal { get; }
@@ -73,8 +78,32 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   {
     public string FormSetId { get; set; }
     public string GroupCopyName { get; set; }
-    public string Type { get; set; }
-    public IList<string> ContainerCopyErrors { get; set; }
+    public GroupType Type { get; set; }
+    public ICollection<ContainerCopyErrorItem> ContainerCopyErrors { get; set; }
+
+    public enum GroupType
+    {
+      Federal,
+      State
+    }
+  }
+
+  /// <summary>
+  /// A form of a form set that has an error, a warning, or is not final yet.
+  /// </summary>
+  public class ContainerCopyErrorItem
+  {
+    public string FormId { get; set; }
+    public string ContainerCopyName { get; set; }
+    public string Description { get; set; }
+    public ErrorType Type { get; set; }
+
+    public enum ErrorType
+    {
+      Error,
+      Warning,
+      NonFinal
+    }
   }
 
   /// <summary>
@@ -119,6 +148,12 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   /// <summary>
   /// A request that names the return it works on.
   /// </summary>
+  public class TaxReturnContext
+  {
+    public GroupTemplate ActiveGroupTemplate { get; set; }
+    public string ActiveFormsPath { get; set; }
+  }
+
   public class TaxReturnProjectRequest
   {
     public TaxReturnProjectRequest(TaxReturnProject project)

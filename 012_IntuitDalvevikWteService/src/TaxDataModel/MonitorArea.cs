@@ -7,7 +7,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     /// </summary>
     public enum MonitorArea
     {
-        Fed,
+        Federal,
         State1,
         State2,
         State3,

@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Map.Factory;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -14,6 +14,7 @@ namespace Tests.Returns
 
         public TaxReturnProject ActiveTaxReturnProject { get; set; }
         public TaxRuntime ActiveRuntime { get; set; }
+        public TaxReturnContext ActiveTaxReturnContext { get; set; }
         public string ActiveFormsetId { get; set; }
         public string FederalFormsetId { get; set; }
         public bool IsActiveFormsetFederal { get { return true; } }

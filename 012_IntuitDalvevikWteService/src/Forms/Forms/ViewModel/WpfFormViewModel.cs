@@ -592,7 +592,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms.ViewModel
         {
             if (null == helpOthersContainerWindow)
             {
-                helpOthersContainerWindow = new HelpOthersContainerWindow(Help.Help.HelpOthersSourceType.FormsMode);
+                helpOthersContainerWindow = new HelpOthersContainerWindow(Service.Help.Help.HelpOthersSourceType.FormsMode);
                 helpOthersContainerWindow.DataContext = this;
             }
             return helpOthersContainerWindow;
