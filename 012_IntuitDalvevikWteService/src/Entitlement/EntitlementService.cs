@@ -364,6 +364,15 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             return true;
         }
 
+        /// <summary>
+        /// Basic, Deluxe and Premier can be upgraded; Home and Business is the top edition.
+        /// </summary>
+        public bool IsUpgradable()
+        {
+            VariantConst.EditionNames edition = EntitledEdition;
+            return edition == VariantConst.EditionNames.Basic || edition == VariantConst.EditionNames.Deluxe || edition == VariantConst.EditionNames.Premier;
+        }
+
         public bool IsTTLiveEnabled()
         {
             return IsEntitled(new TTLiveItem());

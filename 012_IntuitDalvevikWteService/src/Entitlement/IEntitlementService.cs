@@ -15,6 +15,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         int GetAvailableFreeStates();
         bool GrantFreeStateEntitlement(string formsetId);
         bool IsTTLiveEnabled();
+        bool IsUpgradable();
         bool IsClubMemberRetailer();
         bool IsVoucherValidForDiscount();
         void sendVoucherMetrics(string action, string result, string intuitTid, string voucherName);
