@@ -89,7 +89,7 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
     /// </summary>
     public interface IEasyStepDebugTrace
     {
-        void PostWebTransaction(string title, bool response, WebDataSource source, string data, WebDataType type);
+        void PostWebTransaction(string title, bool response, WebDataSource source, string data, WebDataType type = WebDataType.Text);
         void PostWebTransactionAsync(string title, bool response, WebDataSource source, string data, WebDataType type);
         void PostEFCounterChanged();
         void PostEFValidationFile(string fileName);

@@ -54,6 +54,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string MctCode { get; set; }
     public StateFileRequirement FileReq { get; set; }
     public StateResidency ResidentStatus { get; set; }
+    public bool IsAdditionalStateFiling { get; set; }
   }
 
   public enum StateResidency

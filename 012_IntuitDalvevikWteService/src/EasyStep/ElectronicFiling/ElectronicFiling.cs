@@ -569,7 +569,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
                     // Errors are cleared before rebuilding, so StatesErrorManager only holds
                     // states from this review pass.
                     StatesErrorManager.ClearErrors();
-                    foreach (Intuit.Dalvevik.Wte.Service.Filing.StateInfo state in iefiInterop.SelectedEFilingList)
+                    foreach (StateInfo state in iefiInterop.SelectedEFilingList)
                     {
                         Intuit.Dalvevik.Wte.Service.Filing.ReviewStatus stateError = iefiInterop.RunReview(state.FormsetId, false);
                         if (stateError == ReviewStatus.HasErrors)
@@ -594,7 +594,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
             IElectronicFilingInterop iefi = Factory.Ioc.TryResolve<IElectronicFilingInterop>();
             if (null == iefi)
                 return rval;
-            Intuit.Dalvevik.Wte.Service.Filing.StateInfo formInError =
+            StateInfo formInError =
                 StatesErrorManager.FormSetInError;
             if (formInError != null)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
 {
