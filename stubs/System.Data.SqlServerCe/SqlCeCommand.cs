@@ -18,6 +18,9 @@ namespace System.Data.SqlServerCe
 
 		public override string CommandText { get; set; }
 
+		/// <summary>The types of the result columns, where the entity framework's command tree gives them.</summary>
+		internal Type[] ColumnTypes { get; set; }
+
 		public override int CommandTimeout
 		{
 			get { return mInner.CommandTimeout; }
@@ -76,7 +79,7 @@ namespace System.Data.SqlServerCe
 
 		protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
 		{
-			return new SqlCeDataReader(Run(() => mInner.ExecuteReader(behavior)));
+			return new SqlCeDataReader(Run(() => mInner.ExecuteReader(behavior)), ColumnTypes);
 		}
 
 		private T Run<T>(Func<T> execute)

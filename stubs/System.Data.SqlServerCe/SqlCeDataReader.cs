@@ -9,13 +9,24 @@ namespace System.Data.SqlServerCe
 	public sealed class SqlCeDataReader : DbDataReader
 	{
 		private readonly SqliteDataReader mInner;
+		private readonly Type[] mColumnTypes;
 
-		internal SqlCeDataReader(SqliteDataReader inner)
+		internal SqlCeDataReader(SqliteDataReader inner, Type[] columnTypes = null)
 		{
 			mInner = inner;
+			mColumnTypes = columnTypes;
 		}
 
+		/// <summary>The column's value, as the type that the command expects for it where it says one (an IDENTITY key is stored as SQLite's 64-bit rowid).</summary>
 		public override object GetValue(int ordinal)
+		{
+			var value = GetColumnValue(ordinal);
+			var type = mColumnTypes != null && ordinal < mColumnTypes.Length ? mColumnTypes[ordinal] : null;
+			return type == null || value == DBNull.Value || type.IsInstanceOfType(value) || !(value is IConvertible)
+				? value : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+		}
+
+		private object GetColumnValue(int ordinal)
 		{
 			var value = mInner.GetValue(ordinal);
 			if (value == DBNull.Value)

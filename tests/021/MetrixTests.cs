@@ -19,7 +19,9 @@ namespace Tests.Metrix
     /// <summary>
     /// Metrics: settings retrieved from the hosted database, events sent to it and to the SOAP
     /// event manager, and the trace log that problem reports carry. The local queue runs over the
-    /// framework's entity model, which cannot load its metadata under Mono, so it is not run here.
+    /// framework's entity model, which cannot run here: Mono's System.Data.Entity is built without
+    /// its schemas, and it reads the entity types with Assembly.GetTypes of the whole product
+    /// assembly, whose WPF types don't load under Mono.
     /// </summary>
     public class MetrixTests : IDisposable
     {
