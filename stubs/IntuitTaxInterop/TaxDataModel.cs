@@ -77,10 +77,13 @@ namespace IntuitTaxInterop
             myNamedValues[name] = value;
         }
 
-        public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist)
+        public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist)
         {
-            foreach (var value in values)
-                myNamedValues[value.Key] = value.Value;
+            foreach (string value in values)
+            {
+                int equals = value.IndexOf('=');
+                myNamedValues[value.Substring(0, equals)] = value.Substring(equals + 1);
+            }
         }
 
         public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)

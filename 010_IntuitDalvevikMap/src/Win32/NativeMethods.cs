@@ -11,6 +11,9 @@ namespace Intuit.Dalvevik.Map.Win32
     /// </summary>
     internal static class NativeMethods
     {
+        [DllImport("msi.dll", CharSet = CharSet.Unicode)]
+        internal static extern int MsiGetProductInfo(string product, string property, StringBuilder valueBuf, ref int len);
+
         [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
         [return: MarshalAs(UnmanagedType.Bool)]
         internal static extern bool SHGetSpecialFolderPath(IntPtr hwndOwner, StringBuilder lpszPath, ShellFolderId nFolder, bool fCreate);

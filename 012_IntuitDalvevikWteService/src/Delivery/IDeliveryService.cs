@@ -10,6 +10,30 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
   {
     bool IsStateAvailable(string formsetId);
     bool StateFulfill(StateFulfillEventArgs args, bool isStateAlreadyEntitled, bool useSpecialRebuildTabBar = false);
+    DeliveryServiceVersionList GetInstalledList();
+    DeliveryServiceVersionList GetInternalVersionDetails();
+  }
+
+  /// <summary>
+  /// The modules (update components, form sets, engine) and their versions.
+  /// </summary>
+  public class DeliveryServiceVersionList
+  {
+    public DeliveryServiceVersionList()
+    {
+      VersionList = new List<DeliveryServiceVersion>();
+    }
+
+    public List<DeliveryServiceVersion> VersionList { get; set; }
+  }
+
+  /// <summary>
+  /// One module and its version.
+  /// </summary>
+  public class DeliveryServiceVersion
+  {
+    public string ModuleName { get; set; }
+    public string ModuleVersion { get; set; }
   }
 
   /// <summary>

@@ -142,6 +142,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public bool ImportToTarget { get; set; }
     public bool IsFDPImport { get; set; }
     public bool MFANeeded { get; set; }
+    public MFA.Response.MFACHALLENGE MFAChallenge { get; set; }
     public bool InterviewHideDataAquisitionScreen { get; set; }
     public bool InterviewHideDataReconciliationScreen { get; set; }
     public string FIName { get; set; }

@@ -32,7 +32,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     string NamedValue(FieldAddressType addressType, string name);
     List<string> NamedValues(FieldAddressType addressType, string name);
     void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist);
-    void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist);
+    void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist);
     string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName);
     void CompleteCalculations();
     IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context);

@@ -70,7 +70,7 @@ namespace Tests.Returns
         public string NamedValue(FieldAddressType addressType, string name) { return ""; }
         public List<string> NamedValues(FieldAddressType addressType, string name) { return new List<string>(); }
         public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist) { }
-        public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist) { }
+        public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist) { }
         public void CompleteCalculations() { }
         public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
         public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
