@@ -43,8 +43,13 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     }
 
     /// <summary>An EasyStep step was navigated to.</summary>
-    public class EZStepNavigationEventArgs : EventArgs
+    public class EZStepNavigationEventArgs : NavigationEventArgs
     {
+        public override bool accept(INavigationLocationVisitor visitor)
+        {
+            return visitor.visit(this);
+        }
+
         public EZStepNavigationEventArgs(string topicId, string entryPointId, string dialogTitle)
         {
             TopicId = topicId;
@@ -58,8 +63,13 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     }
 
     /// <summary>An interview topic was navigated to.</summary>
-    public class InterviewNavigationEventArgs : EventArgs
+    public class InterviewNavigationEventArgs : NavigationEventArgs
     {
+        public override bool accept(INavigationLocationVisitor visitor)
+        {
+            return visitor.visit(this);
+        }
+
         public InterviewNavigationEventArgs(ICollection<OutlineItem> pathToCurrentItem, string title, string tags)
         {
             PathToCurrentItem = pathToCurrentItem;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using System.Text;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Kernel.Config;
@@ -18,12 +19,22 @@ namespace Tests.Services
         // afterwards.
         private readonly string previousMetaConfiguration = BaseConfigurationManager.MetaConfiguration;
 
-        public ServicesTestConfig(string[] configuration, string[] preferences)
+        public ServicesTestConfig(string[] configuration, string[] preferences, string[] urls = null)
         {
             Directory.CreateDirectory(Folder);
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = "<meta-config>" +
-                Module(ConfigConst.WntaConfiguration, configuration) + Module(ConfigConst.WntaPreferences, preferences) + "</meta-config>";
+                Module(ConfigConst.WntaConfiguration, configuration) + Module(ConfigConst.WntaPreferences, preferences) +
+                Module(ConfigConst.ProductUrlConfiguration, urls ?? new string[0]) + "</meta-config>";
+        }
+
+        /// <summary>
+        /// A URL configuration entry: an endpoint that takes the given method at the address.
+        /// </summary>
+        public static string Endpoint(string address, string method = "POST")
+        {
+            return "<Endpoint xmlns=\"http://Intuit.Dalvevik.Map.Net/Endpoint.xsd\"><Address>" + address + "</Address>" +
+                   "<BasicHttpBinding><Method>" + method + "</Method></BasicHttpBinding></Endpoint>";
         }
 
         private string Module(string id, string[] entries)
@@ -31,7 +42,7 @@ namespace Tests.Services
             var xml = new StringBuilder("<configuration>");
             for (int i = 0; i < entries.Length; i += 2)
             {
-                xml.Append("<entry key=\"").Append(entries[i]).Append("\">").Append(entries[i + 1].Replace("{folder}", Folder)).Append("</entry>");
+                xml.Append("<entry key=\"").Append(entries[i]).Append("\">").Append(SecurityElement.Escape(entries[i + 1].Replace("{folder}", Folder))).Append("</entry>");
             }
             string file = Path.Combine(Folder, id + ".xml");
             File.WriteAllText(file, xml.Append("</configuration>").ToString());
