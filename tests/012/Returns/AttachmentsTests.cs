@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class AttachmentsTests
     {
         // Attachments and the tax link kept with a return are written into the return's native

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class DeliveryTests
     {
         private class FormsAvailabilityServer : LocalHttpServer

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class ExistingReturnsTests
     {
         // The returns saved this year are listed from the user's registry under each configured

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class IRSSchemaTests
     {
         // Stands in for the IP security service: answers each request with an encrypted token

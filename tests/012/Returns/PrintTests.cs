@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class PrintTests
     {
         // Test double of the engine's print service: records what it is asked to save.
