@@ -32,8 +32,15 @@ namespace Infragistics.Win.Misc
         public Size ImageSize { get; set; }
         public bool ShowFocusRect { get; set; }
         public bool ShowOutline { get; set; }
-        public DefaultableBoolean UseAppStyling { get; set; }
+        public bool UseAppStyling { get; set; }
         public DefaultableBoolean UseOsThemes { get; set; }
+
+        /// <summary>The space around the content: Width at the left and right, Height at the top and bottom.</summary>
+        public new Size Padding
+        {
+            get { return new Size(base.Padding.Left, base.Padding.Top); }
+            set { base.Padding = new Padding(value.Width, value.Height, value.Width, value.Height); }
+        }
 
         public DefaultableBoolean UseFlatMode
         {
@@ -62,6 +69,13 @@ namespace Infragistics.Win.Misc
     public class UltraLabel : Label
     {
         private Appearance myAppearance = new Appearance();
+
+        /// <summary>The space around the content: Width at the left and right, Height at the top and bottom.</summary>
+        public new Size Padding
+        {
+            get { return new Size(base.Padding.Left, base.Padding.Top); }
+            set { base.Padding = new Padding(value.Width, value.Height, value.Width, value.Height); }
+        }
 
         public Appearance Appearance
         {
