@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF.Events;
+using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF;
 
 namespace Intuit.Dalvevik.Wte.Service.Authentication.ViewModel
 {

@@ -17,7 +17,6 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
     using Intuit.Dalvevik.Wte.Kernel.Config;
     using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
     using Intuit.Dalvevik.Wte.Service.Analytics.Import;
-    using Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF.Events;
     using Intuit.Dalvevik.Wte.Service.Authentication.ViewModel;
     using Intuit.Dalvevik.Wte.Service.GlanceScreenShare.GlanceScreenShare;
     using Intuit.Dalvevik.Wte.Service.OII;

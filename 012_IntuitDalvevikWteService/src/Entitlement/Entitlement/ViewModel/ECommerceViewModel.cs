@@ -17,8 +17,8 @@ using static Intuit.Dalvevik.Wte.Kernel.ServiceMediator;
 using System.Windows;
 using Ioc = Intuit.Dalvevik.Map.Factory.Ioc;
 using LoggerUtil = Intuit.Dalvevik.LoggerWindows.LoggerUtil;
-using ls = Intuit.Dalvevik.Wte.Service.LanguageService;
-using static Intuit.Dalvevik.Wte.Service.Replay.ReplayAPIBody;
+
+
 using Intuit.Dalvevik.Map.Net;
 using Newtonsoft.Json;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF.Events
+namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
 {
     public class EventArgsGeneric<T> : EventArgs
     {
