@@ -57,6 +57,11 @@ namespace CefSharp
             myObjects.Clear();
         }
     }
+
+    public static class CefSharpSettings
+    {
+        public static bool WcfEnabled { get; set; }
+    }
 }
 
 namespace CefSharp.JavascriptBinding

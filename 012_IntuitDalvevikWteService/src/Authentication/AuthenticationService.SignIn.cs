@@ -8,9 +8,10 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
     /// <summary>
     /// The user's sign-in: one identity client per scope, the sign-in window when a scope has no session.
     /// </summary>
-    public partial class AuthenticationService : IAuthentication
+    public partial class AuthenticationService : IAuthentication, IAuthenticationDebugConfiguration
     {
         private readonly Dictionary<ScopeType, IAuthenticationClient> myClients = new Dictionary<ScopeType, IAuthenticationClient>();
+        private readonly Dictionary<ScopeType, int> myExpirationOverrides = new Dictionary<ScopeType, int>();
         private ScopeType myLastScope = ScopeType.LoggedInUser;
 
         private IAuthenticationClient Client(ScopeType scopeType)
@@ -69,7 +70,10 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
 
         public async Task<SignInResult> SignInAsync(string username, string password, ScopeType scopeType)
         {
-            SignInResult result = await Client(scopeType).SignInAsync(username, password, scopeType);
+            int expirationInSeconds;
+            lock (myExpirationOverrides)
+                myExpirationOverrides.TryGetValue(scopeType, out expirationInSeconds);
+            SignInResult result = await Client(scopeType).SignInAsync(username, password, scopeType, expirationInSeconds);
             if (result.Success)
                 myLastScope = scopeType;
             return result;
@@ -78,6 +82,28 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
         public void SignOut(ScopeType scopeType, Action signOutCompleted)
         {
             Client(scopeType).SignOut(signOutCompleted);
+        }
+
+        public string GetTicket(ScopeType scopeType)
+        {
+            return Client(scopeType).GetTicket();
+        }
+
+        public bool GetTokenExpirationTime(ScopeType scopeType, out DateTime expirationTime)
+        {
+            return Client(scopeType).GetTicketExpirationTime(out expirationTime);
+        }
+
+        public void OverrideTokenExpirationTime(ScopeType scopeType, int expirationInSeconds)
+        {
+            lock (myExpirationOverrides)
+                myExpirationOverrides[scopeType] = expirationInSeconds;
+        }
+
+        public void ResetTokenExpirationTime(ScopeType scopeType)
+        {
+            lock (myExpirationOverrides)
+                myExpirationOverrides.Remove(scopeType);
         }
     }
 }

@@ -52,6 +52,17 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
     }
 
     /// <summary>
+    /// For the debug views: each scope's ticket and its expiry, and a shorter token lifetime for the next sign-in.
+    /// </summary>
+    public interface IAuthenticationDebugConfiguration
+    {
+        string GetTicket(ScopeType scopeType);
+        bool GetTokenExpirationTime(ScopeType scopeType, out DateTime expirationTime);
+        void OverrideTokenExpirationTime(ScopeType scopeType, int expirationInSeconds);
+        void ResetTokenExpirationTime(ScopeType scopeType);
+    }
+
+    /// <summary>
     /// One sign-in session with the identity service.
     /// </summary>
     public interface IAuthenticationClient

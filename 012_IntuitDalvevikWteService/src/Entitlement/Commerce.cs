@@ -195,6 +195,16 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         /// True only when the store entitled at least one item.
         /// </summary>
         public bool Entitled { get; set; }
+
+        /// <summary>
+        /// The kind of store answer: "purchase", or "history" for an order looked up again.
+        /// </summary>
+        public string ResponseType { get; set; }
+
+        /// <summary>
+        /// True when the answer came from re-entitling an earlier purchase.
+        /// </summary>
+        public bool ReentitlementResponse { get; set; }
     }
 
     /// <summary>

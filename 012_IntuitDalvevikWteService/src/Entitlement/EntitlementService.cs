@@ -179,7 +179,9 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         /// </summary>
         public bool ProcessResponseUtil(OrderResponse orderResponse, CommerceContext context)
         {
-            Response = new EntitlementResponse();
+            Response = new EntitlementResponse { ResponseType = orderResponse?.type, ReentitlementResponse = context.RequestSubType == TransactionSubType.Reentitlement };
+            if (orderResponse?.billingAddress != null)
+                myBillingAddress = orderResponse.billingAddress;
             if (orderResponse == null || orderResponse.entitledItems == null || context.Items == null)
                 return false;
             foreach (LineItem line in orderResponse.entitledItems)
@@ -196,6 +198,20 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             }
             Response.Entitled = Response.ResponseItems.Count > 0;
             return Response.Entitled;
+        }
+
+        private CommerceContext.Address myBillingAddress;
+
+        /// <summary>
+        /// The billing address of the last online-store order, or null when no order gave one.
+        /// </summary>
+        public ECommerceAddress GetBillingAddress()
+        {
+            CommerceContext.Address address = myBillingAddress;
+            if (address == null)
+                return null;
+            return new ECommerceAddress { addressLine1 = address.AddressLine1, addressLine2 = address.AddressLine2, city = address.City,
+                stateOrProvince = address.StateOrProvince, postalCode = address.PostalCode, country = address.Country };
         }
 
         /// <summary>

@@ -18,5 +18,6 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         bool IsClubMemberRetailer();
         bool IsVoucherValidForDiscount();
         void sendVoucherMetrics(string action, string result, string intuitTid, string voucherName);
+        ECommerceAddress GetBillingAddress();
     }
 }

@@ -285,7 +285,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
                 // are marshalled to the dispatcher before touching WPF elements.
                 await Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    if (myInterop.HostVM.Source == LoginSource.OIIAccount)
+                    if (myInterop.HostVM.Source == WidgetSource.IDO)
                     {
                         // 660 is used for the account flow and 405 otherwise; OnLoaded also starts
                         // at 660, so non-account sources shrink only once their page begins
@@ -311,7 +311,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
             {
                 await Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    if (myInterop.HostVM.Source == LoginSource.OIIAccount)
+                    if (myInterop.HostVM.Source == WidgetSource.IDO)
                     {
                         cefPlaceHolder.Height = 660;
                         OIIUC.OIIType = Convert.ToString(OIIStep.SignUp);
