@@ -42,7 +42,7 @@ namespace Tests.Returns
             var print = new EnginePrint();
             CommandHandler tdm = (s, e) => engine;
             AlertEventArgs alert = null;
-            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return null; };
+            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return alert; };
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
             PrintService.Instance = print;
