@@ -11,10 +11,18 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms
     }
 
     /// <summary>
-    /// How the fields of a form lead to one another when the form is shown. No field of the
-    /// engine's forms is mapped to another here, so a field is its own first associated field.
+    /// How the fields of a form lead to one another when the form is shown.
     /// </summary>
-    public class FormInteractionModel
+    public interface IFormInteractionModel
+    {
+        FieldDescriptor GetFirstAssociatedField(string formAddress, FieldDescriptor field);
+    }
+
+    /// <summary>
+    /// No field of the engine's forms is mapped to another here, so a field is its own first
+    /// associated field.
+    /// </summary>
+    public class FormInteractionModel : IFormInteractionModel
     {
         public FieldDescriptor GetFirstAssociatedField(string formAddress, FieldDescriptor field)
         {

@@ -25,7 +25,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF
         /// <summary>
         /// A null view model or interaction model is replaced by a new one.
         /// </summary>
-        public WpfFormView(string formAddress, int fieldIndex, int elementIndex, WpfFormViewModel viewModel, FormInteractionModel interactionModel, string displayName)
+        public WpfFormView(string formAddress, int fieldIndex, int elementIndex, WpfFormViewModel viewModel, IFormInteractionModel interactionModel, string displayName)
         {
             FormAddress = formAddress;
             DisplayName = displayName;
@@ -60,7 +60,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms.WPF
         public string FormAddress { get; private set; }
         public string DisplayName { get; private set; }
         public WpfFormViewModel ViewModel { get; private set; }
-        public FormInteractionModel InteractionModel { get; private set; }
+        public IFormInteractionModel InteractionModel { get; private set; }
         public int FieldIndex { get; private set; }
         public int ElementIndex { get; private set; }
         public bool ShowAddressToolTips { get; set; }
