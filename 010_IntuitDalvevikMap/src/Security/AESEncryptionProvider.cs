@@ -6,7 +6,7 @@ namespace Intuit.Dalvevik.Map
     /// <summary>
     /// AES (CBC, PKCS7) over whole byte arrays with the key and IV its caller gives.
     /// </summary>
-    public class AESEncryptionProvider
+    public class AESEncryptionProvider : Intuit.Dalvevik.Wte.Persistence.IEncryptionProvider
     {
         private readonly byte[] myKey;
         private readonly byte[] myIV;

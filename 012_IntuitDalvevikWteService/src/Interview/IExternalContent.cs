@@ -6,4 +6,16 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     public interface IExternalContent
     {
     }
+
+    /// <summary>
+    /// A control that shows one piece of external content: which system and file it comes from,
+    /// and the content itself.
+    /// </summary>
+    public interface IExternalContentUserControl
+    {
+        string SystemName { get; set; }
+        string FileName { get; set; }
+        string Content { get; set; }
+        void InitializeControl();
+    }
 }

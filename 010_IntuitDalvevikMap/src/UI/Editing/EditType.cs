@@ -9,6 +9,10 @@ namespace Intuit.Dalvevik.Map.UI.Editing
 				Numeric, 
 				SimpleMask,
 				Date,
-				CreditCard
+				CreditCard,
+				Unknown,
+				Currency,
+				Number,
+				SSN
 		}
 }

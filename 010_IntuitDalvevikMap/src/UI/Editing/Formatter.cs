@@ -44,9 +44,12 @@ namespace Intuit.Dalvevik.Map.UI.Editing
 			switch (type)
 			{
 			case EditType.Numeric:
+			case EditType.Currency:
+			case EditType.Number:
 				retVal = new NumericFormatter(tb, descriptor);
 				break;
 			case EditType.SimpleMask:
+			case EditType.SSN:
 				retVal = new SimpleMaskFormatter(tb, descriptor);
 				break;
 			case EditType.Date:

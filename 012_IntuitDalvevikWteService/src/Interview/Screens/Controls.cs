@@ -32,6 +32,13 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         [XmlElement("Hyperlink", typeof(Hyperlink))]
         public List<object> ItemsList { get; set; } = new List<object>();
 
+        /// <summary>The same runs, line breaks and hyperlinks as ItemsList.</summary>
+        [XmlIgnore]
+        public object[] Items
+        {
+            get { return ItemsList.ToArray(); }
+        }
+
         [XmlAttribute]
         public string Style { get; set; }
     }
@@ -70,8 +77,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     {
         [XmlAttribute]
         public HyperlinkType Type { get; set; }
+        /// <summary>Where the link goes.</summary>
         [XmlAttribute]
-        public string Target { get; set; }
+        public string NavigateUri { get; set; }
         [XmlAttribute]
         public string Style { get; set; }
         [XmlElement("Text")]
@@ -174,15 +182,108 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     {
     }
 
+    /// <summary>Whether the groups of a landing table open and close.</summary>
+    public enum LandingTableExpandable
+    {
+        expandable,
+        autocomplete,
+        fixedopen
+    }
+
+    public enum LandingTableStyle
+    {
+        Single,
+        Verify,
+        ExpandAll,
+        ExpandAllDisplayOnly,
+        AutoHideAll
+    }
+
+    public enum LandingTableVisitAll
+    {
+        Hidden,
+        Shown
+    }
+
+    /// <summary>The status of a landing table row (see LandingItem.RowStatusType).</summary>
+    public enum LandingTableRowStatus
+    {
+        None,
+        Complete,
+        MissingInfo,
+        InProgress
+    }
+
+    /// <summary>A table of topics, each row with last and this year's amounts, grouped under title rows.</summary>
     public class LandingTable : EngineControl
     {
+        [XmlAttribute]
+        public LandingTableExpandable Expandable { get; set; }
+        [XmlIgnore]
+        public bool ExpandableSpecified { get; set; }
+        [XmlAttribute]
+        public LandingTableStyle Style { get; set; }
+        [XmlAttribute]
+        public bool HasLastYearColumn { get; set; }
+        [XmlIgnore]
+        public bool HasLastYearColumnSpecified { get; set; }
+        [XmlAttribute]
+        public bool HasCurrentYearColumn { get; set; }
+        [XmlIgnore]
+        public bool HasCurrentYearColumnSpecified { get; set; }
+        [XmlAttribute]
+        public LandingTableVisitAll VisitAll { get; set; }
+        [XmlIgnore]
+        public bool VisitAllSpecified { get; set; }
+        [XmlElement("Row")]
+        public List<LandingTableRow> RowsList { get; set; } = new List<LandingTableRow>();
     }
 
+    public class LandingTableRow
+    {
+        [XmlAttribute]
+        public bool IsTitleTopic { get; set; }
+        [XmlAttribute]
+        public string Title { get; set; } = string.Empty;
+        [XmlAttribute]
+        public string Description { get; set; } = string.Empty;
+        [XmlAttribute]
+        public string GraphicId { get; set; } = string.Empty;
+        [XmlAttribute]
+        public bool HasBeenVisited { get; set; }
+        [XmlAttribute]
+        public string LYAmount { get; set; } = string.Empty;
+        [XmlAttribute]
+        public string CYAmount { get; set; } = string.Empty;
+        [XmlAttribute]
+        public LandingTableRowStatus RowStatus { get; set; }
+        [XmlAttribute]
+        public string ButtonActionSpecificTopic { get; set; }
+        public TextBlock TextBlock { get; set; }
+        public LandingTableMoreInfo LTMoreInfo { get; set; } = new LandingTableMoreInfo();
+    }
+
+    /// <summary>The learn-more link of a landing table row.</summary>
+    public class LandingTableMoreInfo
+    {
+        public LandingTableMoreInfoItem Item { get; set; } = new LandingTableMoreInfoItem();
+    }
+
+    public class LandingTableMoreInfoItem
+    {
+        [XmlElement("Hyperlink", typeof(Hyperlink))]
+        public List<object> ItemsList { get; set; } = new List<object>();
+    }
+
+    /// <summary>A drop-down of choices; the engine keeps the selected index.</summary>
     public class Popup : EngineControl
     {
+        [XmlElement("Item")]
+        public List<string> ItemList { get; set; } = new List<string>();
     }
 
-    public class ListBox : EngineControl
+    /// <summary>The choices of a popup, shown as a list.</summary>
+    public class ListBox : Popup
     {
     }
 
@@ -209,10 +310,59 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     {
         [XmlAttribute]
         public ChartType ChartType { get; set; }
+        /// <summary>Width as a percentage of the chart area; 0 for the default.</summary>
+        [XmlAttribute]
+        public int Width { get; set; }
+        /// <summary>Height as a percentage of the width; 0 for square.</summary>
+        [XmlAttribute]
+        public int Aspect { get; set; }
+        /// <summary>Name of the colours of the series (ChartColorSchemes).</summary>
+        [XmlAttribute]
+        public string ColorScheme { get; set; }
+        [XmlAttribute]
+        public int NumSeries { get; set; }
+        [XmlElement("IntvSeries")]
+        public List<ChartIntvSeries> IntvSeriesList { get; set; } = new List<ChartIntvSeries>();
+
+        [XmlIgnore]
+        public bool HasData
+        {
+            get { return IntvSeriesList.Exists(s => s.SeriesDataList.Count > 0); }
+        }
+    }
+
+    /// <summary>One series of a chart: its description and values.</summary>
+    public class ChartIntvSeries
+    {
+        [XmlAttribute]
+        public string Description { get; set; }
+        [XmlAttribute]
+        public int NumSeries { get; set; }
+        [XmlElement("SeriesData")]
+        public List<SeriesData> SeriesDataList { get; set; } = new List<SeriesData>();
+    }
+
+    public class SeriesData
+    {
+        [XmlAttribute]
+        public int Value { get; set; }
     }
 
     public class Legend : EngineControl
     {
+        [XmlAttribute]
+        public string ColorScheme { get; set; }
+        [XmlAttribute]
+        public int NumCategories { get; set; }
+        [XmlElement("Category")]
+        public List<LegendCategory> CategoriesList { get; set; } = new List<LegendCategory>();
+    }
+
+    /// <summary>One entry of a legend.</summary>
+    public class LegendCategory
+    {
+        [XmlAttribute]
+        public string Description { get; set; }
     }
 
     public class MoreInfo

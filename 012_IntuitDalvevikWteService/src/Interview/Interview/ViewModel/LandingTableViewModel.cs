@@ -19,6 +19,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
     using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
     using Intuit.Dalvevik.Wte.Service.Interview.Screens;
     using Intuit.Dalvevik.Wte.Kernel.Config;
+    using Run = System.Windows.Documents.Run;
 
     /// <summary>
     /// Drive landing table data.

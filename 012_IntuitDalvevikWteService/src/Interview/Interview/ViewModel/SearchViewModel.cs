@@ -39,6 +39,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
         private Visibility mySearchVisibility;
         private ObservableCollection<AutoSearchItem> myKeyWords;
         private RelayCommand<string> mySearchCommand;
+        private bool myShowSearchResults;
         #endregion
 
         #region Constructors
@@ -79,6 +80,22 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
             {
                 SearchVisibility = Visibility.Visible;
             }
+            InitializeKeyWords(searchPresenter);
+        }
+        #endregion
+
+        /// <summary>
+        /// Takes the keywords of the presenter; a search box that comes back on screen keeps its
+        /// view model and gets them again here.
+        /// </summary>
+        public void InitializeKeyWords(KeywordSearchPresenter searchPresenter)
+        {
+            if (searchPresenter == null)
+            {
+                return;
+            }
+
+            mySearchPresenter = searchPresenter;
             // Builds the whole collection first and assigns it once, so KeyWords raises a single
             // change notification.
             ObservableCollection<AutoSearchItem> keywords = new ObservableCollection<AutoSearchItem>();
@@ -89,7 +106,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
             }
             KeyWords =  keywords;
         }
-        #endregion
 
 
         #region Methods
@@ -131,6 +147,23 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
                 this.OnPropertyChanged("SearchVisibility");
             }
         }//SearchVisibility
+
+        /// <summary>Set while the help search experiment is on: the search box then keeps its focus rules.</summary>
+        public static bool IsOIHSExperimentOn { get; set; }
+
+        /// <summary>Whether the list of search results is open.</summary>
+        public bool ShowSearchResults
+        {
+            get
+            {
+                return myShowSearchResults;
+            }
+            set
+            {
+                myShowSearchResults = value;
+                OnPropertyChanged("ShowSearchResults");
+            }
+        }
 
         public ObservableCollection<AutoSearchItem> KeyWords
         {
@@ -218,8 +251,8 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
                 else
                 {
                     //no go to
-                    FailedSearchDialog failedSearch = new FailedSearchDialog();
-                    IDialogPrompt dialog = new FormDialogPromptProxy(failedSearch);
+                    FailedSearchMessage failedSearch = new FailedSearchMessage();
+                    IDialogPrompt dialog = new Map.UI.Wpf.WpfDialogPromptProxy(failedSearch);
                     // The handler is attached before the dialog is published so its feedback link
                     // is live while it shows.
                     failedSearch.ShowFeedback += new EventHandler(failedSearch_ShowFeedback);
