@@ -10,8 +10,10 @@ namespace IntuitTaxInterop
         private static TaxDataModel sInstance;
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
         private readonly Dictionary<string, string> myNamedValues = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> myFormIds = new Dictionary<string, string>();
         private readonly TaxReturnProject myProject = new TaxReturnProject { Id = "{" + Guid.NewGuid().ToString().ToUpper() + "}", RuntimeId = "runtime" };
         private readonly TaxRuntime myRuntime = new TaxRuntime { Id = "runtime" };
+        private readonly TaxReturnContext myContext = new TaxReturnContext();
 
         public static ITaxDataModelService Instance()
         {
@@ -24,6 +26,7 @@ namespace IntuitTaxInterop
 
         public TaxReturnProject ActiveTaxReturnProject { get { return myProject; } }
         public TaxRuntime ActiveRuntime { get { return myRuntime; } }
+        public TaxReturnContext ActiveTaxReturnContext { get { return myContext; } }
         public string ActiveFormsetId { get { return string.Empty; } }
         public string FederalFormsetId { get { return string.Empty; } }
         public bool IsActiveFormsetFederal { get { return true; } }
@@ -77,10 +80,27 @@ namespace IntuitTaxInterop
             myNamedValues[name] = value;
         }
 
-        public void SetNamedAttributeValues(IDictionary<string, string> values, bool forceUpdate, bool persist)
+        public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist)
         {
-            foreach (var value in values)
-                myNamedValues[value.Key] = value.Value;
+            foreach (string value in values)
+            {
+                int equals = value.IndexOf('=');
+                myNamedValues[value.Substring(0, equals)] = value.Substring(equals + 1);
+            }
+        }
+
+        /// <summary>Each form copy gets an identifier the first time it is asked for, kept for the session.</summary>
+        public string GetUUIdForm(string formId, int copy)
+        {
+            string key = formId + "[" + copy + "]";
+            string uuid;
+            if (!myFormIds.TryGetValue(key, out uuid))
+            {
+                uuid = Guid.NewGuid().ToString().ToUpper();
+                myFormIds[key] = uuid;
+            }
+
+            return uuid;
         }
 
         public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
