@@ -16,6 +16,9 @@ namespace Intuit.Dalvevik.Wte.Kernel.CoreDataModel.Data
             set { myParentContext = value; }
         }
 
+        /// <summary>The field holds personal data (masked while the screen is shared).</summary>
+        public bool IsPII { get; set; }
+
         public override string ToString()
         {
             return Description;

@@ -6,13 +6,14 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     /// <summary>A screen control the engine keeps a value for.</summary>
     public abstract class EngineControl
     {
+        /// <summary>Name of the control in the screen; painted controls are named after it.</summary>
         [XmlAttribute]
-        public int ControlId { get; set; }
+        public string ControlId { get; set; }
 
         [XmlIgnore]
         public bool HasControlId
         {
-            get { return ControlId != 0; }
+            get { return !string.IsNullOrEmpty(ControlId); }
         }
 
         /// <summary>Id of the control in the engine, used to read and push its value.</summary>
@@ -149,6 +150,17 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
 
     public class RadioGroup
     {
+        /// <summary>Name of the group in the screen; its buttons are named after it.</summary>
+        [XmlAttribute]
+        public string ControlId { get; set; }
+
+        [XmlIgnore]
+        public bool HasControlId
+        {
+            get { return !string.IsNullOrEmpty(ControlId); }
+        }
+
+
         [XmlAttribute]
         public RadioGroupOrientation Orientation { get; set; }
         [XmlElement("RadioButton")]
@@ -178,8 +190,14 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     {
     }
 
+    /// <summary>A list of records in columns, kept by the engine.</summary>
     public class MultiColumnUI : EngineControl
     {
+        [XmlElement("Row")]
+        public List<string> RowList { get; set; } = new List<string>();
+        /// <summary>The records hold personal data.</summary>
+        [XmlAttribute]
+        public bool HasPII { get; set; }
     }
 
     /// <summary>Whether the groups of a landing table open and close.</summary>
@@ -291,8 +309,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
     {
         [XmlAttribute]
         public int Height { get; set; }
+        /// <summary>The import source listed (ImportSourceType).</summary>
         [XmlAttribute]
-        public string SourceFilter { get; set; }
+        public int SourceFilter { get; set; }
         [XmlAttribute]
         public string ImportableList { get; set; }
     }
@@ -404,8 +423,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         public string FileName { get; set; }
         [XmlAttribute]
         public string SystemName { get; set; }
-        [XmlAttribute]
-        public string NameValuePair { get; set; }
+        /// <summary>What the content is played with (name and value pairs of the screen).</summary>
+        [XmlIgnore]
+        public Dictionary<string, string> NameValuePair { get; set; } = new Dictionary<string, string>();
     }
 
     public class Separator

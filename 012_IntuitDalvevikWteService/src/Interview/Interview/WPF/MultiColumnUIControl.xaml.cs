@@ -11,6 +11,7 @@ using Intuit.Dalvevik.Map.UI.Wpf;
 
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF

@@ -42,7 +42,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
                 // The parent, not the control, is masked, so the whole surrounding area is hidden
                 // while shared.
                 listOfElementsToMask.Add(parent);
-                GlanceScreenShare.GlanceFieldMasker.Instance.MaskElements(listOfElementsToMask);
+                GlanceScreenShare.GlanceScreenShare.GlanceFieldMasker.Instance.MaskElements(listOfElementsToMask);
                 // Unmasks when the parent unloads; the flag is cleared so a repeat paint of the
                 // same view model does not mask again.
                 parent.Unloaded += new RoutedEventHandler(GlanceScreenShareUnMaskElements_Unloaded);
@@ -59,7 +59,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             // Skips the unmask call when nothing was masked.
             if (listOfElementsToMask.Count > 0)
             {
-                GlanceScreenShare.GlanceFieldMasker.Instance.UnMaskElements(listOfElementsToMask);
+                GlanceScreenShare.GlanceScreenShare.GlanceFieldMasker.Instance.UnMaskElements(listOfElementsToMask);
             }
         }
         //End Glance_Implementation

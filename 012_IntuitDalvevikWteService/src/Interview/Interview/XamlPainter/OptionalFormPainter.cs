@@ -7,6 +7,9 @@ using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
+using Grid = System.Windows.Controls.Grid;
+using LineBreak = System.Windows.Documents.LineBreak;
+using Run = System.Windows.Documents.Run;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 {
