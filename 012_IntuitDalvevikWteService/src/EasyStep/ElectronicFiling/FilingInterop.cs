@@ -42,6 +42,7 @@ namespace Intuit.Dalvevik.Wte.Service.Filing
         void StartStateInterview(string formsetId);
         void SetStateAssignmentTable(string formsetId, string requiresPrinting, string isComplete);
         void SaveDataFile();
+        FormFieldAddress GetEFBoxAddress();
         string BalanceDueCreditCardNumber { get; }
         List<CreditCardInfo> CreditCardList { get; set; }
     }

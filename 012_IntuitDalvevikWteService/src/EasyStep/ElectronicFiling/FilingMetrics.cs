@@ -7,7 +7,6 @@ using Intuit.Dalvevik.Wte.Service.Analytics.TaxFiling;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Dalvevik.Wte.UseCaseIF;
 using System;
 using System.Collections.Generic;
 using System.Text;
