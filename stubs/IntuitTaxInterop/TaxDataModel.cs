@@ -40,6 +40,11 @@ namespace IntuitTaxInterop
             return myFields.TryGetValue(formId + "." + fieldId + "." + copy, out value) ? value : string.Empty;
         }
 
+        public string GetFormFieldValue(string formId, string fieldId, int element, int copy)
+        {
+            return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
+        }
+
         public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
         {
             myFields[formId + "." + fieldId + "." + copy] = value;

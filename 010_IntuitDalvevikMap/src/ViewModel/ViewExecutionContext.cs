@@ -18,6 +18,26 @@ namespace Intuit.Dalvevik.Map.ViewModel
         /// <summary>
         /// The view runs at run time
         /// </summary>
-        RunTime = 2
+        RunTime = 2,
+
+        /// <summary>
+        /// The view runs at run time and may change the return (the interview's own screens)
+        /// </summary>
+        ReadWrite = RunTime,
+
+        /// <summary>
+        /// The view runs in a fresh interview process
+        /// </summary>
+        FreshInterviewProcess = 3,
+
+        /// <summary>
+        /// The view runs in the interview of a new tax profile
+        /// </summary>
+        NewTaxProfileInterview = 4,
+
+        /// <summary>
+        /// The view shows the form updates of the forms availability check
+        /// </summary>
+        FormsAvailableFormUpdates = 5
     }
 }

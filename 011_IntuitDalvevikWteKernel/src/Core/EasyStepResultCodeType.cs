@@ -14,6 +14,22 @@ namespace Intuit.Dalvevik.Wte.Kernel.Core
         Enter = 1006,
         Button1 = 1007,
         Button2 = 1008,
-        Button3 = 1009
+        Button3 = 1009,
+        // Codes of the user-control screens and the import flow, kept apart from the kEPRC range.
+        PrevScreen = 2001,
+        NextScreen,
+        PrevScreenFromImport,
+        Continue,
+        Cancel,
+        Invalid,
+        Jump,
+        Finish,
+        ReturnToFinishMap,
+        kESRC_BACK,
+        kESRC_NEXT,
+        kESRC_SKIP,
+        RE_ENTRY,
+        CONTINUE_SURVEY,
+        INTUIT_BACK
     }
 }

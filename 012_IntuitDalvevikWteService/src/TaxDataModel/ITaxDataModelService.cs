@@ -24,7 +24,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     event EventHandler<FieldChangedEventArgs> FieldChanged;
     event EventHandler<RefundMonitorEventArgs> UpdateRefundMonitor;
 
-    string GetFormFieldValue(string formId, string fieldId, int copy);
+    string GetFormFieldValue(string formId, string fieldId, int copy = 0);
+    string GetFormFieldValue(string formId, string fieldId, int element, int copy);
     void SetFormFieldValue(string formId, string fieldId, int copy, string value);
     void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value);
     void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value);

@@ -37,6 +37,11 @@ namespace Tests.Returns
             return Fields.TryGetValue(formId + "." + fieldId + "." + copy, out value) ? value : "";
         }
 
+        public string GetFormFieldValue(string formId, string fieldId, int element, int copy)
+        {
+            return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
+        }
+
         public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
         {
             Fields[formId + "." + fieldId + "." + copy] = value;

@@ -19,6 +19,7 @@ using Intuit.Dalvevik.Wte.Service.Experimentation.Experiments.Contingency;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using static Intuit.Dalvevik.Wte.Service.Entitlement.EntitlementService;
+using Constant = Intuit.Dalvevik.Wte.Service.Entitlement.Constant;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Service.Print;
 

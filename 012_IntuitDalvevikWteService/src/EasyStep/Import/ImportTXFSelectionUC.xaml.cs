@@ -1,6 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Windows.Controls;
-using Intuit.Dalvevik.Map.UI.WPF;
+using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Map.Factory;
 using System.Windows;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;

@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Map.UI.WPF;
+using Intuit.Dalvevik.Map.UI.Wpf;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
