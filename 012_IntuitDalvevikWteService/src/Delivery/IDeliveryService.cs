@@ -12,6 +12,19 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
     bool StateFulfill(StateFulfillEventArgs args, bool isStateAlreadyEntitled, bool useSpecialRebuildTabBar = false);
     DeliveryServiceVersionList GetInstalledList();
     DeliveryServiceVersionList GetInternalVersionDetails();
+    void CheckForUpdatesAsync();
+    bool IsUpdateAvailable();
+    bool IsCriticalUpdatesAvailable();
+    bool ManualUpdate(System.Windows.Forms.IWin32Window owner);
+    int PreferenceLookup();
+  }
+
+  /// <summary>
+  /// The user's answers to the automatic update preference.
+  /// </summary>
+  public static class Preference
+  {
+    public const int Yes = 1;
   }
 
   /// <summary>

@@ -37,14 +37,6 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   }
 
   /// <summary>
-  /// The engine's view of the states the user lives or works in.
-  /// </summary>
-  public interface IStatesInterop
-  {
-    List<StateInfo> UserSpecifiedStates { get; }
-  }
-
-  /// <summary>
   /// A state the user named in the interview.
   /// </summary>
   public class StateInfo

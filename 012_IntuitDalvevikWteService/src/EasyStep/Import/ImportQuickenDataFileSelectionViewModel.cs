@@ -25,7 +25,6 @@ using static Intuit.Dalvevik.Wte.UseCase.UseCaseMeditor;
 using System.Diagnostics.CodeAnalysis;
 using Intuit.Dalvevik.Map.Logging;
 using System.Data;
-using System.Management;
 using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import

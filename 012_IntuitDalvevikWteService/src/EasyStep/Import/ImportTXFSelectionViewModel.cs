@@ -281,7 +281,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
             list.Add(Path.GetDirectoryName(exePath.ToString()));
 
          // get the quicken install directory
-         IConfiguration cfg = ConfigManager.GetConfiguration(ConfigConst.ProductConfiguration);
+         Map.Base.Config.IBaseConfiguration cfg = ConfigManager.GetConfiguration(ConfigConst.ProductConfiguration);
          string quickenInstallDir = cfg.GetString("UninstallInfo.InstDir", string.Empty);
          // This is added even when empty. AddTXFFilesToList skips folders that don't exist.
          list.Add(quickenInstallDir);

@@ -53,7 +53,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 
             
 
-            IServiceActionResult retVal = Ioc.Resolve<IEntitlementPurchase>().InvokePurchaseDialog(lControl);
+            EntitlementResponse retVal = Ioc.Resolve<IEntitlementPurchase>().InvokePurchaseDialog(lControl);
             
             // If the purchase does not grant entitlement, no result code is set, so the step does
             // not move on.

@@ -19,6 +19,7 @@ using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using System.Text;
+using EasyStepReturnCode = Intuit.Dalvevik.Wte.Service.Entitlement.Constant;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 {
@@ -40,7 +41,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         // Direction: Entry
         public static void EnterMap()
         {
-            IEasyStepInterop easyStepInterop = UseCase.Factory.Ioc.TryResolve<IEasyStepInterop>();
+            IEasyStepInterop easyStepInterop = Map.Factory.Ioc.TryResolve<IEasyStepInterop>();
             if (easyStepInterop != null)
             {
                 // AutoSave is switched on for the time the user is inside this map, and LeaveMap
@@ -78,7 +79,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         // Direction: Exit
         public static void LeaveMap()
         {
-            IEasyStepInterop easyStepInterop = UseCase.Factory.Ioc.TryResolve<IEasyStepInterop>();
+            IEasyStepInterop easyStepInterop = Map.Factory.Ioc.TryResolve<IEasyStepInterop>();
             if (easyStepInterop != null)
             {
                 easyStepInterop.AutoSave(false);
@@ -226,7 +227,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns>bool</returns>
         public static bool IsMixedIncomeStates()
         {
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -260,7 +261,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns>bool</returns>
         public static bool IsMultipleSpecifiedState()
         {
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -275,7 +276,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns>bool</returns>
         public static bool IsNoSpecifiedState()
         {
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -291,7 +292,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             bool result = true;                     // Assume that this state has a non income tax
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -318,7 +319,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns>bool</returns>
         public static bool IsSingleSpecifiedState()
         {
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -343,7 +344,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             bool result = true;                     // Assume that this state is an income tax state
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return false;
@@ -376,7 +377,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             if (IsSingleSpecifiedState())
             {
-                IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+                IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
                 if (statesInterop == null)
                 {
                     return false;
@@ -424,7 +425,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns>bool</returns>
         public static bool NoFreeStatesAvailable()
         {
-            IEntitlementService es = UseCase.Factory.Ioc.TryResolve<IEntitlementService>();
+            IEntitlementService es = Map.Factory.Ioc.TryResolve<IEntitlementService>();
             if (es == null)
             {
                 return false;
@@ -457,7 +458,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns></returns>
         public static string IsTrueJelfState()
         {
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return string.Empty;
@@ -502,7 +503,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             string result = (fromEasyStep) ? EasyStepReturnCode.kEPRC_Unknown : EasyStepReturnCode.kEPRC_False;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null || string.IsNullOrEmpty(param1) || string.IsNullOrEmpty(param2) || string.IsNullOrEmpty(param3))
             {
                 return result;
@@ -544,7 +545,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             string result = EasyStepReturnCode.kEPRC_False;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -572,7 +573,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                 // only the first map group is displayed for that user.
                 return EasyStepReturnCode.kEPRC_Button1;
             }
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -582,7 +583,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             // InFederalEasyStep is set even if establishing the Federal context failed, and the
             // result is still False in that case.
-            IEasyStepInterop easyStepInterop = UseCase.Factory.Ioc.TryResolve<IEasyStepInterop>();
+            IEasyStepInterop easyStepInterop = Map.Factory.Ioc.TryResolve<IEasyStepInterop>();
             if (easyStepInterop != null)
             {   // Ensure mixed states are EF verified as Federal.
                 IEasyStepStatus easyStepStatus = easyStepInterop.EasyStepStatus;
@@ -613,7 +614,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             string result = EasyStepReturnCode.kEPRC_False;
 
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -625,7 +626,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             int errorCount = 0;
             // Add in state errors
-            IReviewInterop reviewInterop = UseCase.Factory.Ioc.TryResolve<IReviewInterop>();
+            IReviewInterop reviewInterop = Map.Factory.Ioc.TryResolve<IReviewInterop>();
             if (reviewInterop != null)
             {
                 // The count stays 0 when the review interop cannot be resolved, and the event is
@@ -655,7 +656,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             string result = EasyStepReturnCode.kEPRC_False;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -679,21 +680,21 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             // AllRecommendedStatesAreFreeOrEntitled, which answers False in the same case.
             string result = EasyStepReturnCode.kEPRC_True;
 
-            IElectronicFilingInterop efilingInterop = UseCase.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
+            IElectronicFilingInterop efilingInterop = Map.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
             if (efilingInterop == null)
             {
                 return result;
             }
             List<StateInfo> installedStates = efilingInterop.InstalledStatesList;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
             }
             List<StateInfo> predictedStates = FilterForIncomeTaxStates(statesInterop.UserSpecifiedStates);
 
-            IEntitlementService es = UseCase.Factory.Ioc.TryResolve<IEntitlementService>();
+            IEntitlementService es = Map.Factory.Ioc.TryResolve<IEntitlementService>();
             if (es == null)
             {
                 return EasyStepReturnCode.kEPRC_True;
@@ -755,7 +756,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             string result = EasyStepReturnCode.kEPRC_Button2;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -832,7 +833,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         public static string StateReturnCompletedBeforeCity(string param1, string param2, string param3)
         {
             string result = EasyStepReturnCode.kEPRC_Unknown;
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -862,7 +863,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             string result = string.Empty;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return result;
@@ -973,7 +974,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             // Use EntitlementInterop.EntitlementImpl.Implementor in the Current Taxreturn Client or the Purchase Demon
             // to ensure that this is true.
             //
-            IEntitlementPurchase ep = UseCase.Factory.Ioc.TryResolve<IEntitlementPurchase>();
+            IEntitlementPurchase ep = Map.Factory.Ioc.TryResolve<IEntitlementPurchase>();
             if (ep != null)
             {
                 try
@@ -1009,7 +1010,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             string result   = EasyStepReturnCode.kEPRC_Unknown;
             string namedVal = string.Empty;
 
-            ITaxDataModelService taxDataModelService = UseCase.Factory.Ioc.TryResolve<ITaxDataModelService>();
+            ITaxDataModelService taxDataModelService = Map.Factory.Ioc.TryResolve<ITaxDataModelService>();
             if (taxDataModelService != null)
             {
                 // A null named value means the warning has never been shown for this return. The
@@ -1123,7 +1124,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             // constants used elsewhere.
             string result = "kEPRC_False";
 
-            IEasyStepInterop easyStepInterop = UseCase.Factory.Ioc.TryResolve<IEasyStepInterop>();
+            IEasyStepInterop easyStepInterop = Map.Factory.Ioc.TryResolve<IEasyStepInterop>();
             // Without an EasyStep interop, nothing runs and the answer is False.
             if (easyStepInterop != null)
             {
@@ -1144,7 +1145,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                     }
 
                     Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop statesInterop = null;
-                    statesInterop = UseCase.Factory.Ioc.TryResolve<Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop>();
+                    statesInterop = Map.Factory.Ioc.TryResolve<Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop>();
 
                     if (statesInterop == null)
                     {
@@ -1171,13 +1172,13 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             List<string> stateList = new List<string>();
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return stateList;
             }
 
-            IElectronicFilingInterop electronicFilingInterop = UseCase.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
+            IElectronicFilingInterop electronicFilingInterop = Map.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
             if (electronicFilingInterop == null)
             {
                 return stateList;
@@ -1218,7 +1219,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         private static List<StateInfo> GetStatesByStateTaxStatus(StateTaxStatus status)
         {
             List<StateInfo> dest = new List<StateInfo>();
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return dest;
@@ -1285,7 +1286,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         {
             bool stateExists = false;
 
-            IElectronicFilingInterop electronicFilingInterop = UseCase.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
+            IElectronicFilingInterop electronicFilingInterop = Map.Factory.Ioc.TryResolve<IElectronicFilingInterop>();
             if (electronicFilingInterop == null)
             {
                 return stateExists;
@@ -1293,7 +1294,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             List<StateInfo> alreadyInstalled = electronicFilingInterop.InstalledStatesList;
 
-            IStatesInterop statesInterop = UseCase.Factory.Ioc.TryResolve<IStatesInterop>();
+            IStatesInterop statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
             if (statesInterop == null)
             {
                 return stateExists;
@@ -1323,7 +1324,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
 
             try
             {
-                ITaxDataModelService taxDataModelService = UseCase.Factory.Ioc.TryResolve<ITaxDataModelService>();
+                ITaxDataModelService taxDataModelService = Map.Factory.Ioc.TryResolve<ITaxDataModelService>();
                 if (taxDataModelService == null)
                 {
                     return returnValue;
@@ -1355,7 +1356,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
             string returnValue = "";
             try
             {
-                ITaxDataModelService taxDataModelService = UseCase.Factory.Ioc.TryResolve<ITaxDataModelService>();
+                ITaxDataModelService taxDataModelService = Map.Factory.Ioc.TryResolve<ITaxDataModelService>();
                 if (taxDataModelService == null)
                 {
                     return returnValue;

@@ -312,7 +312,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Finish.Personal
             surveyData.FilingStatus = GetFilingStatus();
             IElectronicFilingInterop electronicFilingInterop = Ioc.TryResolve<IElectronicFilingInterop>();
             // Empty when no e-filing interop is registered.
-            surveyData.Returns = (electronicFilingInterop != null) ? ElectronicFiling.ElectronicFiling.GetFilingChoice(electronicFilingInterop, false).ToString() : "";
+            surveyData.Returns = (electronicFilingInterop != null) ? Service.EasyStep.ElectronicFiling.ElectronicFiling.GetFilingChoice(electronicFilingInterop, false).ToString() : "";
             surveyData.PrimaryID = GetTaxReturnID();
             surveyData.RefundAmount = GetRefundAmount();
             surveyData.ACAPenaltyAmount = GetACAPenaltyAmount();
