@@ -3,6 +3,7 @@ using System.Security;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Jalrato.Map.Features.QuickBaseApi;
+using Intuit.Jalrato.Map.Core.Transport.QuickBase;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
 {

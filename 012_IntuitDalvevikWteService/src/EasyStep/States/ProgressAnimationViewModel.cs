@@ -11,9 +11,7 @@ using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.EasyStep.States;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
-using Intuit.Jalrato.Map.RestService;
 using Intuit.Jalrato.Authorization;
-using Intuit.Dalvevik.Wte.Service.Reporter.ExceptionHandlers;
 using Intuit.Dalvevik.Wte.Kernel.Core;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
