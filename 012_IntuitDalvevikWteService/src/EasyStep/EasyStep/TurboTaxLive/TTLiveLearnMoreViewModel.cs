@@ -8,9 +8,7 @@ using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
-using Intuit.Dalvevik.Wte.UseCase.Notification;
 using System.Web;
-using Intuit.Dalvevik.Wte.UseCase.Interview;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.TurboTaxLive
 {
