@@ -85,8 +85,11 @@ namespace Infragistics.Win.Misc
     }
 
     /// <summary>A group box with an appearance and a border style.</summary>
-    public class UltraGroupBox : GroupBox
+    public class UltraGroupBox : GroupBox, System.ComponentModel.ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
+
         private Appearance myAppearance = new Appearance();
 
         public Appearance Appearance

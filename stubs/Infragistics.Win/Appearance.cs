@@ -84,7 +84,8 @@ namespace Infragistics.Win
         /// <summary>Gives the control the colours, cursor and image of this appearance.</summary>
         public void ApplyTo(Control control)
         {
-            if (!BackColor.IsEmpty && BackColorAlpha != Alpha.Transparent)
+            // A see-through color is shown only by controls that take one (a tree keeps its own).
+            if (!BackColor.IsEmpty && BackColorAlpha != Alpha.Transparent && (BackColor.A == 255 || !(control is TreeView)))
             {
                 control.BackColor = BackColor;
             }

@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace IntuitTaxInterop
 {
-    public class TaxDataModel : ITaxDataModelService
+    public class TaxDataModel : ITaxDataModelService, ITaxDocument
     {
         private static TaxDataModel sInstance;
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
@@ -119,5 +119,18 @@ namespace IntuitTaxInterop
         public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
         public void SetFormML(string formML) { }
+
+        /// <summary>
+        /// The return's field and named values as TaxML.
+        /// </summary>
+        public string GetTaxML()
+        {
+            var taxML = new System.Xml.Linq.XElement("TaxML", new System.Xml.Linq.XAttribute("id", myProject.Id));
+            foreach (var field in myFields)
+                taxML.Add(new System.Xml.Linq.XElement("Field", new System.Xml.Linq.XAttribute("address", field.Key), field.Value));
+            foreach (var named in myNamedValues)
+                taxML.Add(new System.Xml.Linq.XElement("NamedValue", new System.Xml.Linq.XAttribute("name", named.Key), named.Value));
+            return taxML.ToString();
+        }
     }
 }

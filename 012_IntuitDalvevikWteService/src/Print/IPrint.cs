@@ -62,7 +62,10 @@ namespace Intuit.Dalvevik.Wte.Service.Print
     RecordsAllWorksheets,
     SpecificForm,
     SpecificFormWithStatement,
-    ActiveForm
+    ActiveForm,
+    AllPrintForms,
+    AllSaveAsPDFForms,
+    TaxReturn
   }
 
   /// <summary>
@@ -93,12 +96,12 @@ namespace Intuit.Dalvevik.Wte.Service.Print
 
     public FormSetNode(string name, PrintBundle setId)
     {
-      Name = name;
+      Description = name;
       SetID = setId;
       CanUserModify = setId == PrintBundle.SpecificForm || setId == PrintBundle.SpecificFormWithStatement;
     }
 
-    public string Name { get; private set; }
+    public string Description { get; private set; }
     public PrintBundle SetID { get; private set; }
     public bool CanUserModify { get; set; }
     public bool HasMiniWorksheets { get; set; }
@@ -111,7 +114,7 @@ namespace Intuit.Dalvevik.Wte.Service.Print
 
     public override string ToString()
     {
-      return Name;
+      return Description;
     }
   }
 

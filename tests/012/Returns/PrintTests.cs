@@ -16,9 +16,10 @@ namespace Tests.Returns
         private class EnginePrint : IPrint
         {
             public PrintRequestContext Saved;
+            public readonly List<ContainerCopyList> Fileable = new List<ContainerCopyList>();
             public PrinterList Printers { get { return new PrinterList { DefaultPrinter = "PDF" }; } }
             public ContainerTemplate ActiveForm { get { return null; } }
-            public IList<ContainerCopyList> FileableDocuments { get { return new List<ContainerCopyList>(); } }
+            public IList<ContainerCopyList> FileableDocuments { get { return Fileable; } }
             public IList<ContainerCopyList> RecordsDocuments { get { return null; } }
             public IList<ContainerCopyList> RecommendedDocumentsForRecords { get { return null; } }
             public IList<ContainerCopyList> AllDocumentNodesForRecords { get { return null; } }
@@ -42,7 +43,7 @@ namespace Tests.Returns
             var print = new EnginePrint();
             CommandHandler tdm = (s, e) => engine;
             AlertEventArgs alert = null;
-            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return null; };
+            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return alert; };
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
             PrintService.Instance = print;
@@ -67,6 +68,43 @@ namespace Tests.Returns
                 PrintService.Instance = null;
                 ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
                 ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
+            }
+        }
+
+        // The save-as-PDF view opens on the official filing forms and lists their copies; Save
+        // asks for the file through the dialog command and hands the listed copies to the engine.
+        [Fact]
+        public void SavePdfViewSavesTheOfficialFormsToTheChosenFile()
+        {
+            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
+            var print = new EnginePrint();
+            var forms = new ContainerCopyList { Parent = new GroupCopy { Template = new GroupTemplate { ShortName = "Federal" } } };
+            forms.Containers.Add(new ContainerCopy { LongName = "Form 1040 ", Done = true });
+            print.Fileable.Add(forms);
+            CommandHandler tdm = (s, e) => engine;
+            CommandHandler dialogs = (s, e) => System.Windows.Forms.DialogResult.OK;
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
+            PrintService.Instance = print;
+            try
+            {
+                using (var view = new SavePDFView())
+                {
+                    view.Show();
+                    System.Windows.Forms.Application.DoEvents();
+                    Assert.Equal(PrintBundle.OfficialFilingForms, view.PrintViewPresenter.SelectedFormSetNode.SetID);
+
+                    view.printButton_Click(null, EventArgs.Empty);
+                }
+                Assert.Equal("Smith 2023.pdf", System.IO.Path.GetFileName(print.Saved.SavePDFFileName));
+                Assert.Equal(PrintBundle.OfficialFilingForms, print.Saved.SelectedFormSet);
+                Assert.Equal("Form 1040 ", Assert.Single(Assert.Single(print.Saved.PrintList).Containers).LongName);
+            }
+            finally
+            {
+                PrintService.Instance = null;
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
             }
         }
     }
