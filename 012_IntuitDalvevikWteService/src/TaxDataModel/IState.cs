@@ -34,6 +34,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     IList<IState> NoEFilingRequiredStates { get; }
     List<IState> InstalledStates { get; }
     List<IState> PartOfReturnStates { get; }
+
+    /// <summary>
+    /// Adds the state with the given MCT code to the return; returns whether it was added.
+    /// </summary>
+    bool AddStateToReturnByMCTCode(string mctCode);
   }
 
   /// <summary>
@@ -54,6 +59,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public string MctCode { get; set; }
     public StateFileRequirement FileReq { get; set; }
     public StateResidency ResidentStatus { get; set; }
+    public bool IsAdditionalStateFiling { get; set; }
   }
 
   public enum StateResidency
