@@ -45,6 +45,14 @@ namespace CefSharp.Wpf
         public IContextMenuHandler MenuHandler { get; set; }
         public IJavascriptObjectRepository JavascriptObjectRepository { get; } = new JavascriptObjectRepository();
 
+        /// <summary>
+        /// No script engine runs here, so the main frame never takes scripts.
+        /// </summary>
+        public bool CanExecuteJavascriptInMainFrame
+        {
+            get { return false; }
+        }
+
         public IBrowser GetBrowser()
         {
             return myBrowser;

@@ -38,6 +38,12 @@ namespace CefSharp
             browser.Load(url);
         }
 
+        public static Task<string> GetSourceAsync(this IWebBrowser browser)
+        {
+            IFrame frame = browser.GetMainFrame();
+            return frame == null ? Task.FromResult(string.Empty) : frame.GetSourceAsync();
+        }
+
         public static void SetAsPopup(this IWebBrowser browser)
         {
         }

@@ -72,7 +72,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.ViewModel
                     WebWidgetLoadFailed?.Invoke(this, EventArgs.Empty);
                     break;
                 case "OnSignUpCompleted":
-                    IntuitSignUpCompleted?.Invoke(this, new IntuitSignUpCompletedEventArgs(inputData));
+                    IntuitSignUpCompleted?.Invoke(this, new IntuitSignUpCompletedEventArgs(inputData) { Success = myClient != null && myClient.IsUserSignedIn() });
                     break;
                 default:
                     Logger.Instance().Warn("IntuitAccountWidgetHostViewModel: unknown widget action " + actionName);

@@ -25,7 +25,10 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         AuditDefenseRTOneYrBundle,
         TTLive,
         Trial,
-        Upgrade
+        Upgrade,
+        // the online store's names of the desktop product and of a state download
+        ttdesktop,
+        statedownload
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Intuit.Dalvevik.Wte.Service.OII
         /// <summary>
         /// Feature flag. Defines which window hosting OII should be used - WPF or WinForm
         /// </summary>
-        static bool EnableOIIWinForm = Pmcs.Pmcs.FeatureState("enableOIIWinForm", defaultValue: false);
+        static bool EnableOIIWinForm = Pmcs.Pmcs.FeatureState("enableOIIWinForm", false);
 
         /// <summary>
         /// Shared by all instances. Its value is reported as the Step of the sign-in success
@@ -154,7 +154,7 @@ namespace Intuit.Dalvevik.Wte.Service.OII
                 // "guestCheckoutDisabled" flag is off. The flag defaults to true, so the option
                 // stays hidden when the flag cannot be read. Workflow starts as an empty string,
                 // so it is not null here unless a caller sets it to null.
-                if (Workflow.Equals("Purchase") && !Pmcs.Pmcs.FeatureState("guestCheckoutDisabled", defaultValue: true))
+                if (Workflow.Equals("Purchase") && !Pmcs.Pmcs.FeatureState("guestCheckoutDisabled", true))
                 {
                     VM.SetGuestCheckoutVisible(true);
                     LoggerUtil.CloudLoggingInfo("ECommercePurchase", "Showing Guest login option in OII window");

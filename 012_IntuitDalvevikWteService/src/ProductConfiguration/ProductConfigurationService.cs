@@ -40,6 +40,7 @@ namespace Intuit.Dalvevik.Wte.Service.ProductConfiguration
     public interface IProductConfigurationService
     {
         ProductConfigurationProperties GetProductConfigProperties();
+        void HandleProductUpgrade(string targetSku);
     }
 
     /// <summary>
@@ -48,6 +49,7 @@ namespace Intuit.Dalvevik.Wte.Service.ProductConfiguration
     public class ProductConfigurationService : IProductConfigurationService
     {
         private static ProductConfigurationService myInstance;
+        private string myUpgradedSku;
 
         public static ProductConfigurationService Instance
         {
@@ -62,6 +64,15 @@ namespace Intuit.Dalvevik.Wte.Service.ProductConfiguration
             return ConfigManager.GetString(ConfigConst.ProductAttributes, "Product", string.Empty).Equals("Business", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// After an upgrade the product is the SKU the license was upgraded to.
+        /// </summary>
+        public void HandleProductUpgrade(string targetSku)
+        {
+            if (!string.IsNullOrEmpty(targetSku))
+                myUpgradedSku = targetSku;
+        }
+
         public ProductConfigurationProperties GetProductConfigProperties()
         {
             string attributes = ConfigConst.ProductEntitlementAttributes;
@@ -70,7 +81,7 @@ namespace Intuit.Dalvevik.Wte.Service.ProductConfiguration
             int.TryParse(ConfigManager.GetString(attributes, "OnlineRegistration", "0"), out registration);
             return new ProductConfigurationProperties
             {
-                productSKU = ConfigManager.GetString(attributes, "Edition", string.Empty),
+                productSKU = myUpgradedSku ?? ConfigManager.GetString(attributes, "Edition", string.Empty),
                 salesChannel = ConfigManager.GetString(attributes, "Channel", string.Empty),
                 partner = ConfigManager.GetString(attributes, "Partner", string.Empty),
                 licenseCode = ConfigManager.GetString(attributes, "LicenseCode", string.Empty),

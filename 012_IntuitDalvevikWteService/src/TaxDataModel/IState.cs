@@ -55,6 +55,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public StateFileRequirement FileReq { get; set; }
     public StateResidency ResidentStatus { get; set; }
     public bool IsAdditionalStateFiling { get; set; }
+    public bool Extension { get; set; }
   }
 
   public enum StateResidency

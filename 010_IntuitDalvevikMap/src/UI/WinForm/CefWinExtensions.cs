@@ -86,7 +86,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
             return result;
         }
 
-        public static void DisposeCefContentControl(ContentControl cefPlaceHolder)
+        public static void DisposeCefContentControl(this ContentControl cefPlaceHolder)
         {
             try
             {

@@ -18,6 +18,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
+using CefExtensions = Intuit.Dalvevik.Map.UI.WinForm.CefWinExtensions;
 using Intuit.Dalvevik.Wte.Service.Analytics.TTLive;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
 using Intuit.Dalvevik.Wte.Service.NativeAppShell;

@@ -1058,7 +1058,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
         /// <returns></returns>
         private async Task<string> GetElementById(string elementId, CefSharp.WinForms.ChromiumWebBrowser browser)
         {
-            return await browser.GetElementById(elementId);
+            return await CefWinExtensions.GetElementById(elementId, browser);
         }
     }
 }

@@ -2,6 +2,8 @@ using CefSharp;
 using CefSharp.Wpf;
 using Intuit.Dalvevik.LoggerWindows;
 using Intuit.Dalvevik.Map.UI.Wpf;
+using Intuit.Dalvevik.Map.UI.WinForm;
+using CefExtensions = Intuit.Dalvevik.Map.UI.WinForm.CefWinExtensions;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
 using System;
 using System.Windows;
@@ -14,7 +16,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
     /// </summary>
     public class JSBoundObject
     {
-        private ChromiumWebBrowser Browser;
+        private IWebBrowser Browser;
         private ECommerceView currentContext;
         private ECommerceViewModel myViewModel; 
 
@@ -22,7 +24,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
         /// A context that is not an ECommerceView is logged but still accepted; the close methods
         /// then do nothing because currentContext stays null.
         /// </summary>
-        public JSBoundObject(Window context, ChromiumWebBrowser control, ECommerceViewModel myVM)
+        public JSBoundObject(Window context, IWebBrowser control, ECommerceViewModel myVM)
         {
             currentContext = context as ECommerceView;
             if (currentContext == null)

@@ -2,6 +2,8 @@ using CefSharp;
 using CefSharp.Wpf;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.UI.Wpf;
+using Intuit.Dalvevik.Map.UI.WinForm;
+using CefExtensions = Intuit.Dalvevik.Map.UI.WinForm.CefWinExtensions;
 using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
 using System;
 using System.Windows;

@@ -14,6 +14,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Config;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
+using CefExtensions = Intuit.Dalvevik.Map.UI.WinForm.CefWinExtensions;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.GlanceScreenShare;
 using Intuit.Dalvevik.Wte.Service.Reporter;

@@ -37,5 +37,10 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
         }
 
         public string Data { get; private set; }
+
+        /// <summary>
+        /// True when the new account came out of the widget signed in.
+        /// </summary>
+        public bool Success { get; set; }
     }
 }
