@@ -161,6 +161,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                     if (item.HasAttribute("Upgrade"))
                         entitlement.AddAttribute("upgrade", item.GetAttribute("Upgrade"));
                     entitlement.AddAttribute("transactionId", context.TransactionId);
+                    entitlement.AddAttribute("purchasedFrom", "PurchasePage");
                     SetEntitlement(entitlement);
                     Response.ResponseItems.Add(entitlement);
                 }
@@ -193,6 +194,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 foreach (KeyValuePair<string, string> attribute in line.attributes ?? new Dictionary<string, string>())
                     entitlement.AddAttribute(attribute.Key, attribute.Value);
                 entitlement.AddAttribute("transactionId", context.TransactionId);
+                entitlement.AddAttribute("purchasedFrom", "OnlineStore");
                 SetEntitlement(entitlement);
                 Response.ResponseItems.Add(entitlement);
             }
@@ -348,6 +350,14 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         public bool IsStateEntitled(string formsetId)
         {
             return IsEntitled(new StateItem { StateId = formsetId });
+        }
+
+        /// <summary>
+        /// The entitlements the store granted in this session.
+        /// </summary>
+        public IList<EntitlementItem> Entitlements
+        {
+            get { lock (myEntitlements) return myEntitlements.ToList(); }
         }
 
         /// <summary>
