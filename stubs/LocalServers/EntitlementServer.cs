@@ -10,7 +10,8 @@ namespace LocalServers
 {
     /// <summary>
     /// /activate hands out client credentials, /token trades them (HTTP Basic) for a bearer token, and
-    /// /entitledproducts and /activations answer only a known bearer token, with what Entitle granted.
+    /// /entitledproducts and /activations answer only a known bearer token, with what Entitle granted;
+    /// /orders/{id} answers what an online order entitles (nothing, unless PayOrder recorded it).
     /// </summary>
     public class EntitlementServer : LocalHttpServer
     {
@@ -19,6 +20,7 @@ namespace LocalServers
         private readonly HashSet<string> mTokens = new HashSet<string>();
         private readonly Dictionary<string, string> mEditions = new Dictionary<string, string>();
         private readonly Dictionary<string, string[]> mOrders = new Dictionary<string, string[]>();
+        private readonly Dictionary<string, string> mPaidLines = new Dictionary<string, string>();
 
         /// <summary>
         /// Records a paid edition for a credential (a machine id); only a test calls this.
@@ -36,6 +38,16 @@ namespace LocalServers
         {
             lock (this)
                 mOrders[orderId] = new[] { addressLine, city, state, postalCode };
+        }
+
+        /// <summary>
+        /// Records that an online order was paid for a product type (e.g. "Upgrade") with one attribute
+        /// (e.g. upgrade=Premier); only a test calls this. Every other order comes back with nothing entitled.
+        /// </summary>
+        public void PayOrder(string orderId, string productType, string attribute, string value)
+        {
+            lock (this)
+                mPaidLines[orderId] = "{\"type\":\"" + productType + "\",\"attributes\":{\"" + attribute + "\":\"" + value + "\"}}";
         }
 
         public string LastQuery { get; private set; }
@@ -59,6 +71,15 @@ namespace LocalServers
                 string token = Guid.NewGuid().ToString("N");
                 mTokens.Add(token);
                 return "{\"access_token\":\"" + token + "\",\"token_type\":\"bearer\",\"expires_in\":3600}";
+            }
+            string[] segments = path.Split('/');
+            if (segments.Length > 1 && segments[segments.Length - 2] == "orders" && request.HttpMethod == "POST")
+            {
+                // The order verification orchestration: what an online order entitles.
+                string order = segments[segments.Length - 1];
+                string line;
+                mPaidLines.TryGetValue(order, out line);
+                return "{\"type\":\"purchase\",\"orderID\":\"" + order + "\",\"entitledItems\":[" + (line ?? "") + "]}";
             }
             if (!authorization.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) || !mTokens.Contains(authorization.Substring(7).Trim()))
             {
