@@ -25,6 +25,17 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
     }
 
     /// <summary>
+    /// The audit-defense product taken with the filing, if any: on its own or in one of the refund-transfer bundles.
+    /// </summary>
+    public enum AuditDefenseSelection
+    {
+        None,
+        AuditDefense,
+        RTOneYearBundle,
+        RTLifeTimeBundle
+    }
+
+    /// <summary>
     /// A billing or contact address as the online store keeps it.
     /// </summary>
     public class ECommerceAddress
