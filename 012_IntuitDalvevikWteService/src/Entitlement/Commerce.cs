@@ -230,6 +230,18 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         public string MachineId { get; set; }
         public string FreeState { get; set; }
         public string TransactionId { get; set; }
+        public string Channel { get; set; }
+        public string PriorityCode { get; set; }
+        public string Platform { get; set; }
+
+        /// <summary>
+        /// The machine id under the name the store's pages give it.
+        /// </summary>
+        public string Guid
+        {
+            get { return MachineId; }
+            set { MachineId = value; }
+        }
 
         public class Address
         {

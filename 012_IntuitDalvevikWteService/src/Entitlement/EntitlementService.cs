@@ -63,7 +63,10 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 SKU = EntitledEdition.ToString(),
                 MachineId = MachineId,
                 FreeState = GetAvailableFreeStates().ToString(),
-                TransactionId = Guid.NewGuid().ToString("N")
+                TransactionId = Guid.NewGuid().ToString("N"),
+                Channel = ConfigManager.GetString(ConfigConst.ProductEntitlementAttributes, "Channel", string.Empty),
+                PriorityCode = ConfigManager.GetString(ConfigConst.ProductEntitlementAttributes, "PriorityCode", string.Empty),
+                Platform = "win"
             };
         }
 
