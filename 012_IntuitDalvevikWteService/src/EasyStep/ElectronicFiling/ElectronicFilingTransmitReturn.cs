@@ -25,5 +25,19 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
             data["Message"] = message;
             UseCaseMeditor.EventMediator.Publish("Intuit.Dalvevik.Map.MetricsEvent", null, new MetricsAggregatorEventArgs("EFERestContingency", data));
         }
+
+        /// <summary>
+        /// The audit-defense product the filer has taken, bundles first; None without an entitlement service.
+        /// </summary>
+        public static Entitlement.AuditDefenseSelection getAuditDefenseRTType(Entitlement.IEntitlementService entitlementService)
+        {
+            if (entitlementService == null)
+                return Entitlement.AuditDefenseSelection.None;
+            if (entitlementService.IsEntitled(new Entitlement.AuditDefenseRTLifeTimeBundleItem()))
+                return Entitlement.AuditDefenseSelection.RTLifeTimeBundle;
+            if (entitlementService.IsEntitled(new Entitlement.AuditDefenseRTOneYearBundleItem()))
+                return Entitlement.AuditDefenseSelection.RTOneYearBundle;
+            return entitlementService.IsEntitled(new Entitlement.AuditDefenseItem()) ? Entitlement.AuditDefenseSelection.AuditDefense : Entitlement.AuditDefenseSelection.None;
+        }
     }
 }
