@@ -106,6 +106,12 @@ namespace LocalServers
             string dbid = request.Url.AbsolutePath.Substring(request.Url.AbsolutePath.LastIndexOf('/') + 1);
             Actions.Add(action);
             XElement input = XDocument.Parse(body).Root;
+            foreach (string key in new[] { "ticket", "apptoken" })
+            {
+                // the API also takes these as URL parameters
+                if (input.Element(key) == null && request.QueryString[key] != null)
+                    input.Add(new XElement(key, request.QueryString[key]));
+            }
             LastAppToken = (string)input.Element("apptoken");
             XElement output = new XElement("qdbapi", new XElement("action", action));
             try

@@ -21,11 +21,9 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter.Reporter
     using Intuit.Dalvevik.Wte.Service.Net;
     using Intuit.Dalvevik.Wte.Service.TaxPersistence;
     using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
-    using Intuit.Dalvevik.Map.Net.WebExp;
     using Intuit.Dalvevik.Wte.Kernel.Config;
     using Intuit.Dalvevik.Wte.Service.Pmcs;
     using Intuit.Dalvevik.LoggerWindows;
-    using SanitizedTaxData;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
 
@@ -607,7 +605,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter.Reporter
 		public byte[] CollectAndZipLogFiles()
         {
             // collect log files path
-            string programData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Intuit.Dalvevik.Wte.Common.TaxYearConst.CyAppDataDir;
+            string programData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + TaxYearConst.CyAppDataDir;
 
             // perwin.ini
             string perwinIni = programData + Path.DirectorySeparatorChar + "perwin.ini";
