@@ -1,7 +1,7 @@
 namespace Intuit.Dalvevik.Wte.Persistence
 {
     /// <summary>
-    /// Encrypts and decrypts whole byte arrays (the AES provider of Intuit.Dalvevik.Map is one).
+    /// Encrypts and decrypts whole byte arrays (AESEncryptionProvider).
     /// </summary>
     public interface IEncryptionProvider
     {
