@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel.Config;
-using Intuit.Dalvevik.Wte.Persistence.DataRequestContainer;
 
 
 
