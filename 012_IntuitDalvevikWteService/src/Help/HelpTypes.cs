@@ -29,7 +29,20 @@ namespace Intuit.Dalvevik.Wte.Service.Help
         Aid,
         Topic,
         POPUP,
-        StandardEasyStepTTP
+        StandardEasyStepTTP,
+        GeneralLibrary,
+        ActionableHelp,
+        Credits,
+        HelpEtdc,
+        Form,
+        GeneralDropdown,
+        InLine,
+        InLineDropdown,
+        Playlist,
+        QuestionMarkImage,
+        QuickHelpDropdown,
+        SharedInLineLink,
+        LearnMore
     }
 
     /// <summary>

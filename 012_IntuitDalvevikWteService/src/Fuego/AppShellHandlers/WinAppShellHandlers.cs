@@ -2,7 +2,6 @@ using Intuit.Dalvevik.Wte.Fuego.Player.Interface.Capabilities;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.UXPlayer;
-using Intuit.Dalvevik.Wte.Service.EasyStep.Handlers;
 using Intuit.Dalvevik.Wte.Service.UXPlayer.Help;
 using Intuit.Dalvevik.Wte.Service.UXPlayer.Image;
 
