@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Wte.Service.Pmcs;
-using Intuit.Dalvevik.Wte.Service.Startup.CheckOS;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Mediator;
@@ -9,10 +8,8 @@ using Intuit.Dalvevik.Map.Commands;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Resources;
-using Intuit.Dalvevik.Wte.Service.Util;
 using System.Windows;
 using System.Windows.Input;
-using Intuit.Dalvevik.Wte.Common.WPF;
 using Intuit.Dalvevik.Wte.Service.Notification;
 
 
