@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Wte.Fuego.Player.Interface.Capabilities;
+using ILogger = Intuit.Dalvevik.Wte.Fuego.Player.Interface.Capabilities.ILogger;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.UXPlayer;

@@ -1,0 +1,48 @@
+using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Map.Net;
+using Intuit.Dalvevik.Wte.Service.Notification;
+using Intuit.Dalvevik.Wte.Service.Pmcs;
+using LocalServers;
+using Xunit;
+
+namespace Tests.Services
+{
+    [Collection("ConfigManager")]
+    public class NotificationTests
+    {
+        // Refreshing fetches the product's notifications from the configured service and keeps them in the
+        // local notification file; an unread notification for all counts as new, and a feature's on/off
+        // switch is read from the configuration notifications of that file, its default when none names it.
+        // (NotificationService.Refresh also sets the count on the notification view model, a WPF type that
+        // does not load under Mono: the test goes through the engine's fetch that Refresh calls.)
+        [Fact]
+        public void RefreshKeepsTheServiceNotificationsAndFeatureStateReadsThem()
+        {
+            IWebResponse previous = Ioc.TryResolve<IWebResponse>();
+            using (var server = new NotificationServer())
+            using (new ServicesTestConfig(
+                new[] { "Intuit.Dalvevik.Wte.Service.Notification.BaseNotificationPath", "{folder}/", "PMCS.AuthKey", "key-1" },
+                new string[0],
+                new[] { "Endpoint.Notification", ServicesTestConfig.Endpoint(server.BaseUrl + "notifications") }))
+            {
+                server.Publish("{\"ruleId\":\"r1\",\"version\":\"1\",\"feature\":\"All\",\"configuration\":false,\"title\":\"Welcome\",\"message\":\"Hello\"}");
+                server.Publish("{\"ruleId\":\"r2\",\"version\":\"1\",\"feature\":\"diagnosticfileupload\",\"configuration\":true,\"miscPayload\":\"{\\\"Enabled\\\":false}\"}");
+                Ioc.Register<IWebResponse>(new WebResponse());
+                try
+                {
+                    Assert.Equal(2, NotificationEngine.Instance.GetNotifications().Count);
+                    Assert.Equal("1", NotificationService.Instance.NewNotificationsCount());
+                    Assert.Single(server.Requests);
+
+                    Assert.False(Pmcs.FeatureState("diagnosticfileupload", true));
+                    Assert.True(Pmcs.FeatureState("otherfeature", true));
+                    Assert.Equal("Welcome", Assert.Single(Pmcs.GetFeatureNotifications("All")).title);
+                }
+                finally
+                {
+                    Ioc.Register<IWebResponse>(previous);
+                }
+            }
+        }
+    }
+}
