@@ -1,8 +1,8 @@
 using Intuit.Dalvevik.Wte.Fuego.Player.Interface.Capabilities;
+using ILogger = Intuit.Dalvevik.Wte.Fuego.Player.Interface.Capabilities.ILogger;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.UXPlayer;
-using Intuit.Dalvevik.Wte.Service.EasyStep.Handlers;
 using Intuit.Dalvevik.Wte.Service.UXPlayer.Help;
 using Intuit.Dalvevik.Wte.Service.UXPlayer.Image;
 
