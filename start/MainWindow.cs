@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
@@ -30,6 +31,9 @@ namespace Intuit.Dalvevik.Start
             Title = "Intuit";
             Width = 1024;
             Height = 768;
+            MainTabBar tabBar = new MainTabBar();
+            DockPanel.SetDock(tabBar, Dock.Top);
+            myLayout.Children.Add(tabBar);
             Grid root = new Grid();
             root.Children.Add(myLayout);
             root.Children.Add(myOverlay);
