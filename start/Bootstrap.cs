@@ -103,6 +103,7 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register(FilingService.Instance);
             Ioc.Register<IFeedbackService>(FeedbackService.Instance);
             Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
+            Ioc.Register<IStatesInterop>(new IntuitTaxInterop.States());
             Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());

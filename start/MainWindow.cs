@@ -5,6 +5,8 @@ using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Forms;
+using Intuit.Dalvevik.Wte.Service.Forms.Forms;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 using Intuit.Dalvevik.Wte.Service.Reporter;
@@ -26,14 +28,21 @@ namespace Intuit.Dalvevik.Start
         /// </summary>
         private readonly ContentControl myOverlay = new ContentControl { Visibility = Visibility.Collapsed };
 
+        /// <summary>
+        /// The forms mode: the form the engine or the user asked for.
+        /// </summary>
+        private readonly ContentControl myForm = new ContentControl { Visibility = Visibility.Collapsed };
+
+        private readonly MainTabBar myTabBar = new MainTabBar();
+
         public MainWindow()
         {
             Title = "Intuit";
             Width = 1024;
             Height = 768;
-            MainTabBar tabBar = new MainTabBar();
-            DockPanel.SetDock(tabBar, Dock.Top);
-            myLayout.Children.Add(tabBar);
+            DockPanel.SetDock(myTabBar, Dock.Top);
+            myLayout.Children.Add(myTabBar);
+            myLayout.Children.Add(myForm);
             Grid root = new Grid();
             root.Children.Add(myLayout);
             root.Children.Add(myOverlay);
@@ -47,8 +56,45 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowOIIWindow, OnShowOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
+            UseCaseMeditor.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
+            ServiceMediator.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
+            UseCaseMeditor.EventMediator.Subscribe(Commands.ShowFormAsync, (sender, args) => ShowForm(args as FormsDisplayEventArgs));
+            TaxForms.Instance = new TaxForms();
+            TaxForms.Instance.DisplayForm += (sender, e) => ShowForm(e);
+            TaxForms.Instance.CloseAllOpenedForms += (sender, e) => myForm.Content = null;
+            TaxForms.Instance.DisplayItemization += (sender, e) => new ItemizationView(null, e).ShowDialog();
+            // This window has no form error list and no debug menu.
+            TaxForms.Instance.RefreshFormErrors += delegate { };
+            TaxForms.Instance.DebugMenuPromptUser += delegate { };
+            FormsService.Instance.CloseFormView += (sender, e) => myForm.Content = null;
             ProgressManager.Instance.InitProgress();
             Closed += (sender, e) => ProgressManager.Instance.TerminateProgress();
+        }
+
+        /// <summary>
+        /// The forms mode shows the form in place of the interview; Exit closes the window.
+        /// </summary>
+        private void SwitchTo(SwitchActiveModeEventArgs.Mode mode)
+        {
+            if (mode == SwitchActiveModeEventArgs.Mode.Exit)
+            {
+                Close();
+                return;
+            }
+
+            bool forms = mode == SwitchActiveModeEventArgs.Mode.FORMS;
+            myForm.Visibility = forms ? Visibility.Visible : Visibility.Collapsed;
+            myTabBar.Visibility = forms ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void ShowForm(FormsDisplayEventArgs form)
+        {
+            if (form != null)
+            {
+                myForm.Content = FormsService.Instance.GetFormViewer(form.FormAddress, form.FieldIndex, form.ElementIndex, 1.0, false, true);
+                SwitchTo(SwitchActiveModeEventArgs.Mode.FORMS);
+            }
         }
 
         private object OnShowOverlay(object sender, EventArgs args)
