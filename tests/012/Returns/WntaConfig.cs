@@ -8,8 +8,8 @@ using Intuit.Dalvevik.Wte.Kernel.Config;
 namespace Tests.Returns
 {
     /// <summary>
-    /// Points the product's WntaConfiguration module (and, when given, its URL configuration and
-    /// user preferences) at
+    /// Points the product's WntaConfiguration module (and, when given, its URL configuration,
+    /// user preferences and edition attributes) at
     /// XML files holding the given entries; the configuration in place before comes back on
     /// Dispose.
     /// </summary>
@@ -18,13 +18,15 @@ namespace Tests.Returns
         private readonly List<string> myFiles = new List<string>();
         private readonly string myPrevious = BaseConfigurationManager.MetaConfiguration;
 
-        public WntaConfig(IDictionary<string, string> entries, IDictionary<string, string> urls = null, IDictionary<string, string> preferences = null)
+        public WntaConfig(IDictionary<string, string> entries, IDictionary<string, string> urls = null, IDictionary<string, string> preferences = null, IDictionary<string, string> entitlement = null)
         {
             string meta = "<meta-config>" + Module(ConfigConst.WntaConfiguration, entries);
             if (urls != null)
                 meta += Module(ConfigConst.ProductUrlConfiguration, urls);
             if (preferences != null)
                 meta += Module(ConfigConst.WntaPreferences, preferences);
+            if (entitlement != null)
+                meta += Module(ConfigConst.ProductEntitlementAttributes, entitlement);
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = meta + "</meta-config>";
         }
