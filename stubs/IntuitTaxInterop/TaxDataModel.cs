@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace IntuitTaxInterop
 {
-    public class TaxDataModel : ITaxDataModelService, ITaxDocument
+    public class TaxDataModel : ITaxDataModelService, ITaxDocument, IStatesInterop
     {
         private static TaxDataModel sInstance;
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
@@ -31,6 +31,9 @@ namespace IntuitTaxInterop
         public string FederalFormsetId { get { return string.Empty; } }
         public bool IsActiveFormsetFederal { get { return true; } }
         public ITaxReturnStates States { get { return Intuit.Dalvevik.Map.Factory.Ioc.TryResolve<ITaxReturnStates>(); } }
+
+        /// <summary>The stand-in runs no interview, so the user has named no states.</summary>
+        public List<StateInfo> UserSpecifiedStates { get { return new List<StateInfo>(); } }
         public string PersistentDataStore { get; set; }
         public ICollection<GroupCopyErrorItem> GroupCopyErrors { get { return new List<GroupCopyErrorItem>(); } }
         public ICollection<GroupCopyErrorItem> GroupCopyWarnings { get { return new List<GroupCopyErrorItem>(); } }
