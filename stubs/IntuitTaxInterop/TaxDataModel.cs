@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace IntuitTaxInterop
 {
-    public class TaxDataModel : ITaxDataModelService, ITaxDocument, IStatesInterop
+    public class TaxDataModel : ITaxDataModelService, ITaxDocument
     {
         private static TaxDataModel sInstance;
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
@@ -31,9 +31,6 @@ namespace IntuitTaxInterop
         public string FederalFormsetId { get { return string.Empty; } }
         public bool IsActiveFormsetFederal { get { return true; } }
         public ITaxReturnStates States { get { return Intuit.Dalvevik.Map.Factory.Ioc.TryResolve<ITaxReturnStates>(); } }
-
-        /// <summary>The stand-in runs no interview, so the user has named no states.</summary>
-        public List<StateInfo> UserSpecifiedStates { get { return new List<StateInfo>(); } }
         public string PersistentDataStore { get; set; }
         public ICollection<GroupCopyErrorItem> GroupCopyErrors { get { return new List<GroupCopyErrorItem>(); } }
         public ICollection<GroupCopyErrorItem> GroupCopyWarnings { get { return new List<GroupCopyErrorItem>(); } }
@@ -43,6 +40,11 @@ namespace IntuitTaxInterop
         {
             string value;
             return myFields.TryGetValue(formId + "." + fieldId + "." + copy, out value) ? value : string.Empty;
+        }
+
+        public string GetFormFieldValue(string formId, string fieldId, int element, int copy)
+        {
+            return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
         }
 
         public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
