@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Map.Mediator;
+using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Interview;
@@ -10,6 +13,7 @@ using Xunit;
 
 namespace Tests.Returns
 {
+    [Collection("ConfigManager")]
     public class StatesTests
     {
         // A state named by its MCT code, installed and entitled, is added to the federal return as
@@ -42,6 +46,39 @@ namespace Tests.Returns
             finally
             {
                 ServiceMediator.EventMediator.Unsubscribe(TaxReturnStatesConsts.StateAddedToReturn, onAdded);
+                Ioc.Register<ITaxDataModelService>(null);
+                Ioc.Register<IStatesInterop>(null);
+            }
+        }
+
+        // An installed state that the edition includes free, and that is not yet entitled, is
+        // added once the user agrees to use the free state: the state is granted and the engine
+        // makes its copy in the return.
+        [Fact]
+        public void InstalledStateIsAddedWithTheFreeStateOfTheEdition()
+        {
+            string formsetId = "S2023YY" + Guid.NewGuid().ToString("N").Substring(0, 4);
+            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { Id = "{RETURN}" }, ActiveRuntime = new TaxRuntime { Id = "runtime" } };
+            engine.Templates.Add(new GroupTemplate { Id = formsetId, Title = "Why State", AgencyScope = GroupTemplate.AgencyScopeType.StateIndividual });
+            engine.Copies.Add(new GroupCopy { Address = "US1040PER", Template = new GroupTemplate { Id = "US1040PER" } });
+            AlertEventArgs asked = null;
+            CommandHandler alerts = (s, e) => { asked = (AlertEventArgs)e; asked.Result = DialogResult.Yes; return asked; };
+            Ioc.Register<ITaxDataModelService>(engine);
+            Ioc.Register<IStatesInterop>(new IntuitTaxInterop.States());
+            Ioc.Register<IEntitlementService>(EntitlementService.Instance);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
+            try
+            {
+                using (new WntaConfig(new Dictionary<string, string>(), null, null, new Dictionary<string, string> { { "FreeStates", "1" } }))
+                    Assert.True(TaxReturnStates.Instance.AddStateToReturnByFormsetId(formsetId));
+
+                Assert.NotNull(asked);
+                Assert.True(EntitlementService.Instance.IsStateEntitled(formsetId));
+                Assert.Equal(new[] { "US1040PER", formsetId }, engine.Copies.Select(c => c.Template.Id));
+            }
+            finally
+            {
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
                 Ioc.Register<ITaxDataModelService>(null);
                 Ioc.Register<IStatesInterop>(null);
             }
