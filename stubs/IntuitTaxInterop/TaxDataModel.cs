@@ -1,6 +1,9 @@
 // Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one empty return whose field and named values are kept in memory; it has no form sets and runs no calculations.
 using System;
 using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Linq;
+using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace IntuitTaxInterop
@@ -15,9 +18,52 @@ namespace IntuitTaxInterop
         private readonly TaxRuntime myRuntime = new TaxRuntime { Id = "runtime" };
         private readonly TaxReturnContext myContext = new TaxReturnContext();
 
+        private TaxDataModel()
+        {
+            // The engine handles the service's requests to open a downloaded return and to close the open one.
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OpenTaxReturnDocument, OnOpenTaxReturnDocument);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.CloseCurrentTaxReturn, OnCloseCurrentTaxReturn);
+        }
+
         public static ITaxDataModelService Instance()
         {
             return sInstance ?? (sInstance = new TaxDataModel());
+        }
+
+        /// <summary>
+        /// Loads the document's TaxML (as GetTaxML writes it) as the open return; false when it is no TaxML.
+        /// </summary>
+        private object OnOpenTaxReturnDocument(object sender, EventArgs args)
+        {
+            var open = args as OpenTaxReturnDocumentEventArgs;
+            XElement taxML;
+            try
+            {
+                taxML = XElement.Parse(open.TaxReturnDocument.TaxMLData);
+            }
+            catch (Exception e) when (e is XmlException || e is ArgumentNullException || e is NullReferenceException)
+            {
+                return false;
+            }
+
+            if (taxML.Name != "TaxML")
+                return false;
+            OnCloseCurrentTaxReturn(sender, args);
+            foreach (XElement field in taxML.Elements("Field"))
+                myFields[(string)field.Attribute("address")] = field.Value;
+            foreach (XElement named in taxML.Elements("NamedValue"))
+                myNamedValues[(string)named.Attribute("name")] = named.Value;
+            myProject.Id = (string)taxML.Attribute("id") ?? myProject.Id;
+            myProject.Name = open.TaxReturnDocument.TaxReturnInfo == null ? null : open.TaxReturnDocument.TaxReturnInfo.Name;
+            return true;
+        }
+
+        private object OnCloseCurrentTaxReturn(object sender, EventArgs args)
+        {
+            myFields.Clear();
+            myNamedValues.Clear();
+            myFormIds.Clear();
+            return true;
         }
 
         public event EventHandler<EventArgs> CalcsComplete = delegate { };
