@@ -9,6 +9,8 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Authentication;
+using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.Experimentation;
@@ -76,6 +78,7 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", (sender, args) => Ioc.TryResolve<ITaxDataModelService>());
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementService", (sender, args) => Ioc.TryResolve<IEntitlementService>());
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementServiceGetMapValue", EntitlementService.GetMapValue);
+            DeliveryMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Delivery.DownloadXMLFile", FAXmlHandler.DownloadXmlFile);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
         }
@@ -104,6 +107,10 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IFeedbackService>(FeedbackService.Instance);
             Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Ioc.Register<IStatesInterop>(new IntuitTaxInterop.States());
+            Ioc.Register<ITaxDocument>((ITaxDocument)IntuitTaxInterop.TaxDataModel.Instance());
+            Ioc.Register<ITaxReturnDataStore>(new TaxReturnDataStoreService());
+            Ioc.Register<ITaxReturnSync>(new TaxReturnSyncService());
+            Ioc.Register<IAuthentication>(AuthenticationService.Instance);
             Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());

@@ -10,6 +10,7 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using Xunit;
 
@@ -56,6 +57,9 @@ namespace Tests.Start
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
             Assert.NotNull(ConfigManager.GetConfiguration("WntaPreferences"));
+            Assert.IsType<TaxReturnSyncService>(Ioc.Resolve<ITaxReturnSync>());
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TaxReturnSyncMapping.xml"),
+                Path.GetFullPath(new TaxReturnSyncMappingProvider().TaxReturnSyncMappingFile));
 
             string script = Path.Combine(Path.GetTempPath(), "start-script-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(script, "<Script><Command Binding=\"Ask\"><Alert Result=\"No\" /></Command></Script>");
