@@ -44,7 +44,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         [XmlAttribute]
         public bool HasGenericButton { get; set; }
         [XmlAttribute]
-        public string FormDisplayState { get; set; }
+        public ScreenFormDisplayState FormDisplayState { get; set; }
 
         /// <summary>For a user control screen: the control's type, its assembly and its XAML attributes.</summary>
         [XmlAttribute]
@@ -55,6 +55,14 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Screens
         public string ControlProperties { get; set; }
 
         public ScreenFormContext FormContext { get; set; }
+    }
+
+    /// <summary>How the form of a screen shows beside it: not at all, docked beside the interview, or inside the screen.</summary>
+    public enum ScreenFormDisplayState
+    {
+        None,
+        Docked,
+        Inline
     }
 
     /// <summary>The form a screen belongs to.</summary>

@@ -15,8 +15,10 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.Logging;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Map.Dialog2;
 using Intuit.Dalvevik.Wte.Service.Forms;
+using Grid = System.Windows.Controls.Grid;
+using Run = System.Windows.Documents.Run;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 {
