@@ -63,7 +63,10 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 SKU = EntitledEdition.ToString(),
                 MachineId = MachineId,
                 FreeState = GetAvailableFreeStates().ToString(),
-                TransactionId = Guid.NewGuid().ToString("N")
+                TransactionId = Guid.NewGuid().ToString("N"),
+                Channel = ConfigManager.GetString(ConfigConst.ProductEntitlementAttributes, "Channel", string.Empty),
+                PriorityCode = ConfigManager.GetString(ConfigConst.ProductEntitlementAttributes, "PriorityCode", string.Empty),
+                Platform = "win"
             };
         }
 
@@ -161,6 +164,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                     if (item.HasAttribute("Upgrade"))
                         entitlement.AddAttribute("upgrade", item.GetAttribute("Upgrade"));
                     entitlement.AddAttribute("transactionId", context.TransactionId);
+                    entitlement.AddAttribute("purchasedFrom", "PurchasePage");
                     SetEntitlement(entitlement);
                     Response.ResponseItems.Add(entitlement);
                 }
@@ -193,6 +197,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 foreach (KeyValuePair<string, string> attribute in line.attributes ?? new Dictionary<string, string>())
                     entitlement.AddAttribute(attribute.Key, attribute.Value);
                 entitlement.AddAttribute("transactionId", context.TransactionId);
+                entitlement.AddAttribute("purchasedFrom", "OnlineStore");
                 SetEntitlement(entitlement);
                 Response.ResponseItems.Add(entitlement);
             }
@@ -351,6 +356,14 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         }
 
         /// <summary>
+        /// The entitlements the store granted in this session.
+        /// </summary>
+        public IList<EntitlementItem> Entitlements
+        {
+            get { lock (myEntitlements) return myEntitlements.ToList(); }
+        }
+
+        /// <summary>
         /// Records one entitlement the store granted.
         /// </summary>
         public void SetEntitlement(EntitlementItem item)
@@ -378,6 +391,15 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             state.AddAttribute("state", formsetId);
             SetEntitlement(state);
             return true;
+        }
+
+        /// <summary>
+        /// Basic, Deluxe and Premier can be upgraded; Home and Business is the top edition.
+        /// </summary>
+        public bool IsUpgradable()
+        {
+            VariantConst.EditionNames edition = EntitledEdition;
+            return edition == VariantConst.EditionNames.Basic || edition == VariantConst.EditionNames.Deluxe || edition == VariantConst.EditionNames.Premier;
         }
 
         public bool IsTTLiveEnabled()
