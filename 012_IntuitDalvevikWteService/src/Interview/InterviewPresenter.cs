@@ -12,15 +12,77 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     /// holds them (help, feedback, the e-file service messages). Registered in Ioc by the start;
     /// callers do nothing when none is registered.
     /// </summary>
-    public class InterviewPresenter
+    public class InterviewPresenter : IEasyStepResults
     {
+        private string myTitle;
+        private string myLiveCommunityTags;
+
         public InterviewPresenter(IInterview interview)
         {
             Interview = interview;
             EnableSearch = true;
+            if (interview != null)
+            {
+                interview.Navigated += Interview_Navigated;
+            }
         }
 
+        /// <summary>What the view shows and how it scrolls: raised for the InterviewView.</summary>
+        public event EventHandler<SizeChangedEventArgs> SizeChanged = delegate { };
+        public event EventHandler<HeadingChangedEventArgs> HeadingChanged = delegate { };
+        public event EventHandler<HeadingChangedEventArgs> SubheadingChanged = delegate { };
+        public event EventHandler<HeadingChangedEventArgs> GraphicHeadingChanged = delegate { };
+        public event EventHandler<EventArgs> ShowTaxFormView = delegate { };
+        public event EventHandler<EventArgs> HideTaxFormView = delegate { };
+        public event EventHandler<EventArgs> ProhibitTaxFormView = delegate { };
+        public event EventHandler<EventArgs> CreateTaxFormView = delegate { };
+        public event EventHandler<EventArgs> DestroyTaxFormView = delegate { };
+        public event EventHandler<ScrollViewEventArgs> ScrollIntoView = delegate { };
+        public event EventHandler<MouseWheelEventArgs> MouseWheel = delegate { };
+        public event EventHandler<ScrollPosEventArgs> GetScrollPos = delegate { };
+        public event EventHandler<ScrollPosEventArgs> SetScrollPos = delegate { };
+        public event EventHandler<ShowUserControlEventArgs> ShowUserControl = delegate { };
+        public event EventHandler<EventArgs> DestroyUserControl = delegate { };
+
         public IInterview Interview { get; private set; }
+
+        /// <summary>A new screen: its title becomes the view's heading.</summary>
+        private void Interview_Navigated(object sender, NavigationChangeEventArgs e)
+        {
+            myTitle = e.Title;
+            myLiveCommunityTags = e.LiveCommunityTags;
+            HeadingChanged(this, new HeadingChangedEventArgs { Title = e.Title, Visible = e.IsInterview && !string.IsNullOrEmpty(e.Title) });
+        }
+
+        public void ShowTaxForm()
+        {
+            ShowTaxFormView(this, EventArgs.Empty);
+        }
+
+        public void HideTaxForm()
+        {
+            HideTaxFormView(this, EventArgs.Empty);
+        }
+
+        /// <summary>More information about the screen shown: its help.</summary>
+        public void ShowMoreInfo()
+        {
+            ShowHelp(HelpType.Screen, myTitle, true);
+        }
+
+        /// <summary>What others asked about the screen shown, found by its community tags.</summary>
+        public void ShowLiveCommunity()
+        {
+            ShowHelp(HelpType.WebPage, myLiveCommunityTags, false);
+        }
+
+        public void SetUserControlResultCode(int resultCode)
+        {
+            if (Interview != null)
+            {
+                Interview.SetUserControlResultCode(resultCode);
+            }
+        }
 
         /// <summary>Whether the interview shows the keyword search box.</summary>
         public bool EnableSearch { get; set; }

@@ -19,6 +19,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     
     using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
     using Intuit.Dalvevik.Wte.Service.Interview;
+    using Intuit.Dalvevik.Wte.Service.Outline;
 
     /// <summary>
     /// Interview View
