@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.ViewModel;
-using Intuit.Dalvevik.Map.ViewModel.MaskBehavior;
+using static Intuit.Dalvevik.Map.ViewModel.MaskBehavior;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
