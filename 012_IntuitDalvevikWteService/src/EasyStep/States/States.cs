@@ -992,7 +992,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                     alertArgs.Icon = System.Windows.Forms.MessageBoxIcon.Error;
                     alertArgs.Buttons = System.Windows.Forms.MessageBoxButtons.OK;
                     alertArgs.LegacyError = 10522;
-                    IDialogPromptProxy alert = new WpfDialogPromptProxy(new AlertDialog(alertArgs));
+                    IDialogPrompt alert = new WpfDialogPromptProxy(new AlertDialog(alertArgs));
                     UseCaseMeditor.CommandMediator.Publish("Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt", alert, alertArgs);
                 }
             }
