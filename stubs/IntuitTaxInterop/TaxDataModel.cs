@@ -68,7 +68,7 @@ namespace IntuitTaxInterop
             return 0;
         }
 
-        public string NamedValue(FieldAddressType addressType, string name)
+        public string NamedValue(FieldAddressType addressType, string name, bool federal = false)
         {
             string value;
             return myNamedValues.TryGetValue(name, out value) ? value : string.Empty;
@@ -80,7 +80,7 @@ namespace IntuitTaxInterop
             return string.IsNullOrEmpty(value) ? new List<string>() : new List<string> { value };
         }
 
-        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist)
+        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist = false, int index = 0)
         {
             myNamedValues[name] = value;
         }

@@ -574,6 +574,12 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep
             Logger.Instance().Error(message);
         }
 
+        public static void ShowAlert(string message, MessageBoxButtons buttons)
+        {
+            ServiceMediator.CommandMediator.Publish(AlertPrompt, null, new AlertEventArgs(message, buttons, MessageBoxIcon.Exclamation));
+            Logger.Instance().Error(message);
+        }
+
         /// <summary>
         /// TY2015 On June 8, 2015 the experience FormsId changed from TX1040/TX1041/... to ST0034TX1040/ST0034TX1041.
         /// Use GetPrimaryTaxForm when the primary tax form is needed.

@@ -35,9 +35,9 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value);
     void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value);
     int GetNumOfFormCopies(string formId);
-    string NamedValue(FieldAddressType addressType, string name);
+    string NamedValue(FieldAddressType addressType, string name, bool federal = false);
     List<string> NamedValues(FieldAddressType addressType, string name);
-    void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist);
+    void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist = false, int index = 0);
     void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist);
     string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName);
 

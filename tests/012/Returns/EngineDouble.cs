@@ -75,9 +75,9 @@ namespace Tests.Returns
         }
 
         public int GetNumOfFormCopies(string formId) { return 0; }
-        public string NamedValue(FieldAddressType addressType, string name) { return ""; }
+        public string NamedValue(FieldAddressType addressType, string name, bool federal = false) { return ""; }
         public List<string> NamedValues(FieldAddressType addressType, string name) { return new List<string>(); }
-        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist) { }
+        public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist = false, int index = 0) { }
         public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist) { }
         public void CompleteCalculations() { }
         public void RemoveGroupCopy(RemoveGroupCopyContext context) { }

@@ -9,6 +9,7 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Filing;
+using Intuit.Dalvevik.Wte.Service.Filing.ManagedFacade;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
