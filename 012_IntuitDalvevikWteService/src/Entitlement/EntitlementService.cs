@@ -350,6 +350,14 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 return myEntitlements.Any(e => Matches(e, item));
         }
 
+        /// <summary>
+        /// A trial product (ProductEntitlementAttributes Attributes.Trial) stays a trial until the store grants its purchase.
+        /// </summary>
+        public bool IsTrial()
+        {
+            return ConfigManager.GetBoolean(ConfigConst.ProductEntitlementAttributes, "Attributes.Trial", false) && !IsEntitled(new TrialItem());
+        }
+
         public bool IsStateEntitled(string formsetId)
         {
             return IsEntitled(new StateItem { StateId = formsetId });

@@ -12,6 +12,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         string GetSingleItemPrice(ICommerceItem item);
         bool IsEntitled(ICommerceItem item);
         bool IsStateEntitled(string formsetId);
+        bool IsTrial();
         int GetAvailableFreeStates();
         bool GrantFreeStateEntitlement(string formsetId);
         bool IsTTLiveEnabled();
