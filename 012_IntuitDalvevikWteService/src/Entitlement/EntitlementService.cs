@@ -350,6 +350,14 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
                 return myEntitlements.Any(e => Matches(e, item));
         }
 
+        /// <summary>
+        /// A trial product (ProductEntitlementAttributes Attributes.Trial) stays a trial until the store grants its purchase.
+        /// </summary>
+        public bool IsTrial()
+        {
+            return ConfigManager.GetBoolean(ConfigConst.ProductEntitlementAttributes, "Attributes.Trial", false) && !IsEntitled(new TrialItem());
+        }
+
         public bool IsStateEntitled(string formsetId)
         {
             return IsEntitled(new StateItem { StateId = formsetId });
@@ -391,6 +399,15 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             state.AddAttribute("state", formsetId);
             SetEntitlement(state);
             return true;
+        }
+
+        /// <summary>
+        /// Basic, Deluxe and Premier can be upgraded; Home and Business is the top edition.
+        /// </summary>
+        public bool IsUpgradable()
+        {
+            VariantConst.EditionNames edition = EntitledEdition;
+            return edition == VariantConst.EditionNames.Basic || edition == VariantConst.EditionNames.Deluxe || edition == VariantConst.EditionNames.Premier;
         }
 
         public bool IsTTLiveEnabled()

@@ -12,9 +12,11 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
         string GetSingleItemPrice(ICommerceItem item);
         bool IsEntitled(ICommerceItem item);
         bool IsStateEntitled(string formsetId);
+        bool IsTrial();
         int GetAvailableFreeStates();
         bool GrantFreeStateEntitlement(string formsetId);
         bool IsTTLiveEnabled();
+        bool IsUpgradable();
         bool IsClubMemberRetailer();
         bool IsVoucherValidForDiscount();
         void sendVoucherMetrics(string action, string result, string intuitTid, string voucherName);
