@@ -9,6 +9,26 @@ namespace Intuit.Dalvevik.Map
     /// </summary>
     public class KeyValueParser
     {
+        public KeyValueParser()
+        {
+        }
+
+        /// <summary>
+        /// Reads pairs written as "key=value;key=value", as the engine's interview exit codes hold them.
+        /// </summary>
+        public KeyValueParser(string keyValues)
+        {
+            KeyValuePairs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string pair in (keyValues ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int equals = pair.IndexOf('=');
+                if (equals > 0)
+                {
+                    KeyValuePairs[pair.Substring(0, equals).Trim()] = pair.Substring(equals + 1).Trim();
+                }
+            }
+        }
+
         public Dictionary<string, string> KeyValuePairs { get; set; }
 
         public string Find(string key)
