@@ -39,6 +39,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     /// Adds the state with the given MCT code to the return; returns whether it was added.
     /// </summary>
     bool AddStateToReturnByMCTCode(string mctCode);
+
+    void Refresh();
   }
 
   /// <summary>
@@ -72,6 +74,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public StateFileRequirement FileReq { get; set; }
     public StateResidency ResidentStatus { get; set; }
     public bool IsAdditionalStateFiling { get; set; }
+    public bool Extension { get; set; }
   }
 
   public enum StateResidency

@@ -1144,8 +1144,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                         return "kEPRC_False";
                     }
 
-                    Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop statesInterop = null;
-                    statesInterop = Map.Factory.Ioc.TryResolve<Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop>();
+                    IStatesInterop statesInterop = null;
+                    statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
 
                     if (statesInterop == null)
                     {
