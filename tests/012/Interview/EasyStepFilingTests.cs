@@ -5,11 +5,12 @@ using Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Xunit;
+using ElectronicFilingActions = Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling.ElectronicFiling;
 using FinalReviewActions = Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview.FinalReview;
 
 namespace Tests.Interview
 {
-    public class FinalReviewTests
+    public class EasyStepFilingTests
     {
         /// <summary>Test double of the native engine's review and e-file interop: records the formsets it is asked to open.</summary>
         private class FilingEngineDouble : IReviewInterop, IElectronicFilingInterop
@@ -55,7 +56,7 @@ namespace Tests.Interview
             public List<StateEstimatedPaymentInfo> TransmittedEstimatedPaymentList { get; set; }
             public List<string> UninstalledRequiredStates { get; set; }
             public ReviewStatus RunReview(string formsetId, bool federal) { throw new NotSupportedException(); }
-            public void SetStateAssignmentTable(string formsetId, string requiresPrinting, string isComplete) { throw new NotSupportedException(); }
+            public void SetStateAssignmentTable(string formsetId, string requiresPrinting, string isComplete) { Opened.Add("assign " + formsetId + " " + requiresPrinting + "|" + isComplete); }
             public void SaveDataFile() { throw new NotSupportedException(); }
             public FormFieldAddress GetEFBoxAddress() { return null; }
             public string BalanceDueCreditCardNumber { get; set; }
@@ -88,6 +89,31 @@ namespace Tests.Interview
             finally
             {
                 Ioc.Register<IReviewInterop>(null);
+                Ioc.Register<IElectronicFilingInterop>(null);
+            }
+        }
+
+        [Fact]
+        public void PostAcknowledgementStepFollowsTheEngineExitCode()
+        {
+            var engine = new FilingEngineDouble();
+            Ioc.Register<IElectronicFilingInterop>(engine);
+            try
+            {
+                // The exit code of the engine's post-acknowledgement screen names the next step as key=value pairs.
+                engine.ActiveInterviewExitCode = "action=runstate;id=ZCA";
+                Assert.Equal("kEPRC_Button1", ElectronicFilingActions.PostAckNextStep(null, null, null));
+                engine.ActiveInterviewExitCode = "action=statepostackdone;id=ZNY;requiresprinting=1;iscomplete=0";
+                Assert.Equal("kEPRC_Button1", ElectronicFilingActions.PostAckNextStep(null, null, null));
+                Assert.Equal(new[] { "set ZCA", "federal", "assign ZNY X|" }, engine.Opened);
+
+                engine.ActiveInterviewExitCode = "action=done";
+                Assert.Equal("kEPRC_True", ElectronicFilingActions.PostAckNextStep(null, null, null));
+                engine.ActiveInterviewExitCode = "action=status";
+                Assert.Equal("kEPRC_Button2", ElectronicFilingActions.PostAckNextStep(null, null, null));
+            }
+            finally
+            {
                 Ioc.Register<IElectronicFilingInterop>(null);
             }
         }
