@@ -153,7 +153,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
                     }
                     // The folder is opened after the file is written so the new log can be found
                     // right away.
-                    ProcessStart.Instance.StartAtUrl(partnerTempFolder);
+                    Kernel.ProcessStart.Instance.StartAtUrl(partnerTempFolder);
                 }
             }
         }
