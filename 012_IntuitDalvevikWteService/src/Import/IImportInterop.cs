@@ -35,5 +35,6 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     string getFormsetUUID();
     int getNumberOfTransaction();
     bool IsMyTaxFolder(string selectedSourceId);
+    Dictionary<string, string> GetSourceByType(ImportSourceType sourceType, IList<string> idoList = null);
   }
 }
