@@ -20,6 +20,7 @@ using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.UseCase;
+using Commands = Intuit.Dalvevik.Wte.UseCase.Commands;
 
 namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
 {
