@@ -19,13 +19,14 @@ namespace Tests.Services
         // afterwards.
         private readonly string previousMetaConfiguration = BaseConfigurationManager.MetaConfiguration;
 
-        public ServicesTestConfig(string[] configuration, string[] preferences, string[] urls = null)
+        public ServicesTestConfig(string[] configuration, string[] preferences, string[] urls = null, string[] product = null)
         {
             Directory.CreateDirectory(Folder);
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = "<meta-config>" +
                 Module(ConfigConst.WntaConfiguration, configuration) + Module(ConfigConst.WntaPreferences, preferences) +
-                Module(ConfigConst.ProductUrlConfiguration, urls ?? new string[0]) + "</meta-config>";
+                Module(ConfigConst.ProductUrlConfiguration, urls ?? new string[0]) +
+                Module(ConfigConst.ProductConfiguration, product ?? new string[0]) + "</meta-config>";
         }
 
         /// <summary>

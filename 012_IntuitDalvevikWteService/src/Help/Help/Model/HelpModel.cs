@@ -160,6 +160,22 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
 		}
 
 		/// <summary>
+		/// Loads a whole help page file (as a search result points at it) as a document.
+		/// </summary>
+		/// <param name="path">path of the help page</param>
+		/// <returns>document object</returns>
+		public static FlowDocument LoadFlowDocument(string path)
+		{
+			string bookContent = ConvertHtmltoWpf(File.ReadAllText(path), false);
+			FlowDocument flowDoc = (FlowDocument)XamlReader.Load(XmlReader.Create(new StringReader(bookContent)));
+			flowDoc.TextAlignment = TextAlignment.Left;
+			flowDoc.FontFamily = new FontFamily("Arial");
+			flowDoc.FontSize = 11;
+
+			return flowDoc;
+		}
+
+		/// <summary>
 		/// LoadDocument loads an generates document object from the html content resides in help.xml
 		/// </summary>
 		/// <param name="path">path of help.xml</param>
