@@ -18,6 +18,15 @@ namespace Intuit.Dalvevik.Wte.Service
             bool upgraded = EntitlementPresenter.PurchaseUpgrade((VariantConst.EditionNames)myUpgradeManager.UpgradeProduct.ProductId);
             return upgraded ? Constant.kEPRC_True : Constant.kEPRC_False;
         }
+
+        /// <summary>
+        /// Tells the user the upgraded edition is ready before the interview goes on.
+        /// </summary>
+        public static void UpgradeInterviewCompleteDialog()
+        {
+            Kernel.ServiceMediator.CommandMediator.Publish(Kernel.ServiceCommands.AlertPrompt, null,
+                new Map.UI.AlertEventArgs("Your upgrade is complete. Your return now has everything in " + EntitlementService.Instance.EntitledEdition + "."));
+        }
     }
 
     /// <summary>
