@@ -992,7 +992,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                     alertArgs.Icon = System.Windows.Forms.MessageBoxIcon.Error;
                     alertArgs.Buttons = System.Windows.Forms.MessageBoxButtons.OK;
                     alertArgs.LegacyError = 10522;
-                    IDialogPromptProxy alert = new WpfDialogPromptProxy(new AlertDialog(alertArgs));
+                    IDialogPrompt alert = new WpfDialogPromptProxy(new AlertDialog(alertArgs));
                     UseCaseMeditor.CommandMediator.Publish("Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt", alert, alertArgs);
                 }
             }
@@ -1144,8 +1144,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                         return "kEPRC_False";
                     }
 
-                    Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop statesInterop = null;
-                    statesInterop = Map.Factory.Ioc.TryResolve<Intuit.Dalvevik.Wte.Service.Interview.IStatesInterop>();
+                    IStatesInterop statesInterop = null;
+                    statesInterop = Map.Factory.Ioc.TryResolve<IStatesInterop>();
 
                     if (statesInterop == null)
                     {
