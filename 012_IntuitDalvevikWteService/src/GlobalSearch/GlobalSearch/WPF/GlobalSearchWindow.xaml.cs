@@ -4,6 +4,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.UseCase;
+using Commands = Intuit.Dalvevik.Wte.UseCase.Commands;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 
 namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
