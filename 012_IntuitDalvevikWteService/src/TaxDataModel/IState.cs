@@ -39,6 +39,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     /// Adds the state with the given MCT code to the return; returns whether it was added.
     /// </summary>
     bool AddStateToReturnByMCTCode(string mctCode);
+
+    void Refresh();
   }
 
   /// <summary>
