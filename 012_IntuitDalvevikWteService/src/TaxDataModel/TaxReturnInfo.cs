@@ -25,7 +25,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
   public enum ApplicationID
   {
     WTE,
-    TTW,
+    TTW = WTE,
     iLBox
   }
 
