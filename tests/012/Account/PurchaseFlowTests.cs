@@ -18,7 +18,9 @@ namespace Tests.Account
         [Fact]
         public void UpgradeOpensTheUpgradePageAndOnlyAPaidOrderEntitles()
         {
+            ITaxDataModelService previous = Ioc.TryResolve<ITaxDataModelService>();
             using (var server = new EntitlementServer())
+            try
             {
                 Ioc.Register<IWebResponse>(new WebResponse());
                 Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
@@ -36,6 +38,10 @@ namespace Tests.Account
                     server.PayOrder("ORD-2", "Upgrade", "upgrade", "Premier");
                     Assert.True(viewModel.Presenter.ContainsEntitlement(viewModel.GetEntitledProductDetails("ORD-2", "account-1", credential)));
                 }
+            }
+            finally
+            {
+                Ioc.Register<ITaxDataModelService>(previous);
             }
         }
     }
