@@ -78,7 +78,8 @@ namespace Tests.Returns
         public string NamedValue(FieldAddressType addressType, string name, bool federal = false) { return ""; }
         public List<string> NamedValues(FieldAddressType addressType, string name) { return new List<string>(); }
         public void SetNamedAttributeValue(string name, string value, bool forceUpdate, bool persist = false, int index = 0) { }
-        public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist) { }
+        public IList<string> NamedAttributeValues { get; private set; }
+        public void SetNamedAttributeValues(IList<string> values, bool forceUpdate, bool persist) { NamedAttributeValues = values; }
         public void CompleteCalculations() { }
         public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
         public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return ContainerTemplates; }
