@@ -9,6 +9,11 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network;
+using Intuit.Dalvevik.Wte.Service.Interview.GenericActions.Step;
+using Intuit.Dalvevik.Wte.Service.CloudStore;
+using Intuit.Dalvevik.Wte.Service.BINLookup;
+using Intuit.Dalvevik.Wte.Service.Activation;
 using Intuit.Dalvevik.Wte.Service.Authentication;
 using Intuit.Dalvevik.Wte.Service.Delivery;
 using Intuit.Dalvevik.Wte.Service.EasyStep;
@@ -41,7 +46,7 @@ namespace Intuit.Dalvevik.Start
         /// <summary>
         /// The generic step handlers the start creates; each adds itself to IGenericActions.
         /// </summary>
-        private static JumpToStep sJumpToStep;
+        private static object[] sGenericSteps;
 
         /// <summary>
         /// Answers dialogs and alerts from a script when one is configured; else they are shown.
@@ -89,15 +94,20 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IProcessStart>(ProcessStart.Instance);
             Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
             Ioc.Register<IWebResponse>(new WebResponse());
-            Ioc.Register<IWebResponseManager>(new WebResponseManager());
-            Ioc.Register<IInterview>(new TaxInterview());
-            IOutline outline = new CoreOutlineAccessor().TaxOutline;
+            WebResponseManager webResponses = new WebResponseManager();
+            CostBasisWebResponseHandler costBasis = new CostBasisWebResponseHandler();
+            webResponses.AddHandler(costBasis.Name, costBasis);
+            Ioc.Register<IWebResponseManager>(webResponses);
+            // The navigation master registers the interview; its outline runs over the engine's.
+            NavigationMaster navigation = NavigationMaster.Instance;
+            IOutline outline = navigation.CurrentOutline;
             Ioc.Register<IOutline>(outline);
+            Ioc.Register<InterviewPresenter>(new InterviewPresenter(navigation.CurrentInterview));
             Ioc.Register<IEntryPointRepository>(new EntryPointRepository());
             Ioc.Register<IOutlineBuilder>(new OutlineBuilder());
             Ioc.Register<KeywordSearchPresenter>(new KeywordSearchPresenter(outline));
             Ioc.Register<IGenericActions>(new GenericActions());
-            sJumpToStep = new JumpToStep();
+            sGenericSteps = new object[] { new JumpToStep(), new AmazonRefundBonusAllocateStep(), new ConnectivityStep(), new AnimationStep() };
             Ioc.Register<IEasyStepDebugTrace>(new EasyStepDebugTrace());
             Ioc.Register<IEntitlementService>(EntitlementService.Instance);
             Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
@@ -111,6 +121,13 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<ITaxReturnDataStore>(new TaxReturnDataStoreService());
             Ioc.Register<ITaxReturnSync>(new TaxReturnSyncService());
             Ioc.Register<IAuthentication>(AuthenticationService.Instance);
+            Ioc.Register<ICloudStoreService>(new CloudStoreService());
+            Ioc.Register<IEntitlementPurchase>(new EntitlementPurchase());
+            Ioc.Register<ITokenizeCreditCard>(new TokenizeCreditCard());
+            Ioc.Register<IBINLookupService>(BINLookupService.Instance);
+            BINLookupService.Instance.Start();
+            Ioc.Register<IProductActivationService>(ProductActivationService.Instance);
+            Ioc.Register<IRefundTransferService>(RefundTransferService.Instance);
             Ioc.Register<ITaxReturnService>(TaxReturnService.Instance);
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());

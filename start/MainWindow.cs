@@ -1,10 +1,15 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Forms.Integration;
 using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
+using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Outline;
+using Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
@@ -35,6 +40,11 @@ namespace Intuit.Dalvevik.Start
 
         private readonly MainTabBar myTabBar = new MainTabBar();
 
+        /// <summary>
+        /// The interview mode: the search box and the interview's screens.
+        /// </summary>
+        private readonly DockPanel myInterview = new DockPanel();
+
         public MainWindow()
         {
             Title = "Intuit";
@@ -42,7 +52,14 @@ namespace Intuit.Dalvevik.Start
             Height = 768;
             DockPanel.SetDock(myTabBar, Dock.Top);
             myLayout.Children.Add(myTabBar);
-            myLayout.Children.Add(myForm);
+            SearchUC search = new SearchUC();
+            DockPanel.SetDock(search, Dock.Top);
+            myInterview.Children.Add(search);
+            myInterview.Children.Add(new WindowsFormsHost { Child = new InterviewView(Ioc.Resolve<InterviewPresenter>(), Ioc.Resolve<KeywordSearchPresenter>(), new TabPresenter(Ioc.Resolve<IOutline>())) });
+            Grid modes = new Grid();
+            modes.Children.Add(myInterview);
+            modes.Children.Add(myForm);
+            myLayout.Children.Add(modes);
             Grid root = new Grid();
             root.Children.Add(myLayout);
             root.Children.Add(myOverlay);
@@ -86,6 +103,7 @@ namespace Intuit.Dalvevik.Start
             bool forms = mode == SwitchActiveModeEventArgs.Mode.FORMS;
             myForm.Visibility = forms ? Visibility.Visible : Visibility.Collapsed;
             myTabBar.Visibility = forms ? Visibility.Collapsed : Visibility.Visible;
+            myInterview.Visibility = myTabBar.Visibility;
         }
 
         private void ShowForm(FormsDisplayEventArgs form)
