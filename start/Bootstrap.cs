@@ -117,6 +117,11 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IFeedbackService>(FeedbackService.Instance);
             Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Ioc.Register<IStatesInterop>(new IntuitTaxInterop.States());
+            IntuitTaxInterop.Filing filing = IntuitTaxInterop.Filing.Instance();
+            Ioc.Register<IElectronicFilingInterop>(filing);
+            Ioc.Register<IFilingStatusInterop>(filing);
+            Ioc.Register<IReviewInterop>(filing);
+            Ioc.Register<IFilingPrintInterop>(filing);
             Ioc.Register<ITaxDocument>((ITaxDocument)IntuitTaxInterop.TaxDataModel.Instance());
             Ioc.Register<ITaxReturnDataStore>(new TaxReturnDataStoreService());
             Ioc.Register<ITaxReturnSync>(new TaxReturnSyncService());

@@ -2,6 +2,9 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Entitlement;
+using Intuit.Dalvevik.Wte.Service.Filing;
+using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using LocalServers;
 using Xunit;
 
@@ -13,6 +16,11 @@ namespace Tests.Account
         private static TestSettings Configure(RefundTransferServer server, string apiKey)
         {
             Ioc.Register<IWebResponse>(new WebResponse());
+            // The services the cart is built from, as the start registers them.
+            Ioc.Register<IElectronicFilingInterop>(IntuitTaxInterop.Filing.Instance());
+            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
+            Ioc.Register<IEntitlementService>(EntitlementService.Instance);
+            Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
             return new TestSettings(ConfigConst.ProductUrlConfiguration, "[Endpoint]\r\n" +
                 "CreateRefundTransferCartOrchestration=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "rt/cart") + "\r\n" +
                 "RefundTransferPlaceOrderOrchestration=" + EntitlementServiceClientTests.EndpointXml(server.BaseUrl + "rt/cart/{0}/order") + "\r\n" +
