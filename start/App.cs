@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Wte.Service.Notification;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 
 namespace Intuit.Dalvevik.Start
@@ -18,6 +19,7 @@ namespace Intuit.Dalvevik.Start
             app.DispatcherUnhandledException += (sender, e) => Logger.Instance().Error(e.Exception);
             MainWindow window = new MainWindow();
             window.ContentRendered += (sender, e) => OSRetireMessageHandler.ShowOSRetireMessageIfCurrentOSSetToBeRetired();
+            window.ContentRendered += (sender, e) => NotificationService.Instance.Refresh();
             app.Run(window);
         }
     }

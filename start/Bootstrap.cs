@@ -9,6 +9,8 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Community;
+using Intuit.Dalvevik.Wte.Service.Notification;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network;
 using Intuit.Dalvevik.Wte.Service.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.CloudStore;
@@ -137,6 +139,14 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<ITransferReturnService>(TransferReturnService.Instance);
             Ioc.Register<IFieldChangeNotifications>(new FieldChangeNotifications());
             Ioc.Register<IHelp>(new TaxHelp());
+            Ioc.Register<IExtraHelp>(new ExtraHelpService());
+            Ioc.Register<IAmazonRefundBonusService>(new AmazonRefundBonusService());
+            Ioc.Register<IAlertService>(AlertService.Instance);
+            AlertService.Instance.Startup();
+            Ioc.Register<INotificationService>(NotificationService.Instance);
+            ProblemReporterService.Instance.Initalize();
+            Ioc.Register<IProblemReporterService>(ProblemReporterService.Instance);
+            UrlParameters.Initialize();
         }
 
         private static void SubscribeCommands(ICommandMediator mediator, string dialogPrompt, string alertPrompt)

@@ -7,6 +7,8 @@ using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.UI.Wpf;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel;
+using Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF;
@@ -73,6 +75,7 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowOIIWindow, OnShowOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.UpgradeComparisonChart, (sender, args) => new UpgradeComparisonChart(new UpgradeComparisonChartViewModel(), false) { Owner = this }.ShowDialog());
             UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
             UseCaseMeditor.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
             ServiceMediator.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
