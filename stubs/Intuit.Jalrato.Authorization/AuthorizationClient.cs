@@ -12,7 +12,7 @@ namespace Intuit.Jalrato.Authorization
 {
     public enum DataStorageScope { Application, User }
 
-    public enum IdentityEnvironment { Prod, Pre_Prod }
+    public enum IdentityEnvironment { Prod, Pre_Prod, QA3 }
 
     public enum AuthorizationState { NotAuthorized, SignedIn }
 

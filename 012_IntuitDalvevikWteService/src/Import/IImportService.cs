@@ -21,7 +21,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     ImportSourceType ImportType { get; set; }
     IQBConnector QBConnector { get; set; }
     string QuickBooksFileName { get; set; }
-    AccountingMethod QBAccountingBasis { get; set; }
+    AccountingMethod QBAccountingBasis { set; }
     IList<ImportSourceAccounts> ImportSourceAccountList { get; }
     IImportDebugConfiguration DebugConfiguration { get; }
     bool UseLeadByQuickBooks { get; }
@@ -158,6 +158,28 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   public class LeadByQBContext
   {
     public CompanyInfo SelectedCompanyInfo { get; set; }
+    public IList<ImportableBusinessInfoItem> QBImportableItems { get; set; }
+  }
+
+  /// <summary>
+  /// A company detail of the accounting file and the form field it fills.
+  /// </summary>
+  public class ImportableBusinessInfoItem
+  {
+    public string Value { get; set; }
+    public TaxDataModel.FormFieldAddress TargetAddress { get; set; }
+    public string Description { get; set; }
+    public string AdditionalInfo { get; set; }
+  }
+
+  /// <summary>
+  /// The engine's map from a tag of the accounting file's company record to a form field.
+  /// </summary>
+  public class BusinessInfoImportMapping
+  {
+    public string Tag { get; set; }
+    public string FormID { get; set; }
+    public string FieldID { get; set; }
   }
 
   /// <summary>
@@ -183,16 +205,46 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   /// <summary>
   /// A source (institution account or file) data was imported from.
   /// </summary>
-  public class ImportSourceAccounts
+  public class ImportSourceAccounts : ImportData
   {
-    public int Index { get; set; }
     public string AccID { get; set; }
-    public string Description { get; set; }
     public string FIName { get; set; }
     public string FileName { get; set; }
     public string FileType { get; set; }
-    public bool Checked { get; set; }
     public bool IsFDPImport { get; set; }
+    public List<ImportableInstanceRefs> ImportableInstanceRefList { get; set; }
+  }
+
+  /// <summary>
+  /// An imported row the user can check for removal: a source account or one of its importables.
+  /// </summary>
+  public abstract class ImportData
+  {
+    public int Index { get; set; }
+    public string Description { get; set; }
+    public bool Checked { get; set; }
+  }
+
+  /// <summary>
+  /// One item imported from a source account.
+  /// </summary>
+  public class ImportableInstanceRefs : ImportData
+  {
+    public string ImportableID { get; set; }
+    public string uuid { get; set; }
+    public string Category { get; set; }
+    public string Amount { get; set; }
+    public ImportSourceAccounts ParentSourceAccount { get; set; }
+  }
+
+  /// <summary>
+  /// An institution or file source offered for import.
+  /// </summary>
+  public class ImportableFiSource
+  {
+    public int Index { get; set; }
+    public string Key { get; set; }
+    public string Description { get; set; }
   }
 
   /// <summary>
@@ -210,6 +262,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   public class ImportDataAquisistionInfo
   {
     public string Logo { get; set; }
+    public string FileInfoName { get; set; }
   }
 
   /// <summary>

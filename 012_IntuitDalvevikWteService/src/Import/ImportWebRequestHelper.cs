@@ -29,6 +29,7 @@ using System.Runtime.InteropServices;
 using Intuit.Dalvevik.Wte.Service.Import.MFA.Request;
 using Intuit.Dalvevik.Wte.Service.Import.MFA.Response;
 using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import;
+using ImportType = Intuit.Dalvevik.Wte.Service.Analytics.Import.ImportType;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
 {

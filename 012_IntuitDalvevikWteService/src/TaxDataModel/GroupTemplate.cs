@@ -116,4 +116,15 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     public GroupCopy Parent { get; set; }
     public List<ContainerCopy> Containers { get; private set; }
   }
+
+  /// <summary>
+  /// Where the user stands in the return: group copy, form copy, line and element.
+  /// </summary>
+  public class ActiveGroupContext
+  {
+    public string ActiveGroupCopyAddress { get; set; }
+    public string ActiveContainerCopyAddress { get; set; }
+    public int ActiveFormLineAddress { get; set; }
+    public int ActiveElementAddress { get; set; }
+  }
 }
