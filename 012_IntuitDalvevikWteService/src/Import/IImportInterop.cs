@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Xml.Linq;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.Service.Import.QuickBooks;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
@@ -36,5 +38,17 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     int getNumberOfTransaction();
     bool IsMyTaxFolder(string selectedSourceId);
     Dictionary<string, string> GetSourceByType(ImportSourceType sourceType, IList<string> idoList = null);
+    IImportService ImportService { get; set; }
+    IList<ImportSourceAccounts> ImportSourceAccountList { get; }
+    XElement GetImportSourceInfo(ActiveGroupContext groupContext, string amount);
+    IList<BusinessInfoImportMapping> GetBusinessInfoImportMappings();
+    List<ImportData> GetImportableDetail(int importableIndex);
+    List<ImportData> GetFDPImportableDetail(int importableIndex);
+    string GetOrchestationRequestBody(List<ImportableItem> importableList);
+    bool ParseOrchestationResponseBody(string response, out string persistedResponse, ImportResponseData responseData, string fiName, string sourceId, string accountId);
+    string GetOrchestationDeleteRequestBody(string importData, IList<string> docUUIDs);
+    bool ParseDeleteResponseBody(string response, ImportResponseData responseData);
+    bool GetFDPImportDASData(out string data);
+    bool SetFDPImportDASData(string data);
   }
 }

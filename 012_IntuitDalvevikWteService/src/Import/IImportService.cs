@@ -84,7 +84,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     PostalInfo = 256,
     ErrorReport = 512,
     Other = 1024,
-    APP_W = 2048,
+    APP_W2 = 2048,
     APP_MINT = 4096,
     APP_ACCOUNTINGSOURCE = 8192
   }
@@ -150,6 +150,51 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public string TransactionId { get; set; }
     public string SessionCookie { get; set; }
     public ImportResults ImportResults { get; set; }
+    public List<ImportableItem> ImportableUIList { get; set; } = new List<ImportableItem>();
+    public Target ImportTarget { get; set; }
+    public Import.ViewModel.ImportMetrix ImportMetrix { get; set; } = new Import.ViewModel.ImportMetrix();
+  }
+
+  /// <summary>
+  /// An item of the parsed import that the user can check, with the form copies it may go to.
+  /// </summary>
+  public class ImportableItem
+  {
+    public int Index { get; set; }
+    public string Description { get; set; }
+    public string Amount { get; set; }
+    public bool Checked { get; set; }
+    public bool HasMultipleCopyTarget { get; set; }
+    public List<Target> PotentialTargets { get; set; }
+    public int UserSelectedTargetIndex { get; set; }
+  }
+
+  /// <summary>
+  /// A form copy that imported data can be written to.
+  /// </summary>
+  public class Target
+  {
+    public int Index { get; set; }
+    public string FormID { get; set; }
+    public string UUID { get; set; }
+    public string Description { get; set; }
+  }
+
+  /// <summary>
+  /// The orchestration service's answer per imported document.
+  /// </summary>
+  public class ImportResponseData
+  {
+    public List<ImportResponseItem> ImportResponseList { get; set; } = new List<ImportResponseItem>();
+  }
+
+  /// <summary>
+  /// One document's status in an orchestration answer.
+  /// </summary>
+  public class ImportResponseItem
+  {
+    public string docUuid { get; set; }
+    public string importStatus { get; set; }
   }
 
   /// <summary>
@@ -193,13 +238,16 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   }
 
   /// <summary>
-  /// The outcome of an import.
+  /// The outcome of an import (the screens and the service name the same outcomes differently).
   /// </summary>
-  public class ImportResults
+  public enum ImportResults
   {
-    public bool Success { get; set; }
-    public bool AuthError { get; set; }
-    public string StatusMessage { get; set; }
+    Success,
+    Failed,
+    ImportBlocked,
+    ImportComplete = Success,
+    ImportFailed = Failed,
+    Fail = Failed
   }
 
   /// <summary>
@@ -218,10 +266,11 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   /// <summary>
   /// An imported row the user can check for removal: a source account or one of its importables.
   /// </summary>
-  public abstract class ImportData
+  public class ImportData
   {
     public int Index { get; set; }
     public string Description { get; set; }
+    public string Value { get; set; }
     public bool Checked { get; set; }
   }
 
@@ -300,6 +349,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   {
     public string Description { get; set; }
     public string Value { get; set; }
+    public List<ImportData> ImportDetailsList { get; set; }
     public bool HasNextImportable { get; set; }
     public bool HasPreviousImportable { get; set; }
   }

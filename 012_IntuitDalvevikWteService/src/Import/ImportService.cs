@@ -32,6 +32,7 @@ using Newtonsoft.Json.Linq;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;
 using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Wte.Service.Converters;
+using Intuit.Dalvevik.ServiceBusWindows;
 
 namespace Intuit.Dalvevik.Wte.Service.Import
 {
