@@ -1,4 +1,4 @@
-// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one empty return whose field and named values are kept in memory; it has no form sets and runs no calculations.
+// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one empty return whose field and named values are kept in memory (FormML loads fields); it has no form sets and runs no calculations.
 using System;
 using System.Collections.Generic;
 using System.Xml;
@@ -171,7 +171,18 @@ namespace IntuitTaxInterop
         public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
         public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
-        public void SetFormML(string formML) { }
+        /// <summary>
+        /// Loads the FormML's form fields (Form id and copy, Field id and value) into the return.
+        /// </summary>
+        public void SetFormML(string formML)
+        {
+            foreach (XElement form in XElement.Parse(formML).DescendantsAndSelf("Form"))
+            {
+                int copy = (int?)form.Attribute("copy") ?? 0;
+                foreach (XElement field in form.Elements("Field"))
+                    SetFormFieldValue((string)form.Attribute("id"), (string)field.Attribute("id"), copy, field.Value);
+            }
+        }
 
         /// <summary>
         /// The return's field and named values as TaxML.

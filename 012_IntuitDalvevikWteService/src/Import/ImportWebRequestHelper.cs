@@ -1351,7 +1351,9 @@ namespace Intuit.Dalvevik.Wte.Service.Import
         {
             // A resolver result of 0 means the domain resolved. The method returns true when the
             // machine is connected.
-            return CommonUtils.CommonUtils.DNSResolverCheckService.IsDomainDNSResolvable("www.intuit.com") == 0;
+            // The host is a setting, so the check can be pointed at this machine.
+            string host = ConfigManager.GetString(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.Service.Import.ConnectivityCheckHost", "www.intuit.com");
+            return CommonUtils.CommonUtils.DNSResolverCheckService.IsDomainDNSResolvable(host) == 0;
         }
 
         public static bool HandleOfflineScenario()

@@ -86,6 +86,7 @@ namespace Tests.Returns
         public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return ContainerCopies; }
         public string GetUUIdForm(string formId, int copy) { return formId + "#" + copy; }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
-        public void SetFormML(string formML) { }
+        public void SetFormML(string formML) { FormML = formML; }
+        public string FormML;
     }
 }

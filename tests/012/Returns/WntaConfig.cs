@@ -9,7 +9,7 @@ namespace Tests.Returns
 {
     /// <summary>
     /// Points the product's WntaConfiguration module (and, when given, its URL configuration, user
-    /// preferences and entitlement attributes) at
+    /// preferences, entitlement and product attributes) at
     /// XML files holding the given entries; the configuration in place before comes back on
     /// Dispose.
     /// </summary>
@@ -18,7 +18,7 @@ namespace Tests.Returns
         private readonly List<string> myFiles = new List<string>();
         private readonly string myPrevious = BaseConfigurationManager.MetaConfiguration;
 
-        public WntaConfig(IDictionary<string, string> entries, IDictionary<string, string> urls = null, IDictionary<string, string> preferences = null, IDictionary<string, string> entitlementAttributes = null)
+        public WntaConfig(IDictionary<string, string> entries, IDictionary<string, string> urls = null, IDictionary<string, string> preferences = null, IDictionary<string, string> entitlementAttributes = null, IDictionary<string, string> productAttributes = null)
         {
             string meta = "<meta-config>" + Module(ConfigConst.WntaConfiguration, entries);
             if (urls != null)
@@ -27,6 +27,8 @@ namespace Tests.Returns
                 meta += Module(ConfigConst.WntaPreferences, preferences);
             if (entitlementAttributes != null)
                 meta += Module(ConfigConst.ProductEntitlementAttributes, entitlementAttributes);
+            if (productAttributes != null)
+                meta += Module(ConfigConst.ProductAttributes, productAttributes);
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = meta + "</meta-config>";
         }
