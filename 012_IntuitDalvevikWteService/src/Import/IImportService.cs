@@ -93,7 +93,6 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   {
     Ofx,
     FIList,
-    EinLookup,
     GetCheckSum,
     GetFIInfoDetail,
     GetFIInfoFile,
@@ -109,7 +108,8 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     ReportDataServicesPDFRequest,
     ReportDataServicesRegistryFIIndividualSummary,
     ReportTISGetEinLookupResponse,
-    ReportTISGetFiResponse
+    ReportTISGetFiResponse,
+    EinLookup = ReportTISGetEinLookupResponse
   }
 
   /// <summary>
