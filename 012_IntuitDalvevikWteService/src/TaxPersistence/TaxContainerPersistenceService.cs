@@ -1,3 +1,4 @@
+using System.IO;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
@@ -31,6 +32,15 @@ namespace Intuit.Dalvevik.Wte.Service
         {
             ITaxDataModelService taxDataModel = Ioc.TryResolve<ITaxDataModelService>();
             return taxDataModel == null ? string.Empty : taxDataModel.NamedValue(FieldAddressType.NamedAttribute, IamAccountNameAttribute);
+        }
+
+        /// <summary>
+        /// Writes the copy of the open return that goes to the support agents to the context's file, as the
+        /// engine gives the document (removing the personal information is the engine's).
+        /// </summary>
+        public void PersistDiagnosticTaxReturnProject(PersistTaxReturnProjectContext context)
+        {
+            File.WriteAllText(context.PersistenceName, Ioc.Resolve<ITaxDocument>().GetTaxML());
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter.Reporter
                 TaxContainerPersistenceService.Instance.PersistDiagnosticTaxReturnProject(context);
                 taxFileContents = File.ReadAllBytes(context.PersistenceName);
                 // check domain is accessible
-                System.Uri baseEndpointUri = new System.Uri("https://www.taxvendor.example");
+                System.Uri baseEndpointUri = new System.Uri(ConfigManager.GetString(ConfigConst.WntaConfiguration, "DiagnosticFile.ReachabilityUri", "https://www.taxvendor.example"));
                 if (CommonUtils.CommonUtils.DNSResolverCheckService.IsDomainDNSResolvable(baseEndpointUri.Host) != 0)
                 {
                     statusMessage = "Cannot connect to the server. Please check your Internet and try again";
