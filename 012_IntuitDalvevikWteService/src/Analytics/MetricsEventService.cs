@@ -29,6 +29,12 @@ namespace Intuit.Dalvevik.Wte.Service
             get { return myInstance; }
         }
 
+        /// <summary>
+        /// Hands a built event on to be sent: the Metrix send queue of its application, which the Metrix worker
+        /// sends from.
+        /// </summary>
+        internal Action<MetrixEvent> SendEvent = metrixEvent => metrixEvent.AddToSendQueueAsync();
+
         public bool EnableService
         {
             get { return ConfigManager.GetBoolean(ConfigConst.WntaPreferences, EnabledKey, true); }
@@ -102,7 +108,7 @@ namespace Intuit.Dalvevik.Wte.Service
                     }
                 }
 
-                metrixEvent.AddToSendQueueAsync();
+                SendEvent(metrixEvent);
             }
             catch (Exception e)
             {
