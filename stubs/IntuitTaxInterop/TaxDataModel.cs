@@ -173,6 +173,12 @@ namespace IntuitTaxInterop
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
         public void SetFormML(string formML) { }
 
+        /// <summary>The return is on no screen of a form set here, so no screen has FAQs.</summary>
+        public IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context)
+        {
+            return new List<HelpFaqItem>();
+        }
+
         /// <summary>
         /// The return's field and named values as TaxML.
         /// </summary>

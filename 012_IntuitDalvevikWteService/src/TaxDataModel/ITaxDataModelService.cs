@@ -54,6 +54,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context);
     bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId);
     void SetFormML(string formML);
+
+    /// <summary>
+    /// The help FAQs of the screen the return is on.
+    /// </summary>
+    IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context);
   }
 
   /// <summary>

@@ -87,5 +87,6 @@ namespace Tests.Returns
         public string GetUUIdForm(string formId, int copy) { return formId + "#" + copy; }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
         public void SetFormML(string formML) { }
+        public IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context) { return new List<HelpFaqItem>(); }
     }
 }
