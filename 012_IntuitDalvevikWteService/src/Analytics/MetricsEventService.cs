@@ -91,13 +91,13 @@ namespace Intuit.Dalvevik.Wte.Service
 
         private void Queue(string eventName, IDictionary<string, string> details, bool forceSend)
         {
-            if (!forceSend && !EnableService)
-            {
-                return;
-            }
-
             try
             {
+                if (!forceSend && !EnableService)
+                {
+                    return;
+                }
+
                 int applicationConfigurationId = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetInteger(ApplicationConfigurationIdKey, 0);
                 MetrixEvent metrixEvent = new MetrixEvent(applicationConfigurationId) { EventName = eventName };
                 if (details != null)

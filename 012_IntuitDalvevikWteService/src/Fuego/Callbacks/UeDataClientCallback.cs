@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Wte.Backup;
 using Intuit.Dalvevik.Wte.Service.Fuego.Services;
 using com.intuit.sok.client.tke;
 using System;

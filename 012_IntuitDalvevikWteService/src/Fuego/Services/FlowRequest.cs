@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Map.Util;
-
 namespace Intuit.Dalvevik.Wte.Service.Fuego.Services
 {
     /// <summary>

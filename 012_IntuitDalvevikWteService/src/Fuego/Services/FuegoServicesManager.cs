@@ -4,19 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Threading;
-using Intuit.Dalvevik.ApplicationSession;
-using Intuit.Dalvevik.ReturnLogic;
-using Intuit.Dalvevik.ReturnLogic.Callback;
-using Intuit.Dalvevik.ReturnLogic.Callback.QuickBase;
-using Intuit.Dalvevik.ReturnLogic.Service.Interface;
+using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.ServiceManagerInterop;
-using Intuit.Dalvevik.VxCE.Data.Config;
-using Intuit.Dalvevik.Wte.Common;
-using Intuit.Dalvevik.Wte.Map.DALVEVIK;
 using Intuit.Dalvevik.Wte.Service.Fuego.WebPlayer;
 using Intuit.Dalvevik.Wte.Service.Replatforming;
-using com.intuit.lockheed.Services;
-using Intuit.Dalvevik.Wte.Backup;
 
 #endregion
 

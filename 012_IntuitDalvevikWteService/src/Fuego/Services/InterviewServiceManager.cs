@@ -1,12 +1,10 @@
 using Intuit.Dalvevik.LoggerWindows;
-using Intuit.Dalvevik.Wte.Backup;
 using Intuit.Dalvevik.Wte.Bridge;
 using Intuit.Dalvevik.Wte.Bridge.Interface;
 using Intuit.Dalvevik.Wte.Bridge.Service;
 using Intuit.Dalvevik.Wte.Service.Fuego.Callbacks;
 using Intuit.Dalvevik.Wte.Service.Fuego.WebPlayer;
 using Intuit.Dalvevik.Wte.Service.Replatforming;
-using Intuit.Dalvevik.ApplicationSession;
 using System;
 
 namespace Intuit.Dalvevik.Wte.Service.Fuego.Services

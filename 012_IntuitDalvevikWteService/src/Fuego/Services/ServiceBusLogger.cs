@@ -1,5 +1,6 @@
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.ServiceBusWindows.Logging;
+using ILogger = Intuit.Dalvevik.ServiceBusWindows.Logging.ILogger;
 
 namespace Intuit.Dalvevik.Wte.Service.Fuego.Services
 {

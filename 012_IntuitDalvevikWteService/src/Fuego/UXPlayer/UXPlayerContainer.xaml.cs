@@ -4,7 +4,6 @@ using System.Windows.Forms.Integration;
 using System.Drawing.Imaging;
 
 using Intuit.Dalvevik.Map;
-using Intuit.Dalvevik.Wte.Fuego.Player.UserControls;
 
 namespace Intuit.Dalvevik.Wte.Service.Fuego.UXPlayer
 {
