@@ -46,8 +46,11 @@ namespace Tests.Part018
             UpdateRetriever retriever = new UpdateRetriever(new ApplicationDescriptor { Domain = "QB", Name = "Pro", Version = "2024" });
             retriever.RegisterApplicabilityHandler(new Applicable(applicable));
             // The retriever raises its events on the context of the caller, here the dialogs' thread.
+            // Mono's WindowsFormsSynchronizationContext posts to the first thread that made a control
+            // in the process (another test's), and each new control installs one: a context over a
+            // control of this thread stands in, with that installing turned off.
             System.Threading.SynchronizationContext previous = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            using (Control marshal = new Control())
             using (Timer closer = new Timer { Interval = 200 })
             {
                 closer.Tick += (s, e) =>
@@ -62,14 +65,43 @@ namespace Tests.Part018
                     }
                 };
                 closer.Start();
+                marshal.CreateControl();
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new ControlContext(marshal));
+                WindowsFormsSynchronizationContext.AutoInstall = false;
                 try
                 {
                     return dialog.CheckForUpdates(null, retriever);
                 }
                 finally
                 {
+                    WindowsFormsSynchronizationContext.AutoInstall = true;
                     System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
                 }
+            }
+        }
+
+        private sealed class ControlContext : System.Threading.SynchronizationContext
+        {
+            private readonly Control mControl;
+
+            public ControlContext(Control control)
+            {
+                mControl = control;
+            }
+
+            public override void Post(System.Threading.SendOrPostCallback d, object state)
+            {
+                mControl.BeginInvoke(d, state);
+            }
+
+            public override void Send(System.Threading.SendOrPostCallback d, object state)
+            {
+                mControl.Invoke(d, state);
+            }
+
+            public override System.Threading.SynchronizationContext CreateCopy()
+            {
+                return this;
             }
         }
 
