@@ -15,6 +15,7 @@ using Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
+using Intuit.Dalvevik.Wte.Service.OII;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
@@ -75,6 +76,7 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowOIIWindow, OnShowOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OIISignIn, OnOIISignIn);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.UpgradeComparisonChart, (sender, args) => new UpgradeComparisonChart(new UpgradeComparisonChartViewModel(), false) { Owner = this }.ShowDialog());
             UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
             UseCaseMeditor.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
@@ -134,6 +136,26 @@ namespace Intuit.Dalvevik.Start
         {
             myOverlay.Visibility = Visibility.Collapsed;
             myOverlay.Content = null;
+            return null;
+        }
+
+        /// <summary>
+        /// The user signed in on the overlay that a purchase or the order history opened first:
+        /// that workflow goes on (the other workflows go on from the overlay itself).
+        /// </summary>
+        private object OnOIISignIn(object sender, EventArgs args)
+        {
+            OIIUC view = sender as OIIUC;
+            string workflow = args is OIIEventArgs ? ((OIIEventArgs)args).Workflow : null;
+            if (workflow == "Purchase" && view != null && view.commerceItemsList != null)
+            {
+                return Wte.Service.Entitlement.EntitlementPresenter.InvokePurchaseDialog(view.commerceItemsList);
+            }
+            if (workflow == "OrderHistory")
+            {
+                Wte.Service.Entitlement.EntitlementPresenter.InvokeOrderHistoryDialog();
+            }
+
             return null;
         }
 
