@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Intuit.Dalvevik.Map;
+using Intuit.Dalvevik.Wte.Service.Fuego;
 using Intuit.Dalvevik.Wte.Service.Notification;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 
@@ -17,6 +18,10 @@ namespace Intuit.Dalvevik.Start
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
             App app = new App();
             app.DispatcherUnhandledException += (sender, e) => Logger.Instance().Error(e.Exception);
+            // The web player's services; its content is played in the interview through IFuegoService.
+            FuegoService fuego = (FuegoService)FuegoService.Instance;
+            fuego.Initialize();
+            app.Exit += (sender, e) => fuego.Shutdown();
             MainWindow window = new MainWindow();
             window.ContentRendered += (sender, e) => OSRetireMessageHandler.ShowOSRetireMessageIfCurrentOSSetToBeRetired();
             window.ContentRendered += (sender, e) => NotificationService.Instance.Refresh();

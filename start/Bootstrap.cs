@@ -9,6 +9,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Service.Community;
 using Intuit.Dalvevik.Wte.Service.Notification;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network;
@@ -147,6 +148,7 @@ namespace Intuit.Dalvevik.Start
             ProblemReporterService.Instance.Initalize();
             Ioc.Register<IProblemReporterService>(ProblemReporterService.Instance);
             UrlParameters.Initialize();
+            MetricsEventService.Instance.Start();
         }
 
         private static void SubscribeCommands(ICommandMediator mediator, string dialogPrompt, string alertPrompt)
