@@ -21,7 +21,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     ImportSourceType ImportType { get; set; }
     IQBConnector QBConnector { get; set; }
     string QuickBooksFileName { get; set; }
-    AccountingMethod QBAccountingBasis { get; set; }
+    AccountingMethod QBAccountingBasis { set; }
     IList<ImportSourceAccounts> ImportSourceAccountList { get; }
     IImportDebugConfiguration DebugConfiguration { get; }
     bool UseLeadByQuickBooks { get; }
@@ -84,7 +84,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     PostalInfo = 256,
     ErrorReport = 512,
     Other = 1024,
-    APP_W = 2048,
+    APP_W2 = 2048,
     APP_MINT = 4096,
     APP_ACCOUNTINGSOURCE = 8192
   }
@@ -150,6 +150,51 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public string TransactionId { get; set; }
     public string SessionCookie { get; set; }
     public ImportResults ImportResults { get; set; }
+    public List<ImportableItem> ImportableUIList { get; set; } = new List<ImportableItem>();
+    public Target ImportTarget { get; set; }
+    public Import.ViewModel.ImportMetrix ImportMetrix { get; set; } = new Import.ViewModel.ImportMetrix();
+  }
+
+  /// <summary>
+  /// An item of the parsed import that the user can check, with the form copies it may go to.
+  /// </summary>
+  public class ImportableItem
+  {
+    public int Index { get; set; }
+    public string Description { get; set; }
+    public string Amount { get; set; }
+    public bool Checked { get; set; }
+    public bool HasMultipleCopyTarget { get; set; }
+    public List<Target> PotentialTargets { get; set; }
+    public int UserSelectedTargetIndex { get; set; }
+  }
+
+  /// <summary>
+  /// A form copy that imported data can be written to.
+  /// </summary>
+  public class Target
+  {
+    public int Index { get; set; }
+    public string FormID { get; set; }
+    public string UUID { get; set; }
+    public string Description { get; set; }
+  }
+
+  /// <summary>
+  /// The orchestration service's answer per imported document.
+  /// </summary>
+  public class ImportResponseData
+  {
+    public List<ImportResponseItem> ImportResponseList { get; set; } = new List<ImportResponseItem>();
+  }
+
+  /// <summary>
+  /// One document's status in an orchestration answer.
+  /// </summary>
+  public class ImportResponseItem
+  {
+    public string docUuid { get; set; }
+    public string importStatus { get; set; }
   }
 
   /// <summary>
@@ -158,6 +203,28 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   public class LeadByQBContext
   {
     public CompanyInfo SelectedCompanyInfo { get; set; }
+    public IList<ImportableBusinessInfoItem> QBImportableItems { get; set; }
+  }
+
+  /// <summary>
+  /// A company detail of the accounting file and the form field it fills.
+  /// </summary>
+  public class ImportableBusinessInfoItem
+  {
+    public string Value { get; set; }
+    public TaxDataModel.FormFieldAddress TargetAddress { get; set; }
+    public string Description { get; set; }
+    public string AdditionalInfo { get; set; }
+  }
+
+  /// <summary>
+  /// The engine's map from a tag of the accounting file's company record to a form field.
+  /// </summary>
+  public class BusinessInfoImportMapping
+  {
+    public string Tag { get; set; }
+    public string FormID { get; set; }
+    public string FieldID { get; set; }
   }
 
   /// <summary>
@@ -171,28 +238,62 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   }
 
   /// <summary>
-  /// The outcome of an import.
+  /// The outcome of an import (the screens and the service name the same outcomes differently).
   /// </summary>
-  public class ImportResults
+  public enum ImportResults
   {
-    public bool Success { get; set; }
-    public bool AuthError { get; set; }
-    public string StatusMessage { get; set; }
+    Success,
+    Failed,
+    ImportBlocked,
+    ImportComplete = Success,
+    ImportFailed = Failed,
+    Fail = Failed
   }
 
   /// <summary>
   /// A source (institution account or file) data was imported from.
   /// </summary>
-  public class ImportSourceAccounts
+  public class ImportSourceAccounts : ImportData
   {
-    public int Index { get; set; }
     public string AccID { get; set; }
-    public string Description { get; set; }
     public string FIName { get; set; }
     public string FileName { get; set; }
     public string FileType { get; set; }
-    public bool Checked { get; set; }
     public bool IsFDPImport { get; set; }
+    public List<ImportableInstanceRefs> ImportableInstanceRefList { get; set; }
+  }
+
+  /// <summary>
+  /// An imported row the user can check for removal: a source account or one of its importables.
+  /// </summary>
+  public class ImportData
+  {
+    public int Index { get; set; }
+    public string Description { get; set; }
+    public string Value { get; set; }
+    public bool Checked { get; set; }
+  }
+
+  /// <summary>
+  /// One item imported from a source account.
+  /// </summary>
+  public class ImportableInstanceRefs : ImportData
+  {
+    public string ImportableID { get; set; }
+    public string uuid { get; set; }
+    public string Category { get; set; }
+    public string Amount { get; set; }
+    public ImportSourceAccounts ParentSourceAccount { get; set; }
+  }
+
+  /// <summary>
+  /// An institution or file source offered for import.
+  /// </summary>
+  public class ImportableFiSource
+  {
+    public int Index { get; set; }
+    public string Key { get; set; }
+    public string Description { get; set; }
   }
 
   /// <summary>
@@ -210,6 +311,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   public class ImportDataAquisistionInfo
   {
     public string Logo { get; set; }
+    public string FileInfoName { get; set; }
   }
 
   /// <summary>
@@ -247,6 +349,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   {
     public string Description { get; set; }
     public string Value { get; set; }
+    public List<ImportData> ImportDetailsList { get; set; }
     public bool HasNextImportable { get; set; }
     public bool HasPreviousImportable { get; set; }
   }
