@@ -93,10 +93,11 @@ namespace IntuitTaxInterop
             return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
         }
 
-        public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
+        public bool SetFormFieldValue(string formId, string fieldId, int copy, string value)
         {
             myFields[formId + "." + fieldId + "." + copy] = value;
             FieldChanged(this, new FieldChangedEventArgs { FormId = formId, FieldId = fieldId, ElementIndex = copy });
+            return true;
         }
 
         public void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value)

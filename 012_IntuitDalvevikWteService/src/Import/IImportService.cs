@@ -238,6 +238,8 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   {
     public string DocumentType { get; set; }
     public string AvailabilityDate { get; set; }
+    public string PartialAvailDate { get; set; }
+    public string FullAvailDate { get; set; }
   }
 
   /// <summary>

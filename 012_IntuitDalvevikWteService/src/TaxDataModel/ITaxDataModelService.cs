@@ -31,7 +31,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     string GetFormFieldValue(string formId, string fieldId, int copy = 0);
     string GetFormFieldValue(string formId, string fieldId, int element, int copy);
-    void SetFormFieldValue(string formId, string fieldId, int copy, string value);
+    bool SetFormFieldValue(string formId, string fieldId, int copy, string value);
     void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value);
     void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value);
     int GetNumOfFormCopies(string formId);

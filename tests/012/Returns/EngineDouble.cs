@@ -43,9 +43,10 @@ namespace Tests.Returns
             return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
         }
 
-        public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
+        public bool SetFormFieldValue(string formId, string fieldId, int copy, string value)
         {
             Fields[formId + "." + fieldId + "." + copy] = value;
+            return true;
         }
 
         public void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value)

@@ -86,7 +86,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
                     {
                         // Document types match case-insensitively; only the first match is used
                         // because of the break after it.
-                        if (availData.DocType.Equals(documentId, StringComparison.InvariantCultureIgnoreCase))
+                        if (availData.DocumentType.Equals(documentId, StringComparison.InvariantCultureIgnoreCase))
                         {
                             string partAvail = GetTPSStringFormat(availData.PartialAvailDate);
                             // Save partial availability (initial)

@@ -2,7 +2,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Upgrade
 {
    using System.Windows;
    using System.Windows.Controls;
-   using ServicesPlatform.Interfaces;
 
    /// <summary>
    /// Interaction logic for SmallBizUpgradeUC.xaml
