@@ -6,10 +6,13 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Forms;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Button;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Outline;
+using Intuit.Dalvevik.Wte.UseCase;
 using Xunit;
 
 namespace Tests.Interview
@@ -121,6 +124,31 @@ namespace Tests.Interview
             finally
             {
                 ServiceMediator.EventMediator.Unsubscribe(EasyStepDebugTransactions.GenericAction, listener);
+            }
+        }
+
+        [Fact]
+        public void GenericButtonActionShowsTheFormItNames()
+        {
+            Ioc.Register<IGenericActions>(new GenericActions());
+            var goToForm = new GoToFormGenericButton();
+            var actions = Ioc.Resolve<IGenericActions>();
+            FormsDisplayEventArgs shown = null;
+            EventHandler listener = (sender, args) => shown = args as FormsDisplayEventArgs;
+            UseCaseMeditor.EventMediator.Subscribe(Commands.ShowFormAsync, listener);
+            try
+            {
+                Assert.Equal(string.Empty, actions.ExecuteButtonAction("gotoform", 0, new Dictionary<string, string> { { "formid", "F1040[0]" } }));
+                Assert.Equal("F1040[0]", shown.FormAddress);
+
+                shown = null;
+                actions.ExecuteButtonAction("gotoform", 0, new Dictionary<string, string>());
+                Assert.Null(shown);
+            }
+            finally
+            {
+                UseCaseMeditor.EventMediator.Unsubscribe(Commands.ShowFormAsync, listener);
+                goToForm.Release();
             }
         }
 

@@ -310,7 +310,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
             return result;
         }
 
-        private static void ShowCustomerServiceMessage()
+        internal static void ShowCustomerServiceMessage()
         {
             IFilingStatusInterop interop = Ioc.TryResolve<IFilingStatusInterop>();
             if (interop == null)
