@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Forms.Integration;
 using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
@@ -14,6 +15,8 @@ using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms;
+using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Help.Help.Model;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
 using Intuit.Dalvevik.Wte.Service.OII;
 using Intuit.Dalvevik.Wte.Service.Overlay;
@@ -77,6 +80,7 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OIISignIn, OnOIISignIn);
+            ServiceMediator.EventMediator.Subscribe(DisplayHelp.DisplayHelpNotification, OnDisplayHelp);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.UpgradeComparisonChart, (sender, args) => new UpgradeComparisonChart(new UpgradeComparisonChartViewModel(), false) { Owner = this }.ShowDialog());
             UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
             UseCaseMeditor.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
@@ -157,6 +161,19 @@ namespace Intuit.Dalvevik.Start
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Shows the help that a screen, form or link asks for: the help files' document of the screen.
+        /// </summary>
+        private void OnDisplayHelp(object sender, EventArgs args)
+        {
+            DisplayHelpEventArgs help = args as DisplayHelpEventArgs;
+            if (help != null && help.ScreenId != null)
+            {
+                FlowDocument document = new HelpModel(help.Type, help.ScreenId).Document;
+                new Window { Owner = this, Title = help.ScreenId, Width = 480, Height = 600, Content = new FlowDocumentScrollViewer { Document = document } }.Show();
+            }
         }
 
         /// <summary>
