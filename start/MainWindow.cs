@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Forms.Integration;
 using Intuit.Dalvevik.Map.Events;
 using Intuit.Dalvevik.Map.UI;
@@ -14,7 +15,10 @@ using Intuit.Dalvevik.Wte.Service.Outline;
 using Intuit.Dalvevik.Wte.Service.Outline.Outline.WPF;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Forms.Forms;
+using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Help.Help.Model;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF;
+using Intuit.Dalvevik.Wte.Service.OII;
 using Intuit.Dalvevik.Wte.Service.Overlay;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.Reporter.Reporter.WPF;
@@ -75,6 +79,8 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.ShowOIIWindow, OnShowOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
+            ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OIISignIn, OnOIISignIn);
+            ServiceMediator.EventMediator.Subscribe(DisplayHelp.DisplayHelpNotification, OnDisplayHelp);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.UpgradeComparisonChart, (sender, args) => new UpgradeComparisonChart(new UpgradeComparisonChartViewModel(), false) { Owner = this }.ShowDialog());
             UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
             UseCaseMeditor.EventMediator.Subscribe(Commands.SwitchToInterview, (sender, args) => SwitchTo(SwitchActiveModeEventArgs.Mode.Interview));
@@ -135,6 +141,39 @@ namespace Intuit.Dalvevik.Start
             myOverlay.Visibility = Visibility.Collapsed;
             myOverlay.Content = null;
             return null;
+        }
+
+        /// <summary>
+        /// The user signed in on the overlay that a purchase or the order history opened first:
+        /// that workflow goes on (the other workflows go on from the overlay itself).
+        /// </summary>
+        private object OnOIISignIn(object sender, EventArgs args)
+        {
+            OIIUC view = sender as OIIUC;
+            string workflow = args is OIIEventArgs ? ((OIIEventArgs)args).Workflow : null;
+            if (workflow == "Purchase" && view != null && view.commerceItemsList != null)
+            {
+                return Wte.Service.Entitlement.EntitlementPresenter.InvokePurchaseDialog(view.commerceItemsList);
+            }
+            if (workflow == "OrderHistory")
+            {
+                Wte.Service.Entitlement.EntitlementPresenter.InvokeOrderHistoryDialog();
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Shows the help that a screen, form or link asks for: the help files' document of the screen.
+        /// </summary>
+        private void OnDisplayHelp(object sender, EventArgs args)
+        {
+            DisplayHelpEventArgs help = args as DisplayHelpEventArgs;
+            if (help != null && help.ScreenId != null)
+            {
+                FlowDocument document = new HelpModel(help.Type, help.ScreenId).Document;
+                new Window { Owner = this, Title = help.ScreenId, Width = 480, Height = 600, Content = new FlowDocumentScrollViewer { Document = document } }.Show();
+            }
         }
 
         /// <summary>

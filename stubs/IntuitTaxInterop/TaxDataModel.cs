@@ -93,10 +93,11 @@ namespace IntuitTaxInterop
             return GetFormFieldValue(formId + "[" + copy + "]", fieldId, element);
         }
 
-        public void SetFormFieldValue(string formId, string fieldId, int copy, string value)
+        public bool SetFormFieldValue(string formId, string fieldId, int copy, string value)
         {
             myFields[formId + "." + fieldId + "." + copy] = value;
             FieldChanged(this, new FieldChangedEventArgs { FormId = formId, FieldId = fieldId, ElementIndex = copy });
+            return true;
         }
 
         public void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value)
@@ -182,6 +183,12 @@ namespace IntuitTaxInterop
                 foreach (XElement field in form.Elements("Field"))
                     SetFormFieldValue((string)form.Attribute("id"), (string)field.Attribute("id"), copy, field.Value);
             }
+        }
+
+        /// <summary>The return is on no screen of a form set here, so no screen has FAQs.</summary>
+        public IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context)
+        {
+            return new List<HelpFaqItem>();
         }
 
         /// <summary>

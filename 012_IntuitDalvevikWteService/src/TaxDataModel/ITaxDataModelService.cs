@@ -31,7 +31,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
 
     string GetFormFieldValue(string formId, string fieldId, int copy = 0);
     string GetFormFieldValue(string formId, string fieldId, int element, int copy);
-    void SetFormFieldValue(string formId, string fieldId, int copy, string value);
+    bool SetFormFieldValue(string formId, string fieldId, int copy, string value);
     void SetFormFieldValue(string formId, int copy, string fieldId, int element, string value);
     void SetFormFieldValue(string formsetId, string formId, string fieldId, int element, string value);
     int GetNumOfFormCopies(string formId);
@@ -54,6 +54,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context);
     bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId);
     void SetFormML(string formML);
+
+    /// <summary>
+    /// The help FAQs of the screen the return is on.
+    /// </summary>
+    IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context);
   }
 
   /// <summary>
