@@ -148,6 +148,25 @@ namespace IntuitTaxInterop
             return true;
         }
 
+        /// <summary>
+        /// The orchestration request that writes the extracted form data (its e-file XML) to the
+        /// return; empty when the data is no XML.
+        /// </summary>
+        public string ParseResponseStream(string responseXml, string templateXml, string importName)
+        {
+            try
+            {
+                XElement.Parse(responseXml);
+            }
+            catch (XmlException)
+            {
+                return string.Empty;
+            }
+
+            return "<doOrchestration><request uuid=\"" + System.Guid.NewGuid() + "\"><method>PUT</method><content><![CDATA[<returns><Return><ReturnData>" +
+                   responseXml + "</ReturnData></Return></returns>]]></content></request></doOrchestration>";
+        }
+
         public bool GetFDPImportDASData(out string data)
         {
             data = myDasData;

@@ -6,7 +6,7 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 
 namespace IntuitTaxInterop
 {
-    public class Print : IPrint
+    public class Print : IPrint, IPdfPrintService
     {
         private static Print sInstance;
 
@@ -64,6 +64,13 @@ namespace IntuitTaxInterop
         public PrintPreviewContext GetPrintPreviewContext(PrintRequestContext requestContext)
         {
             return new PrintPreviewContext();
+        }
+
+        /// <summary>The empty return has no partners, so no K-1 packets.</summary>
+        public List<K1PacketEntry> K1Packets { get { return new List<K1PacketEntry>(); } }
+
+        public void GeneratePdf(string fileName, List<string> formCopyAddresses)
+        {
         }
     }
 }

@@ -50,5 +50,6 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     bool ParseDeleteResponseBody(string response, ImportResponseData responseData);
     bool GetFDPImportDASData(out string data);
     bool SetFDPImportDASData(string data);
+    string ParseResponseStream(string responseXml, string templateXml, string importName);
   }
 }

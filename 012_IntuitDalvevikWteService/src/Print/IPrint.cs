@@ -42,6 +42,24 @@ namespace Intuit.Dalvevik.Wte.Service.Print
   }
 
   /// <summary>
+  /// The engine's PDF output: the return's K-1 packets and a PDF of chosen form copies.
+  /// </summary>
+  public interface IPdfPrintService
+  {
+    List<K1PacketEntry> K1Packets { get; }
+    void GeneratePdf(string fileName, List<string> formCopyAddresses);
+  }
+
+  /// <summary>
+  /// One recipient's K-1 packet: the form copies it is printed from.
+  /// </summary>
+  public class K1PacketEntry
+  {
+    public string RecipientName { get; set; }
+    public List<string> FormCopyAddresses { get; set; }
+  }
+
+  /// <summary>
   /// What the print and save windows start with.
   /// </summary>
   public enum PrintSelections

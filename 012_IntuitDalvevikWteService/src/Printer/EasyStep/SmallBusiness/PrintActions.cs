@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
 using Environment = System.Environment;
 
 namespace Intuit.Dalvevik.Wte.Service.Printer.EasyStep.SmallBusiness
