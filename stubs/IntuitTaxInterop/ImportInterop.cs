@@ -167,6 +167,8 @@ namespace IntuitTaxInterop
                    responseXml + "</ReturnData></Return></returns>]]></content></request></doOrchestration>";
         }
 
+        public void SetAutoImportData(string accountInfo, string firstName, string lastName, string ein, string wages) { }
+
         public bool GetFDPImportDASData(out string data)
         {
             data = myDasData;

@@ -7,7 +7,8 @@ namespace Intuit.Dalvevik.Map.ViewModel
 {
     /// <summary>
     /// An attached Mask for a text box that takes only what its kind of number allows (an SSN or
-    /// EIN of nine digits, a dollar amount, a whole number). The value typed is kept in the
+    /// EIN of nine digits, a dollar amount, a whole number, or any printable text such as a user
+    /// name, with or without spaces). The value typed is kept in the
     /// behavior's text; a password-protected box shows bullets in its place.
     /// </summary>
     public static class MaskBehavior
@@ -18,7 +19,8 @@ namespace Intuit.Dalvevik.Map.ViewModel
             SSN,
             EIN,
             Dollar,
-            NonZero
+            NonZero,
+            RangeCharacterSetMask
         }
 
         /// <summary>What a masked box takes and what has been typed in it.</summary>
@@ -26,6 +28,7 @@ namespace Intuit.Dalvevik.Map.ViewModel
         {
             public MaskType type;
             public bool passwordProtected;
+            public bool suppressSpace;
             public string text = string.Empty;
         }
 
@@ -37,9 +40,9 @@ namespace Intuit.Dalvevik.Map.ViewModel
             target.SetValue(MaskProperty, value);
         }
 
-        public static object GetMask(DependencyObject target)
+        public static Behavior GetMask(DependencyObject target)
         {
-            return target.GetValue(MaskProperty);
+            return target.GetValue(MaskProperty) as Behavior;
         }
 
         private static void OnMaskChanged(DependencyObject target, DependencyPropertyChangedEventArgs e)
@@ -95,12 +98,23 @@ namespace Intuit.Dalvevik.Map.ViewModel
             }
             else if (e.Key == Key.Space)
             {
+                if (behavior.type == MaskType.RangeCharacterSetMask && !behavior.suppressSpace)
+                {
+                    behavior.text += " ";
+                    Show(box, behavior);
+                }
+
                 e.Handled = true;
             }
         }
 
         private static bool Accepts(Behavior behavior, char c)
         {
+            if (behavior.type == MaskType.RangeCharacterSetMask)
+            {
+                return !char.IsControl(c) && !(behavior.suppressSpace && char.IsWhiteSpace(c));
+            }
+
             if (char.IsDigit(c))
             {
                 return behavior.type != MaskType.NonZero || c != '0' || behavior.text.Length > 0;

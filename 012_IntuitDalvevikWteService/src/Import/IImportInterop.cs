@@ -51,5 +51,6 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     bool GetFDPImportDASData(out string data);
     bool SetFDPImportDASData(string data);
     string ParseResponseStream(string responseXml, string templateXml, string importName);
+    void SetAutoImportData(string accountInfo, string firstName, string lastName, string ein, string wages);
   }
 }

@@ -153,6 +153,16 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public List<ImportableItem> ImportableUIList { get; set; } = new List<ImportableItem>();
     public Target ImportTarget { get; set; }
     public Import.ViewModel.ImportMetrix ImportMetrix { get; set; } = new Import.ViewModel.ImportMetrix();
+    public MintContext Mint { get; set; } = new MintContext();
+  }
+
+  /// <summary>
+  /// The budgeting service's accounts an import goes through, one source after the other.
+  /// </summary>
+  public class MintContext
+  {
+    public Dictionary<string, string> sourceIDs { get; set; } = new Dictionary<string, string>();
+    public int currentSourceIndex { get; set; }
   }
 
   /// <summary>
@@ -177,7 +187,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public int Index { get; set; }
     public string FormID { get; set; }
     public string UUID { get; set; }
-    public string Description { get; set; }
+    public string FormName { get; set; }
   }
 
   /// <summary>
@@ -204,6 +214,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   {
     public CompanyInfo SelectedCompanyInfo { get; set; }
     public IList<ImportableBusinessInfoItem> QBImportableItems { get; set; }
+    public string ScreensVisited { get; set; }
   }
 
   /// <summary>
@@ -361,17 +372,17 @@ namespace Intuit.Dalvevik.Wte.Service.Import
   /// </summary>
   public interface IImportDebugConfiguration
   {
-    bool IsSpecifyOfxFileAsResponse { get; }
-    bool IsWriteResponseToFile { get; }
-    bool IsFIIInfoUpdateEnabled { get; }
-    bool IsForceAddUnavialableDocument { get; }
+    bool IsSpecifyOfxFileAsResponse { get; set; }
+    bool IsWriteResponseToFile { get; set; }
+    bool IsFIIInfoUpdateEnabled { get; set; }
+    bool IsForceAddUnavialableDocument { get; set; }
     bool IsForceAllDocumentsToBeUnavailable { get; }
     string TemporaryFilesFolder { get; }
-    bool IsPayrollProvideAddedToFIList { get; }
-    bool IsSkipDocAvailCheck { get; }
+    bool IsPayrollProvideAddedToFIList { get; set; }
+    bool IsSkipDocAvailCheck { get; set; }
     bool UseNewFIImport { get; }
-    bool DisableRSSFIRequest { get; }
-    bool EnableRSSReviewRecommendationFIRequest { get; }
-    bool GenerateInvalidRSSSession { get; }
+    bool DisableRSSFIRequest { get; set; }
+    bool EnableRSSReviewRecommendationFIRequest { get; set; }
+    bool GenerateInvalidRSSSession { get; set; }
   }
 }

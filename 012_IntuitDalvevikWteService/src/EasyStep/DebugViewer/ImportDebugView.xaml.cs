@@ -447,7 +447,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
                 {
                     Directory.CreateDirectory(TemporaryFilesFolder);
                 }
-                ProcessStart.Instance.StartAtUrl(TemporaryFilesFolder);
+                Kernel.ProcessStart.Instance.StartAtUrl(TemporaryFilesFolder);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,6 @@
 using System;
 
-using Intuit.Dalvevik.Map.ViewModel.MaskBehavior;
+using static Intuit.Dalvevik.Map.ViewModel.MaskBehavior;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

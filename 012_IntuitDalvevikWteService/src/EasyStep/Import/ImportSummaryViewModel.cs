@@ -14,6 +14,7 @@ using System.Text.RegularExpressions;
 using Intuit.Dalvevik.Wte.Service.Outline;
 using System.Linq;
 using Intuit.Dalvevik.Wte.Kernel.Core;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Import;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {

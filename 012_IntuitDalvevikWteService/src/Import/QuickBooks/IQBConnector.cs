@@ -150,6 +150,10 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
     public int SplitOrder { get; set; }
     public AccountSplitType PendingSplitType { get; set; }
     public bool TLAWasDoneInTurboTax { get; set; }
+    public string ListID { get; set; }
+    public string Number { get; set; }
+    public bool IsActive { get; set; }
+    public List<Account> RelatedAccounts { get; set; }
   }
 
   /// <summary>

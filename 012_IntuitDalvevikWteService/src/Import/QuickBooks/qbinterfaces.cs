@@ -45,6 +45,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
         /// user to enter or to review them.
         /// </summary>
         ImportStarted,
+        ImportInitiated,
         ImportFailedToStart,
         ImportCompleted,
         TaxLineAssignmentRequiredUserInput,
