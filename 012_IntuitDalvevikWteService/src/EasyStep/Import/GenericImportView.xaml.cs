@@ -1,4 +1,3 @@
-using CHET.TP.Controls;
 using Intuit.Dalvevik.Wte.Service.Analytics;
 using Intuit.Dalvevik.Wte.Service.Analytics.Import;
 using Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import;
@@ -17,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using Intuit.Dalvevik.Wte.UseCase;
-using Common = Intuit.Dalvevik.Wte.Common;
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 {
     /// <summary>
