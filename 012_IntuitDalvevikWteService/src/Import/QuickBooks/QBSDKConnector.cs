@@ -7,7 +7,8 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
     /// <summary>
     /// The connector to the desktop accounting product through its SDK: it looks for a running
     /// copy with the instance finder and opens a session on the company file that copy has open.
-    /// Reports and accounts come only over an open session.
+    /// The SDK's request processor answers no report requests here, so reports and the chart of
+    /// accounts come back empty.
     /// </summary>
     public class QBSDKConnector : IQBConnector
     {
@@ -92,7 +93,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
 
         public List<Account> GetPAndLReportAccounts(DateTime startDate, DateTime endDate, AccountingMethod accountingMethod)
         {
-            return new List<Account>(Accounts);
+            return new List<Account>();
         }
 
         public List<Account> GetBalanceSheetReportAccounts(DateTime asOfDate, AccountingMethod accountingMethod)
@@ -102,7 +103,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
 
         public List<Account> GetChartOfAccounts()
         {
-            return new List<Account>(Accounts);
+            return new List<Account>();
         }
 
         public bool UpdateAccounts()
