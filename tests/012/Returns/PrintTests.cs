@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Kernel;
@@ -99,6 +100,47 @@ namespace Tests.Returns
                 Assert.Equal("Smith 2023.pdf", System.IO.Path.GetFileName(print.Saved.SavePDFFileName));
                 Assert.Equal(PrintBundle.OfficialFilingForms, print.Saved.SelectedFormSet);
                 Assert.Equal("Form 1040 ", Assert.Single(Assert.Single(print.Saved.PrintList).Containers).LongName);
+            }
+            finally
+            {
+                PrintService.Instance = null;
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
+            }
+        }
+
+        // The print manager opens the save-as-PDF view through the host's dialog command: the
+        // e-file paperwork on the filing forms, an interview Save button as well; a button of
+        // another kind opens nothing.
+        [Fact]
+        public void PrintManagerOpensTheSaveViewOfTheChosenForms()
+        {
+            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
+            var shown = new List<PrintBundle>();
+            CommandHandler tdm = (s, e) => engine;
+            CommandHandler dialogs = (s, e) =>
+            {
+                // The proxy's own Show reaches for the WPF owner window, which Mono lacks: the
+                // form it holds is shown here instead.
+                var view = (SavePDFView)s.GetType().GetField("myDialog", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s);
+                view.Show();
+                System.Windows.Forms.Application.DoEvents();
+                shown.Add(view.PrintViewPresenter.SelectedFormSetNode.SetID);
+                view.Close();
+                return System.Windows.Forms.DialogResult.Cancel;
+            };
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
+            PrintService.Instance = new EnginePrint();
+            try
+            {
+                IPrintManager manager = new PrintManager();
+                manager.SaveEFilePaperwork();
+                manager.InterviewPrintControlHandler(7, "Save");
+                manager.InterviewPrintControlHandler(7, "Unknown");
+
+                Assert.Equal(2, shown.Count);
+                Assert.Equal(PrintBundle.OfficialFilingForms, shown[0]);
             }
             finally
             {
