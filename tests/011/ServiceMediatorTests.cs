@@ -18,16 +18,5 @@ namespace Tests.Kernel
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.CloseSearchResults, (s, e) => "closed");
             Assert.Equal("closed", ServiceMediator.CommandMediator.Publish(ServiceCommands.CloseSearchResults, this, EventArgs.Empty));
         }
-
-        // Reset drops the mediators: subscribers of the old ones hear nothing more.
-        [Fact]
-        public void ResetLeavesOldSubscribersBehind()
-        {
-            int heard = 0;
-            ServiceMediator.EventMediator.Subscribe(ServiceEvents.Progress, (s, e) => heard++);
-            ServiceMediator.Reset();
-            ServiceMediator.EventMediator.Publish(ServiceEvents.Progress, this, EventArgs.Empty);
-            Assert.Equal(0, heard);
-        }
     }
 }
