@@ -7,7 +7,7 @@ using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Forms;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Button;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
@@ -131,7 +131,7 @@ namespace Tests.Interview
         public void GenericButtonActionShowsTheFormItNames()
         {
             Ioc.Register<IGenericActions>(new GenericActions());
-            var goToForm = new GoToFormGenericButton();
+            var handlers = new InterviewGenericHandlers();
             var actions = Ioc.Resolve<IGenericActions>();
             FormsDisplayEventArgs shown = null;
             EventHandler listener = (sender, args) => shown = args as FormsDisplayEventArgs;
@@ -148,7 +148,7 @@ namespace Tests.Interview
             finally
             {
                 UseCaseMeditor.EventMediator.Unsubscribe(Commands.ShowFormAsync, listener);
-                goToForm.Release();
+                handlers.Release();
             }
         }
 
