@@ -12,7 +12,7 @@ using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service;
 using Intuit.Dalvevik.Wte.Service.Community;
 using Intuit.Dalvevik.Wte.Service.Notification;
-using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network;
+using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions;
 using Intuit.Dalvevik.Wte.Service.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.CloudStore;
 using Intuit.Dalvevik.Wte.Service.BINLookup;
@@ -99,10 +99,7 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IProcessStart>(ProcessStart.Instance);
             Ioc.Register<Intuit.Dalvevik.Map.Interface.IApplicationSessionAttribute>(Intuit.Dalvevik.Map.Config.ApplicationSessionAttribute.Instance);
             Ioc.Register<IWebResponse>(new WebResponse());
-            WebResponseManager webResponses = new WebResponseManager();
-            CostBasisWebResponseHandler costBasis = new CostBasisWebResponseHandler();
-            webResponses.AddHandler(costBasis.Name, costBasis);
-            Ioc.Register<IWebResponseManager>(webResponses);
+            Ioc.Register<IWebResponseManager>(new WebResponseManager());
             // The navigation master registers the interview; its outline runs over the engine's.
             NavigationMaster navigation = NavigationMaster.Instance;
             IOutline outline = navigation.CurrentOutline;
@@ -112,7 +109,8 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IOutlineBuilder>(new OutlineBuilder());
             Ioc.Register<KeywordSearchPresenter>(new KeywordSearchPresenter(outline));
             Ioc.Register<IGenericActions>(new GenericActions());
-            sGenericSteps = new object[] { new JumpToStep(), new AmazonRefundBonusAllocateStep(), new ConnectivityStep(), new AnimationStep() };
+            // The interview's generic step and button handlers (with the cost-basis web response handler).
+            sGenericSteps = new object[] { new InterviewGenericHandlers(), new AmazonRefundBonusAllocateStep() };
             Ioc.Register<IEasyStepDebugTrace>(new EasyStepDebugTrace());
             Ioc.Register<IEntitlementService>(EntitlementService.Instance);
             Ioc.Register<IProductConfigurationService>(ProductConfigurationService.Instance);
