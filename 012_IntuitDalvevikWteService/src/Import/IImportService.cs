@@ -188,6 +188,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
     public string FormID { get; set; }
     public string UUID { get; set; }
     public string FormName { get; set; }
+    public bool AlreadyImported { get; set; }
   }
 
   /// <summary>

@@ -14,6 +14,7 @@ using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Kernel.Core;
 using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 
@@ -257,7 +258,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import.QuickBooks
             {
                 IInterview interview = Ioc.Resolve<IInterview>();
                 // Finish is signalled only after every account has been checked.
-                interview.SetUserControlResultCode((int)ClientResultCode.Finish);
+                interview.SetUserControlResultCode((int)EasyStepResultCodeType.Finish);
             }
         }
 
