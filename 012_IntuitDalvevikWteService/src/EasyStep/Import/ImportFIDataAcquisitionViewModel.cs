@@ -95,7 +95,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
         private TextBlock BuildText(string text)
         {
             TextBlock textBlock = new TextBlock() { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 0, 0, 8) };
-            string[] parts = (text ?? string.Empty).Split('~');
+            text = text ?? string.Empty;
+            string[] parts = text.Split('~');
             if (parts.Length == 2)
             {
                 Hyperlink link = new Hyperlink(new Run(myAcquisition.UrlText));
