@@ -144,8 +144,8 @@ namespace Intuit.Dalvevik.Start
         }
 
         /// <summary>
-        /// The user signed in on the overlay that a purchase or the order history opened first:
-        /// that workflow goes on (the other workflows go on from the overlay itself).
+        /// The user signed in on the overlay that a purchase opened first: the purchase goes on (the
+        /// other workflows go on from the overlay itself).
         /// </summary>
         private object OnOIISignIn(object sender, EventArgs args)
         {
@@ -155,11 +155,6 @@ namespace Intuit.Dalvevik.Start
             {
                 return Wte.Service.Entitlement.EntitlementPresenter.InvokePurchaseDialog(view.commerceItemsList);
             }
-            if (workflow == "OrderHistory")
-            {
-                Wte.Service.Entitlement.EntitlementPresenter.InvokeOrderHistoryDialog();
-            }
-
             return null;
         }
 
