@@ -143,13 +143,17 @@ namespace Tests.Licensing
         {
             Assert.Throws<UnauthorizedAccessException>(() => NewManager().GetOfferingProperties(LicenseNumber, OfferingCode));
 
-            // The refusal goes to the error log; the log read here holds the API trace.
-            // Reading the log writes to it (each step is traced), so it is read once.
+            // The refusal goes to the error log; the log read here holds the API trace. A background
+            // writer writes the log, so it is read again until the trace is there (at most 5 s).
             bool found = false;
-            IStringEnumerator entries = new LogManager().GetLogEntries();
-            while (entries.MoveNext())
+            for (int i = 0; i < 50 && !found; i++)
             {
-                found |= entries.Current.Contains("ECAPI");
+                System.Threading.Thread.Sleep(i == 0 ? 0 : 100);
+                IStringEnumerator entries = new LogManager().GetLogEntries();
+                while (entries.MoveNext())
+                {
+                    found |= entries.Current.Contains("ECAPI");
+                }
             }
             Assert.True(found);
         }
