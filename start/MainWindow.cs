@@ -80,6 +80,7 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideAppOverlay, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.HideOIIWindow, OnHideOverlay);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OIISignIn, OnOIISignIn);
+            UseCaseMeditor.CommandMediator.Subscribe(Commands.UpgradeToHigherSku, (sender, args) => Wte.Service.Entitlement.EntitlementPresenter.PurchaseUpgrade(((UpgradeEventArgs)args).TargetEdition));
             ServiceMediator.EventMediator.Subscribe(DisplayHelp.DisplayHelpNotification, OnDisplayHelp);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.UpgradeComparisonChart, (sender, args) => new UpgradeComparisonChart(new UpgradeComparisonChartViewModel(), false) { Owner = this }.ShowDialog());
             UseCaseMeditor.CommandMediator.Subscribe(Commands.SwitchActiveMode, (sender, args) => { SwitchTo(((SwitchActiveModeEventArgs)args).NewMode); return null; });
