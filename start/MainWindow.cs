@@ -120,7 +120,9 @@ namespace Intuit.Dalvevik.Start
         {
             if (form != null)
             {
-                myForm.Content = FormsService.Instance.GetFormViewer(form.FormAddress, form.FieldIndex, form.ElementIndex, 1.0, false, true);
+                // A template address (Open Any Form) makes the engine add a copy of the form to the return.
+                string address = form.FormAddress ?? form.FormCopyAddress ?? form.FormTemplateAddress;
+                myForm.Content = FormsService.Instance.GetFormViewer(address, form.FieldIndex, form.ElementIndex, 1.0, false, true);
                 SwitchTo(SwitchActiveModeEventArgs.Mode.FORMS);
             }
         }
