@@ -129,7 +129,7 @@ namespace EsignatureServer
                     return;
                 }
                 var envelop = envelops[m.Groups[2].Value];
-                switch (request.HttpMethod + " " + m.Groups[1].Value + m.Groups[3].Value)
+                switch (request.HttpMethod + " " + m.Groups[1].Value + m.Groups[3].Value + m.Groups[4].Value)
                 {
                     case "POST /documents":
                         AddDocuments(envelop, JArray.Parse(body));

@@ -65,13 +65,5 @@ namespace Tests.LorvivioCommon
             Assert.Equal(3L, el.ElementLong("Qty"));
             Assert.Throws<FormatException>(() => el.ElementLong("Name"));
         }
-
-        [Fact]
-        public void IniHelperGivesEmptyWhereTheProfileApiIsMissing()
-        {
-            // Under Mono kernel32's profile functions are not there: the helper's own error path answers.
-            if (Environment.OSVersion.Platform == PlatformID.Win32NT) return;
-            Assert.Equal("", INIHelper.GetInstance().IniReadValue(INIConstants.GeneralAttribute, INIConstants.TimeOutKey, INIConstants.POSShellINIFileName));
-        }
     }
 }

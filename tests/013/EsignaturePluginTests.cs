@@ -107,13 +107,15 @@ namespace Tests.Esignature
             foreach (var provider in new[] { EsigProvider.DocuSign, EsigProvider.AdobeSign })
                 Link(ESigServiceFactory.CreateEsignatureService(provider));
             var file = Path.GetTempFileName();
+            var consent = Path.GetTempFileName();
             File.WriteAllText(file, "return pdf");
+            File.WriteAllText(consent, "consent pdf");
             try
             {
                 var envelop = new EnvelopRequest
                 {
                     Recipients = new List<Recipient> { new Recipient { Name = "Ann", Email = "ann@example.com" } },
-                    Documents = file,
+                    Documents = file + ";" + consent,
                     ReturnDetail = new ReturnInfo { Module = "T1" }
                 };
                 Request(EsigProvider.DocuSign, envelop);
@@ -131,7 +133,7 @@ namespace Tests.Esignature
                 envelop.Recipients.Clear();
                 Assert.Equal("Esig_EnvelopMandatoryFieldMissingText", Request(EsigProvider.DocuSign, envelop).WindowMessage);
             }
-            finally { File.Delete(file); }
+            finally { File.Delete(file); File.Delete(consent); }
         }
 
         [Fact]

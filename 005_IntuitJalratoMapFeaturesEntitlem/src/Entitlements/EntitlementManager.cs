@@ -382,8 +382,8 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
             IEntitlement result;
             try
             {
-                // Secret values are not logged here; only a fixed text is written.
-                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "licenseNumber, offeringCode informations fetched" );
+                // The license number is not logged; a fixed text stands in its place.
+                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "licenseNumber details fetched", offeringCode );
                 // Runs before the format checks, so empty or null arguments are rejected by
                 // ErrorUtilities first.
                 ErrorUtilities.ValidateStringArguments( "LicenseNumber", licenseNumber,
@@ -461,7 +461,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
             ISynchronizationManager result;
             try
             {
-                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "licenseNumber and offering Code details fetched" );
+                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "licenseNumber details fetched", offeringCode );
                 ErrorUtilities.ValidateStringArguments( "licenseNumber", licenseNumber,
                     "offeringCode", offeringCode );
                 if( !InternalCheckLicenseNumber( licenseNumber ) )
@@ -579,7 +579,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Entitlements
             IOfferingProperties result;
             try
             {
-                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "license and offeringCode details fetched" );
+                mLog.Method( "ECAPI", MethodBase.GetCurrentMethod(), "licenseNumber details fetched", offeringCode );
                 // Same null-license substitution as GetKeyRestrictedEntitlement.
                 if( licenseNumber == null )
                 {

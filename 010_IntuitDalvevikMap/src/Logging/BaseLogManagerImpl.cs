@@ -594,7 +594,7 @@ namespace Intuit.Dalvevik.Map.Logging
             // instead of replacing it.
             xmlStrBuilder.Append("<log4net update=\"Merge\" debug=\"false\">");
             xmlStrBuilder.Append( "<appender name=\"DefaultAppender\" " 
-                + "type=\"Intuit.Dalvevik.Map.LogBufferedRollingFileAppender\" >");
+                + "type=\"Intuit.Dalvevik.Map.Logging.LogBufferedRollingFileAppender\" >");
             xmlStrBuilder.Append( "<param name=\"File\" value=\"" + defaultFile + "\" />" );
             xmlStrBuilder.Append( "<param name=\"AppendToFile\" value=\"true\" />" );
             xmlStrBuilder.Append( "<param name=\"MaximumFileSize\" value=\"250KB\" />" );

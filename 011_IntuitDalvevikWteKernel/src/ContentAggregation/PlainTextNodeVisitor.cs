@@ -5,7 +5,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
 {
     public class PlainTextNodeVisitor : AbstractCavNodeVisitor
     {
-        private StringBuilder myText;
+        private StringBuilder myText = new StringBuilder();
         public string Text
         {
             get { return myText.ToString(); }
@@ -27,11 +27,6 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation
             {
                 myText.Append("\n");
             }
-        }
-
-        public override void EnterStyle(CavStyledNode styleNode)
-        {
-            myText = myText ?? new StringBuilder();
         }
 
         public override void EnterTextNode(CavTextNode textNode)
