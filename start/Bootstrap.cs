@@ -34,6 +34,7 @@ using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
 using Intuit.Dalvevik.Wte.Service.Reporter;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
+using Intuit.Jalrato.Esd.WinClient.Api.Updates;
 
 namespace Intuit.Dalvevik.Start
 {
@@ -80,7 +81,7 @@ namespace Intuit.Dalvevik.Start
             Automation = new AutomationDriver();
             Automation.LoadScriptFromConfig("WntaConfiguration", "Intuit.Dalvevik.Start.AutomationScript");
 
-            RegisterServices();
+            RegisterServices(applicationFolder);
             SubscribeCommands(ServiceMediator.CommandMediator, ServiceCommands.DialogPrompt, ServiceCommands.AlertPrompt);
             SubscribeCommands(UseCaseMeditor.CommandMediator, Wte.UseCase.Commands.DialogPrompt, Wte.UseCase.Commands.AlertPrompt);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.DebugAlertPrompt, OnAlertPrompt);
@@ -89,11 +90,13 @@ namespace Intuit.Dalvevik.Start
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementService", (sender, args) => Ioc.TryResolve<IEntitlementService>());
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Entitlement.IEntitlementServiceGetMapValue", EntitlementService.GetMapValue);
             DeliveryMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Delivery.DownloadXMLFile", FAXmlHandler.DownloadXmlFile);
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.Delivery.IDeliveryServiceInstance", (sender, args) => Ioc.TryResolve<IDeliveryService>());
+            DeliveryMediator.CommandMediator.Subscribe(DeliveryCommands.UpdateDialogPrompt, OnUpdateDialog);
 
             Logger.Instance().Info("Started in " + PerformanceTracking.Stop(StartupTrackingId) + " ms");
         }
 
-        private static void RegisterServices()
+        private static void RegisterServices(string applicationFolder)
         {
             Ioc.Register<ILogger>(Logger.Instance());
             Ioc.Register<IProcessStart>(ProcessStart.Instance);
@@ -151,6 +154,7 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<INotificationService>(NotificationService.Instance);
             ProblemReporterService.Instance.Initalize();
             Ioc.Register<IProblemReporterService>(ProblemReporterService.Instance);
+            Ioc.Register<IDeliveryService>(new DeliveryService(applicationFolder));
             UrlParameters.Initialize();
             MetricsEventService.Instance.Start();
         }
@@ -182,6 +186,18 @@ namespace Intuit.Dalvevik.Start
             }
 
             return Automation.DoDialog(dialog) ?? dialog.ShowModal();
+        }
+
+        /// <summary>
+        /// The delivery service's update check: the update dialog checks for the program's updates,
+        /// downloads them and shows what it got; its outcome is the command's result.
+        /// </summary>
+        private static object OnUpdateDialog(object sender, EventArgs args)
+        {
+            DeliveryService service = (DeliveryService)sender;
+            DeliveryEventArgs delivery = (DeliveryEventArgs)args;
+            delivery.updateDialog = new UpdateDialog(service.DialogData);
+            return delivery.updateDialog.CheckForUpdates(delivery.Parent, service.CreateUpdateRetriever());
         }
 
         /// <summary>

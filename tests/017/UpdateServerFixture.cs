@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
@@ -13,8 +14,8 @@ using LocalUpdateServer;
 namespace Tests.Part017
 {
 	/// <summary>
-	/// A local update server publishing one delivery target (QB Pro 2024) with one hot fix package holding app.dll
-	/// (gzipped); the key it signs with is made here and its public half handed to the client's key store.
+	/// A local update server publishing delivery targets, at first one (QB Pro 2024) with one hot fix package holding
+	/// app.dll (gzipped); the key it signs with is made here and its public half handed to the client's key store.
 	/// </summary>
 	public sealed class UpdateServerFixture : IDisposable
 	{
@@ -46,55 +47,64 @@ namespace Tests.Part017
 		/// <summary>Publishes the package; the served app.dll is 'served', signed and hashed as 'signed'.</summary>
 		public void Publish(byte[] signed, byte[] served)
 		{
+			Publish(TargetPath, new DeliveryTargetData { Domain = "QB", ParentName = "", Name = "Pro", Version = "2024", Platform = "Windows" }, ("hot1", "Hot fix 1", "app.dll", signed, served));
+		}
+
+		/// <summary>Publishes the target's packages, one file each: the file served is 'Served', signed and hashed as 'Signed'.</summary>
+		public void Publish(string targetPath, DeliveryTargetData deliveryTarget, params (string Name, string Title, string File, byte[] Signed, byte[] Served)[] packages)
+		{
 			var target = new CoreDeliveryTargetInfo
 			{
 				State = DeliveryTargetState.Active,
-				DeliveryPackages = new[] { new CoreDeliveryPackageInfo { State = DeliveryPackageState.Available, InternalName = "hot1", MajorVersion = 1 } }
+				DeliveryPackages = packages.Select(p => new CoreDeliveryPackageInfo { State = DeliveryPackageState.Available, InternalName = p.Name, MajorVersion = 1 }).ToArray()
 			};
-			var targetXml = Server.PutSignedXml(TargetPath + "deliverytarget_live.xml", XmlSerializer.ToXml(target));
+			var targetXml = Server.PutSignedXml(targetPath + "deliverytarget_live.xml", XmlSerializer.ToXml(target));
 			using (var sha256 = SHA256.Create())
 			{
 				var targetHash = new TargetHash { Hash = sha256.ComputeHash(System.Text.Encoding.UTF8.GetBytes(targetXml)) };
-				Server.PutSignedXml(TargetPath + "deliverytarget_live_hash.xml", XmlSerializer.ToXml(targetHash));
+				Server.PutSignedXml(targetPath + "deliverytarget_live_hash.xml", XmlSerializer.ToXml(targetHash));
 			}
 
-			string hash;
-			using (var sha256 = SHA256.Create())
+			foreach (var p in packages)
 			{
-				hash = Convert.ToBase64String(sha256.ComputeHash(signed));
-			}
-
-			var package = new DeliveryPackageData
-			{
-				Domain = "QB",
-				InternalName = "hot1",
-				MajorVersion = 1,
-				DeliveryPackageType = "CustomUpdatePackage",
-				MinimumSupportedClientVersion = "0.0",
-				PublishingPhase = "Live",
-				PublishDateTime = "2024-05-01T10:00:00+00:00",
-				DeliveryTarget = new DeliveryTargetData { Domain = "QB", ParentName = "", Name = "Pro", Version = "2024", Platform = "Windows" },
-				DisplayTitle = new[] { new LocalizedText { Locale = "en-US", Text = "Hot fix 1" } },
-				UpdateInfo = new UpdateInfoData { Type = "HotFix", Importance = "Critical" },
-				FileContent = new FileContentData
+				string hash;
+				using (var sha256 = SHA256.Create())
 				{
-					ContentNetworkBaseUri = Server.BaseUri + "content",
-					FileReferences = new[]
-					{
-						new FileReferenceData
-						{
-							LocalPath = "app.dll", ContentNetworkPath = "hot1/app.dll.gz", FileSize = Gzip(signed).Length,
-							Signature = new SignatureData { Algorithm = "rsa", KeyId = KeyId, Value = Server.SignFile(Gzip(signed)), Hash = hash }
-						}
-					}
-				},
-				CustomFileSet = new CustomFileSetData
-				{
-					BasicFiles = new[] { new BasicFileData { FileName = "app.dll", FileVersion = "2.0.0.0", Hash = new HashData { Algorithm = "SHA256", Value = hash } } }
+					hash = Convert.ToBase64String(sha256.ComputeHash(p.Signed));
 				}
-			};
-			Server.PutSignedXml(TargetPath + "hot1/v1/0/deliverypackage.xml", XmlSerializer.ToXml(package));
-			Server.PutFile("content/hot1/app.dll.gz", Gzip(served));
+
+				var package = new DeliveryPackageData
+				{
+					Domain = deliveryTarget.Domain,
+					InternalName = p.Name,
+					MajorVersion = 1,
+					DeliveryPackageType = "CustomUpdatePackage",
+					MinimumSupportedClientVersion = "0.0",
+					PublishingPhase = "Live",
+					PublishDateTime = "2024-05-01T10:00:00+00:00",
+					DeliveryTarget = deliveryTarget,
+					DisplayTitle = new[] { new LocalizedText { Locale = "en-US", Text = p.Title } },
+					UpdateInfo = new UpdateInfoData { Type = "HotFix", Importance = "Critical" },
+					FileContent = new FileContentData
+					{
+						ContentNetworkBaseUri = Server.BaseUri + "content",
+						FileReferences = new[]
+						{
+							new FileReferenceData
+							{
+								LocalPath = p.File, ContentNetworkPath = p.Name + "/" + p.File + ".gz", FileSize = Gzip(p.Signed).Length,
+								Signature = new SignatureData { Algorithm = "rsa", KeyId = KeyId, Value = Server.SignFile(Gzip(p.Signed)), Hash = hash }
+							}
+						}
+					},
+					CustomFileSet = new CustomFileSetData
+					{
+						BasicFiles = new[] { new BasicFileData { FileName = p.File, FileVersion = "2.0.0.0", Hash = new HashData { Algorithm = "SHA256", Value = hash } } }
+					}
+				};
+				Server.PutSignedXml(targetPath + p.Name + "/v1/0/deliverypackage.xml", XmlSerializer.ToXml(package));
+				Server.PutFile("content/" + p.Name + "/" + p.File + ".gz", Gzip(p.Served));
+			}
 		}
 
 		private static byte[] Gzip(byte[] content)

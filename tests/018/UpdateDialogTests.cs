@@ -37,14 +37,19 @@ namespace Tests.Part018
             }
         }
 
-        /// <summary>
-        /// Runs the update command, closing each dialog it ends on (not the progress dialog) and
-        /// noting its type.
-        /// </summary>
         private static DialogResult Run(UpdateDialog dialog, bool applicable, System.Collections.Generic.List<string> shown)
         {
             UpdateRetriever retriever = new UpdateRetriever(new ApplicationDescriptor { Domain = "QB", Name = "Pro", Version = "2024" });
             retriever.RegisterApplicabilityHandler(new Applicable(applicable));
+            return ClosingDialogs(() => dialog.CheckForUpdates(null, retriever), shown);
+        }
+
+        /// <summary>
+        /// Runs the update command, closing each dialog it ends on (not the progress dialog) and
+        /// noting its type and labels.
+        /// </summary>
+        internal static T ClosingDialogs<T>(Func<T> command, System.Collections.Generic.List<string> shown)
+        {
             // The retriever raises its events on the context of the caller, here the dialogs' thread.
             // Mono's WindowsFormsSynchronizationContext posts to the first thread that made a control
             // in the process (another test's), and each new control installs one: a context over a
@@ -70,7 +75,7 @@ namespace Tests.Part018
                 WindowsFormsSynchronizationContext.AutoInstall = false;
                 try
                 {
-                    return dialog.CheckForUpdates(null, retriever);
+                    return command();
                 }
                 finally
                 {

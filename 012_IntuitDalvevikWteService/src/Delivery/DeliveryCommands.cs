@@ -4,7 +4,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
      /// Command names for the delivery dialogs and the registration check, built from a shared
      /// namespace prefix so they stay unique.
      /// </summary>
-     class DeliveryCommands
+     public class DeliveryCommands
     {
          public const string SetupDialogPrompt = "Intuit.Dalvevik.Wte.Service.Delivery.SetupDialogPrompt";
          public const string UpdateDialogPrompt = "Intuit.Dalvevik.Wte.Service.Delivery.UpdateDialogPrompt";

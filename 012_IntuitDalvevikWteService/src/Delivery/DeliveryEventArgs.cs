@@ -8,7 +8,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
     /// Event data for delivery dialogs: the owner window, plus an update dialog that stays null
     /// until a handler sets it.
     /// </summary>
-    class DeliveryEventArgs : EventArgs
+    public class DeliveryEventArgs : EventArgs
     {
         private IWin32Window myParent;
         private UpdateDialog myUpdateDialog=null;

@@ -25,6 +25,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
   public static class Preference
   {
     public const int Yes = 1;
+    public const int No = 2;
   }
 
   /// <summary>
