@@ -88,6 +88,9 @@ namespace Tests.Framework
             Assert.False(result.Success);
             Assert.Equal(HttpStatusCode.InternalServerError, result.Status);
             Assert.Null(new WebResponse().GetPostResponse(endpoint, "ping", Encoding.UTF8));
+            // An address the settings do not give leaves only the caller's query: it fails the same way.
+            endpoint.Address = "?ein=123456789";
+            Assert.Null(new WebResponse().GetPostResponse(endpoint, "ping", Encoding.UTF8));
         }
     }
 }

@@ -9,8 +9,11 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Entitlement;
 using Intuit.Dalvevik.Wte.Service.ProcessStart;
+using Intuit.Dalvevik.Wte.Service.ProductConfiguration;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel.EasyStep;
 using Intuit.Dalvevik.Wte.UseCase;
 using Xunit;
 
@@ -60,6 +63,11 @@ namespace Tests.Start
             Assert.IsType<TaxReturnSyncService>(Ioc.Resolve<ITaxReturnSync>());
             Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TaxReturnSyncMapping.xml"),
                 Path.GetFullPath(new TaxReturnSyncMappingProvider().TaxReturnSyncMappingFile));
+            // The shipped edition is the entitled one; the cloud backup is offered for 1040 returns,
+            // and the engine stand-in's return has no federal form set.
+            Assert.Equal(VariantConst.EditionNames.Basic, Ioc.Resolve<IEntitlementService>().EntitledEdition);
+            Assert.Equal("Basic", Ioc.Resolve<IProductConfigurationService>().GetProductConfigProperties().productSKU);
+            Assert.Equal("FALSE", TaxReturnSyncActions.IsBackupToCloudEnabled());
 
             string script = Path.Combine(Path.GetTempPath(), "start-script-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(script, "<Script><Command Binding=\"Ask\"><Alert Result=\"No\" /></Command></Script>");

@@ -202,7 +202,7 @@ namespace Intuit.Dalvevik.Map.Net
         private static WebResult Send(Endpoint endpoint, byte[] body, string userAgent, bool throwExceptions)
         {
             WebResult result = new WebResult();
-            if (!ValidateEndpoint(endpoint))
+            if (!ValidateEndpoint(endpoint) || !Uri.TryCreate(endpoint.Address, UriKind.Absolute, out _))
             {
                 Logger.Instance().Error("WebResponse - invalid endpoint");
                 if (throwExceptions)

@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Import;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions;
@@ -12,20 +13,35 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Outline;
+using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
+using LocalServers;
+using Tests.Returns;
 using Xunit;
 
 namespace Tests.Interview
 {
     [Collection("ConfigManager")]
-    public class InterviewJobsTests
+    public class InterviewJobsTests : IDisposable
     {
+        // What the start registered; the tests that swap them get them back.
+        private readonly IGenericActions myStartActions;
+        private readonly ITaxDataModelService myStartTaxData;
+
         public InterviewJobsTests()
         {
             Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
             // Other tests swap the process-wide configuration; these read the program's own.
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
+            myStartActions = Ioc.Resolve<IGenericActions>();
+            myStartTaxData = Ioc.Resolve<ITaxDataModelService>();
+        }
+
+        public void Dispose()
+        {
+            Ioc.Register(myStartActions);
+            Ioc.Register(myStartTaxData);
         }
 
         // The interview as the start registers it: TaxInterview over the engine's interview.
@@ -149,6 +165,41 @@ namespace Tests.Interview
             {
                 UseCaseMeditor.EventMediator.Unsubscribe(Commands.ShowFormAsync, listener);
                 handlers.Release();
+            }
+        }
+
+        // The start's einlookup step looks the employer up and writes its payroll partner where the
+        // W-2 import takes its source from; an empty EIN sends nothing.
+        [Fact]
+        public void EinLookupStepHandsTheEmployersPayrollPartnerToTheImport()
+        {
+            IImportService import = Ioc.Resolve<IImportService>();
+            ImportContext previous = import.ImportContext;
+            using (var server = new EinLookupServer())
+            using (new WntaConfig(new Dictionary<string, string> { { "TriageDataExtraction.AuthKey", "key" } },
+                new Dictionary<string, string>
+                {
+                    { "Endpoint.TISEINLookup", "<Endpoint xmlns=\"http://Intuit.Dalvevik.Map.Net/Endpoint.xsd\"><Address>" + server.BaseUrl + "ein</Address>" +
+                                               "<BasicHttpBinding><Method>GET</Method></BasicHttpBinding></Endpoint>" }
+                }, null, new Dictionary<string, string> { { "Edition", "Basic" } }))
+            {
+                server.AddPartner("123456789", "ADP", "Payroll Partner");
+                var actions = Ioc.Resolve<IGenericActions>();
+                try
+                {
+                    Assert.False(actions.ExecuteStepAction("einlookup", new Dictionary<string, string> { { "ein", "" } }).Handled);
+                    Assert.Empty(server.Queries);
+
+                    Assert.True(actions.ExecuteStepAction("einlookup", new Dictionary<string, string> { { "ein", "12-3456789" } }).Resume);
+                    import.InitializeContext();
+                    Assert.Equal("kEPRC_True", Intuit.Dalvevik.Wte.Service.EasyStep.Import.Import.InitilizeFuegoW2Import("", "", ""));
+                    Assert.Equal("ADP", import.ImportContext.SelectedSourceID);
+                }
+                finally
+                {
+                    import.EINFromInterview = null;
+                    import.ImportContext = previous;
+                }
             }
         }
 
