@@ -64,7 +64,8 @@ namespace Tests.Start
             Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TaxReturnSyncMapping.xml"),
                 Path.GetFullPath(new TaxReturnSyncMappingProvider().TaxReturnSyncMappingFile));
             // The shipped edition is the entitled one; the cloud backup is offered for 1040 returns,
-            // and the engine stand-in's return has no federal form set.
+            // and the start's engine stand-in (which other tests swap) has no federal form set.
+            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Assert.Equal(VariantConst.EditionNames.Basic, Ioc.Resolve<IEntitlementService>().EntitledEdition);
             Assert.Equal("Basic", Ioc.Resolve<IProductConfigurationService>().GetProductConfigProperties().productSKU);
             Assert.Equal("FALSE", TaxReturnSyncActions.IsBackupToCloudEnabled());

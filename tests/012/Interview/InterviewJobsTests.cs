@@ -24,9 +24,8 @@ namespace Tests.Interview
     [Collection("ConfigManager")]
     public class InterviewJobsTests : IDisposable
     {
-        // What the start registered; the tests that swap them get them back.
+        // The start's generic actions, which two tests below swap for their own.
         private readonly IGenericActions myStartActions;
-        private readonly ITaxDataModelService myStartTaxData;
 
         public InterviewJobsTests()
         {
@@ -34,14 +33,14 @@ namespace Tests.Interview
             // Other tests swap the process-wide configuration; these read the program's own.
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
+            // Other tests swap the engine too; these run on the start's.
+            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             myStartActions = Ioc.Resolve<IGenericActions>();
-            myStartTaxData = Ioc.Resolve<ITaxDataModelService>();
         }
 
         public void Dispose()
         {
             Ioc.Register(myStartActions);
-            Ioc.Register(myStartTaxData);
         }
 
         // The interview as the start registers it: TaxInterview over the engine's interview.
