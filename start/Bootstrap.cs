@@ -120,6 +120,7 @@ namespace Intuit.Dalvevik.Start
             Ioc.Register<IFeedbackService>(FeedbackService.Instance);
             Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Ioc.Register<IStatesInterop>(new IntuitTaxInterop.States());
+            Ioc.Register<IEasyStepInterop>(IntuitTaxInterop.EasyStep.Instance());
             IntuitTaxInterop.Filing filing = IntuitTaxInterop.Filing.Instance();
             Ioc.Register<IElectronicFilingInterop>(filing);
             Ioc.Register<IFilingStatusInterop>(filing);

@@ -1,6 +1,7 @@
-// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one empty return whose field and named values are kept in memory (FormML loads fields); it has no form sets and runs no calculations.
+// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one return whose field and named values and form set copies are kept in memory (FormML loads fields); the form sets it offers, with their forms and formset info map, are the plain data of Formsets.xml; a new return holds the federal form set; it runs no calculations.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using Intuit.Dalvevik.Wte.Kernel;
@@ -11,6 +12,8 @@ namespace IntuitTaxInterop
     public class TaxDataModel : ITaxDataModelService, ITaxDocument
     {
         private static TaxDataModel sInstance;
+        private static readonly XElement sFormsets = XElement.Load(typeof(TaxDataModel).Assembly.GetManifestResourceStream("IntuitTaxInterop.Formsets.xml"));
+        private readonly List<GroupCopy> myCopies = new List<GroupCopy>();
         private readonly Dictionary<string, string> myFields = new Dictionary<string, string>();
         private readonly Dictionary<string, string> myNamedValues = new Dictionary<string, string>();
         private readonly Dictionary<string, string> myFormIds = new Dictionary<string, string>();
@@ -23,6 +26,7 @@ namespace IntuitTaxInterop
             // The engine handles the service's requests to open a downloaded return and to close the open one.
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OpenTaxReturnDocument, OnOpenTaxReturnDocument);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.CloseCurrentTaxReturn, OnCloseCurrentTaxReturn);
+            CreateGroupCopy(new CreateGroupCopyContext(myProject) { TemplateId = FederalFormsetId });
         }
 
         public static ITaxDataModelService Instance()
@@ -53,6 +57,8 @@ namespace IntuitTaxInterop
                 myFields[(string)field.Attribute("address")] = field.Value;
             foreach (XElement named in taxML.Elements("NamedValue"))
                 myNamedValues[(string)named.Attribute("name")] = named.Value;
+            foreach (XElement copy in taxML.Elements("GroupCopy"))
+                CreateGroupCopy(new CreateGroupCopyContext(myProject) { TemplateId = (string)copy.Attribute("template") });
             myProject.Id = (string)taxML.Attribute("id") ?? myProject.Id;
             myProject.Name = open.TaxReturnDocument.TaxReturnInfo == null ? null : open.TaxReturnDocument.TaxReturnInfo.Name;
             return true;
@@ -63,6 +69,9 @@ namespace IntuitTaxInterop
             myFields.Clear();
             myNamedValues.Clear();
             myFormIds.Clear();
+            // A new return holds the federal form set alone.
+            myCopies.Clear();
+            CreateGroupCopy(new CreateGroupCopyContext(myProject) { TemplateId = FederalFormsetId });
             return true;
         }
 
@@ -73,8 +82,9 @@ namespace IntuitTaxInterop
         public TaxReturnProject ActiveTaxReturnProject { get { return myProject; } }
         public TaxRuntime ActiveRuntime { get { return myRuntime; } }
         public TaxReturnContext ActiveTaxReturnContext { get { return myContext; } }
-        public string ActiveFormsetId { get { return string.Empty; } }
-        public string FederalFormsetId { get { return string.Empty; } }
+        /// <summary>The federal form set stays the active one.</summary>
+        public string ActiveFormsetId { get { return FederalFormsetId; } }
+        public string FederalFormsetId { get { return (string)sFormsets.Elements("Formset").First(f => (string)f.Attribute("scope") == "Federal").Attribute("tpsFormsetId"); } }
         public bool IsActiveFormsetFederal { get { return true; } }
         public ITaxReturnStates States { get { return Intuit.Dalvevik.Map.Factory.Ioc.TryResolve<ITaxReturnStates>(); } }
         public string PersistentDataStore { get; set; }
@@ -155,9 +165,11 @@ namespace IntuitTaxInterop
             return uuid;
         }
 
+        /// <summary>The valueName attribute of the form set whose keyName attribute is keyValue; null when there is none.</summary>
         public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
         {
-            return null;
+            XElement formset = sFormsets.Elements("Formset").FirstOrDefault(f => keyValue != null && (string)f.Attribute(keyName) == keyValue);
+            return formset == null ? null : (string)formset.Attribute(valueName);
         }
 
         public void CompleteCalculations()
@@ -165,12 +177,86 @@ namespace IntuitTaxInterop
             CalcsComplete(this, EventArgs.Empty);
         }
 
-        public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context) { return new List<GroupTemplate>(); }
-        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return new List<GroupCopy>(); }
-        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context) { return null; }
-        public void RemoveGroupCopy(RemoveGroupCopyContext context) { }
-        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context) { return new List<ContainerTemplateList>(); }
-        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return new List<ContainerCopyList>(); }
+        public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context)
+        {
+            return sFormsets.Elements("Formset").Select(f => new GroupTemplate
+            {
+                Id = (string)f.Attribute("tpsFormsetId"),
+                Name = (string)f.Attribute("title"),
+                ShortName = (string)f.Attribute("title"),
+                LongName = (string)f.Attribute("title"),
+                Title = (string)f.Attribute("title"),
+                RuntimeId = myRuntime.Id,
+                AgencyScope = (GroupTemplate.AgencyScopeType)Enum.Parse(typeof(GroupTemplate.AgencyScopeType), (string)f.Attribute("scope"))
+            }).ToList();
+        }
+
+        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return new List<GroupCopy>(myCopies); }
+
+        /// <summary>Adds a copy of the template to the return, addressed by the template's id; null for a template it doesn't offer.</summary>
+        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context)
+        {
+            GroupTemplate template = EnumerateGroupTemplates(null).FirstOrDefault(t => t.Id == context.TemplateId);
+            if (template == null)
+                return null;
+            var copy = new GroupCopy { Id = template.Id, Address = template.Id, Name = template.Title, Template = template };
+            myCopies.Add(copy);
+            return copy;
+        }
+
+        public void RemoveGroupCopy(RemoveGroupCopyContext context) { myCopies.RemoveAll(c => c.Address == context.GroupCopyAddress); }
+
+        /// <summary>The forms of each form set (or of the one asked for), addressed "formset$form".</summary>
+        public IList<ContainerTemplateList> EnumerateContainerTemplates(EnumerateContainerTemplatesContext context)
+        {
+            var lists = new List<ContainerTemplateList>();
+            foreach (GroupTemplate template in EnumerateGroupTemplates(null).Where(t => string.IsNullOrEmpty(context.TemplateId) || t.Id == context.TemplateId))
+            {
+                var list = new ContainerTemplateList { Parent = template };
+                list.Templates.AddRange(Forms(template.Id).Select(f => new ContainerTemplate { Id = template.Id + "$" + (string)f.Attribute("id"), ShortName = (string)f.Attribute("shortName"), LongName = (string)f.Attribute("longName") }));
+                lists.Add(list);
+            }
+
+            return lists;
+        }
+
+        /// <summary>One copy of each form of each form set copy (or of the one asked for), addressed "formset$form$1"; it runs no checks, so each is done.</summary>
+        public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context)
+        {
+            var lists = new List<ContainerCopyList>();
+            foreach (GroupCopy copy in myCopies.Where(c => string.IsNullOrEmpty(context.GroupCopyAddress) || c.Address == context.GroupCopyAddress))
+            {
+                var list = new ContainerCopyList { Parent = copy };
+                list.Containers.AddRange(Forms(copy.Template.Id).Select(f => new ContainerCopy
+                {
+                    Address = copy.Address + "$" + (string)f.Attribute("id") + "$1",
+                    RuntimeId = myRuntime.Id,
+                    ShortName = (string)f.Attribute("shortName"),
+                    LongName = (string)f.Attribute("longName"),
+                    Used = true,
+                    Done = true,
+                    PartOfReturn = (string)f.Attribute("filing") != "false"
+                }));
+                lists.Add(list);
+            }
+
+            return lists;
+        }
+
+        private static IEnumerable<XElement> Forms(string formsetId)
+        {
+            return sFormsets.Elements("Formset").Where(f => (string)f.Attribute("tpsFormsetId") == formsetId).Elements("Form");
+        }
+
+        /// <summary>The form's field values the return holds, as "field: value" (with the element when it is not 0).</summary>
+        internal IEnumerable<string> FormFieldLines(string formId)
+        {
+            foreach (var field in myFields.Where(f => f.Key.StartsWith(formId + ".", StringComparison.Ordinal)))
+            {
+                string[] address = field.Key.Substring(formId.Length + 1).Split('.');
+                yield return address[0] + (address.Length > 1 && address[1] != "0" ? " (" + address[1] + ")" : string.Empty) + ": " + field.Value;
+            }
+        }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
         /// <summary>
         /// Loads the FormML's form fields (Form id and copy, Field id and value) into the return.
@@ -201,6 +287,8 @@ namespace IntuitTaxInterop
                 taxML.Add(new System.Xml.Linq.XElement("Field", new System.Xml.Linq.XAttribute("address", field.Key), field.Value));
             foreach (var named in myNamedValues)
                 taxML.Add(new System.Xml.Linq.XElement("NamedValue", new System.Xml.Linq.XAttribute("name", named.Key), named.Value));
+            foreach (GroupCopy copy in myCopies.Skip(1))
+                taxML.Add(new XElement("GroupCopy", new XAttribute("template", copy.Template.Id)));
             return taxML.ToString();
         }
     }

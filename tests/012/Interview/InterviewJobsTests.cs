@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Map.Base.Config;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
+using Intuit.Dalvevik.Wte.Service.Import;
 using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Forms;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions;
@@ -228,35 +229,38 @@ namespace Tests.Interview
             }
         }
 
+        // The engine's EasyStep history, as the start registers it, records the steps of the return's
+        // form sets (the active one when a step names none), a step once however often it is
+        // shown, and goes back a step at a time; starting an import takes the history back to
+        // before the import's start.
         [Fact]
         public void BackNavigationReturnsToThePreviousStep()
         {
-            // As History's own note says for automation: without a tax data model in Ioc the
-            // formsets of the steps are not checked against the open return.
-            Ioc.Register<Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelService>(null);
-            var history = new History();
-            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "ImportStart"), PersistenceType.Memory, "S2023US1040PER"));
+            IHistory history = Ioc.Resolve<IEasyStepInterop>().History;
+            history.StorageData = string.Empty;
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "ImportStart"), PersistenceType.Memory, string.Empty));
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.Memory, "S2023US1040PER"));
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.Memory, "S2023US1040PER"));
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterWages"), PersistenceType.DataModel, "S2023US1040PER"));
+            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_STATE.xml", "StateStart"), PersistenceType.Memory, "S2023ZZZ"));
 
+            Assert.Equal("EnterWages", history.CurrentHistory.EntryId);
             Assert.True(history.IsPreviousAvailable);
             Assert.Equal("EnterEIN", history.SetPreviousToCurrent().EntryId);
             Assert.Equal("ImportStart", history.SetPreviousToCurrent().EntryId);
+            Assert.Equal("S2023US1040PER", history.CurrentHistory.FormsetId);
             Assert.False(history.IsPreviousAvailable);
             Assert.Null(history.SetPreviousToCurrent());
 
-            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.DataModel, "S2023US1040PER"));
-            history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterWages"), PersistenceType.Memory, "S2023US1040PER"));
-            Assert.True(history.EatHistory(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN")));
-            Assert.Equal("ImportStart", history.CurrentHistory.EntryId);
-            Assert.False(history.EatHistory(new EZStepLocation("easystep\\EP_IMPORT.xml", "Nowhere")));
-
             // Only the steps kept in the return's data are stored, and they come back as they were.
             history.Add(new HistoryItem(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN"), PersistenceType.DataModel, "S2023US1040PER"));
-            var restored = new History { StorageData = history.StorageData };
+            var restored = new History();
             Assert.Equal("EnterEIN", restored.CurrentHistory.EntryId);
             Assert.False(restored.IsPreviousAvailable);
+
+            Ioc.Resolve<IImportService>().StartImport(ImportStartType.None);
+            Assert.Null(history.CurrentHistory);
+            Assert.False(history.EatHistory(new EZStepLocation("easystep\\EP_IMPORT.xml", "EnterEIN")));
         }
     }
 }

@@ -5,12 +5,13 @@ using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 namespace Tests.Returns
 {
     /// <summary>
-    /// Test double of the native engine's tax data: form field values kept in memory.
+    /// Test double of the native engine's tax data, for what the engine stand-in can't be made to
+    /// hold: form sets and forms of a test's own (hidden forms among them), another return's id
+    /// in the same return, and each list of named values as it was handed in.
     /// </summary>
     internal class EngineDouble : ITaxDataModelService
     {
         public readonly Dictionary<string, string> Fields = new Dictionary<string, string>();
-        public readonly Dictionary<string, string> FormsetInfo = new Dictionary<string, string>();
 
         public TaxReturnProject ActiveTaxReturnProject { get; set; }
         public TaxRuntime ActiveRuntime { get; set; }
@@ -24,7 +25,6 @@ namespace Tests.Returns
         public ICollection<GroupCopyErrorItem> GroupCopyWarnings { get; set; }
         public ICollection<GroupCopyErrorItem> NotFinalFormErrors { get; set; }
         public List<GroupTemplate> Templates = new List<GroupTemplate>();
-        public List<GroupCopy> Copies = new List<GroupCopy>();
         public List<ContainerTemplateList> ContainerTemplates = new List<ContainerTemplateList>();
         public List<ContainerCopyList> ContainerCopies = new List<ContainerCopyList>();
 
@@ -59,21 +59,10 @@ namespace Tests.Returns
             Fields[formsetId + ":" + formId + "." + fieldId + "." + element] = value;
         }
 
-        public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
-        {
-            string value;
-            return FormsetInfo.TryGetValue(keyName + "=" + keyValue + ":" + valueName, out value) ? value : null;
-        }
-
+        public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName) { return null; }
         public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context) { return Templates; }
-        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return Copies; }
-
-        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context)
-        {
-            var copy = new GroupCopy { Template = Templates.Find(t => t.Id == context.TemplateId) };
-            Copies.Add(copy);
-            return copy;
-        }
+        public IList<GroupCopy> EnumerateGroupCopies(EnumerateGroupCopiesContext context) { return new List<GroupCopy>(); }
+        public GroupCopy CreateGroupCopy(CreateGroupCopyContext context) { return null; }
 
         public int GetNumOfFormCopies(string formId) { return 0; }
         public string NamedValue(FieldAddressType addressType, string name, bool federal = false) { return ""; }
@@ -87,8 +76,7 @@ namespace Tests.Returns
         public IList<ContainerCopyList> EnumerateContainerCopies(EnumerateContainerCopiesContext context) { return ContainerCopies; }
         public string GetUUIdForm(string formId, int copy) { return formId + "#" + copy; }
         public bool RemoveContainerCopyByUUID(RemoveContainerCopyContext context, string formId) { return false; }
-        public void SetFormML(string formML) { FormML = formML; }
-        public string FormML;
+        public void SetFormML(string formML) { }
         public IList<HelpFaqItem> GetCurrentHelpFAQList(TaxReturnProjectContext context) { return new List<HelpFaqItem>(); }
     }
 }

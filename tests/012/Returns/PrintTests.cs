@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
+using Intuit.Dalvevik.Start;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Print;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
 using Xunit;
 
 namespace Tests.Returns
@@ -13,99 +19,64 @@ namespace Tests.Returns
     [Collection("ConfigManager")]
     public class PrintTests
     {
-        // Test double of the engine's print service: records what it is asked to save.
-        private class EnginePrint : IPrint
+        // The text the PDF's pages draw.
+        private static string PdfText(string file)
         {
-            public PrintRequestContext Saved;
-            public readonly List<ContainerCopyList> Fileable = new List<ContainerCopyList>();
-            public PrinterList Printers { get { return new PrinterList { DefaultPrinter = "PDF" }; } }
-            public ContainerTemplate ActiveForm { get { return null; } }
-            public IList<ContainerCopyList> FileableDocuments { get { return Fileable; } }
-            public IList<ContainerCopyList> RecordsDocuments { get { return null; } }
-            public IList<ContainerCopyList> RecommendedDocumentsForRecords { get { return null; } }
-            public IList<ContainerCopyList> AllDocumentNodesForRecords { get { return null; } }
-            public IList<ContainerCopyList> AllFormDocuments { get { return null; } }
-            public IList<ContainerCopyList> ActiveFormDocuments { get { return null; } }
-            public void FireOnHelpClick(string helpId) { }
-            public PrintSetupContext FireOnSetupClick(PrintSetupContext setupRequest) { return setupRequest; }
-            public bool FireOnPrintClick(PrintRequestContext requestContext) { return true; }
-            public bool FireOnSavePDFClick(PrintRequestContext requestContext) { Saved = requestContext; return true; }
-            public void FireOnPreviewClick(PrintRequestContext requestContext) { }
-            public void FireOnPrinterSelectChange(string printerName) { }
-            public PrintPreviewContext GetPrintPreviewContext(PrintRequestContext requestContext) { return new PrintPreviewContext { EstimatedPageCount = 3 }; }
+            using (PdfDocument document = PdfReader.Open(file, PdfDocumentOpenMode.Modify))
+                return string.Concat(document.Pages.Cast<PdfPage>().Select(page => Encoding.ASCII.GetString(page.Contents.CreateSingleContent().Stream.UnfilteredValue)));
         }
 
-        // The save path names the PDF after the open return and hands the chosen forms to the
-        // engine; printing nothing is refused with an alert instead of reaching the engine.
+        // The save-as-PDF view of the return opens on its official filing forms; Save offers a file
+        // named after the return through the dialog command, and the file holds each form with its
+        // field values; printing with nothing chosen is refused with an alert.
         [Fact]
-        public void ReturnIsSavedAsPdfThroughThePresenter()
+        public void ChosenFormsAreSavedAsAPdfHoldingTheirFields()
         {
-            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
-            var print = new EnginePrint();
-            CommandHandler tdm = (s, e) => engine;
+            Bootstrap.Start(AppDomain.CurrentDomain.BaseDirectory);
+            ServiceMediator.CommandMediator.Publish(ServiceCommands.CloseCurrentTaxReturn, this, EventArgs.Empty);
+            ITaxDataModelService engine = Ioc.Resolve<ITaxDataModelService>();
+            engine.ActiveTaxReturnProject.PersistenceName = "Smith 2023";
+            engine.SetFormFieldValue("FW2", "WagesAmt", 0, "52000.00");
+            engine.SetFormFieldValue("F1040", "FilingStatus", 0, "Single");
+            string pdf = Path.Combine(Path.GetTempPath(), "h26-" + Guid.NewGuid() + ".pdf");
+            string offered = null;
             AlertEventArgs alert = null;
-            CommandHandler alerts = (s, e) => { alert = e as AlertEventArgs; return alert; };
-            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
-            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
-            PrintService.Instance = print;
-            try
+            CommandHandler dialogs = (s, e) =>
             {
-                var presenter = new PrintPresenter();
-                Assert.Equal("Smith 2023.pdf", presenter.DefaultSaveName);
-
-                var request = new PrintRequestContext { SavePDFFileName = "/tmp/Smith 2023.pdf", SelectedFormSet = PrintBundle.OfficialFilingForms };
-                request.PrintList.Add(new ContainerCopyList());
-                Assert.True(presenter.OnSavePDF(request));
-                Assert.Same(request, print.Saved);
-
-                presenter.UpdatePageCountEstimate(request);
-                Assert.Equal(3, presenter.EstimatedOneCopyPageCount);
-
-                Assert.False(presenter.OnPrintClick(new PrintRequestContext()));
-                Assert.Equal("Select at least one form to print.", alert.Prompt);
-            }
-            finally
-            {
-                PrintService.Instance = null;
-                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
-                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
-            }
-        }
-
-        // The save-as-PDF view opens on the official filing forms and lists their copies; Save
-        // asks for the file through the dialog command and hands the listed copies to the engine.
-        [Fact]
-        public void SavePdfViewSavesTheOfficialFormsToTheChosenFile()
-        {
-            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
-            var print = new EnginePrint();
-            var forms = new ContainerCopyList { Parent = new GroupCopy { Template = new GroupTemplate { ShortName = "Federal" } } };
-            forms.Containers.Add(new ContainerCopy { LongName = "Form 1040 ", Done = true });
-            print.Fileable.Add(forms);
-            CommandHandler tdm = (s, e) => engine;
-            CommandHandler dialogs = (s, e) => System.Windows.Forms.DialogResult.OK;
-            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
+                var dialog = (System.Windows.Forms.SaveFileDialog)((IDialogPrompt)s).NativeElement;
+                offered = dialog.FileName;
+                dialog.FileName = pdf;
+                return System.Windows.Forms.DialogResult.OK;
+            };
+            CommandHandler alerts = (s, e) => alert = (AlertEventArgs)e;
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
-            PrintService.Instance = print;
+            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
             try
             {
-                using (var view = new SavePDFView())
+                using (var view = new SavePDFView(true, PrintBundle.OfficialFilingForms))
                 {
                     view.Show();
                     System.Windows.Forms.Application.DoEvents();
                     Assert.Equal(PrintBundle.OfficialFilingForms, view.PrintViewPresenter.SelectedFormSetNode.SetID);
-
                     view.printButton_Click(null, EventArgs.Empty);
                 }
-                Assert.Equal("Smith 2023.pdf", System.IO.Path.GetFileName(print.Saved.SavePDFFileName));
-                Assert.Equal(PrintBundle.OfficialFilingForms, print.Saved.SelectedFormSet);
-                Assert.Equal("Form 1040 ", Assert.Single(Assert.Single(print.Saved.PrintList).Containers).LongName);
+
+                Assert.Equal("Smith 2023.pdf", offered);
+                string text = PdfText(pdf);
+                Assert.Contains("Form W-2: Wage and Tax Statement", text);
+                Assert.Contains("WagesAmt: 52000.00", text);
+                Assert.Contains("FilingStatus: Single", text);
+                Assert.DoesNotContain("Tax Summary", text);
+
+                Assert.False(new PrintPresenter().OnPrintClick(new PrintRequestContext()));
+                Assert.Equal("Select at least one form to print.", alert.Prompt);
             }
             finally
             {
-                PrintService.Instance = null;
-                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
                 ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
+                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", alerts);
+                engine.ActiveTaxReturnProject.PersistenceName = null;
+                File.Delete(pdf);
             }
         }
 
@@ -115,9 +86,7 @@ namespace Tests.Returns
         [Fact]
         public void PrintManagerOpensTheSaveViewOfTheChosenForms()
         {
-            var engine = new EngineDouble { ActiveTaxReturnProject = new TaxReturnProject { PersistenceName = "Smith 2023" } };
             var shown = new List<PrintBundle>();
-            CommandHandler tdm = (s, e) => engine;
             CommandHandler dialogs = (s, e) =>
             {
                 // The proxy's own Show reaches for the WPF owner window, which Mono lacks: the
@@ -129,9 +98,7 @@ namespace Tests.Returns
                 view.Close();
                 return System.Windows.Forms.DialogResult.Cancel;
             };
-            ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
             ServiceMediator.CommandMediator.Subscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
-            PrintService.Instance = new EnginePrint();
             try
             {
                 IPrintManager manager = new PrintManager();
@@ -144,8 +111,6 @@ namespace Tests.Returns
             }
             finally
             {
-                PrintService.Instance = null;
-                ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", tdm);
                 ServiceMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogs);
             }
         }
