@@ -33,7 +33,7 @@ namespace Tests.Returns
         {
             string folder = Path.Combine(Path.GetTempPath(), "h26-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, name + ".txf"), "V042\r\nAQuicken Deluxe 2023\r\nD01/15/2024\r\n^\r\n" +
+            File.WriteAllText(Path.Combine(folder, name + ".txf"), "V042\r\nAHome Ledger 2023\r\nD01/15/2024\r\n^\r\n" +
                 string.Concat(records.Select(r => "TD\r\n" + r.Replace(";", "\r\n") + "\r\n^\r\n")));
             IImportService import = Ioc.Resolve<IImportService>();
             import.InitializeContext();
@@ -130,7 +130,7 @@ namespace Tests.Returns
 
             ImportTXFSelectionViewModel.TXFFileItems file = ImportTxf(name, "N287;PFirst Bank interest;$125.40", "N286;PAcme dividends;$310.00");
 
-            Assert.Equal("Quicken Deluxe 2023", file.Source);
+            Assert.Equal("Home Ledger 2023", file.Source);
             List<ImportableItem> items = Ioc.Resolve<IImportService>().ImportContext.ImportableUIList;
             Assert.Equal(new[] { "First Bank interest 125.40", "Acme dividends 310.00" }, items.Select(i => i.Description + " " + i.Amount));
             ImportSourceAccounts source = Ioc.Resolve<IImportService>().ImportSourceAccountList.Last();
