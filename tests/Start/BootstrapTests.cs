@@ -64,11 +64,11 @@ namespace Tests.Start
             Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TaxReturnSyncMapping.xml"),
                 Path.GetFullPath(new TaxReturnSyncMappingProvider().TaxReturnSyncMappingFile));
             // The shipped edition is the entitled one; the cloud backup is offered for 1040 returns,
-            // and the start's engine stand-in (which other tests swap) has no federal form set.
+            // such as the new return of the start's engine stand-in (which other tests swap).
             Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             Assert.Equal(VariantConst.EditionNames.Basic, Ioc.Resolve<IEntitlementService>().EntitledEdition);
             Assert.Equal("Basic", Ioc.Resolve<IProductConfigurationService>().GetProductConfigProperties().productSKU);
-            Assert.Equal("FALSE", TaxReturnSyncActions.IsBackupToCloudEnabled());
+            Assert.Equal("TRUE", TaxReturnSyncActions.IsBackupToCloudEnabled());
 
             string script = Path.Combine(Path.GetTempPath(), "start-script-" + Guid.NewGuid() + ".xml");
             File.WriteAllText(script, "<Script><Command Binding=\"Ask\"><Alert Result=\"No\" /></Command></Script>");
