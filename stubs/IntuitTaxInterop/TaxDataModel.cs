@@ -1,6 +1,7 @@
-// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one return whose field and named values and form set copies are kept in memory (FormML loads fields); the form sets it offers, with their forms and formset info map, are the plain data of Formsets.xml; a new return holds the federal form set; it runs no calculations.
+// Stand-in for the native engine's tax data model (IntuitTaxInterop.TaxDataModel), a host that can't be had: one return whose field and named values and form set copies are kept in memory (FormML loads fields); the form sets it offers, with their forms and formset info map, are the plain data of Formsets.xml and the form set files (.fst) that the delivery service installed; a new return holds the federal form set; it runs no calculations.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -27,6 +28,16 @@ namespace IntuitTaxInterop
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.OpenTaxReturnDocument, OnOpenTaxReturnDocument);
             ServiceMediator.CommandMediator.Subscribe(ServiceCommands.CloseCurrentTaxReturn, OnCloseCurrentTaxReturn);
             CreateGroupCopy(new CreateGroupCopyContext(myProject) { TemplateId = FederalFormsetId });
+        }
+
+        /// <summary>The shipped form sets, then those the delivery service installed: each .fst file of its form set folder holds one Formset element.</summary>
+        private static IEnumerable<XElement> Formsets
+        {
+            get
+            {
+                string folder = Intuit.Dalvevik.Wte.Service.Delivery.DeliveryService.FormSetFolder;
+                return sFormsets.Elements("Formset").Concat(Directory.Exists(folder) ? Directory.GetFiles(folder, "*.fst").Select(XElement.Load) : Enumerable.Empty<XElement>());
+            }
         }
 
         public static ITaxDataModelService Instance()
@@ -84,7 +95,7 @@ namespace IntuitTaxInterop
         public TaxReturnContext ActiveTaxReturnContext { get { return myContext; } }
         /// <summary>The federal form set stays the active one.</summary>
         public string ActiveFormsetId { get { return FederalFormsetId; } }
-        public string FederalFormsetId { get { return (string)sFormsets.Elements("Formset").First(f => (string)f.Attribute("scope") == "Federal").Attribute("tpsFormsetId"); } }
+        public string FederalFormsetId { get { return (string)Formsets.First(f => (string)f.Attribute("scope") == "Federal").Attribute("tpsFormsetId"); } }
         public bool IsActiveFormsetFederal { get { return true; } }
         public ITaxReturnStates States { get { return Intuit.Dalvevik.Map.Factory.Ioc.TryResolve<ITaxReturnStates>(); } }
         public string PersistentDataStore { get; set; }
@@ -168,7 +179,7 @@ namespace IntuitTaxInterop
         /// <summary>The valueName attribute of the form set whose keyName attribute is keyValue; null when there is none.</summary>
         public string GetFormsetInfoMapValue(string keyName, string keyValue, string valueName)
         {
-            XElement formset = sFormsets.Elements("Formset").FirstOrDefault(f => keyValue != null && (string)f.Attribute(keyName) == keyValue);
+            XElement formset = Formsets.FirstOrDefault(f => keyValue != null && (string)f.Attribute(keyName) == keyValue);
             return formset == null ? null : (string)formset.Attribute(valueName);
         }
 
@@ -179,7 +190,7 @@ namespace IntuitTaxInterop
 
         public IList<GroupTemplate> EnumerateGroupTemplates(EnumerateGroupTemplatesContext context)
         {
-            return sFormsets.Elements("Formset").Select(f => new GroupTemplate
+            return Formsets.Select(f => new GroupTemplate
             {
                 Id = (string)f.Attribute("tpsFormsetId"),
                 Name = (string)f.Attribute("title"),
@@ -245,7 +256,7 @@ namespace IntuitTaxInterop
 
         private static IEnumerable<XElement> Forms(string formsetId)
         {
-            return sFormsets.Elements("Formset").Where(f => (string)f.Attribute("tpsFormsetId") == formsetId).Elements("Form");
+            return Formsets.Where(f => (string)f.Attribute("tpsFormsetId") == formsetId).Elements("Form");
         }
 
         /// <summary>The form's field values the return holds, as "field: value" (with the element when it is not 0).</summary>
