@@ -64,8 +64,7 @@ namespace Tests.Start
             Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TaxReturnSyncMapping.xml"),
                 Path.GetFullPath(new TaxReturnSyncMappingProvider().TaxReturnSyncMappingFile));
             // The shipped edition is the entitled one; the cloud backup is offered for 1040 returns,
-            // such as the new return of the start's engine stand-in (which other tests swap).
-            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
+            // such as the new return of the start's engine stand-in.
             Assert.Equal(VariantConst.EditionNames.Basic, Ioc.Resolve<IEntitlementService>().EntitledEdition);
             Assert.Equal("Basic", Ioc.Resolve<IProductConfigurationService>().GetProductConfigProperties().productSKU);
             Assert.Equal("TRUE", TaxReturnSyncActions.IsBackupToCloudEnabled());

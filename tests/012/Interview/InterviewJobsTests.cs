@@ -13,7 +13,6 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Outline;
-using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using LocalServers;
 using Tests.Returns;
@@ -33,8 +32,6 @@ namespace Tests.Interview
             // Other tests swap the process-wide configuration; these read the program's own.
             BaseConfigurationManager.TestOnlyResetInstance();
             BaseConfigurationManager.MetaConfiguration = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MetaConfig.xml"));
-            // Other tests swap the engine too; these run on the start's.
-            Ioc.Register<ITaxDataModelService>(IntuitTaxInterop.TaxDataModel.Instance());
             myStartActions = Ioc.Resolve<IGenericActions>();
         }
 
