@@ -16,6 +16,12 @@ namespace System.Data.SqlServerCe
 			mConnection = connection;
 		}
 
+		public SqlCeCommand(string commandText, SqlCeConnection connection, SqlCeTransaction transaction)
+			: this(commandText, connection)
+		{
+			DbTransaction = transaction;
+		}
+
 		public override string CommandText { get; set; }
 
 		/// <summary>The types of the result columns, where the entity framework's command tree gives them.</summary>

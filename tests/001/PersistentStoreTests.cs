@@ -68,6 +68,20 @@ namespace Tests.Part001
 		}
 
 		[Fact]
+		public void ABatchThatFailsPartWayWritesNothing()
+		{
+			var directory = NewDirectory();
+			var manager = ApplicationPersistenceManager.Instance;
+			manager.InstallOrUpgradePersistentStore(directory);
+			var helper = manager.GetPersistenceHelper(directory);
+			var insert = "INSERT INTO DeliveryTarget (Domain, ParentName, Name, Version, RegistrationDateTime) VALUES ('QB', '', 'Pro', '2024', '2024-05-01 10:00:00')";
+
+			Assert.ThrowsAny<Exception>(() => helper.ExecuteNonQuery(new[] { insert, insert }));
+
+			Assert.Null(helper.ExecuteNonTransactedScalar("SELECT Id FROM DeliveryTarget;"));
+		}
+
+		[Fact]
 		public void WritesAndReadsGlobalJobAndSettingsRecords()
 		{
 			ClientDirectoryUtilities.CommonApplicationDataDirectory = NewDirectory();

@@ -215,7 +215,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Specific
                     {
                         foreach (var commandText in commandTextList)
                         {
-                            using (var cmd = new SqlCeCommand(commandText, conn))
+                            using (var cmd = new SqlCeCommand(commandText, conn, trans))
                             {
                                 result += cmd.ExecuteNonQuery();
                             }

@@ -130,7 +130,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
                     {
                         foreach (string commandText in DatabaseCreationScriptCommands)
                         {
-                            using (var command = new SqlCeCommand(commandText, connection))
+                            using (var command = new SqlCeCommand(commandText, connection, transaction))
                             {
                                 command.ExecuteNonQuery();
                             }
