@@ -68,6 +68,28 @@ namespace Tests.Part001
 		}
 
 		[Fact]
+		public void PackageDatesAreStoredInTheGregorianCalendarWhateverTheCulture()
+		{
+			var directory = NewDirectory();
+			ApplicationPersistenceManager.Instance.InstallOrUpgradePersistentStore(directory);
+			var helper = ApplicationPersistenceManager.Instance.GetPersistenceHelper(directory);
+			helper.ExecuteNonQuery("INSERT INTO DeliveryTarget (Domain, ParentName, Name, Version, RegistrationDateTime) VALUES ('QB', '', 'Pro', '2024', '2024-05-01 10:00:00');");
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+			try
+			{
+				new DeliveryPackageBaseDataAccessor(directory).AddDeliveryPackage(Package("hot1"));
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+
+			var stored = helper.ExecuteNonTransactedScalar("SELECT PublishDateTime FROM DeliveryPackage;");
+			Assert.Equal(new DateTime(2024, 5, 1, 10, 0, 0), Convert.ToDateTime(stored, System.Globalization.CultureInfo.InvariantCulture));
+		}
+
+		[Fact]
 		public void ABatchThatFailsPartWayWritesNothing()
 		{
 			var directory = NewDirectory();

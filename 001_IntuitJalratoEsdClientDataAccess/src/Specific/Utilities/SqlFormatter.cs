@@ -64,9 +64,8 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Specific.Utilities
             // throws FormatException.
             var date = DateTime.ParseExact(value, ISO_8601_DATE_TIME_FORMAT, DateTimeFormatInfo.InvariantInfo);
             // The value is stored in UTC: 2008-08-19T11:03:00-05:00 becomes '2008-08-19 16:03:00'.
-            // Unlike FormatDateTime, this call passes no format provider, so it uses the current
-            // culture.
-            return date.ToUniversalTime().ToString(QUERY_DATE_TIME_FORMAT);
+            // Like FormatDateTime, this call uses the invariant culture.
+            return date.ToUniversalTime().ToString(QUERY_DATE_TIME_FORMAT, DateTimeFormatInfo.InvariantInfo);
         }
 
         /// <summary>
