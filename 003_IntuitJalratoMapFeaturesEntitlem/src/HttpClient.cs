@@ -814,7 +814,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.WinInet
 										null,			// headers
 										0,				// headers length
 										mUploadContent,	// upload content
-										(uint)mUploadContent.Length);   // upload content length
+										mUploadContent == null ? 0 : (uint)mUploadContent.Length);   // upload content length
 				}
 
 				if (false == result)
