@@ -157,6 +157,13 @@ namespace Intuit.SharedServices.SupportAssistant.Derived
 		/// </summary>
 		public void OnStatusUpdate(StatusEventArgs args)
 		{
+			// The send thread raises the updates; the page's controls change on the UI thread.
+			if (InvokeRequired)
+			{
+				Invoke(new WizardForm.StatusUpdateEventHandler (OnStatusUpdate), args);
+				return;
+			}
+
 			mStatusLabel.Text = args.StatusMessage;
 
 			// Never go down
@@ -303,7 +310,7 @@ namespace Intuit.SharedServices.SupportAssistant.Derived
 			
 			try
 			{
-				progressBar1.Value = 0;
+				Invoke(new SendPageHandler (ResetProgress));
 				Wizard.Send ();
 			}
 			catch (Exception)
@@ -312,6 +319,11 @@ namespace Intuit.SharedServices.SupportAssistant.Derived
 				// dialog and changes controls.
 				BeginInvoke(new SendPageHandler (HandleError));
 			}
+		}
+
+		private void ResetProgress()
+		{
+			progressBar1.Value = 0;
 		}
 
 		/// <summary>
