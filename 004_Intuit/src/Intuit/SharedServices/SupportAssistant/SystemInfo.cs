@@ -115,7 +115,7 @@ namespace Intuit.SharedServices.SupportAssistant {
 					// MaxClockSpeed is in MHz. A missing property throws on ToString, which ends
 					// the processor section at the catch below.
 					sb.Append("CPU Speed: " + formatSpeed(long.Parse(obj["MaxClockSpeed"].ToString()))+ "\r\n");
-					sb.Append("L2 Cache Size: " + formatSize(long.Parse(obj["L2CacheSize"].ToString()),false)+ "\r\n");
+					sb.Append("L2 Cache Size: " + formatSize(long.Parse(obj["L2CacheSize"].ToString()) * 1024,false)+ "\r\n");
 				}
 			} catch (System.Threading.ThreadAbortException) {
 				throw;	// don't catch thread abort exceptions
