@@ -25,8 +25,8 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common
     
     
         /// <summary>
-        /// Keys are compared case-sensitively. GetStringValue lowercases the key it looks up, but
-        /// Add stores the name unchanged, so a name with capital letters can never be found.
+        /// Keys are compared case-sensitively. Add stores the name unchanged, and GetStringValue
+        /// looks up the key as given, then lowercased.
         /// </summary>
         internal SortedList mSortedList = new SortedList();
         
@@ -67,7 +67,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.Common
                 string stringKey = key.ToLower( System.Globalization.CultureInfo.InvariantCulture );
 
                 // A missing key returns null.
-                return ( string ) mSortedList[ stringKey ];
+                return ( string ) ( mSortedList[ key ] ?? mSortedList[ stringKey ] );
             }
             catch(Exception e)
             {
