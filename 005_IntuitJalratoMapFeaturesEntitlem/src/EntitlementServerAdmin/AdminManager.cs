@@ -249,10 +249,15 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
         {
             get
             {
-                // This getter has no platform check and no null check. If the service is not
-                // installed, serviceController is null, and the NullReferenceException is thrown
-                // outside the try block, so it is neither logged nor mapped to Unknown.
+                // This getter has no platform check. If the service is not installed,
+                // EntitlementNotInstalledException is logged and thrown.
                 ServiceController serviceController = GetServiceController(ConfigurationUtilities.GetEntitlementClientServiceName());
+                if (null == serviceController)
+                {
+                    EntitlementNotInstalledException notInstalled = new EntitlementNotInstalledException("The Entitlement service isn't installed");
+                    mLog.Error(notInstalled);
+                    throw notInstalled;
+                }
                 EntitlementServiceStatus serviceStatus;
                 try
                 {
