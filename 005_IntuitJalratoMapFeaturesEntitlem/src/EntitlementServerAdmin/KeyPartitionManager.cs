@@ -272,7 +272,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
                     mLog.Method("ECAPI", System.Reflection.MethodBase.GetCurrentMethod());
 
                     // The cache is refilled first so the enumerator walks current server data; a
-                    // later refresh clears the store this enumerator is reading.
+                    // later refresh replaces the store rather than clearing the one this enumerator is reading.
                     GetKeyPartitions();
 				
                     return new KeyPartitionEnumerator(mKeyPartitionData.GetEnumerator());
@@ -288,7 +288,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Api.EntitlementServerAdm
         /// </summary>
         private void GetKeyPartitions()
         {
-            mKeyPartitionData.ClearKeyPartitions();
+            mKeyPartitionData = new KeyPartitionData();
             EntitlementServerAdminConnection adminConnection = new EntitlementServerAdminConnection(mSpecifier);
             adminConnection.Open();
             try
