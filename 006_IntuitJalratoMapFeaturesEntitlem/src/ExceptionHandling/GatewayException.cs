@@ -136,6 +136,22 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.ExceptionHandling
 		/// <param name="context"></param>
 		protected GatewayException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
 		{
+			mGatewayErrorCode = info.GetString("mGatewayErrorCode");
+			mGatewaySupplementalErrorCode = info.GetString("mGatewaySupplementalErrorCode");
+			mGatewayMessage = info.GetString("mGatewayMessage");
+		}
+
+		/// <summary>
+		/// Saves the gateway codes and message along with the base exception data.
+		/// </summary>
+		/// <param name="info"></param>
+		/// <param name="context"></param>
+		public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("mGatewayErrorCode", mGatewayErrorCode);
+			info.AddValue("mGatewaySupplementalErrorCode", mGatewaySupplementalErrorCode);
+			info.AddValue("mGatewayMessage", mGatewayMessage);
 		}
 
 		#endregion
