@@ -93,7 +93,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
             {
                 // Only an "enabled" value of "false", compared case-insensitively, turns a level
                 // off. A missing element, or any other value, leaves the level on.
-                String attributeFilterState = attributeFilterNode.Attributes["enabled"].InnerText;
+                String attributeFilterState = attributeFilterNode.Attributes["enabled"] != null ? attributeFilterNode.Attributes["enabled"].InnerText : null;
                 if (attributeFilterState !=null && attributeFilterState.ToLower(CultureInfo.InvariantCulture).Equals("false")){
                     return false;
                 }
