@@ -73,7 +73,9 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Utilities
                             // The plaintext never exceeds the ciphertext length, so this buffer
                             // can hold the whole result.
                             data = new Byte[inFile.Length]; // Size the buffer to the length of the encrypted file.
-                            cryptSource.Read(data, 0, data.Length); // Return the decrypted bytes in the new data byte array read in from the encrypted file
+                            int offset = 0, read;
+                            while (offset < data.Length && (read = cryptSource.Read(data, offset, data.Length - offset)) > 0) // Return the decrypted bytes in the new data byte array read in from the encrypted file
+                                offset += read;
                         }
                         else
                         {
