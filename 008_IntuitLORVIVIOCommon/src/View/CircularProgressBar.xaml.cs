@@ -45,6 +45,8 @@ namespace Intuit.LORVIVIO.Common.View
           {
           // Runs after load so the resource lookup can reach the control's resources.
           _sb = (Storyboard)TryFindResource("spinning");
+          if (_sb != null && IsVisible)
+              _sb.Begin();
           }
 
       public Duration Duration
