@@ -78,10 +78,10 @@ namespace Intuit.LORVIVIO.Common
                 _iniHelperObj._iniFullPath = string.Format("{0}{1}", _iniHelperObj._iniFolderLocation, _iniHelperObj._iniFileName);
                 StringBuilder stringBuilder = new StringBuilder(255);
                 GetPrivateProfileString(Section, Key, "", stringBuilder, 255, _iniHelperObj._iniFullPath);
-                // Any stored value other than "30000", or a missing file or key, is rewritten with
+                // A missing file or key is written with
                 // the default before reading back.
                 if (File.Exists(_iniHelperObj._iniFullPath) == false ||
-                    string.IsNullOrEmpty(stringBuilder.ToString()) || stringBuilder.ToString() != "30000")
+                    string.IsNullOrEmpty(stringBuilder.ToString()))
                 {
                     // An empty default becomes "30000".
                     WritePrivateProfileString(Section, Key, (string.IsNullOrEmpty(defaultValueIfFileNotExist) ? "30000" : defaultValueIfFileNotExist), _iniHelperObj._iniFullPath);
