@@ -2366,20 +2366,10 @@ namespace Intuit.LORVIVIO.Common
 
                             XmlNode objCompLetterType = doc.SelectSingleNode("//TREBand.DocumentFooter/ObjListTypes");
                             XmlAttribute objCompLetterAttr = doc.CreateAttribute("item" + objCompLetterType.Attributes.Count);
+                            // Like the other appended footer entries, the disclosure's type is
+                            // appended last, matching its name. Code 2 is what it gets.
+                            objCompLetterAttr.Value = "2";
                             objCompLetterType.Attributes.Append(objCompLetterAttr);
-
-                            // Unlike the other appended footer entries, the disclosure's type is
-                            // shifted into item0 here, while its name is appended last. Code 2 is
-                            // what it gets.
-                            for (int i = objCompLetterType.Attributes.Count - 1; i >= 1; i--)
-                            {
-                                var currentAttr = "item" + i;
-                                var prevAttr = "item" + (i - 1);
-
-                                objCompLetterType.Attributes[currentAttr].Value = objCompLetterType.Attributes[prevAttr].Value;
-                            }
-
-                            objCompLetterType.Attributes["item0"].Value = "2";
 
                             XmlNode strCompLetterNode = doc.CreateNode(XmlNodeType.Element, dicListOfHeadersAndFootersAvailableLetter[ComplinceDiscLetter], null);
                             XmlNode objComplinceDiscLetterFrame = doc.CreateNode(XmlNodeType.Element, "Frame", null);

@@ -48,5 +48,25 @@ namespace Tests.LorvivioCommon
             Assert.False(MiscUtils.ApplyCompliance("Receipt 40 column", "<Template>", out updated));
             Assert.Equal("", updated);
         }
+
+        // A letter template whose footer lacks the disclosure: its type goes last, beside its name.
+        [Fact]
+        public void LetterDisclosureTypeIsAppendedBesideItsName()
+        {
+            const string letter =
+                "<Template><TREBand.PageHeader><TRERTIField.DocDate/></TREBand.PageHeader>" +
+                "<TREBand.Subtotals><TRERTIField.ReceiptTotal_GrandTotalLine/></TREBand.Subtotals>" +
+                "<TREBand.TenderDetail><TRERTIField.ReceiptTender_TransactionDateTime/><TRERTIField.ReceiptTender_TipTotalSignatureLine/>" +
+                "<TRERTIField.ReceiptTender_AmountLine/></TREBand.TenderDetail>" +
+                "<TREBand.DocumentFooter ObjListCount='1' ObjListNames='TRERTIField.Note&#13;&#10;'><TRERTIField.Note/>" +
+                "<ObjListTypes item0='3'/><FooterListTypes/></TREBand.DocumentFooter></Template>";
+            string updated;
+            Assert.True(MiscUtils.ApplyCompliance("Receipt Letter", letter, out updated));
+            var doc = new XmlDocument();
+            doc.LoadXml(updated);
+            Assert.Equal("TRERTIField.Note\r\nTRERTIField.ComplianceDisclosure\r\n", doc.SelectSingleNode("//TREBand.DocumentFooter/@ObjListNames").Value);
+            Assert.Equal("3", doc.SelectSingleNode("//TREBand.DocumentFooter/ObjListTypes/@item0").Value);
+            Assert.Equal("2", doc.SelectSingleNode("//TREBand.DocumentFooter/ObjListTypes/@item1").Value);
+        }
     }
 }
