@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security;
 using System.Xml.Linq;
 
 namespace Intuit.LORVIVIO.Common
@@ -232,10 +233,10 @@ namespace Intuit.LORVIVIO.Common
 
       public static string Serialize(this IDictionary<string, string> dictionary)
       {
-         // Keys and values are concatenated without XML escaping, so text containing '<' or '&'
-         // produces markup that StringToDictionary cannot parse back.
-         string result = dictionary.Aggregate("<Dictionary>", (current, kvp) => current + ("<Entry>" + "<Key>" + kvp.Key + "</Key>"
-                                                                                       + "<Value>" + kvp.Value + "</Value>" + "</Entry>"));
+         // Keys and values are XML-escaped before concatenation, so StringToDictionary can parse
+         // them back.
+         string result = dictionary.Aggregate("<Dictionary>", (current, kvp) => current + ("<Entry>" + "<Key>" + SecurityElement.Escape(kvp.Key) + "</Key>"
+                                                                                       + "<Value>" + SecurityElement.Escape(kvp.Value) + "</Value>" + "</Entry>"));
          return result + "</Dictionary>";
       }
 

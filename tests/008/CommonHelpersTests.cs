@@ -65,5 +65,12 @@ namespace Tests.LorvivioCommon
             Assert.Equal(3L, el.ElementLong("Qty"));
             Assert.Throws<FormatException>(() => el.ElementLong("Name"));
         }
+
+        [Fact]
+        public void SerializedDictionaryReadsBackWithAmpersandsAndAngles()
+        {
+            var entries = new Dictionary<string, string> { { "Store", "Smith & Sons" }, { "Rule", "total < 100" } };
+            Assert.Equal(entries, XdomHelper.StringToDictionary(entries.Serialize()));
+        }
     }
 }
