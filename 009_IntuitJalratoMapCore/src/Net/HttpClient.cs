@@ -86,6 +86,8 @@ namespace Intuit.Jalrato.Map.Core.Net
 			}
 			catch (WebException webException)
 			{
+			    if (webException.Response != null)
+			        webException.Response.Close();
 			    if (webException.Status == WebExceptionStatus.ProtocolError)
 			    {
 			        canConnect = true;
@@ -357,6 +359,8 @@ namespace Intuit.Jalrato.Map.Core.Net
 			        // alongside the thrown error.
 			        mResponseHeaders = webEx.Response.Headers;
 			    }
+			    if (webEx.Response != null)
+			        webEx.Response.Close();
 			}
 			catch (Exception ex)
 			{
