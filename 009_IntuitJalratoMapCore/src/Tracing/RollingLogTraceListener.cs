@@ -191,7 +191,7 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 
 			// Hashing the full path gives every listener on the same file, in any process, the
 			// same mutex name; different spellings of a relative path still resolve alike.
-			mMutexName = string.Format( constMutexFormat, this.GetType().FullName, Path.GetFullPath( mFileName ).GetHashCode() );
+			mMutexName = string.Format( constMutexFormat, this.GetType().FullName, GetStablePathHash( Path.GetFullPath( mFileName ) ) );
 
 			mStopLogThread.Reset();
 			mLogThreadStopped.Reset();
@@ -200,6 +200,17 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 			ThreadPool.QueueUserWorkItem( new WaitCallback( LogThread ) );
 			AppDomain.CurrentDomain.ProcessExit += new EventHandler(OnProcessExit);
             mInitialized = true;
+		}
+
+		/// <summary>
+		/// Case-insensitive hash that is the same in every process and runtime.
+		/// </summary>
+		private static int GetStablePathHash( string path )
+		{
+			int hash = 17;
+			foreach ( char c in path.ToUpperInvariant() )
+				hash = unchecked( hash * 31 + c );
+			return hash;
 		}
 
 		private void InitializeLogFile()
