@@ -72,7 +72,7 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 
 					// IndexOf returns the first match, so duplicate items all show the index of
 					// the first one.
-					sb.Append( String.Format( "{0}={1}", list.IndexOf( item ), item.ToString() ) );
+					sb.Append( String.Format( "{0}={1}", list.IndexOf( item ), item ) );
 				}
 				sb.Append( "]" );
 
@@ -97,7 +97,7 @@ namespace Intuit.Jalrato.Map.Core.Tracing
 					if ( sb.Length > 1 )
 						sb.Append(", ");
 
-					sb.Append( item.ToString() );
+					sb.Append( (object) item );
 				}
 				sb.Append( "]" );
 
