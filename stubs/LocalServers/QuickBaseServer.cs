@@ -300,7 +300,7 @@ namespace LocalServers
             if ((string)input.Element("skipfirst") == "1" && rows.Count > 0)
                 rows.RemoveAt(0);
             int added = 0, updated = 0;
-            XElement rids = new XElement("rid");
+            XElement rids = new XElement("rids");
             foreach (List<string> row in rows)
             {
                 int ridColumn = columns.FindIndex(f => f.Id == constRidFid);
@@ -318,7 +318,7 @@ namespace LocalServers
                     if (columns[i].Id != constRidFid)
                         SetValue(table, record, columns[i], new XElement("field", row[i]));
                 }
-                rids.Add(new XElement("int", record[constRidFid]));
+                rids.Add(new XElement("rid", record[constRidFid]));
             }
             output.Add(new XElement("num_recs_input", rows.Count), new XElement("num_recs_added", added),
                 new XElement("num_recs_updated", updated), rids);

@@ -512,9 +512,10 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 		public int num_recs_updated;
 
 		/// <summary>
-		/// The array is read as a rid wrapper element that contains the id items.
+		/// The array is read as a rids wrapper element that contains repeated rid items.
 		/// </summary>
-		[XmlArray("rid")]
+		[XmlArray("rids")]
+		[XmlArrayItem("rid")]
 		public int[] rids;
 
 		public ImportFromCSVOutput()

@@ -12,9 +12,10 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase
 		public int		num_recs_input;
 		public int		num_recs_updated;
         /// <summary>
-        /// Maps the rid array element of the reply to this list of record ids.
+        /// Maps the rids element of the reply, one rid item per record id, to this list.
         /// </summary>
-        [System.Xml.Serialization.XmlArray("rid")]
+        [System.Xml.Serialization.XmlArray("rids")]
+        [System.Xml.Serialization.XmlArrayItem("rid")]
         public int[]	rids;
 
 		public ImportFromCSVOutput()
