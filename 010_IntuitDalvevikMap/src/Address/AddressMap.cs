@@ -49,6 +49,8 @@ namespace Intuit.Dalvevik.Map.Address
     /// <returns>The guid for the object.</returns>
     public String GetAddress(T addressableObject)
     {
+      lock(this.Addresses)
+      {
       // Get a hashentry containing the address of the addressableObject
       foreach(KeyValuePair<String,T> item in this.Addresses)
       {
@@ -67,6 +69,7 @@ namespace Intuit.Dalvevik.Map.Address
       // never stored twice.
       this.Addresses.Add(address,addressableObject);
       return address;
+      }
     }
     /// <summary>
     /// returns the object found by the guid
@@ -80,7 +83,10 @@ namespace Intuit.Dalvevik.Map.Address
     {
       // An unknown address throws KeyNotFoundException and a null address throws
       // ArgumentNullException.
-      return this.Addresses[address];
+      lock(this.Addresses)
+      {
+        return this.Addresses[address];
+      }
     }
 
     /// <summary>
@@ -90,6 +96,8 @@ namespace Intuit.Dalvevik.Map.Address
     /// <returns>bool if successfull. false if the object isn't cached</returns>
     public bool ReleaseObject(T objectToRelease)
     {
+      lock(this.Addresses)
+      {
       foreach(KeyValuePair<String,T> item in this.Addresses)
       {
         if (Object.ReferenceEquals(item.Value,objectToRelease)==true)
@@ -100,6 +108,7 @@ namespace Intuit.Dalvevik.Map.Address
         }
       }
       return false; // Object wasn't cached.
+      }
     }
     /// <summary>
     /// removes the object value addressed by addressToRelease from the addressbook
@@ -113,7 +122,10 @@ namespace Intuit.Dalvevik.Map.Address
     public bool ReleaseObject( String addressToRelease )
     {
       // Returns false rather than throwing when the address is unknown.
-      return this.Addresses.Remove( addressToRelease );
+      lock(this.Addresses)
+      {
+        return this.Addresses.Remove( addressToRelease );
+      }
     }
     
     /// <summary>
@@ -121,7 +133,10 @@ namespace Intuit.Dalvevik.Map.Address
     /// </summary>
     public void ReleaseAll()
     {
-      this.Addresses.Clear();
+      lock(this.Addresses)
+      {
+        this.Addresses.Clear();
+      }
     }
     #endregion
   }
