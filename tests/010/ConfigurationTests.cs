@@ -82,6 +82,19 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void StoreToAFileHeldOpenElsewhereFails()
+        {
+            string file = Path.Combine(myDir, "user.xml");
+            File.WriteAllText(file, "<Prefs><entry key='Path'>a</entry></Prefs>");
+            UseMetaConfiguration(myDir, XmlModule("Prefs", "user.xml"));
+
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Throws<ProviderUpdateException>(() => ConfigManager.SetString("Prefs", "Path", "b"));
+            }
+        }
+
+        [Fact]
         public void InvalidMetaConfigurationIsRefused()
         {
             UseMetaConfiguration(myDir, "<module id='A'><bogus /></module>");

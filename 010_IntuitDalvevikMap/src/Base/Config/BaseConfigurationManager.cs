@@ -138,9 +138,12 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				IBaseConfiguration cachedIBaseConfiguration = null;
 				// A key with a null value is treated the same as a missing key, and the module is
 				// loaded again.
-				if (ConfigurationCache.ContainsKey(moduleId))
+				lock (ConfigurationCache)
 				{
-					cachedIBaseConfiguration = ConfigurationCache[moduleId];
+					if (ConfigurationCache.ContainsKey(moduleId))
+					{
+						cachedIBaseConfiguration = ConfigurationCache[moduleId];
+					}
 				}
 				if (cachedIBaseConfiguration == null)
 				{
@@ -232,7 +235,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				StringBuilder sb = new StringBuilder();
 
 				// Only sharing violations are recognised, by matching the message text. Any other
-				// IOException falls out of this catch without being rethrown.
+				// IOException is wrapped as ProviderUpdateException without the process details.
 				if (!string.IsNullOrEmpty(ex.Message) && ex.Message.Contains("used by another process"))
 				{
 					sb.Append(ex.Message);
@@ -269,6 +272,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 					}
 					throw new ProviderUpdateException(sb.ToString(), ex);
 				}
+				throw new ProviderUpdateException("An unexpected error occurred while trying to store configuration for moduleId=" + moduleId + ", error=" + ex.ToString(), ex);
 			}
 			catch (Exception e)
 			{
@@ -284,9 +288,12 @@ namespace Intuit.Dalvevik.Map.Base.Config
 		private IBaseConfiguration GetCachedConfiguration(String moduleId)
 		{
 			IBaseConfiguration aCachedIBaseConfiguration = null;
-			if (ConfigurationCache.ContainsKey(moduleId))
+			lock (ConfigurationCache)
 			{
-				aCachedIBaseConfiguration = ConfigurationCache[moduleId];
+				if (ConfigurationCache.ContainsKey(moduleId))
+				{
+					aCachedIBaseConfiguration = ConfigurationCache[moduleId];
+				}
 			}
 
 			if (aCachedIBaseConfiguration == null)
@@ -408,13 +415,16 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				cachedConfig.ConfigurationProvider = provider;
 				aggregateConfig.AddConfiguration(cachedConfig);
 			}
-			if (ConfigurationCache.ContainsKey(moduleId))
+			lock (ConfigurationCache)
 			{
-				ConfigurationCache.Remove(moduleId);
+				if (ConfigurationCache.ContainsKey(moduleId))
+				{
+					ConfigurationCache.Remove(moduleId);
+				}
+				// The cache entry is replaced only after every provider has loaded. If one fails, the
+				// earlier entry stays as it was.
+				ConfigurationCache.Add(moduleId, aggregateConfig);
 			}
-			// The cache entry is replaced only after every provider has loaded. If one fails, the
-			// earlier entry stays as it was.
-			ConfigurationCache.Add(moduleId, aggregateConfig);
 			// Return the entire aggregation of configurations just loaded
 			return aggregateConfig;
 		}
