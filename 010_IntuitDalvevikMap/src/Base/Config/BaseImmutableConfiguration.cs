@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Intuit.Dalvevik.Map.Base.Config
 {
@@ -58,9 +59,10 @@ namespace Intuit.Dalvevik.Map.Base.Config
 			string entryValue = GetString(key);
 			try
 			{
-				// double.Parse, float.Parse and Convert use the current culture, so "13.44" can
-				// fail in cultures that use a comma decimal separator.
-				return double.Parse(entryValue);
+				// Decimal text is parsed with the invariant culture, so "13.44" reads the same
+				// in cultures that use a comma decimal separator. A number set by SetDouble is
+				// returned as it was set.
+				return Convert.ToDouble(GetEntry(key), CultureInfo.InvariantCulture);
 			}
 			catch (Exception e)
 			{
@@ -82,7 +84,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 			string entryValue = GetString(key);
 			try
 			{
-				return float.Parse(entryValue);
+				return Convert.ToSingle(GetEntry(key), CultureInfo.InvariantCulture);
 			}
 			catch (Exception e)
 			{
