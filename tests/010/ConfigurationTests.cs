@@ -68,6 +68,19 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void ChosenBranchKeepsTheTextAndAttributesOfItsElements()
+        {
+            File.WriteAllText(Path.Combine(myDir, "base.xml"),
+                "<Wnta><entry key='Server'><root xmlns:e='urn:EvaluatingStrategy'><e:if env='Channel' is='beta'><e:if env='Channel' is='retail'>R</e:if>"
+                + "<server url='https://b.test/?a=1&amp;b=2'>beta.test</server></e:if></root></entry></Wnta>");
+            UseMetaConfiguration(myDir, XmlModule("Wnta", "base.xml"));
+            EvaluatingStrategy.SetEnvVariable("Channel", "beta");
+
+            Assert.Equal("beta.test", ConfigManager.GetStringUsingXPath("Wnta", "Server", "server", ""));
+            Assert.Equal("https://b.test/?a=1&b=2", ConfigManager.GetStringUsingXPath("Wnta", "Server", "server/@url", ""));
+        }
+
+        [Fact]
         public void SetStringIsStoredInTheLastLayer()
         {
             File.WriteAllText(Path.Combine(myDir, "base.xml"), "<Prefs><entry key='Path'>a</entry></Prefs>");

@@ -521,7 +521,7 @@ namespace Intuit.Dalvevik.Map.Config
             XmlNode variantNode = document.FirstChild;
 
             // Leaf content is returned as-is, without evaluation.
-            if (!variantNode.HasChildNodes)
+            if (variantNode.SelectSingleNode("*") == null)
             {
                 return variantNode.InnerXml;
             }
@@ -574,9 +574,9 @@ namespace Intuit.Dalvevik.Map.Config
                     {
                         foreach (XmlAttribute attribute in node.Attributes)
                         {
-                            // Attribute values are written raw inside single quotes, so a value
-                            // containing ' or & produces XML that will not parse again.
-                            builder.AppendFormat(" {0}='{1}'", attribute.Name, attribute.Value);
+                            // Attribute values are escaped inside single quotes, so a value
+                            // containing ' or & still produces XML that parses again.
+                            builder.AppendFormat(" {0}='{1}'", attribute.Name, System.Security.SecurityElement.Escape(attribute.Value));
                         }
                     }
 
