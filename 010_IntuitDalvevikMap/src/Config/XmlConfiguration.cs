@@ -303,8 +303,7 @@ namespace Intuit.Dalvevik.Map.Config
 
             //Store the value of the key retrieved for possible cache usage in the next iteration
             this.containsTestKey = key;
-            // The cache is not cleared by SetXmlConfigString, so a set between a ContainsKey and a
-            // get on the same key returns the old value.
+            // SetXmlConfigString clears this cache, so a get after a set reads the new value.
             this.containsTestValue = configValue;
 
             return configValue;
@@ -312,6 +311,7 @@ namespace Intuit.Dalvevik.Map.Config
 
         private void SetXmlConfigString(string key, string value)
         {
+            this.containsTestKey = string.Empty;
 
             XmlDocument xmlDocument = LoadXmlDocument();
 
@@ -615,11 +615,12 @@ namespace Intuit.Dalvevik.Map.Config
         }
 
         /// <summary>
-        /// The default value is not used. A missing key returns an empty string.
+        /// A missing key or empty value returns the default value.
         /// </summary>
         public string GetString(string key, string defaultValue)
         {
-            return GetXmlConfigString(key, true);
+            string configValue = GetXmlConfigString(key, true);
+            return string.IsNullOrEmpty(configValue) ? defaultValue : configValue;
         }
 
         public string GetString(string key)
