@@ -113,8 +113,17 @@ namespace Intuit.Dalvevik.Map.Config
                     foreach (System.Diagnostics.Process proc in lockingProcesses)
                     {
                         // MainModule can throw for processes owned by another user or with a
-                        // different bitness, which would abort the logging loop.
-                        string strLockMsg = @"Please shut down program --> " + proc.MainWindowTitle + @" run as " + proc.MainModule.FileName + ".";
+                        // different bitness; the file name is then left out so the loop continues.
+                        string moduleFileName;
+                        try
+                        {
+                            moduleFileName = proc.MainModule.FileName;
+                        }
+                        catch (Exception)
+                        {
+                            moduleFileName = @"unavailable";
+                        }
+                        string strLockMsg = @"Please shut down program --> " + proc.MainWindowTitle + @" run as " + moduleFileName + ".";
                         Logger.Instance().Error(strLockMsg);
                     }
                 }

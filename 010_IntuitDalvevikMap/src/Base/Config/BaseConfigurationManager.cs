@@ -265,9 +265,18 @@ namespace Intuit.Dalvevik.Map.Base.Config
 						foreach (System.Diagnostics.Process lockProcess in lstProcesses)
 						{
 							sb.Append("\n\n");
-							// MainModule can throw for processes the caller cannot inspect. That
-							// would replace the ProviderUpdateException.
-							sb.Append("Please shut down program --> " + lockProcess.MainWindowTitle + " run as " + lockProcess.MainModule.FileName + ".");
+							// MainModule can throw for processes the caller cannot inspect; the file
+							// name is then left out so the ProviderUpdateException is still thrown.
+							string moduleFileName;
+							try
+							{
+								moduleFileName = lockProcess.MainModule.FileName;
+							}
+							catch (Exception)
+							{
+								moduleFileName = "unavailable";
+							}
+							sb.Append("Please shut down program --> " + lockProcess.MainWindowTitle + " run as " + moduleFileName + ".");
 						}
 					}
 					throw new ProviderUpdateException(sb.ToString(), ex);
