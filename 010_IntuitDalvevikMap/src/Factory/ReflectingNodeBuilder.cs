@@ -72,13 +72,16 @@ namespace Intuit.Dalvevik.Map.Factory
       // This is the same navigator instance, so the loop also moves builderNodeNavigator.
       XPathNavigator typeDefinitionNode = builderNodeNavigator;
 
-      // Every child node is read as a definition. A child without a type attribute leaves TagName
+      // Every element child is read as a definition. A child without a type attribute leaves TagName
       // null, and the dictionary indexer throws on a null key.
       bool fMoreNodes = typeDefinitionNode.MoveToFirstChild();
       while (fMoreNodes)
       {
-        TypeDefinition d = new TypeDefinition(typeDefinitionNode.CreateNavigator());
-        this.fTypeDictionary[d.TagName] = d;
+        if (typeDefinitionNode.NodeType == XPathNodeType.Element)
+        {
+          TypeDefinition d = new TypeDefinition(typeDefinitionNode.CreateNavigator());
+          this.fTypeDictionary[d.TagName] = d;
+        }
         fMoreNodes = typeDefinitionNode.MoveToNext();
       }
     }
