@@ -85,11 +85,11 @@ namespace Intuit.Dalvevik.Map.Logging
 		/// </see>
 		public override void ActivateOptions()
 		{
-			base.ActivateOptions();
 			if (this.LockingModel == null || !(this.LockingModel is LogBufferingLock))
 			{
 			    this.LockingModel = new LogBufferingLock();
 			}
+			base.ActivateOptions();
 		}
 		
 		/// <summary>
@@ -362,8 +362,24 @@ namespace Intuit.Dalvevik.Map.Logging
 		    /// <see cref="ReleaseLock"></see>
 		    protected void AttemptFlush(object stateInfo)
 		    {
-		        AcquireLock();
-		        ReleaseLock();
+		        lock (CurrentAppender)
+		        {
+		            try
+		            {
+		                try
+		                {
+		                    AcquireLock();
+		                }
+		                finally
+		                {
+		                    ReleaseLock();
+		                }
+		            }
+		            catch (System.Exception e)
+		            {
+		                BaseLogManager.InternalLogError("Unable to flush buffered events to file " + this.mFileName + ".", e);
+		            }
+		        }
 		    }
 		}
 	}
