@@ -146,6 +146,12 @@ namespace Intuit.Dalvevik.Map.Net
                 }
                 catch (Exception ex)
                 {
+                    WebException webException = ex as WebException;
+                    if ((webException != null) && (webException.Response != null))
+                    {
+                        webException.Response.Close();
+                    }
+
                     Logger.Instance().Error("Error checking connectivity", ex);
                 }
                 finally
