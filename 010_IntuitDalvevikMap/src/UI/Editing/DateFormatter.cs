@@ -86,10 +86,10 @@ namespace Intuit.Dalvevik.Map.UI.Editing
                 }
                 SimpleMask = "MM" + myDelimeter + "dd";
             }
-            else if (SimpleMask == "yyyy")
+            else if (SimpleMask.IndexOf('M') < 0)
             {
                 DateSubType = DateFormatterSubType.year;
-                
+                SimpleMask = "yyyy";
             }
             else
             {   // mm+/yyyy - onlyMonthYear
