@@ -388,7 +388,12 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
         public virtual bool OnBeforePopup(CefSharp.IWebBrowser browserControl, CefSharp.IBrowser browser, CefSharp.IFrame frame, string targetUrl, string targetFrameName, CefSharp.WindowOpenDisposition targetDisposition, bool userGesture, CefSharp.IPopupFeatures popupFeatures, CefSharp.IWindowInfo windowInfo, CefSharp.IBrowserSettings browserSettings, ref bool noJavascriptAccess, out CefSharp.IWebBrowser newBrowser)
         {
             newBrowser = null;
-            System.Diagnostics.Process.Start(targetUrl);
+            Uri popupUri;
+            if (Uri.TryCreate(targetUrl, UriKind.Absolute, out popupUri)
+                && (popupUri.Scheme == Uri.UriSchemeHttp || popupUri.Scheme == Uri.UriSchemeHttps))
+            {
+                System.Diagnostics.Process.Start(targetUrl);
+            }
             return true;
         }
         public virtual void OnAfterCreated(CefSharp.IWebBrowser browserControl, CefSharp.IBrowser browser)
@@ -456,7 +461,10 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
             }
             foreach (var domain in myUrlWhiteList)
             {
-                if (Uri.UnescapeDataString(url).Contains(Uri.UnescapeDataString(domain)))
+                bool matched = uri.GetLeftPart(UriPartial.Scheme) == "file://"
+                    ? Uri.UnescapeDataString(url).Contains(Uri.UnescapeDataString(domain))
+                    : IsHostWhiteListed(uri, Uri.UnescapeDataString(domain));
+                if (matched)
                 {
                     notWhiteListed = false;
                     break;
@@ -473,6 +481,18 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
      
         public void OnDocumentAvailableInMainFrame(IWebBrowser chromiumWebBrowser, IBrowser browser)
         {
+        }
+
+        private static bool IsHostWhiteListed(Uri uri, string domain)
+        {
+            string entry = domain.Trim().TrimStart('.');
+            if (entry.Length == 0)
+            {
+                return false;
+            }
+            return string.Equals(uri.Authority, entry, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(uri.Host, entry, StringComparison.OrdinalIgnoreCase)
+                || uri.Host.EndsWith("." + entry, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
