@@ -129,7 +129,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
             {
                 if (myParent is Window)
                 {
-                    return (new WinFormShim(myParent as Window).Handle);
+                    return (new WinFormShim(myParent as Window));
                 }
                 else
                 {
