@@ -33,12 +33,12 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
             if (UploadBytes != null)
             {
-                // The body is decoded as UTF-8 and appended as text; the passed length counts
-                // characters, not bytes.
+                // The body is decoded as UTF-8 and appended as text; the passed length is the
+                // UTF-8 byte count.
                 string uploadString = Encoding.UTF8.GetString(UploadBytes);
                 if (!string.IsNullOrWhiteSpace(uploadString))
                 {
-                    request.AppendUploadBytes(uploadString, (uint) uploadString.Length);
+                    request.AppendUploadBytes(uploadString, (uint) Encoding.UTF8.GetByteCount(uploadString));
                 }
 
                 // Headers, and the switch to POST, apply only when UploadBytes is also set.
