@@ -51,6 +51,8 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         private string myPrinterName = string.Empty;
         private int myPrintCopies = 1;
         private bool myIsPrintToFile;
+        private EventHandler myIsLoadingChangedHandler;
+        private EventHandler myIsNavigatingChangedHandler;
         /// <summary>
         /// These static paths and the whitelist are filled once by the static constructor and then
         /// shared by every instance in the process.
@@ -105,6 +107,23 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         private bool IsUacException(Win32Exception ex)
         {
             return ex.ErrorCode == uacErrorCode && ex.Message.Equals(uacErrorMsg);
+        }
+
+        private void RemoveValueChangedHandlers()
+        {
+            DependencyPropertyDescriptor isLoadingPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(WebControl.IsLoadingProperty, typeof(AwesomiumWebControl));
+            if (isLoadingPropertyDescriptor != null && myIsLoadingChangedHandler != null)
+            {
+                isLoadingPropertyDescriptor.RemoveValueChanged(this, myIsLoadingChangedHandler);
+                myIsLoadingChangedHandler = null;
+            }
+
+            DependencyPropertyDescriptor isNavigatingPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(WebControl.IsNavigatingProperty, typeof(AwesomiumWebControl));
+            if (isNavigatingPropertyDescriptor != null && myIsNavigatingChangedHandler != null)
+            {
+                isNavigatingPropertyDescriptor.RemoveValueChanged(this, myIsNavigatingChangedHandler);
+                myIsNavigatingChangedHandler = null;
+            }
         }
 
         #region Overrides
@@ -236,29 +255,30 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             DependencyPropertyDescriptor isLoadingPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(WebControl.IsLoadingProperty, typeof(AwesomiumWebControl));
             if (isLoadingPropertyDescriptor != null)
             {
-                // AddValueChanged holds a strong reference to this control. The handlers are never
-                // removed, so they live as long as the descriptor does.
-                isLoadingPropertyDescriptor.AddValueChanged(this, (s, arg) =>
+                // AddValueChanged holds a strong reference to this control. The handlers are
+                // removed in DisposeAwesomiumWebControl.
+                myIsLoadingChangedHandler = (s, arg) =>
                 {
-                    // These two conditions can both be true in one change, and a false IsLoading
-                    // raises ShowProgress, not CloseProgress. Keep this mapping in step with the
-                    // handlers that listen for the events.
+                    // A ready document while loading, and a false IsLoading, both raise
+                    // CloseProgress. Keep this mapping in step with the handlers that listen for
+                    // the events.
                     if (this.IsLoading && this.IsDocumentReady && CloseProgressEvent != null)
                     {
                         base.RaiseEvent(new RoutedEventArgs(CloseProgressEvent, this));
                     }
 
-                    if (!this.IsLoading && ShowProgressEvent != null)
+                    if (!this.IsLoading && CloseProgressEvent != null)
                     {
-                        base.RaiseEvent(new RoutedEventArgs(ShowProgressEvent, this));
+                        base.RaiseEvent(new RoutedEventArgs(CloseProgressEvent, this));
                     }
-                });
+                };
+                isLoadingPropertyDescriptor.AddValueChanged(this, myIsLoadingChangedHandler);
             }
 
             DependencyPropertyDescriptor isNavigatingPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(WebControl.IsNavigatingProperty, typeof(AwesomiumWebControl));
             if (isNavigatingPropertyDescriptor != null)
             {
-                isNavigatingPropertyDescriptor.AddValueChanged(this, (s, arg) =>
+                myIsNavigatingChangedHandler = (s, arg) =>
                 {
                     if (this.IsNavigating && NavigatingPageEvent != null)
                     {
@@ -269,7 +289,8 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     {
                         base.RaiseEvent(new RoutedEventArgs(NavigatedPageEvent, this));
                     }
-                });
+                };
+                isNavigatingPropertyDescriptor.AddValueChanged(this, myIsNavigatingChangedHandler);
             }
         }
 
@@ -893,6 +914,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             try
             {
                 Logger.Instance().Info("AwesomiumWebControl::DisposeAwesomiumWebControl - Unregister Events and Dispose Awesomium");
+                RemoveValueChangedHandlers();
                 if (!IsInitialized || IsDisposed)
                 {
                     Logger.Instance().Info("AwesomiumWebControl::DisposeAwesomiumWebControl - Awesomium is already disposed Or NOT initialized");
