@@ -430,13 +430,24 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
             foreach (String url in myUrlWhiteList)
             {
-                if (System.Uri.UnescapeDataString(urlSite).Contains(System.Uri.UnescapeDataString(url)))
+                string site = System.Uri.UnescapeDataString(urlSite);
+                string entry = System.Uri.UnescapeDataString(url);
+                bool isFile = domainurl.GetLeftPart(UriPartial.Scheme) == "file://";
+                if (isFile ? site.Contains(entry) : (IsHostMatch(site, entry) || IsHostMatch(domainurl.Host, entry)))
                 {
                     notWhiteListed = false;
                     break;
                 }
             }
             return notWhiteListed;
+        }
+
+        private static bool IsHostMatch(string host, string entry)
+        {
+            if (string.IsNullOrEmpty(entry))
+                return false;
+            string suffix = entry.StartsWith(".") ? entry : "." + entry;
+            return string.Equals(host, entry, StringComparison.OrdinalIgnoreCase) || host.EndsWith(suffix, StringComparison.OrdinalIgnoreCase);
         }
 
         public virtual void OnDocumentAvailableInMainFrame(IWebBrowser chromiumWebBrowser, IBrowser browser)
@@ -530,7 +541,11 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             else
             {
                 newBrowser = null;
-                Process.Start(targetUrl);
+                Uri popupUri;
+                if (Uri.TryCreate(targetUrl, UriKind.Absolute, out popupUri) && (popupUri.Scheme == Uri.UriSchemeHttp || popupUri.Scheme == Uri.UriSchemeHttps))
+                {
+                    Process.Start(popupUri.AbsoluteUri);
+                }
                 return true;
             }
         }
