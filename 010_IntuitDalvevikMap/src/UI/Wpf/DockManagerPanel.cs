@@ -134,6 +134,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                         flag = true;
                         dockManager.UpdateDockItemDrag(new UpdateDockItemDragEventArgs(draggedItem, rect2, this._PreviousDraggedOverItem, sortedDockItem.Item, position));
                         this._PreviousDraggedOverItem = sortedDockItem.Item;
+                        this._DragOverItem = sortedDockItem;
                         break;
                     }
                 }
@@ -141,9 +142,9 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                 {
                     dockManager.UpdateDockItemDrag(new UpdateDockItemDragEventArgs(draggedItem, Rect.Empty, this._PreviousDraggedOverItem, null, position));
                     this._PreviousDraggedOverItem = null;
+                    this._DragOverItem = null;
                 }
             }
-            this._PreviousDraggedOverItem = draggedItem;
         }
 
         /// <summary>
@@ -206,7 +207,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                                 // The header is measured unconstrained so its full desired width
                                 // is used in the overflow test.
                                 dockManagerItem2.TabElement.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                                double num6 = dockManagerItem2.TabElement.DesiredSize.Width;
+                                double num6 = num5 - dockManagerItem2.TabElement.ActualWidth + dockManagerItem2.TabElement.DesiredSize.Width;
                                 // Every tab but the last reserves MoreTabWidth for the overflow
                                 // button.
                                 if (i < sortedDockItem.TabItems.Count - 1)
@@ -452,7 +453,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     {
                         if (!double.IsNaN(sortedDockItem.DockHeight))
                         {
-                            rowInfoCollection.Rows[num].DesiredHeight = Math.Max(sortedDockItem.DockHeight, rowInfoCollection.Rows[num].DesiredHeight);
+                            rowInfoCollection.Rows[num].DesiredHeight = double.IsNaN(rowInfoCollection.Rows[num].DesiredHeight) ? sortedDockItem.DockHeight : Math.Max(sortedDockItem.DockHeight, rowInfoCollection.Rows[num].DesiredHeight);
                         }
                         rowInfoCollection.Rows[num].Items.Add(sortedDockItem);
                     }
