@@ -12,9 +12,9 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
     public partial class PrintCancelDialog
     {
         /// <summary>
-        /// Set by the Cancel button, by EndPrint when the pipeline reports a cancel, or by Closed
-        /// when the window closes before printing finished. The print-thread callbacks read it at
-        /// every stage.
+        /// Set by the Cancel button, by EndPrint when the pipeline reports a cancel, when printing
+        /// throws, or by Closed when the window closes before printing finished. The print-thread
+        /// callbacks read it at every stage.
         /// </summary>
         public bool WasCanceled;
         public int PageCount;
@@ -85,7 +85,22 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             this.myPrintController.StartPage += this.myPrintController_StartPage;
             this.myPrintController.EndPage += this.myPrintController_EndPage;
             this.myPrintDocument.PrintController = this.myPrintController;
-            (new Action(this.myPrintDocument.Print)).BeginInvoke(a => { }, null);
+            (new Action(() =>
+            {
+                try
+                {
+                    this.myPrintDocument.Print();
+                }
+                catch (Exception)
+                {
+                    this.WasCanceled = true;
+                }
+                finally
+                {
+                    // Close is queued rather than called because this runs on the print thread.
+                    this.Dispatcher.BeginInvoke(new Action(this.Close), System.Windows.Threading.DispatcherPriority.Normal);
+                }
+            })).BeginInvoke(a => { }, null);
         }
 
         private void PrintCancelDialog_Closed(Object sender, EventArgs e)
@@ -141,8 +156,6 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
         private void myPrintController_EndPrint(PrintDocument arg1, PrintEventArgs arg2)
         {
-            // Close is queued rather than called because this runs on the print thread.
-            this.Dispatcher.BeginInvoke(new Action(this.Close), System.Windows.Threading.DispatcherPriority.Normal);
             // A cancel reported by the pipeline is folded into WasCanceled so SendToPrinter
             // returns false.
             if ( arg2.Cancel )
