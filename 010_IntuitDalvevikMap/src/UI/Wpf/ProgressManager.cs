@@ -433,7 +433,9 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         {
           // Only the cancel option or the text can change the content size, so re-centering runs
           // only when one of them changed.
+          Visibility previousVisibility = myProgressDialog.Visibility;
           CenterProgressDialogToMainWindow();
+          myProgressDialog.Visibility = previousVisibility;
         }
 
       }));
