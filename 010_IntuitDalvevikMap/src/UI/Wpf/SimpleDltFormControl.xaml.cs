@@ -230,6 +230,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf {
 
         public void ClearControls() {
             this.ViewModel.Rows.Clear();
+            this.ViewModel.RowVisible.Clear();
         }
 
         /// <summary>
