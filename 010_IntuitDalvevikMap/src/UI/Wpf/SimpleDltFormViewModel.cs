@@ -107,7 +107,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf {
             }
             if (fireEvent) {
                 if (Scrolled != null) {
-                    Scrolled(this, new SimpleDltScrolledEventArgs(TableIndex, start, end - start - 1));
+                    Scrolled(this, new SimpleDltScrolledEventArgs(TableIndex, start, end - start));
                 }
             }
         }
