@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using System.Windows.Media;
 using Image = System.Windows.Controls.Image;
 
@@ -88,6 +89,10 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             set { SetValue(CurrentIndexProperty, value); }
         }
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public static readonly DependencyProperty CurrentIndexProperty =
             DependencyProperty.Register("CurrentIndex", typeof(int), typeof(SpriteImage),
             new FrameworkPropertyMetadata(0,
@@ -156,12 +161,15 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
                 // The GDI bitmap is copied into a WPF BitmapSource sized to the frame so the Image
                 // control can display it.
+                IntPtr hBitmap = target.GetHbitmap();
                 System.Windows.Media.Imaging.BitmapSource source =
                     Imaging.CreateBitmapSourceFromHBitmap(
-                    target.GetHbitmap(),
+                    hBitmap,
                     System.IntPtr.Zero,
                     System.Windows.Int32Rect.Empty,
                     System.Windows.Media.Imaging.BitmapSizeOptions.FromWidthAndHeight(target.Width, target.Height));
+                DeleteObject(hBitmap);
+                target.Dispose();
 
                 imageSources[index] = source;
                 // Advance to the next frame; frames are laid side by side with no gap.
@@ -195,8 +203,9 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                 System.Windows.Media.Imaging.BitmapFrame s = System.Windows.Media.Imaging.BitmapFrame.Create((System.Windows.Media.Imaging.BitmapSource)sourceImage.Source);
                 encoder.Frames.Add(s);
                 encoder.Save(memoryStream);
+                memoryStream.Position = 0;
 
-                // The stream is not rewound after Save; whatever FromStream raises is caught below
+                // The stream is rewound after Save; whatever FromStream raises is caught below
                 // and null returned.
                 convertedImage = System.Drawing.Image.FromStream(memoryStream);
             }
