@@ -85,11 +85,11 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
             if (addAsJustText)
             {
-                if (ft.Width > width)
+                if (ft.Width > textBlock.Width && textBlock.Width > 0)
                 {
                     // Shrinks the font in proportion so the text fits, e.g. 10pt text measuring
                     // 120 in a width of 100 becomes 8.33pt.
-                    double newFontSize = fontSize * width / ft.Width;
+                    double newFontSize = fontSize * textBlock.Width / ft.Width;
                     textBlock.FontSize = newFontSize;
                 }
 
