@@ -29,13 +29,13 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
            
             if (InnerTextBlock != null)
             {
-                InnerTextBlock.DataContext = null;
+                InnerTextBlock.ClearValue(FrameworkElement.DataContextProperty);
             }
             if (InnerViewbox != null)
             {
-                InnerViewbox.DataContext = null;
+                InnerViewbox.ClearValue(FrameworkElement.DataContextProperty);
             }
-            this.DataContext = null;
+            this.ClearValue(FrameworkElement.DataContextProperty);
         }
 
         /// <summary>
