@@ -105,9 +105,12 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                 // Cropped makes the host keep the base positioning, which keeps the region in
                 // place.
                 windowsFormsHostEx.Cropped = true;
-                // After a successful SetWindowRgn the system owns the region. Deleting it
-                // afterwards relies on the call having failed.
-                SetWindowRgn(windowsFormsHostEx.Handle, rectRgn, true);
+                // After a successful SetWindowRgn the system owns the region, so it is only
+                // deleted here when the call failed.
+                if (SetWindowRgn(windowsFormsHostEx.Handle, rectRgn, true) != 0)
+                {
+                    return;
+                }
             }
 
             DeleteObject(rectRgn);
