@@ -453,6 +453,9 @@ namespace Intuit.Dalvevik.Map.ViewModel
             if (!string.IsNullOrEmpty(oldGroupName))
             {
                 Unregister(oldGroupName, el);
+                // Both Unloaded subscriptions, from Register and from below, are removed.
+                el.Unloaded -= OnUnloaded;
+                el.Unloaded -= OnUnloaded;
             }
 
             if (!string.IsNullOrEmpty(newGroupName))
