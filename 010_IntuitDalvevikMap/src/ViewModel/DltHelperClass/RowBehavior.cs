@@ -52,6 +52,9 @@ namespace Intuit.Dalvevik.Map.ViewModel.DltHelperClass
 			if(e.OldValue == null)
 			{
 				element.RemoveHandler(UIElement.LostFocusEvent, new RoutedEventHandler(OnTextLostFocusChanged));
+				element.RemoveHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(OnSelectionChanged));
+				element.RemoveHandler(UIElement.LostFocusEvent, new RoutedEventHandler(OnCheckBoxLostFocusChanged));
+				element.RemoveHandler(UIElement.PreviewKeyDownEvent, new KeyEventHandler(OnPreviewTextKeyDown));
 				SetAreEventsAttached(d, false);
 			}
 
