@@ -55,9 +55,9 @@ namespace Intuit.Dalvevik.Map.ViewModel.DltHelperClass
 				return -1;
 
 			if (item1 != null)
-				s1 = item1.Value.ToString();
+				s1 = item1.Value?.ToString() ?? string.Empty;
 			if (item2 != null)
-				s2 = item2.Value.ToString();
+				s2 = item2.Value?.ToString() ?? string.Empty;
 
 			// A missing item compares as an empty string; string.CompareTo is culture-sensitive.
 			return (int)myDirection == (int)ListSortDirection.Ascending
@@ -70,15 +70,15 @@ namespace Intuit.Dalvevik.Map.ViewModel.DltHelperClass
 			#region Hacked numeric sort
 			//Check for totals field and put at end of list
 
-			if (item1.IsTotals) return 1;
-			if (item2.IsTotals) return -1;
+			if (item1 != null && item1.IsTotals) return 1;
+			if (item2 != null && item2.IsTotals) return -1;
 
 			// Null, unparsable or out-of-range values count as 0, so "abc" sorts together with
 			// "0". Parsing uses the current culture.
 			double d1;
 			try
 			{
-				d1 = double.Parse(item1.Value);
+				d1 = double.Parse(item1?.Value);
 			}
 			catch (ArgumentNullException)
 			{
@@ -96,7 +96,7 @@ namespace Intuit.Dalvevik.Map.ViewModel.DltHelperClass
 			double d2;
 			try
 			{
-				d2 = double.Parse(item2.Value);
+				d2 = double.Parse(item2?.Value);
 			}
 			catch (ArgumentNullException)
 			{
