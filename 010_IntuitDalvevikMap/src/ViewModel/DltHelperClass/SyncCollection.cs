@@ -57,6 +57,15 @@ namespace Intuit.Dalvevik.Map.ViewModel.DltHelperClass
 			{
 				if(destination != null)
 				{
+					if(e.OldValue != null)
+					{
+						var oldSync = GetSync(d);
+						if(oldSync != null)
+						{
+							CollectionChangedEventManager.RemoveListener((INotifyCollectionChanged)e.OldValue, oldSync);
+						}
+						destination.Clear();
+					}
 					var sync = new SyncCollection(d);
 					if(destination != null)
 					{
