@@ -137,6 +137,8 @@ namespace Intuit.Dalvevik.Map.ViewModel {
         if (!IsDesignMode) {
           Logger.Instance().Debug("ImageCache.SearchImage threw DirectoryNotFoundException", ex);
         }
+      } catch (ArgumentException ex) {
+        Logger.Instance().Debug("ImageCache.BuildCache threw ArgumentException: ", ex);
       }
     }
 
