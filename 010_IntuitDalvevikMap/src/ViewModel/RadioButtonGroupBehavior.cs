@@ -108,9 +108,19 @@ namespace Intuit.Dalvevik.Map.ViewModel
                 return;
             }
 
-            // Handlers other than Checked stay attached after unload. If the same button loads
-            // again it is not re-registered unless its Name changes.
+            // Handlers other than Loaded are detached on unload. If the same button loads
+            // again, OnLoaded registers it under its current Name.
             Unregister(GetName(toggleButton), toggleButton);
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ToggleButton toggleButton = sender as ToggleButton;
+            string groupName = toggleButton == null ? null : GetName(toggleButton);
+            if (!string.IsNullOrEmpty(groupName) && !RadioButtonInGroup(toggleButton, groupName))
+            {
+                Register(groupName, toggleButton);
+            }
         }
 
         /// <summary>
@@ -310,6 +320,8 @@ namespace Intuit.Dalvevik.Map.ViewModel
             toggleButton.PreviewKeyDown += OnPreviewKeyDown;
             toggleButton.Unloaded += OnUnloaded;
             toggleButton.GotKeyboardFocus += OnGotKeyboardFocus;
+            toggleButton.Loaded -= OnLoaded;
+            toggleButton.Loaded += OnLoaded;
 
             elementDictionary.Add(new System.WeakReference(toggleButton));
         }
@@ -346,8 +358,12 @@ namespace Intuit.Dalvevik.Map.ViewModel
                 }
                 else if (element == elementToRemove)
                 {
-                    // Remove this element and unregister it from the Checked event.
+                    // Remove this element and unregister it from the group's events.
                     elementToRemove.Checked -= OnChecked;
+                    elementToRemove.Unchecked -= OnUnchecked;
+                    elementToRemove.PreviewKeyDown -= OnPreviewKeyDown;
+                    elementToRemove.Unloaded -= OnUnloaded;
+                    elementToRemove.GotKeyboardFocus -= OnGotKeyboardFocus;
                     elements.RemoveAt(i);
                 }
                 else
