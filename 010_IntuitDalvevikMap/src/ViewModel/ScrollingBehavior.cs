@@ -162,13 +162,13 @@ namespace Intuit.Dalvevik.Map.ViewModel
             if (sender is ScrollViewer && !e.Handled)
             {
                 // The preview is handled so the inner ScrollViewer never scrolls. A copy is raised
-                // as a bubbling MouseWheel on the logical parent so that the outer container
-                // scrolls instead.
+                // as a bubbling MouseWheel on the logical parent, or on the visual parent of a
+                // templated viewer, so that the outer container scrolls instead.
                 e.Handled = true;
                 MouseWheelEventArgs eventargs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
                 eventargs.RoutedEvent = UIElement.MouseWheelEvent;
                 eventargs.Source = sender;
-                UIElement parentElement = (sender as ScrollViewer).Parent as UIElement;
+                UIElement parentElement = ((sender as ScrollViewer).Parent ?? System.Windows.Media.VisualTreeHelper.GetParent(sender as ScrollViewer)) as UIElement;
                 if (parentElement != null)
                 {
                     parentElement.RaiseEvent(eventargs);
