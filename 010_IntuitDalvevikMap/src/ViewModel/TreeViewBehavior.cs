@@ -11,12 +11,15 @@ namespace Intuit.Dalvevik.Map.ViewModel
 	/// </summary>
 	public class TreeViewBehavior
 	{
+		private static readonly object NotSetValue = new object();
+
 		public static readonly DependencyProperty SelectedTreeViewItemProperty =
-			DependencyProperty.RegisterAttached("SelectedTreeViewItem", typeof(object), typeof(TreeViewBehavior), new PropertyMetadata(OnSelectedTreeViewItemChanged));
+			DependencyProperty.RegisterAttached("SelectedTreeViewItem", typeof(object), typeof(TreeViewBehavior), new PropertyMetadata(NotSetValue, OnSelectedTreeViewItemChanged));
 
 		public static object GetSelectedTreeViewItem(DependencyObject obj)
 		{
-			return (object)obj.GetValue(SelectedTreeViewItemProperty);
+			object value = obj.GetValue(SelectedTreeViewItemProperty);
+			return value == NotSetValue ? null : value;
 		}
 
 		public static void SetSelectedTreeViewItem(DependencyObject obj, object value)
@@ -27,9 +30,9 @@ namespace Intuit.Dalvevik.Map.ViewModel
 		static void OnSelectedTreeViewItemChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
 		{
 			TreeView tree = obj as TreeView;
-			// The handler is added only when the value first goes from null to non-null, so later
+			// The handler is added only when the value first leaves its initial unset state, so later
 			// changes of the value do not subscribe it again.
-			if (tree != null && e.OldValue == null && e.NewValue != null)
+			if (tree != null && e.OldValue == NotSetValue)
 			{
 				tree.SelectedItemChanged += new RoutedPropertyChangedEventHandler<object>(OnSelectedItemChanged);
 			}
@@ -41,7 +44,7 @@ namespace Intuit.Dalvevik.Map.ViewModel
 			if (tree != null)
 			{
 				// Writing back into the same property does not add another handler, because
-				// OldValue is no longer null.
+				// OldValue is no longer the unset value.
 				tree.SetValue(SelectedTreeViewItemProperty, tree.SelectedValue);
 			}
 		}
@@ -88,7 +91,7 @@ namespace Intuit.Dalvevik.Map.ViewModel
 				{
 					// This is the TreeViewExtension lookup, which also searches nested levels and
 					// not only the root generator.
-					DependencyObject selected_container = tv.ContainerFromItem(tv.GetValue(SelectedTreeViewItemProperty));
+					DependencyObject selected_container = tv.ContainerFromItem(GetSelectedTreeViewItem(tv));
 					if (selected_container != null)
 					{
 						// The non-public TreeViewItem.Select(bool) is reached through reflection.
