@@ -43,8 +43,8 @@ namespace Intuit.Dalvevik.Map.ViewModel
 
 		public static object ItemFromContainer(this TreeView treeView, TreeViewItem container)
 		{
-			var item = (TreeViewItem)treeView.ItemContainerGenerator.ItemFromContainer(container);
-			if(item != null)
+			var item = treeView.ItemContainerGenerator.ItemFromContainer(container);
+			if(item != null && item != DependencyProperty.UnsetValue)
 				return item;
 
 			return ItemFromContainer(treeView.ItemContainerGenerator, treeView.Items, container);
@@ -61,11 +61,11 @@ namespace Intuit.Dalvevik.Map.ViewModel
 				TreeViewItem parentContainer = (TreeViewItem)parentItemContainerGenerator.ContainerFromItem(childItem);
 				if(parentContainer == null)
 					return null;
-				var itemFromContainer = (TreeViewItem)parentContainer.ItemContainerGenerator.ItemFromContainer(container);
-				if(itemFromContainer != null)
+				var itemFromContainer = parentContainer.ItemContainerGenerator.ItemFromContainer(container);
+				if(itemFromContainer != null && itemFromContainer != DependencyProperty.UnsetValue)
 					return itemFromContainer;
 
-				var itemSoughtInContainer= ItemFromContainer(parentContainer.ItemContainerGenerator, parentContainer.Items, container) as TreeViewItem;
+				var itemSoughtInContainer= ItemFromContainer(parentContainer.ItemContainerGenerator, parentContainer.Items, container);
 				if(itemSoughtInContainer != null)
 					return itemSoughtInContainer;
 			}
