@@ -314,9 +314,13 @@ namespace Intuit.Dalvevik.Wte.Kernel.Config
 
         public string GetString(string key, string defaultValue)
         {
-            // defaultValue is ignored, so a missing entry comes back as whatever GetEntry returns,
-            // not as the default.
-            return GetLegacyConfigString(key);
+            // A missing or empty entry comes back as the default.
+            string buff = GetLegacyConfigString(key);
+            if (String.IsNullOrEmpty(buff))
+            {
+                return defaultValue;
+            }
+            return buff;
         }
 
         public string GetString(string key)
