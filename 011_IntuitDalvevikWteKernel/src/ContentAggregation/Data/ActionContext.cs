@@ -134,11 +134,11 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation.Data {
         }
 
         /// <summary>
-        /// Equal instances can return different hash codes here, so hashed collections look
-        /// instances up by reference rather than by Category.
+        /// Equal instances return the same hash code, so hashed collections look
+        /// instances up by Category.
         /// </summary>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return Category == null ? 0 : Category.GetHashCode();
         }
     }
     #endregion

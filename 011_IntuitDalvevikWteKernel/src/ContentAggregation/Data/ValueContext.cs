@@ -50,11 +50,10 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation.Data {
         }
 
         /// <summary>
-        /// Returns the identity hash, so two equal contexts are not guaranteed to share a hash
-        /// code.
+        /// Equal contexts return the same hash code, taken from ValueAddress.
         /// </summary>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return ValueAddress == null ? 0 : ValueAddress.GetHashCode();
         }
     }
     #endregion

@@ -65,10 +65,12 @@ namespace Intuit.Dalvevik.Wte.Kernel.ContentAggregation.Data {
         }
 
         /// <summary>
-        /// Returns the identity hash, not one combined from the three compared parts.
+        /// Combined from the three compared parts, so equal contexts return the same hash code.
         /// </summary>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            return (CategoryContext == null ? 0 : CategoryContext.GetHashCode())
+                   ^ (ViewId == null ? 0 : ViewId.GetHashCode())
+                   ^ (SessionKey == null ? 0 : SessionKey.GetHashCode());
         }
     }
     #endregion
