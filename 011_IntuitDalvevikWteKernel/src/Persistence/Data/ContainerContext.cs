@@ -91,9 +91,9 @@ namespace Intuit.Dalvevik.Wte.Kernel.Persistence.Data {
             // the name. For example, a source that is Named with an empty name would otherwise
             // turn Unnamed in the copy.
             this.CurrentStatus = container.CurrentStatus;
-            // This copies the reference, not the entries, so the copy and the source share one
-            // dictionary and metadata edits show in both.
-            this.MetaData = container.MetaData;
+            // This copies the entries into a new dictionary, so metadata edits to the copy do not
+            // show in the source.
+            this.MetaData = container.MetaData == null ? null : new Dictionary<string, string>(container.MetaData);
             this.Policy = container.Policy;
             this.Type = container.Type;
             this.ProtectionStatus = container.ProtectionStatus;
@@ -281,11 +281,18 @@ namespace Intuit.Dalvevik.Wte.Kernel.Persistence.Data {
         }
 
         /// <summary>
-        /// Returns the base class HashCode
+        /// Returns a HashCode built from the fields compared by Equals
         /// </summary>
-        /// <returns>Base Class HashCode</returns>
+        /// <returns>Value based HashCode</returns>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            unchecked {
+                int hash = (Name ?? String.Empty).GetHashCode();
+                hash = (hash * 31) + (Type ?? String.Empty).GetHashCode();
+                hash = (hash * 31) + (Policy ?? String.Empty).GetHashCode();
+                hash = (hash * 31) + (int)CurrentStatus;
+                hash = (hash * 31) + (int)ProtectionStatus;
+                return hash;
+            }
         }
         #endregion
 
