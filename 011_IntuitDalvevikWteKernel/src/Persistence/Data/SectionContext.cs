@@ -225,11 +225,18 @@ namespace Intuit.Dalvevik.Wte.Kernel.Persistence.Data {
         }
 
         /// <summary>
-        /// Return Base HashCode
+        /// Return HashCode built from the string fields compared by Equals
         /// </summary>
-        /// <returns>Base Class HashCode</returns>
+        /// <returns>Value based HashCode</returns>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            unchecked {
+                int hash = 17;
+                hash = (hash * 31) + (Name == null ? 0 : Name.GetHashCode());
+                hash = (hash * 31) + (Type == null ? 0 : Type.GetHashCode());
+                hash = (hash * 31) + (Description == null ? 0 : Description.GetHashCode());
+                hash = (hash * 31) + (Version == null ? 0 : Version.GetHashCode());
+                return hash;
+            }
         }
 
         /// <summary>
