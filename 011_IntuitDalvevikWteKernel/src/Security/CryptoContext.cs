@@ -78,6 +78,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.Security
 		public CryptoContext(EncryptionPolicy policy)
 		{
 			Policy = policy;
+			InitEncryptionKey();
 		}
         #endregion
 
@@ -198,7 +199,7 @@ namespace Intuit.Dalvevik.Wte.Kernel.Security
 		/// </summary>
 		public ICryptoTransform CreateDecryptor() 
 		{
-			return Algorithm.CreateDecryptor(this.myEncryptionKey, this.myEncryptionIV);
+			return Algorithm.CreateDecryptor(FitToSize(this.myEncryptionKey, Algorithm.KeySize), FitToSize(this.myEncryptionIV, Algorithm.BlockSize));
 		}
 
         /// <summary> 
@@ -206,7 +207,14 @@ namespace Intuit.Dalvevik.Wte.Kernel.Security
 		/// </summary>
 		public ICryptoTransform CreateEncryptor() 
 		{
-			return Algorithm.CreateEncryptor(this.myEncryptionKey, this.myEncryptionIV);
+			return Algorithm.CreateEncryptor(FitToSize(this.myEncryptionKey, Algorithm.KeySize), FitToSize(this.myEncryptionIV, Algorithm.BlockSize));
+		}
+
+		private static byte[] FitToSize(byte[] source, int bits)
+		{
+			byte[] result = new byte[bits / 8];
+			Array.Copy(source, result, Math.Min(source.Length, result.Length));
+			return result;
 		}
         #endregion
 
