@@ -486,6 +486,11 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
         {
             // WidgetType and ScopeType are read at call time, so setting them before Reload
             // changes what loads.
+            if (this.myInterop != null)
+            {
+                this.myInterop.User = this.Username;
+            }
+
             this.myVM.ReloadAccountWidget(this.WidgetType, this.ScopeType);
         }
 
@@ -653,6 +658,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
             private IntuitAccountWidgetHostViewModel _hostVM;
             internal IntuitAccountWidgetHostViewModel HostVM { get => _hostVM; }
             private string user;
+            internal string User { set => user = value; }
 
             private ChromiumWebBrowser Browser;
 
