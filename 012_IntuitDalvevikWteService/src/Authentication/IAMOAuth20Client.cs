@@ -407,7 +407,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
 
             // for backward compatibility set the default index to 0
             int indexOfAccessToken = accessTokenHeader.StartsWith("Bearer ") ? accessTokenHeader.IndexOf("Bearer ", StringComparison.InvariantCulture) + "Bearer ".Length : 0;
-            return accessTokenHeader.Substring(indexOfAccessToken, 10);
+            return accessTokenHeader.Substring(indexOfAccessToken);
         }
 
         /// <summary>

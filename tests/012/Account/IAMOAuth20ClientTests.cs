@@ -27,7 +27,7 @@ namespace Tests.Account
                 Assert.True(client.SignInAsync("pat@example.invalid", "correct horse", ScopeType.Tax).Result.Success);
                 string header = client.GetAuthHeader();
                 Assert.StartsWith("Bearer ", header);
-                Assert.Equal(header.Substring(7, 10), client.GetTicket());
+                Assert.Equal(header.Substring(7), client.GetTicket());
                 Assert.Equal("pat@example.invalid", client.GetUserId());
 
                 var signedOut = new ManualResetEventSlim();
