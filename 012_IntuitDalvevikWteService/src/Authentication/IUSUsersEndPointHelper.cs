@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Text;
 using Intuit.Dalvevik.Map;
 
@@ -37,7 +38,12 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
         private static byte[] GenerateRandomBytes(int bufferSize)
         {
             Logger.Instance().Info("IUSUsersEndPointHelper::GenerateRandomBytes - Generate random bytes");
-            return Encoding.UTF8.GetBytes(Guid.NewGuid().ToString("N").Substring(0, bufferSize));
+            byte[] buffer = new byte[bufferSize];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+            {
+                rng.GetBytes(buffer);
+            }
+            return buffer;
         }
 
         /// <summary>
