@@ -131,6 +131,7 @@ namespace Intuit.Dalvevik.Wte.Service.BINLookup
 							keyValueListToPersist.Add("BalDueCCProgramYes=" + participates);
 						}
 						mService.SetNamedAttributeValues(keyValueListToPersist, false, true);
+						BinLookup(response.Token, programs);
 
 						mService.SetFormFieldValue("FEFHDSUM", "WEBPMT", 0, "1");
 					}

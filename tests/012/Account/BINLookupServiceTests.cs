@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Security;
 using System.Xml;
 using System.Xml.Serialization;
 using GeneratedSoapClient;
@@ -7,6 +8,7 @@ using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Net;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.BINLookup;
+using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.TaxDataModel;
 using LocalServers;
 using Xunit;
@@ -46,6 +48,49 @@ namespace Tests.Account
                 finally
                 {
                     Ioc.Register<ITaxDataModelService>(previous);
+                }
+            }
+        }
+
+        private class CardFiling : IntuitTaxInterop.Filing, IElectronicFilingInterop
+        {
+            public new string BalanceDueCreditCardNumber { get { return "4111111111111111"; } }
+        }
+
+        private class Vault : ITokenizeCreditCard
+        {
+            public bool IsToken(SecureString data) { return false; }
+            public TokenResult TokenizeCard(SecureString data) { return new TokenResult { Token = "4111110000001111" }; }
+        }
+
+        // The interview's BIN lookup step tokenizes the balance-due card and looks the token up.
+        [Fact]
+        public void LookupStepLooksTheTokenizedCardUp()
+        {
+            using (var server = new CardLookupServer())
+            {
+                var endpoint = new Endpoint { Address = server.BaseUrl + "cardlookup", SoapHttpBinding = new SoapHttpBindingType { SoapClientType = typeof(CardLookupService).AssemblyQualifiedName, Timeout = 10000, TimeoutSpecified = true } };
+                var text = new StringWriter();
+                using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                    new XmlSerializer(typeof(Endpoint)).Serialize(writer, endpoint);
+
+                ITaxDataModelService previous = Ioc.TryResolve<ITaxDataModelService>();
+                IElectronicFilingInterop previousFiling = Ioc.TryResolve<IElectronicFilingInterop>();
+                ITokenizeCreditCard previousVault = Ioc.TryResolve<ITokenizeCreditCard>();
+                Ioc.Register<ITaxDataModelService>(new Tests.Returns.EngineDouble());
+                Ioc.Register<IElectronicFilingInterop>(new CardFiling());
+                Ioc.Register<ITokenizeCreditCard>(new Vault());
+                using (new TestSettings(ConfigConst.ProductUrlConfiguration, "[Endpoint]\r\nBINLookup=" + text + "\r\n", ConfigConst.WntaConfiguration, "[Intuit]\r\n"))
+                try
+                {
+                    new BINLookupService().BinLookupStep(new Dictionary<string, string>());
+                    Assert.Equal(1, server.Requests);
+                }
+                finally
+                {
+                    Ioc.Register<ITaxDataModelService>(previous);
+                    Ioc.Register<IElectronicFilingInterop>(previousFiling);
+                    Ioc.Register<ITokenizeCreditCard>(previousVault);
                 }
             }
         }
