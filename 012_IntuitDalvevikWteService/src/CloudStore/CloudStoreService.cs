@@ -244,6 +244,7 @@ namespace Intuit.Dalvevik.Wte.Service.CloudStore
 			}
 			catch (Exception ex)
 			{
+				ServiceMediator.EventMediator.Publish(ServiceEvents.Progress, this, new ProgressEventArgs());
 				Intuit.Dalvevik.Map.Logger.Instance().Error(myErrorSavingToCloudMsg, ex);
 				ServiceMediator.CommandMediator.Publish(ServiceCommands.AlertPrompt, this, new AlertEventArgs(myErrorSavingToCloudMsg, 
                     MessageBoxButtons.OK, MessageBoxIcon.Error));
