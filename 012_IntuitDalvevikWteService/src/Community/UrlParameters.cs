@@ -341,7 +341,7 @@ namespace Intuit.Dalvevik.Wte.Service.Community
                             string propertyNameString = ((ParameterTypeAttribute)attribute).Key;
 							ret.Append(propertyNameString);
 							ret.Append(nameValueSeparator);
-							ret.Append(propertyValueString);
+							ret.Append(Uri.EscapeDataString(propertyValueString));
 							ret.Append(parameterSeparator);
 						}
 					}
