@@ -75,6 +75,13 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
             {
                 Logger.Instance().Error(ex);
             }
+            finally
+            {
+                if (reader != null)
+                {
+                    reader.Close();
+                }
+            }
         }         
         /// <summary>
         /// private method used to download the xml forms availability file
