@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 
 namespace Intuit.Dalvevik.Wte.Service.Delivery
@@ -102,6 +103,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
         /// Builds the reverse map once by joining the delivery and display-name maps on form-set
         /// id.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         static void BuildComponentMap()
         {
             if (eDeliveryComponentMap != null)
@@ -135,6 +137,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         static void BuildDeliveryMap()
         {
             // This year must match the "2023" that TryGetComponentName and TryGetDisplayName
@@ -338,6 +341,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
         /// reached by BuildComponentMap, and one missing here drops its component from the reverse
         /// map.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         static void BuildDisplayNameMap()
         {
             // Must stay the same as stateYear in BuildDeliveryMap and in step with the "2023" used
