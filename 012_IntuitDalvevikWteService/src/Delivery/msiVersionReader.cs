@@ -15,6 +15,7 @@ namespace Intuit.Dalvevik.Wte.Service.Delivery
             try
             {
                 NativeMethods.MsiGetProductInfo(ProductCode, "VersionString", sb, ref nLength);
+                nLength++;
                 sb.EnsureCapacity(nLength);
                 NativeMethods.MsiGetProductInfo(ProductCode, "VersionString", sb, ref nLength);
             }
