@@ -508,6 +508,10 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
                 {
                     // CreateNew with a fresh GUID name keeps each save from overwriting an earlier
                     // log in the temporary files folder.
+                    if (!string.IsNullOrEmpty(TemporaryFilesFolder) && !Directory.Exists(TemporaryFilesFolder))
+                    {
+                        Directory.CreateDirectory(TemporaryFilesFolder);
+                    }
                     FileStream fileOut = new FileStream(System.IO.Path.Combine(TemporaryFilesFolder, $"PartnerImport_{Guid.NewGuid()}.RTF"), System.IO.FileMode.CreateNew, FileAccess.Write);
                     using (fileOut)
                     {
