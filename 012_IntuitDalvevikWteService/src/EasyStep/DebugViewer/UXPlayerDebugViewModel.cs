@@ -272,17 +272,17 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.DebugViewer
             }
             // Language Collection
             this.LanguageCollection = LoadLanguages();
-            // The context dictionary is still empty at this point, so the context["Lang"] lookup
-            // throws KeyNotFoundException before the fallback to the first entry can apply.
-            this.SelectedLanguage = this.LanguageCollection.Where(o => o.Key == context["Lang"]).Count() <= 0 ? this.LanguageCollection[0] : this.LanguageCollection.Where(o => o.Key == context["Lang"]).First();
+            // The context dictionary is still empty at this point, so a key missing from it
+            // leaves the fallback to the first entry in effect.
+            this.SelectedLanguage = this.LanguageCollection.Where(o => context.ContainsKey("Lang") && o.Key == context["Lang"]).Count() <= 0 ? this.LanguageCollection[0] : this.LanguageCollection.Where(o => o.Key == context["Lang"]).First();
 
             // Form factors collection
             this.FormFactorCollection = LoadFormFactors();
-            this.SelectedFormFactor = this.FormFactorCollection.Where(o => o.Key == context["Form"]).Count() <= 0 ? this.FormFactorCollection[0] : this.FormFactorCollection.Where(o => o.Key == context["Form"]).First();
+            this.SelectedFormFactor = this.FormFactorCollection.Where(o => context.ContainsKey("Form") && o.Key == context["Form"]).Count() <= 0 ? this.FormFactorCollection[0] : this.FormFactorCollection.Where(o => o.Key == context["Form"]).First();
 
             // Recipe collection
             this.RecipeCollection = LoadRecipes();
-            this.SelectedRecipe = this.RecipeCollection.Where(o => o.Key == context["Recipe"]).Count() <= 0 ? this.RecipeCollection[0] : this.RecipeCollection.Where(o => o.Key == context["Recipe"]).First();
+            this.SelectedRecipe = this.RecipeCollection.Where(o => context.ContainsKey("Recipe") && o.Key == context["Recipe"]).Count() <= 0 ? this.RecipeCollection[0] : this.RecipeCollection.Where(o => o.Key == context["Recipe"]).First();
 
             // Screen entries start empty and are added one per fetched screen definition.
             this.UXPlayerScreenEntries = new ObservableCollection<UXPlayerScreenDataEntry>();
