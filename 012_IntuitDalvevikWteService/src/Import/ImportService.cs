@@ -627,6 +627,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             if (!Factory.Ioc.Resolve<IImportInterop>().GetFDPImportDASData(out data))
             {
                 LoggerUtil.CloudLoggingInfo("FDPImportDAS", "GetFDPImportDASData returned false in ImportService.updateDasData");
+                throw new InvalidOperationException("GetFDPImportDASData returned false in ImportService.updateDasData");
             }
 
             // When nothing is stored yet, an empty UEData/Import skeleton is used so the append

@@ -438,10 +438,11 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import
         {
             Intuit.Dalvevik.Map.Logger.Instance().Info(this.uploadAndAutofill + ": ExtractFileDataUploadService.updateDasData.Start");
             string dasData;
-            // A failed read is only logged. The update continues from whatever dasData holds.
+            // A failed read is logged and stops the update, so stored data is never replaced.
             if (Factory.Ioc.Resolve<IImportInterop>().GetFDPImportDASData(out dasData) == false)
             {
                 LoggerUtil.CloudLoggingError(this.uploadAndAutofill, "GetFDPImportDASData returned false in updateDasData");
+                throw new InvalidOperationException("GetFDPImportDASData returned false in updateDasData");
             }
 
             // Null or empty stored data starts from an empty skeleton, so the /UEData/Import
