@@ -521,9 +521,9 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
         {
             string rval = Constant.kEPRC_False;
             int proUpSellCount = kEFProUpSellPrintCount;   
-            // A failed parse writes 0 into proUpSellCount, which makes the modulo throw; the
-            // default of 10 only survives if TryParse is not reached.
-            int.TryParse(param1, out proUpSellCount);
+            // A failed parse writes 0 into proUpSellCount, so the default of 10 is restored.
+            if (!int.TryParse(param1, out proUpSellCount))
+                proUpSellCount = kEFProUpSellPrintCount;
             int printReturnCount = GetPrintFlagCount();
             int efilingCount = 0;
             IFilingStatusInterop filingStatus = Factory.Ioc.TryResolve<IFilingStatusInterop>();
