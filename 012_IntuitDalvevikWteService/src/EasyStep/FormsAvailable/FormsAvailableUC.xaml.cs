@@ -31,8 +31,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.FormsAvailable
 
             this.DataContext = favm;
 
-            // Only this constructor hooks Loaded. Controls built with a ViewExecutionContext get
-            // no columns, no items source and no buttons.
+            // Loaded builds the columns, the items source and the buttons.
             this.Loaded += new RoutedEventHandler(FormsAvailableUC_Loaded);
         }
 
@@ -61,6 +60,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.FormsAvailable
 
             
             this.DataContext = favm;
+
+            this.Loaded += new RoutedEventHandler(FormsAvailableUC_Loaded);
         }
 
         public bool FAStatus
