@@ -2131,9 +2131,10 @@ using Intuit.Dalvevik.Wte.Kernel.Core;
                     for (int accIdx = 0; accIdx < importedAccounts.Count(); accIdx++)
                     {
                         Account account = importedAccounts[accIdx];
-                        // The index argument is not used by this format string. This line assumes
-                        // every imported account has a TaxLine.
-                        importMetricsEventArgs.ImportedAccountInfoList.Add(string.Format("AccountName: '{1}'; TaxLineID: {2}; AccountType: {3}", accIdx, account.Name, account.TaxLine.ID, account.Type));
+                        // The index argument is not used by this format string. An account
+                        // without a TaxLine is reported with TaxLineID 0.
+                        int taxLineId = account.TaxLine != null ? account.TaxLine.ID : 0;
+                        importMetricsEventArgs.ImportedAccountInfoList.Add(string.Format("AccountName: '{1}'; TaxLineID: {2}; AccountType: {3}", accIdx, account.Name, taxLineId, account.Type));
                     }
                 }
                 ServiceMediator.EventMediator.Publish("Intuit.Dalvevik.Wte.Service.Import.QuickBooks.QBImportMetricEvent", null, importMetricsEventArgs);
