@@ -52,10 +52,11 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
         }
 
         /// <summary>
-        /// This constructor does not build the source list, and its Back command does nothing.
+        /// This constructor builds the source list, and its Back command does nothing.
         /// </summary>
         public ImportSourceSelectionViewModel(ViewExecutionContext env) : base(env)
         {
+            BuildSourceList();
             myBackCommand = new RelayCommand(() => { return; });
         }
 
