@@ -14,8 +14,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import {
         ImportSummaryViewModel vm;
 
         /// <summary>
-        /// These elements are masked during screen sharing. They are unmasked when an item is
-        /// deleted and when the control is unloaded.
+        /// These elements are masked during screen sharing. They are unmasked while an item is
+        /// deleted, then masked again, and unmasked when the control is unloaded.
         /// </summary>
         List<UIElement> listOfElementsToMask;
         public ImportSummaryUC()
@@ -49,6 +49,10 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import {
             var clickedItem = ((sender as Button).TemplatedParent as FrameworkElement).TemplatedParent as ListBoxItem;
             var index = this.Importable.ItemContainerGenerator.IndexFromContainer(clickedItem);
             vm.RemoveSelectedItem(this, index); // fancy work to get the index anyway!
+            if (listOfElementsToMask.Count > 0)
+            {
+                GlanceFieldMasker.Instance.MaskElements(listOfElementsToMask);
+            }
         }
 
         internal void UserControl_Unloaded(object sender, RoutedEventArgs e)
