@@ -61,7 +61,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
          ServiceMediator.CommandMediator.Subscribe(ServiceEvents.ImportedListUpdated, this.UpdateListHandler);
 
          this.importService = Ioc.TryResolve<IImportService>();
-         ImportContext importContext = importService.ImportContext;
+         ImportContext importContext = importService?.ImportContext;
 
          // The "import again" link shows only for a General import. Any other import type, or a
          // missing import context, hides it.
