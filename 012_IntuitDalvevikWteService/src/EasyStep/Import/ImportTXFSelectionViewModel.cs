@@ -423,6 +423,11 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
 
          string tmpPath = System.IO.Path.GetDirectoryName(path);
 
+         // A list the env constructor left unbuilt is built first, which also numbers the next
+         // free Import.Directory key.
+         if (TXFFileList == null)
+            GetTXFFileList();
+
          /* Check new path is already there in Wntapref.ini, if not add and get new list */
          if (IsNewPath(tmpPath))
          {
