@@ -240,9 +240,13 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import.QuickBooks
                         }
                         else if (target.AlreadyImported)
                         {
-                            // If the user declines, later accounts are still visited, but each one
-                            // resets okToProceed through its own confirmation.
+                            // If the user declines, no later account is visited and the import
+                            // does not finish.
                             okToProceed = AskUserConfirmationForAlreadyImported();
+                            if (!okToProceed)
+                            {
+                                break;
+                            }
                         }
 
                         if (okToProceed)
