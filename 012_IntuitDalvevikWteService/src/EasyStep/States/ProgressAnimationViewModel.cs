@@ -48,8 +48,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
                     // FormSetName is left unset when the template has no short name.
                     if( currentGroupTemplate != null && String.IsNullOrEmpty( currentGroupTemplate.ShortName ) == false )
                         FormSetName = currentGroupTemplate.ShortName;
-                    // Reached even when the template is null, since the null check above guards
-                    // only the name assignment.
+                    // The scope is only read when a template is present.
+                    if( currentGroupTemplate != null )
                     switch( currentGroupTemplate.AgencyScope )
                     {
                         case GroupTemplate.AgencyScopeType.City:
