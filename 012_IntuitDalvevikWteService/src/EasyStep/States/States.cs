@@ -498,8 +498,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.States
         /// <returns></returns>
         public static string CanJumpToThisInterviewTopic(string param1, string param2, string param3)
         {
-            // param2 is read before the null and empty checks below, so a null param2 throws here.
-            bool fromEasyStep = (param2.Equals("jumpnow")) ? true : false;
+            // param2 is read before the null and empty checks below; a null param2 is not "jumpnow".
+            bool fromEasyStep = ("jumpnow".Equals(param2)) ? true : false;
 
             string result = (fromEasyStep) ? EasyStepReturnCode.kEPRC_Unknown : EasyStepReturnCode.kEPRC_False;
 
