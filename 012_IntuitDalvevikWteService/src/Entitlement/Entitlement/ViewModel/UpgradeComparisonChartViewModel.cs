@@ -514,9 +514,17 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel
             // only after RequestClose handlers have returned, so they see the previous value.
             this.RequestClose(this, new EventArgs());
 
-            // An InvalidDataException from UpgradeProduct is not caught here, and UpgradedOk then
-            // keeps its previous value.
-            this.UpgradedOk = UpgradeProduct();
+            // An InvalidDataException from UpgradeProduct is logged and reported as a failed
+            // upgrade.
+            try
+            {
+                this.UpgradedOk = UpgradeProduct();
+            }
+            catch (InvalidDataException e)
+            {
+                Logger.Instance().Error("UpgradeComparisonChartViewModel::ExecuteUpgradeCommand() - Error - " + e);
+                this.UpgradedOk = false;
+            }
         }
 
         public string E_FilingFeeWithIncrementDate
