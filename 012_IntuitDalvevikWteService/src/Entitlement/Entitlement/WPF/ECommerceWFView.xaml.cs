@@ -544,7 +544,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
                             SetAttribute("ttax_confirmation_row2", "class", "ON", frame);
                         }
 
-                        if (GetElementById("ttax_ConfirmationText2", browser) == null)
+                        if (GetElementById("ttax_ConfirmationText2", browser) != null)
                         {
                             SetInnerHTML("ttax_ConfirmationText2", "<strong>" + myViewModel.PhoneInfo.Items[1].CommerceItem.ShortDescription + " Confirmation Number</strong>", frame);
                         }
