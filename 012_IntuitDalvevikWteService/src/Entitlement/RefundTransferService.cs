@@ -706,7 +706,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             List<string> selectedStates = new List<string>();
             // A null request gives a null list, which is joined as an empty string. A list with
             // "A" and "B" becomes "A, B".
-            selectedStates = request?.refundTransferDetails.filingStates;
+            selectedStates = request?.refundTransferDetails?.filingStates;
             string eFileStates =  string.Join(", ", selectedStates ?? new List<string>());
             IElectronicFilingInterop fedElecFilePage = Ioc.TryResolve<IElectronicFilingInterop>();
 
@@ -714,7 +714,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
             {
                 AccountID = (response != null ? Encryption.SHA256Hashing(response.accountId) : ""),
                 EfileType = (request != null ? ElectronicFiling.GetFilingChoice(fedElecFilePage, true).ToString(): ""),
-                AuditDefenseType = (request != null ? request.refundTransferDetails.auditDefense.ToString(): ""),
+                AuditDefenseType = (request?.refundTransferDetails != null ? request.refundTransferDetails.auditDefense.ToString(): ""),
                 StatesEFileList = eFileStates,
                 StatusCode = createCartStatusCode.ToString(),
                 TimeStamp = System.DateTime.Now.ToString(),
