@@ -88,12 +88,13 @@ namespace Intuit.Dalvevik.Wte.Service.Experimentation
                         expSettings = abTestPortal.FetchExperimentSettings(localSettings);
                     }
                     
-                    // The check and the save or delete run on a background task, so the caller
-                    // gets the fetched settings before the file is written; that task also prunes
-                    // invalid entries from the same returned object, in place.
+                    // The save or delete run on a background task, so the caller gets the fetched
+                    // settings before the file is written; invalid entries are pruned from the
+                    // returned object first, in place.
+                    ExperimentSettings evaluatedSettings = EvaluateExperimentSettings(expSettings);
                     Task.Run(() => 
                     {
-                        if (EvaluateExperimentSettings(expSettings) != null)
+                        if (evaluatedSettings != null)
                         {
                             SaveConfiguration(expSettings);
                         }
