@@ -78,6 +78,7 @@ namespace Intuit.Dalvevik.Wte.Service.Experimentation.Experiments.PlayerV2Experi
         /// <param name="topicName"></param>
         public string GetPlayerVersion(string topicName)
         {
+            if (this.payloadData == null) return null;
             var experimentBucketName = this.payloadData.topicsEnabledForPlayerVersion;
             var defaultPlayerVersion = this.payloadData.defaultVersion;
 
