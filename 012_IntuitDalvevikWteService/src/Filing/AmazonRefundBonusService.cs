@@ -125,8 +125,8 @@ namespace Intuit.Dalvevik.Wte.Service.Filing
         /// </summary>
         public double NormalizeAmount(double amount)
         {
-            // If the increment is 0 this test fails for any non-negative amount, and the modulo
-            // below then yields NaN. If a field reads as NaN, every comparison is false.
+            // If the increment is 0 this test fails for any non-negative amount, and the amount
+            // is then kept below without rounding. If a field reads as NaN, every comparison is false.
             if (amount < this.BonusAllocationIncrement)
             {
                 return 0;
@@ -137,7 +137,8 @@ namespace Intuit.Dalvevik.Wte.Service.Filing
                 return this.MaxBonusAllocation;
             }
 
-            return amount - amount % this.BonusAllocationIncrement;
+            double increment = this.BonusAllocationIncrement;
+            return increment == 0 ? amount : amount - amount % increment;
         }
         public double BonusPercentage
         {

@@ -117,5 +117,30 @@ namespace Tests.Interview
                 Ioc.Register<IElectronicFilingInterop>(null);
             }
         }
+
+        // The refund bonus step names the return's fields; when the increment field is empty (read as 0),
+        // an amount within the maximum is written as it is.
+        [Fact]
+        public void BonusAllocationIsWrittenWhenTheIncrementFieldIsEmpty()
+        {
+            var engine = new Returns.EngineDouble();
+            ITaxDataModelService previous = Ioc.TryResolve<ITaxDataModelService>();
+            Ioc.Register<ITaxDataModelService>(engine);
+            try
+            {
+                var bonus = new AmazonRefundBonusService();
+                bonus.SetRefundBonusFieldAddress("AMZ", "BONUS");
+                bonus.SetMaxBonusFieldAddress("AMZ", "MAX");
+                bonus.SetBonusIncrementFieldAddress("AMZ", "INCR");
+                engine.SetFormFieldValue("AMZ", "MAX", 0, "500");
+
+                bonus.BonusAllocation = 130;
+                Assert.Equal("130", engine.GetFormFieldValue("AMZ", "BONUS", 0));
+            }
+            finally
+            {
+                Ioc.Register<ITaxDataModelService>(previous);
+            }
+        }
     }
 }

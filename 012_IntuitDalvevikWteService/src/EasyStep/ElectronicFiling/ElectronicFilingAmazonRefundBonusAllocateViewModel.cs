@@ -751,8 +751,8 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
             }
 
             // Rounds down to a whole increment: 2375 with increment 10 gives 2370. An increment of
-            // 0 yields NaN.
-            return amount - (amount % BonusAllocationIncrement);
+            // 0 keeps the amount as it is.
+            return BonusAllocationIncrement == 0 ? amount : amount - (amount % BonusAllocationIncrement);
         }
     }
     // end class ElectronicFilingAmazonRefundBonusAllocateViewModel
