@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using Intuit.Dalvevik.Wte.Service.Delivery;
+using Intuit.Dalvevik.Wte.Service.Forms.Availability;
 using LocalServers;
 using Xunit;
 
@@ -53,6 +54,33 @@ namespace Tests.Returns
                 finally
                 {
                     DeliveryMediator.CommandMediator.Unsubscribe("Intuit.Dalvevik.Wte.Service.Delivery.DownloadXMLFile", FAXmlHandler.DownloadXmlFile);
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        // A form's dates come from the file of the form set asked for, also when another form set's file
+        // names the same form and was asked last.
+        [Fact]
+        public void FormDatesAreReadFromTheAskedFormSetsFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "h012r-fa-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string file = "<formsavail><platform><product><formset formsetid=\"{0}\"><form formid=\"F1\" formactualefiledate=\"{1}\" />" +
+                          "</formset></product></platform></formsavail>";
+            File.WriteAllText(Path.Combine(folder, "S2023AZC.xml"), string.Format(file, "S2023AZC", "2024-02-01"));
+            File.WriteAllText(Path.Combine(folder, "S2023CAC.xml"), string.Format(file, "S2023CAC", "2024-03-01"));
+            using (new WntaConfig(new Dictionary<string, string> { { "Intuit.Dalvevik.Wte.Service.Delivery.FAXMLLocation", folder } }))
+            {
+                try
+                {
+                    var availability = new FormsAvailability();
+                    Assert.Equal("02/01/2024", availability.RequestAvailabilityDate("S2023AZC", "F1", AvailabilityDate.ActualEfileDate, false));
+                    Assert.Equal("03/01/2024", availability.RequestAvailabilityDate("S2023CAC", "F1", AvailabilityDate.ActualEfileDate, false));
+                    Assert.Equal("02/01/2024", availability.RequestAvailabilityDate("S2023AZC", "F1", AvailabilityDate.ActualEfileDate, false));
+                }
+                finally
+                {
                     Directory.Delete(folder, true);
                 }
             }

@@ -111,6 +111,8 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Availability
 
         // The cached forms availability form.  This value is updated when the date ticks over
         private FormItem myCachedFormItem = null;
+        // The formset that myCachedFormItem was taken from.
+        private string myCachedFormset = null;
         /// <summary>
         /// Set by UpdateFormsAvailitility whenever a file is (re)loaded; GetForm then bypasses the
         /// single cached FormItem so stale data is not returned.
@@ -945,6 +947,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Availability
 
             // Return the cached object if we have nothing else
             if (!myNewFormsAvailability && myCachedFormItem != null && info.FormAvailability.platform.product.formset.formsetid == formset &&
+                myCachedFormset == formset &&
                 myCachedFormItem.formid == form)
                 return myCachedFormItem;
 
@@ -964,6 +967,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Availability
             
 
             myCachedFormItem = item;
+            myCachedFormset = formset;
             return item;
         }
 
