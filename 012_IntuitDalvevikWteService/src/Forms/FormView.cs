@@ -127,6 +127,9 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
             catch (System.InvalidCastException)
             {
             }
+            catch (System.NullReferenceException)
+            {
+            }
             FormScale = scale;
         }
 
