@@ -192,7 +192,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Forms
                 return;
 
             // We need to update the UI too
-            if (this.mySelectedItem != null && e.FieldValue != null && this.mySelectedItem.Value != (string)e.FieldValue)
+            if (e.FieldValue != null && (this.mySelectedItem == null || this.mySelectedItem.Value != (string)e.FieldValue))
             {
                 FormFieldValueEditedEventEmitter.NotifyFormFieldValueEdited(this, e);
                 SetSelectedIndexUsingKey((string)e.FieldValue, true);
