@@ -111,6 +111,11 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
                     ITaxDataModelService taxService = ServiceMediator.CommandMediator.Publish(
                         "Intuit.Dalvevik.Wte.Service.TaxDataModel.ITaxDataModelServiceInstance", this, new EventArgs()) as ITaxDataModelService;
 
+                    if (taxService == null)
+                    {
+                        return myPorCopies.AsReadOnly();
+                    }
+
                     EnumerateContainerCopiesContext ectCtx = new EnumerateContainerCopiesContext(taxService.ActiveTaxReturnProject);
                     ectCtx.SortForHierarchicalDisplay = true;
                     IList<ContainerCopyList> porCopies = taxService.EnumerateContainerCopies(ectCtx);
