@@ -218,8 +218,9 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
         /// </summary>
         private void Forms_DisplayForm(object sender, FormsDisplayEventArgs e)
         {
-            // Each relay invokes the public event with no null check, so the UI must subscribe to
-            // every event before the engine raises it, or the relay throws.
+            // The display, itemization and debug prompt relays invoke the public event with no null
+            // check, so the UI must subscribe to those events before the engine raises them, or the
+            // relay throws.
             DisplayForm(sender , e);
         }
 
@@ -228,7 +229,8 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
         /// </summary>
         private void Forms_CloseAllOpenedForms(object sender, EventArgs e)
         {
-            CloseAllOpenedForms(sender , e);
+            EventHandler<EventArgs> handler = CloseAllOpenedForms;
+            if (handler != null) handler(sender, e);
         }
 
         /// <summary>
@@ -260,7 +262,8 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
         private void Forms_RefreshFormErrors(object sender,
         EventArgs e)
         {
-            RefreshFormErrors(sender, e);
+            EventHandler<EventArgs> handler = RefreshFormErrors;
+            if (handler != null) handler(sender, e);
         }
 
         /// <summary>
