@@ -73,15 +73,17 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.Services.DAS
                 if (!string.IsNullOrEmpty(DASUETaxReturnPersistentService.Instance.Data))
                 {
                     string filePath = GetFilePath();
+                    var encryptedByteArray = myAESEncryptionProvider.Encrypt(Encoding.UTF8.GetBytes(DASUETaxReturnPersistentService.Instance.Data));
+                    string tempPath = filePath + ".tmp";
+                    File.WriteAllBytes(tempPath, encryptedByteArray);
+
                     if (File.Exists(filePath))
                     {
-                        // The old file is deleted before the write, so a failed encrypt or write
-                        // loses the saved data.
+                        // The old file is deleted only after the new data is fully written.
                         File.Delete(filePath);
                     }
 
-                    var encryptedByteArray = myAESEncryptionProvider.Encrypt(Encoding.UTF8.GetBytes(DASUETaxReturnPersistentService.Instance.Data));
-                    File.WriteAllBytes(filePath, encryptedByteArray);
+                    File.Move(tempPath, filePath);
                 }
             }
             catch (Exception e)
