@@ -23,9 +23,9 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.Services.DAS
 
                 if (!string.IsNullOrEmpty(DASUETaxReturnPersistentService.Instance.Data))
                 {
-                    // This encodes as ASCII while the load below decodes UTF-8, so any non-ASCII
-                    // character is saved as '?'.
-                    byte[] bytes = System.Text.Encoding.ASCII.GetBytes(DASUETaxReturnPersistentService.Instance.Data);
+                    // This encodes as UTF-8, matching the load below, so non-ASCII
+                    // characters are kept.
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(DASUETaxReturnPersistentService.Instance.Data);
                     // GetBytes never returns null, so this check always passes.
                     if (bytes != null)
                     {
