@@ -42,7 +42,7 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.Services
             bool experimentState = LockheedContingencyController.Instance.IsContingencyEnabled(topicName);
             Logger.Instance().Log(LogLevel.Info,
                 "Lockheed Supported: ConfigVal:" + cofigValue.ToString() + " experiment Val :"+ experimentState.ToString());
-            return true;
+            return cofigValue && !experimentState;
         }
 
         /// <summary>
