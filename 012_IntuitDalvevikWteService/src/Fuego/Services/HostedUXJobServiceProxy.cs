@@ -144,8 +144,12 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.Services
                 content = ServiceBusAsyncCallProcessor.WaitForAsyncCallToComplete(responseHandler);
             }
 
-            // A null content from the wait reaches this deserialize before the null check below
-            // runs.
+            // A null content from the wait returns null before it reaches this deserialize.
+            if (content == null)
+            {
+                return null;
+            }
+
             var httpResponse = JsonConvert.DeserializeObject<HttpResponse>(content);
 
             // throw exception if there is an error from UX-Job
