@@ -191,8 +191,9 @@ namespace Intuit.Dalvevik.Wte.Service.GlanceScreenShare.GlanceScreenShare
                         System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             // Clears the singleton so the next session builds a new helper. This
-                            // instance stays subscribed to Glance.Visitor.OnEvent.
+                            // instance stops listening to Glance.Visitor.OnEvent.
                             instance = null;
+                            Glance.Visitor.OnEvent -= OnVisitorEvent;
                             GlanceFieldMasker.IsAgentConnected = false;
                             EndGlanceSession();
 
