@@ -49,6 +49,7 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.ViewModel
 
         void ViewModel_SearchInitiated(object sender, EventArgs e)
         {
+            Cleanup();
             ViewModel.ResultViewState = new SearchResultsView(ViewModel);
             ViewModel.ResultViewState.EnterState();
         }
