@@ -37,8 +37,7 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
 
             /// <summary>
             /// Builds a separate control only to reach its helper methods; it is never shown and
-            /// has its own view model, so keyword data comes from DataContext, not from this
-            /// object.
+            /// is given the hosting control's view model in the constructor.
             /// </summary>
             GlobalSearchUC searchObj = new GlobalSearchUC();
 
@@ -51,6 +50,7 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
             {
                 HelpWidgetControl = web;
                 DataContext = data;
+                searchObj.DataContext = data;
             }
 
             /// <summary>
@@ -268,6 +268,10 @@ namespace Intuit.Dalvevik.Wte.Service.GlobalSearch.GlobalSearch.WPF
                     CefWebControl HelpWidgetControl = new CefWebControl();
                     HelpWidgetControl.SetHandlers(this);
                     HelpWidgetControl.Address = "asset://TurboTax.Asset.GlobalSearch.helpWidget.htm";
+                    if (cefPlaceHolder.Content is CefWebControl)
+                    {
+                        (cefPlaceHolder.Content as CefWebControl).Dispose();
+                    }
                     cefPlaceHolder.Content = HelpWidgetControl;
 
 
