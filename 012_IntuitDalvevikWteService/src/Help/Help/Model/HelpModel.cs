@@ -354,11 +354,11 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
 					//Find the next node that isn't a carriage return
 					XmlNode nextElem = hyper.NextSibling;
 					bool bFoundText = false;
-					// Line breaks are skipped; text after a link closes the table and reopens a
-					// paragraph, while any other element keeps the table open.
+					// Line breaks are skipped; text or any element other than a form link after a
+					// link closes the table and reopens a paragraph, while a form link keeps it open.
 					while (nextElem != null && bFoundText == false)
 					{
-						if (nextElem.Name.Equals("#text"))
+						if (nextElem.Name.Equals("#text") || (nextElem.Name != "LineBreak" && !nextElem.OuterXml.Contains("HyperToForm")))
 						{
 							newString = newString + @"</TableRowGroup></Table><Paragraph>";
 							bFixup = true;
