@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using System.Windows;
+using System.Windows.Navigation;
 
 namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
 {
@@ -90,7 +91,11 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
             Hyperlink origin = sender as Hyperlink;
             int index = Convert.ToInt16(origin.Tag);
             QueryResultDocument result = new QueryResultDocument(queryResults[index]);
-            parentFrame.Navigate(result.ResultDocument);
+            NavigationService navigation = NavigationService.GetNavigationService(origin);
+            if (navigation != null)
+            {
+                navigation.Navigate(result.ResultDocument);
+            }
             // Mark the click handled so it does not bubble further up the element tree.
             e.Handled = true;
         }
