@@ -136,6 +136,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
                     MemoryStream flowDocumentStream = new MemoryStream();
                     TextRange range = new TextRange(document.ContentStart, document.ContentEnd);
                     range.Save(flowDocumentStream, DataFormats.Xaml);
+                    flowDocumentStream.Position = 0;
 
                     //this copy is needed because we are going to alter this flow document to print it on multiple pages
                     FlowDocument copyFlowDoc = new FlowDocument();
@@ -492,10 +493,10 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
 
                     case Hyperlink_Type_JumpToEntryPoint:
 
-                    // Everything from the first '?' onward is lower-cased and HTML-decoded, so
-                    // "&amp;" separators split correctly below. The keys are compared in lower
-                    // case.
-                    string paramString = WebUtility.HtmlDecode(param.Substring(param.IndexOf('?')).ToLower()); // strip prefix URI
+                    // Everything from the first '?' onward (or the whole param when there is no
+                    // '?') is lower-cased and HTML-decoded, so "&amp;" separators split correctly
+                    // below. The keys are compared in lower case.
+                    string paramString = WebUtility.HtmlDecode(param.Substring(Math.Max(0, param.IndexOf('?'))).ToLower()); // strip prefix URI
                     NameValueCollection entryPointQueryString = new NameValueCollection();
 
                     // Split the URI into name-value pairs.
