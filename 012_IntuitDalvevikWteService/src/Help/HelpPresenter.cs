@@ -58,9 +58,8 @@ namespace Intuit.Dalvevik.Wte.Service.Help
             // Example: screen 1280, main 1000 gives 280, raised to 800.
             int width = Math.Max(maxHelpWidth, 800);
             
-            // Right-aligned on the main window's screen, using the screen's top edge y of 0; on a
-            // monitor whose top is not 0 it lands off that screen.
-            Point helpLocation = new Point(mainWindowScreen.Bounds.Right - width, 0);
+            // Right-aligned on the main window's screen, at that screen's top edge.
+            Point helpLocation = new Point(mainWindowScreen.Bounds.Right - width, mainWindowScreen.Bounds.Top);
             Size helpSize = new Size(width, mainWindowScreen.Bounds.Height);
 
             helpDlg.Location = helpLocation;
