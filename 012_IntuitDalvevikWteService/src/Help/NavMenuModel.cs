@@ -57,8 +57,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help
         }
 
         /// <summary>
-        /// Every child node becomes an item, including comment and whitespace nodes if the document
-        /// keeps them.
+        /// Every child element becomes an item; comment, text and whitespace nodes are skipped.
         /// </summary>
         private static NavMenuLevel CreateMenuLevel(XmlNode node, NavMenuLevel parent)
         {
@@ -75,6 +74,10 @@ namespace Intuit.Dalvevik.Wte.Service.Help
             NavMenuLevel menuLevel = new NavMenuLevel(title, parent);
             foreach (XmlNode childNode in node.ChildNodes)
             {
+                if (childNode.NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
                 NavMenuItem item = CreateMenuItem(childNode, menuLevel);
                 menuLevel.Items.Add(item);
             }
@@ -107,11 +110,12 @@ namespace Intuit.Dalvevik.Wte.Service.Help
                 destination = attrib.Value;
             }
 
-            if (node.ChildNodes.Count > 0)
+            XmlNode firstElement = node.SelectSingleNode("*");
+            if (firstElement != null)
             {
-                // Only the first child becomes the submenu, and it takes this item's parent level
-                // rather than a level for this item.
-                subMenu = CreateMenuLevel(node.ChildNodes[0], parent);
+                // Only the first child element becomes the submenu, and it takes this item's parent
+                // level rather than a level for this item.
+                subMenu = CreateMenuLevel(firstElement, parent);
             }
 
             NavMenuItem menuItem = new NavMenuItem(text, subText, destination, subMenu);
