@@ -113,9 +113,9 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
                 {
                     value = Connectivity.GetIPAddress();
                     taxDataModelService.SetFormFieldValue(FORMID_EF, FIELD_IPINTERNAL, 0, value);
-                    // This is local time formatted with a literal 'Z' suffix, so no UTC conversion
-                    // happens. An example value is "2024-01-31T14:05:09Z" with invariant digits.
-                    string newIpTimeValue = DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
+                    // This is UTC time formatted with a literal 'Z' suffix.
+                    // An example value is "2024-01-31T14:05:09Z" with invariant digits.
+                    string newIpTimeValue = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
                     taxDataModelService.SetFormFieldValue(FORMID_EF, FIELD_IPTIME, 0, newIpTimeValue);
                 }
             }
@@ -187,8 +187,8 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
                         }
                         var ip = bReset ? "" : Connectivity.GetIPAddress();
                         taxDataModelService.SetFormFieldValue(formIDForNY, FORMID_NY_HIDDEN, FIELD_IP_PRINT, 0, ip);
-                        // This uses the same local-time-with-literal-'Z' format as IPTIME.
-                        var timestamp = bReset ? "" : DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
+                        // This uses the same UTC time and literal-'Z' format as IPTIME.
+                        var timestamp = bReset ? "" : DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
                         taxDataModelService.SetFormFieldValue(formIDForNY, FORMID_NY_HIDDEN, FIELD_TIMESTAMP_PRINT, 0, timestamp);
                     }
                 }
