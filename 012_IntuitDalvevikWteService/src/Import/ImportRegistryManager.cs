@@ -29,6 +29,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
         private const string kFICheckSumUserPreference = "Intuit.Dalvevik.Wte.Service.Import.FIInfoChecksum";
         private static string myFIRegistrySummary = string.Empty;
         private static Dictionary<string, string> myFIRegistryDetailsMap = new Dictionary<string, string>();
+        private static bool myFIRegistrySummaryStored = false;
         #endregion
 
         #region internal routines
@@ -60,11 +61,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             // still differs from a non-empty stored one, so an update is attempted.
             string storedChecksum = pref.GetString(kFICheckSumUserPreference, string.Empty);
             string newChecksum = GetFIInfoCheckSum();
-            if (!string.IsNullOrEmpty(newChecksum))
-            {
-                pref.SetString(kFICheckSumUserPreference, newChecksum);
-                ConfigManager.Instance.StoreConfiguration(ConfigConst.WntaPreferences, pref);
-            }
+            bool downloaded = false;
 
             IImportService service = Ioc.Resolve<IImportService>();
             // The file name is appended with no separator, so the writable path must already end
@@ -77,6 +74,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 if (storedChecksum != newChecksum || !File.Exists(fiInfo_Info_Path))
                 {
                     updated = UpdateFIRegistrySummary();
+                    downloaded = myFIRegistrySummaryStored;
                 } 
                 // The details cache is emptied on every run, even when the summary was not
                 // refreshed, so per-institution details are always fetched again after this call.
@@ -88,7 +86,13 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 if (storedChecksum != newChecksum || !File.Exists(fiInfo_Info_Path))
                 {
                     updated = GetFIInfoFile();
+                    downloaded = updated;
                 }                
+            }
+            if (downloaded && !string.IsNullOrEmpty(newChecksum))
+            {
+                pref.SetString(kFICheckSumUserPreference, newChecksum);
+                ConfigManager.Instance.StoreConfiguration(ConfigConst.WntaPreferences, pref);
             }
             return updated;
         }
@@ -349,6 +353,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             string fiInfo_Info_Path = Ioc.Resolve<IImportService>().GetWritableImportPath() + kFIInfoSummaryName;
 
             myFIRegistryDetailsMap.Clear();
+            myFIRegistrySummaryStored = false;
             SecureString qbScanKey = new SecureString();
             string qbSummary = Ioc.Resolve<IImportService>().GetResponse(ImportRequestType.GetFIInfoSummary, string.Empty, string.Empty, qbScanKey, string.Empty, string.Empty);
             qbScanKey.Dispose();
@@ -363,6 +368,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                         tw.Write(qbSummary);
                     }
                     updated = true;
+                    myFIRegistrySummaryStored = true;
                 }
                 catch (Exception e)
                 {
