@@ -527,7 +527,12 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                     }
                     this.ImportContext.ImportResults = importResult;
                 }
-                catch (Exception ex1) { Logger.Instance().Error(ex1); }
+                catch (Exception ex1)
+                {
+                    Logger.Instance().Error(ex1);
+                    importResult = ImportResults.Failed;
+                    this.ImportContext.ImportResults = importResult;
+                }
 
             }
             else
