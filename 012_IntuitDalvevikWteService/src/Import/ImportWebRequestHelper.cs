@@ -1102,7 +1102,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
 
                         // Text question answers are written first, then choice answers. This order
                         // is kept in MFAQUESTIONLIST.
-                        foreach (var item in importService.ImportContext.MFAChallenge.MfaQuestions.TextQuestionsList)
+                        foreach (var item in importService.ImportContext.MFAChallenge.MfaQuestions.TextQuestionsList ?? Enumerable.Empty<TextQuestions>())
                         {
                             deserializedOFX.SIGNONMSGSRQV1.MFACHALLENGERQ.MFAQUESTIONS.MFAQUESTIONLIST.Add(new Intuit.Dalvevik.Wte.Service.Import.MFA.Request.MFAQUESTION()
                             {
@@ -1112,7 +1112,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                             });
                         }
 
-                        foreach (var item in importService.ImportContext.MFAChallenge.MfaQuestions.ChoiceQuestionsList)
+                        foreach (var item in importService.ImportContext.MFAChallenge.MfaQuestions.ChoiceQuestionsList ?? Enumerable.Empty<ChoiceQuestions>())
                         {
                             deserializedOFX.SIGNONMSGSRQV1.MFACHALLENGERQ.MFAQUESTIONS.MFAQUESTIONLIST.Add(new Intuit.Dalvevik.Wte.Service.Import.MFA.Request.MFAQUESTION()
                             {
