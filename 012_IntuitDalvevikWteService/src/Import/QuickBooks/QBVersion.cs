@@ -59,8 +59,8 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
         public static QBVersion Parse(double version)
         {
             // Formatting with "0.0" keeps one decimal place, so 2.1 gives "2.1", giving minor 1.
-            // The text follows the current culture's decimal separator.
-            return Parse(version.ToString("0.0"));
+            // The text always uses '.' as the decimal separator, whatever the current culture.
+            return Parse(version.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
         }
 
         #region Comparison
