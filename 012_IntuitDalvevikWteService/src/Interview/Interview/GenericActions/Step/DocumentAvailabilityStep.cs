@@ -2,6 +2,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using Intuit.Dalvevik.Map;
     using Intuit.Dalvevik.Map.Factory;
     using Intuit.Dalvevik.Map.UI;
@@ -129,7 +130,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
         }
 
         /// <summary>
-        /// Returns an empty string for input DateTime.TryParse rejects; parsing uses the current
+        /// Returns an empty string for input DateTime.TryParse rejects; parsing uses the invariant
         /// culture, e.g. "2024-02-03" becomes "02/03/2024".
         /// </summary>
         private string GetTPSStringFormat(string dateTime)
@@ -137,9 +138,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step
             string returnDateTimeString = string.Empty;
             DateTime parsedPartialAvailabilityDateTime;
 
-            if (DateTime.TryParse(dateTime, out parsedPartialAvailabilityDateTime))
+            if (DateTime.TryParse(dateTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedPartialAvailabilityDateTime))
             {
-                returnDateTimeString = parsedPartialAvailabilityDateTime.ToString("MM/dd/yyyy");
+                returnDateTimeString = parsedPartialAvailabilityDateTime.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             }
 
             return returnDateTimeString;
