@@ -110,8 +110,8 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
             {
                 myOutline.ChangedCurrentItem += myOutline_ChangedCurrentItem;
                 myBoundToOutlineChanged = true;
-                MainTabItems.InsertRange(0, myOutline.Categories);
-                SubTabItems.InsertRange(0, myOutline.SubCategories);
+                MainTabItems.InsertRange(0, myOutline.Categories ?? new List<OutlineItem>());
+                SubTabItems.InsertRange(0, myOutline.SubCategories ?? new List<OutlineItem>());
 
                 myOutline_ChangedCurrentItem(myOutline, new System.EventArgs());
             }
