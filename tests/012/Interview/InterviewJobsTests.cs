@@ -71,6 +71,19 @@ namespace Tests.Interview
             Assert.False(evaluator.EvaluateEquation(""));
         }
 
+        // AND and OR are taken left to right: a comparison between them is resolved with the AND
+        // before the OR applies, "(false AND true) OR true".
+        [Fact]
+        public void AndBeforeAComparisonIsResolvedBeforeTheFollowingOr()
+        {
+            IInterview interview = RegisterInterview();
+            interview.SetEasyStepValue("FilingStatus", "MFJ");
+            interview.SetEasyStepValue("HasW2", "1");
+            interview.SetEasyStepValue("IsAmended", "false");
+
+            Assert.True(new ConditionEvaluator().EvaluateEquation("IsAmended AND FilingStatus == 'MFJ' OR HasW2"));
+        }
+
         [Fact]
         public void EasyStepScreenKeepsTheBranchItsConditionChooses()
         {

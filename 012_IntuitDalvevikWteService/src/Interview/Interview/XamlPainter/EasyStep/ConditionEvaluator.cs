@@ -73,9 +73,12 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
                     || element == "OR")
                 {
                     // resolve expression first
-                    Evaluate();
+                    while (myOperators.Count > 0)
+                    {
+                        Evaluate();
+                    }
 
-                    // AND and OR have equal precedence: the pending operator is resolved first, so
+                    // AND and OR have equal precedence: the pending operators are resolved first, so
                     // "a AND b OR c" groups as "(a AND b) OR c".
                     myOperators.Push(element);
                 }
