@@ -82,7 +82,10 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
             // evaluator.
             if (Evaluator == null)
             {
-                return eval.EvaluateEquation(condition);
+                lock (eval)
+                {
+                    return eval.EvaluateEquation(condition);
+                }
             }
             else
             {
