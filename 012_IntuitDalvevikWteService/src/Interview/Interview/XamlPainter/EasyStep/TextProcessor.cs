@@ -18,10 +18,10 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
         /// </summary>
         private static readonly string UnmanagedBindingRegEx = "\\[Binding\\s*Id\\s*\\=\\s*\\\"(?<Property>.*?)\\\"\\s*\\]";
         /// <summary>
-        /// The match is greedy, so several [Bind ...] bindings on one line, together with the text
-        /// between them, are captured as a single match.
+        /// The match is lazy, so several [Bind ...] bindings on one line are each captured
+        /// as a separate match.
         /// </summary>
-        private static readonly string ManagedBindingRegEx = "(?<Property>\\[Bind .*\\])";
+        private static readonly string ManagedBindingRegEx = "(?<Property>\\[Bind .*?\\])";
 
         delegate string MyDelegate(string toReplace);
 
