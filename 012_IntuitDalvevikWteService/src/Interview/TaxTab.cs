@@ -660,7 +660,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
         {
             // The main panel takes the height of its background image, and the sub panel is moved
             // to sit directly below it. A 40-pixel image gives panelMain.Height 40 and
-            // panelSub.Top 40. This expects the new background image to be non-null.
+            // panelSub.Top 40. A null background image leaves the layout as it is.
+            if (panelMain.BackgroundImage == null)
+                return;
             panelMain.Height = panelMain.BackgroundImage.Height;
             // Before this first runs, the designer layout leaves the sub panel at y 36 under a
             // 35-pixel main panel.
