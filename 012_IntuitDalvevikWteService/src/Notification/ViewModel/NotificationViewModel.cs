@@ -416,7 +416,7 @@ namespace Intuit.Dalvevik.Wte.Service.Notification.ViewModel
             ExtractMessages();
 
             //Set Action Link or url button
-            if ((SelectedNotification.buttons != null) && (SelectedNotification.buttons[0].name != "OK"))
+            if ((SelectedNotification.buttons != null) && SelectedNotification.buttons.Any() && (SelectedNotification.buttons[0].name != "OK"))
             {
                 SelectedNotificationLinkName = SelectedNotification.buttons[0].name;
                 SelectedNotificationUrl = SelectedNotification.buttons[0].url;
