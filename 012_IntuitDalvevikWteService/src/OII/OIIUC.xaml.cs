@@ -572,7 +572,10 @@ namespace Intuit.Dalvevik.Wte.Service.OII
                 }
             }
 
-            VM.isUserSingedIn = true;
+            if (VM != null && e != null && e.SignInResult != null && e.SignInResult.Success)
+            {
+                VM.isUserSingedIn = true;
+            }
 
             if (VM != null)
             {
