@@ -15,10 +15,10 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
     public class EasyStepStatus : IEasyStepStatus
     {
         /// <summary>
-        /// Null until LoadStatus succeeds: with no interop it stays null, and a failed deserialize
-        /// leaves the previous value. The getters and setters below read it without a null check.
+        /// Starts as a default status until LoadStatus succeeds: with no interop it keeps the default,
+        /// and a failed deserialize leaves the previous value. The getters and setters below read it without a null check.
         /// </summary>
-        private EZStepStatus myStatus;
+        private EZStepStatus myStatus = new EZStepStatus(true);
 
         /// <summary>
         /// Initializes a new instance of the EasyStepStatus class.  This will handle all of the persistance needed for the 
