@@ -13,6 +13,7 @@ using Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Step;
 using Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep;
 using Intuit.Dalvevik.Wte.Service.Interview.Screens;
 using Intuit.Dalvevik.Wte.Service.Outline;
+using Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel;
 using Intuit.Dalvevik.Wte.UseCase;
 using LocalServers;
 using Tests.Returns;
@@ -255,6 +256,22 @@ namespace Tests.Interview
 
             presenter.GoToItem(found);
             Assert.Equal("Income", outline.CurrentTopic);
+        }
+
+        // A second topic tree built on the same outline still shows the topic under its category.
+        [Fact]
+        public void TopicTreeBuiltAgainKeepsItsTopics()
+        {
+            var outline = new IntuitTaxInterop.Outline();
+            var wages = new OutlineItem { Index = 1, Description = "Wages", CategoryName = "Income" };
+            outline.TopicList.Add(new OutlineItem { Index = 0, CategoryName = "Income", IsCategory = true });
+            outline.TopicList.Add(wages);
+            outline.GotoItem(wages);
+
+            new TopicListViewModel(outline);
+            List<TopicTreeItem> tree = new TopicListViewModel(outline).TopicTree;
+
+            Assert.Equal("Wages", Assert.Single(Assert.Single(tree).Children).Description);
         }
     
         [Fact]

@@ -237,6 +237,7 @@ namespace Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel
             foreach (OutlineItem item in outlineItems)
             {
                 string description;
+                var depth = item.VisualDepth;
                 // Categories get a running number, so the second category is shown as "2. " plus
                 // its name.
                 if (item.IsCategory == true)
@@ -247,17 +248,16 @@ namespace Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel
                 else
                 {
                     description = item.Description;
-                    // Non-category items are moved down one level. This changes the shared
-                    // OutlineItem, so every call to this method adds another level to the same
-                    // items.
-                    item.VisualDepth += 1;
+                    // Non-category items are moved down one level. Only the local depth changes,
+                    // so the shared OutlineItem keeps its own depth.
+                    depth += 1;
                 }
                 TopicTreeItem itemTreeViewItem = new TopicTreeItem();
                 itemTreeViewItem.Description = description;
                 itemTreeViewItem.IsExpanded = true;
                 // Signature joins the text and depth, e.g. "Income_2", so equal descriptions at
                 // different depths stay distinct.
-                itemTreeViewItem.Signature = description + "_" + item.VisualDepth;
+                itemTreeViewItem.Signature = description + "_" + depth;
                 if (item.MarkedAsDone)
                 {
                     itemTreeViewItem.ImageUri = @"..\Resources\TopicListMarked_16.png";
@@ -270,17 +270,17 @@ namespace Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel
                 {
                     // The dictionary holds the most recent node at each depth, which is the parent
                     // for the next deeper item; the next sibling at that depth replaces it.
-                    if (itemsDictionary.ContainsKey(item.VisualDepth) == false)
+                    if (itemsDictionary.ContainsKey(depth) == false)
                     {
-                        itemsDictionary.Add(item.VisualDepth, itemTreeViewItem);
+                        itemsDictionary.Add(depth, itemTreeViewItem);
                     }
                     else
                     {
-                        itemsDictionary[item.VisualDepth] = itemTreeViewItem;
+                        itemsDictionary[depth] = itemTreeViewItem;
                     }
                     itemTreeViewItem.Tag = item;
                 }
-                if (item.VisualDepth == 0)
+                if (depth == 0)
                 {
                     itemsTreeViewSource.Add(itemTreeViewItem);
                 }
@@ -288,9 +288,9 @@ namespace Intuit.Dalvevik.Wte.Service.Outline.Outline.ViewModel
                 {
                     // An item whose parent depth has not been seen yet is dropped from the tree
                     // without any error.
-                    if (itemsDictionary.ContainsKey(item.VisualDepth - 1))
+                    if (itemsDictionary.ContainsKey(depth - 1))
                     {
-                        itemsDictionary[item.VisualDepth - 1].Children.Add(itemTreeViewItem);
+                        itemsDictionary[depth - 1].Children.Add(itemTreeViewItem);
                     }
                 }
                 // Only non-category items are matched against the current item; currentItem must
