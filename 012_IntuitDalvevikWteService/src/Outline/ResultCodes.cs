@@ -152,11 +152,11 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         public const string kDialog_False  = "";
 
         /// <summary>
-        /// The tables are filled lazily on the first conversion call. The flag is set before any
-        /// entry is added, so a second caller that arrives while Init is still running skips Init
-        /// and can read a partly filled table.
+        /// The tables are filled lazily on the first conversion call. The flag is set only after
+        /// every entry is added, under a lock, so a second caller waits for Init to finish.
         /// </summary>
-        static bool myInit = false;
+        static volatile bool myInit = false;
+        static readonly object myInitLock = new object();
         /// <summary>
         /// String keys use the default ordinal, case-sensitive comparer, so a name differing only
         /// in case maps to Unknown.
@@ -167,9 +167,14 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         /*--------------------------------------------------------------------------*/
         private static void Init()
         {
-            // The flag is set first. If Init ever threw partway, later calls would not retry and
-            // would keep working with the partial tables.
-            myInit = true;
+            // The flag is set last, under the lock. If Init ever threw partway, later calls would
+            // retry and fail on the entries already added.
+            lock ( myInitLock )
+            {
+            if ( myInit )
+            {
+                return;
+            }
 
             // Every key must be unique. Dictionary.Add throws on a duplicate, which would fail the
             // first conversion and leave the tables half built.
@@ -263,6 +268,9 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
             myMapIntsToCodes.Add( kEPRC_EditCtrl7, kStrEPRC_EditCtrl7 );
             myMapIntsToCodes.Add( kEPRC_EditCtrl8, kStrEPRC_EditCtrl8 );
             myMapIntsToCodes.Add( kEPRC_EditCtrl9, kStrEPRC_EditCtrl9 );
+
+            myInit = true;
+            }
         }
 
         /*--------------------------------------------------------------------------*/
