@@ -48,11 +48,12 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
                         if (nestedEntry != null)
                         {
                             var fileName = Outline.EasyStepScriptPathFinder.GetAbsolutePathByMapID(nestedEntry.NestedTopicListID);
-                            // If this file failed to parse, TopicList stays null and iterating its
-                            // Items below will throw.
+                            // If this file failed to parse, TopicList stays null and the nested
+                            // entry is skipped.
                             nestedEntry.TopicList = MakeTopicList(fileName);
 
-                            BuildNestedCityOrStateTopicList(nestedEntry, formSetIds);
+                            if (nestedEntry.TopicList != null && nestedEntry.TopicList.Items != null)
+                                BuildNestedCityOrStateTopicList(nestedEntry, formSetIds);
                         }
                     }
                     else
