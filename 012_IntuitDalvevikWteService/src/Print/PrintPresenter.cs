@@ -116,6 +116,7 @@ namespace Intuit.Dalvevik.Wte.Service.Print
          get
          {
             List<string> result = PrinterInfo.Names as List<string>;
+            result = new List<string>(result);
             result.Reverse();
             return result.AsReadOnly();
          }
