@@ -506,7 +506,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter.Reporter
                     string taxFileContent = string.Format(xmlFormat, myFIDTaxFile, taxFilename, Convert.ToBase64String(taxFileContents));
 
                     // get log file content
-                    string logFileContent = string.Format(xmlFormat, myFIDLogFile, logFilename, Convert.ToBase64String(logFileContents));
+                    string logFileContent = logFileContents == null ? string.Empty : string.Format(xmlFormat, myFIDLogFile, logFilename, Convert.ToBase64String(logFileContents));
 
                     // put content together
                     sb.Append(string.Format("<qdbapi>{0}{1}</qdbapi>", taxFileContent, logFileContent));
