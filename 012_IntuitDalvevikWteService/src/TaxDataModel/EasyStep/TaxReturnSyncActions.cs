@@ -47,6 +47,10 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel.EasyStep
             if (cs != null && cs.IsBackupToCloudEnabled())
             {
                 var returnProject = Ioc.TryResolve<ITaxDataModelService>().ActiveTaxReturnProject;
+                if (returnProject == null)
+                {
+                    return "kEPRC_Done";
+                }
                 string persistenceName = returnProject.PersistenceName;
 
                 DateTime lastBackedUpDateTime = DateTime.MinValue;
@@ -79,7 +83,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel.EasyStep
 
         public static string IsBackupToCloudEnabled()
         {
-            if (Ioc.TryResolve<CloudStore.ICloudStoreService>().IsBackupToCloudEnabled())
+            if (IsBackupToCloudFeatureEnabled)
             {
                 return "TRUE";
             }
@@ -101,7 +105,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel.EasyStep
                 string persistenceName = rp.PersistenceName;
                 if (!string.IsNullOrEmpty(persistenceName))
                 {
-                    DateTime backUpTime = Ioc.TryResolve<CloudStore.ICloudStoreService>().GetLastBackupDateTime(persistenceName);
+                    CloudStore.ICloudStoreService cs = Ioc.TryResolve<CloudStore.ICloudStoreService>();
+                    DateTime backUpTime = cs != null ? cs.GetLastBackupDateTime(persistenceName) : DateTime.MinValue;
                     if (backUpTime != DateTime.MinValue)
                     {
                         return "Last Backed Up On " + backUpTime.ToString("ddd MMM d yyyy") + " at " + backUpTime.ToShortTimeString();
