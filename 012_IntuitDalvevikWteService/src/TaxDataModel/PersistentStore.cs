@@ -20,7 +20,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         /// <summary>
         /// Persistent data dictionary that holds the values in shared store.
         /// </summary>
-        private Dictionary<string, string> myPersistentData;
+        private Dictionary<string, string> myPersistentData = new Dictionary<string, string>();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PersistentStore"/> class.
