@@ -405,7 +405,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             int i = 0;
             foreach (RefundMonitorDataModel e in RefundMonitorDataModelList)
             {
-                if (e.MCTCode.ToLower().Equals(mct))
+                if (e.MCTCode != null && e.MCTCode.ToLower().Equals(mct))
                 {
                     iIndex = i;
                     return true;
