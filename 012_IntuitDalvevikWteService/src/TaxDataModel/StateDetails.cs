@@ -94,7 +94,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         // State is a No Income Tax State
         if (string.IsNullOrEmpty(stateDetails.FormsetId))
         {
-          if (stateDetails.HasIncomeTax)
+          if (!stateDetails.HasIncomeTax)
           {
             stateDetails.FileRequirement = StateFileRequirement.NoIncomeTaxState;
           }
