@@ -64,6 +64,9 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     private string myDirectoryPermissionError = string.Empty;
     private Action<ReturnInfo> myScanCallback;
     private object myScanSentry = new object();
+    private object myScanToken;
+    [ThreadStatic]
+    private static object myWorkerScanToken;
 
     internal TaxReturnService()
     {
@@ -572,6 +575,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     /// </summary>
     public void StartScanForTransferableReturns(Action<ReturnInfo> callBack)
     {
+      object scanToken = new object();
       lock (myScanSentry)
       {
         if (myScanCallback != null)
@@ -582,9 +586,10 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         }
 
         myScanCallback = callBack;
+        myScanToken = scanToken;
       }
 
-      Action scanDelegate = new Action(ScanForTransferableReturns);
+      Action scanDelegate = new Action(delegate { myWorkerScanToken = scanToken; ScanForTransferableReturns(); });
       // Runs on a thread-pool thread through the delegate's BeginInvoke; EndInvoke is never
       // called.
       scanDelegate.BeginInvoke(
@@ -605,7 +610,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
     {
       try
       {
-        if (myScanCallback == null)
+        if (myScanCallback == null || myScanToken != myWorkerScanToken)
         {
           throw new ApplicationException("Background Scan Ended");
         }
@@ -729,15 +734,18 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
       finally
       {
         // Sends the final null only when the scan was not cancelled; the callback is cleared in
-        // either case so a new scan can start.
+        // either case, unless a newer scan has already started, so a new scan can start.
         lock (myScanSentry)
         {
-          if (myScanCallback != null)
+          if (myScanToken == myWorkerScanToken)
           {
-            myScanCallback(null); // End of notifications
-          }
+            if (myScanCallback != null)
+            {
+              myScanCallback(null); // End of notifications
+            }
 
-          myScanCallback = null;
+            myScanCallback = null;
+          }
         }
       }
     }
@@ -748,7 +756,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
       // notification in progress returns.
       lock (myScanSentry)
       {
-        if (myScanCallback == null)
+        if (myScanCallback == null || myScanToken != myWorkerScanToken)
         {
           throw new ApplicationException("ScanForTransferableReturns has been terminated; canceling client notification");
         }
