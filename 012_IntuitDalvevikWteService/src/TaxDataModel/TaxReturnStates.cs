@@ -688,7 +688,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             if (groupCopies != null)
             {
                 // First check if this group copy already exists
-                activeGroupCopy = groupCopies.DefaultIfEmpty(null).FirstOrDefault(o => o.Address.Equals(formsetId));
+                activeGroupCopy = groupCopies.DefaultIfEmpty(null).FirstOrDefault(o => o != null && o.Address.Equals(formsetId));
                 // If the group copy does already exist, we don't need to do anything more.
                 if (activeGroupCopy != null)
                 {
