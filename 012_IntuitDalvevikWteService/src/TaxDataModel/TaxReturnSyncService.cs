@@ -84,10 +84,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         public async Task<IList<TaxReturnInfo>> ListTaxReturnsAsync()
         {
             ShowProgress("Connecting you to the TurboTax Cloud...");
-            // When sign-in fails this returns before CloseProgress, so the progress shown above
-            // stays up; callers treat null as "not listed".
+            // When sign-in fails the progress shown above is closed and null is returned;
+            // callers treat null as "not listed".
             if (!Authenticate(ScopeType.REGISTER_INFORMATION))
             {
+                CloseProgress();
                 return null;
             }
 
@@ -155,6 +156,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             ShowProgress("Connecting you to the TurboTax Cloud..");
             if (!Authenticate(ScopeType.REGISTER_INFORMATION))
             {
+                CloseProgress();
                 return null;
             }
 
@@ -278,7 +280,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             }
 
             // Starts true but is overwritten by the handler result. If the handler throws, the
-            // value stays true, so the save and mapping steps below still run.
+            // value is set to false, so the save and mapping steps below are skipped.
             bool returnValue = true;
 
             // Close the current return. 
@@ -302,6 +304,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             catch (Exception ex)
             {
                 LogError("TaxReturnSync::OpenTaxReturnInternal() ==> OpenTaxReturnHandler threw exception. Check native logs for potential errors reported by TPS", ex);
+                returnValue = false;
             }
             finally
             {
@@ -550,6 +553,11 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
                             LogInfo(string.Format("TaxReturnSyncService::SaveTaxReturnAsync() ==> VersionConflict resolved. Resolved TaxReturn Version: {0}; ", savedTaxReturn.Version));
                         }
                     }
+                    else
+                    {
+                        LogError("An error occurred while saving the tax return to TurboTax Cloud. Return value from ITaxreturnDataStoreService.SaveTaxReturnAsync = " + response.Result);
+                        ShowErrorMessage(SaveErrorMessage);
+                    }
                 }
 
             }
@@ -699,8 +707,8 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             ShowProgress("Connecting you to the TurboTax Cloud..");
             if (!Authenticate(ScopeType.REGISTER_INFORMATION))
             {
-                // On declined sign-in this returns before CloseProgress, and the connecting
-                // progress stays shown.
+                // On declined sign-in the connecting progress is closed before returning.
+                CloseProgress();
                 return false;
             }
 
