@@ -68,7 +68,11 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast
             }
 
             // If it wasn't one of those, maybe one of the other implementations are being used (for testing).
-            Assembly assembly = Assembly.Load(new AssemblyName(assemblyName));
+            // Only assemblies already loaded into this process are considered.
+            AssemblyName requested = new AssemblyName(assemblyName);
+            Assembly assembly = Array.Find(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == requested.Name);
+            if (assembly == null)
+                throw new InvalidCastException(typeName + " is not a broadcast message");
             Type type = assembly.GetType(typeName);
             if (type != null && !typeof(BroadcastMessage).IsAssignableFrom(type))
                 throw new InvalidCastException(typeName + " is not a broadcast message");
