@@ -152,7 +152,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast
 
             while (!mStopListening.WaitOne(500, true))
             {
-                if (udpClient.Available > 0)
+                while (udpClient.Available > 0)
                 {
                     try
                     {
