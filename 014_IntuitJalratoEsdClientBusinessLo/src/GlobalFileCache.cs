@@ -22,12 +22,12 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
         private static ClientLogger sLog = ClientLogger.GetInstance(MethodBase.GetCurrentMethod().DeclaringType);
         private string mGlobalPersistentStoreDirectory;
         /// <summary>
-        /// Static, so every instance shares these readers, while mSyncRoot is per instance and only
-        /// serialises callers using the same instance.
+        /// Static, so every instance shares these readers, and mSyncRoot is static too, so it
+        /// serialises callers across all instances.
         /// </summary>
         private static Dictionary<string, CachedFileReader> mCachedFileReaders = new Dictionary<string, CachedFileReader>();
 
-        private object mSyncRoot = new object();
+        private static object mSyncRoot = new object();
         public GlobalFileCache()
         {
             mGlobalPersistentStoreDirectory = ClientDirectoryUtilities.GetGlobalFileDirectory().ToString();
@@ -120,7 +120,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
 
         /// <summary>
         /// A stored reader is replaced when it is missing or no longer valid; if no matching file
-        /// is found, a stale invalid reader is still returned.
+        /// is found, the stale reader is dropped and null is returned.
         /// </summary>
         private CachedFileReader GetFileReader(FileReferenceData request, string key)
         {
@@ -135,6 +135,11 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
                     {
                         cachedFileReader = new CachedFileReader(filename);
                         mCachedFileReaders[key] = cachedFileReader;
+                    }
+                    else
+                    {
+                        cachedFileReader = null;
+                        mCachedFileReaders.Remove(key);
                     }
                 }
             }
