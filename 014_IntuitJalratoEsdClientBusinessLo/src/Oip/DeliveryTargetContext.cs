@@ -57,7 +57,11 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
             DeliveryTargetSettings settings)
         {
             var context = new DeliveryTargetContext();
-            context.IncludedStages = GetIncludedStages(settings);
+            var stages = GetIncludedStages(settings);
+            if (stages.Length > 0)
+            {
+                context.IncludedStages = stages;
+            }
 
             return context;
         }
