@@ -67,7 +67,23 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
                         Thread.Sleep(3000);
                         // Clears stored files before the next attempt. If the directory is
                         // missing, GetFiles throws and that exception leaves the constructor.
-                        TryDelete(new DirectoryInfo(config.PersistencePath));
+                        NamedSystemMutex deleteMutex = new NamedSystemMutex(mutexName);
+                        try
+                        {
+                            deleteMutex.WaitOnMutex(timeoutMillis);
+                            try
+                            {
+                                TryDelete(new DirectoryInfo(config.PersistencePath));
+                            }
+                            finally
+                            {
+                                deleteMutex.ReleaseMutex();
+                            }
+                        }
+                        finally
+                        {
+                            deleteMutex.Dispose();
+                        }
                         retryCount++;
                         continue;
                     }
@@ -153,6 +169,7 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Oip
                 if (mAcquiredMutex)
                 {
                     mMutex.ReleaseMutex();
+                    mAcquiredMutex = false;
                 }
                 mMutex.Dispose();
                 mMutex = null;
