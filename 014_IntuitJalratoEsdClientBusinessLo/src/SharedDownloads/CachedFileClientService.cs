@@ -381,7 +381,10 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.SharedDownloads
 			}
 
 			List<BroadcastMessage> responseList = new List<BroadcastMessage>();
-			mReceivedMessages.Add(request.TransactionId, responseList);
+			lock (mReceivedMessages)
+			{
+				mReceivedMessages.Add(request.TransactionId, responseList);
+			}
 			
 			sLog.Info("SHAREDDOWNLOADS: Sending udp request " + request.TransactionId);
 
@@ -518,7 +521,10 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.SharedDownloads
 			DiscoverSharedFileRequest request = new DiscoverSharedFileRequest(applicationId, data);
 			
 			List<BroadcastMessage> responseList = new List<BroadcastMessage>();
-			mReceivedMessages.Add(request.TransactionId, responseList);
+			lock (mReceivedMessages)
+			{
+				mReceivedMessages.Add(request.TransactionId, responseList);
+			}
 			
 			sLog.Debug("SHAREDDOWNLOADS: Sending udp request " + request.TransactionId);
 
@@ -602,7 +608,10 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.SharedDownloads
 			DiscoverSharedDownloadsServerRequest request = new DiscoverSharedDownloadsServerRequest(applicationId);
 			
 			List<BroadcastMessage> responseList = new List<BroadcastMessage>();
-			mReceivedMessages.Add(request.TransactionId, responseList);
+			lock (mReceivedMessages)
+			{
+				mReceivedMessages.Add(request.TransactionId, responseList);
+			}
 			
 			sLog.Debug("SHAREDDOWNLOADS: Sending udp request " + request.TransactionId);
 
