@@ -55,6 +55,18 @@ namespace Tests.Part015
         }
 
         [Fact]
+        public void ProblemReporterSentWithoutDialogAnswersOk()
+        {
+            using (LocalReportServices services = new LocalReportServices())
+            {
+                ProblemReporter reporter = new ProblemReporter(null, new RequestedServiceNotAvailableException(), services.FeedbackUri, "Updater Test", "1.2.3");
+
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, reporter.Send(false));
+                Assert.Single(services.Feedback);
+            }
+        }
+
+        [Fact]
         public void ReportZipHoldsItsAttachmentsOnce()
         {
             string attachment = Path.Combine(Path.GetTempPath(), "hrep-attach-" + Guid.NewGuid().ToString("N") + ".log");

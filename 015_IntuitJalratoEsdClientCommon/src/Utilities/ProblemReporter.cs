@@ -199,7 +199,7 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 
                 bool wasSent;
                 sender.Send(theReport, out wasSent);
-                sendResult = wasSent ? DialogResult.Cancel : DialogResult.OK;
+                sendResult = wasSent ? DialogResult.OK : DialogResult.Cancel;
             }
 
             return sendResult;
