@@ -267,7 +267,10 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
                 // Signals the shared event on every exit path, including the already-appended
                 // return, cancellation and exceptions, so the blocking call in
                 // AppendEsdDiagnosticInfo never waits forever on the worker.
-                manualResetEvent.Set();
+                if (manualResetEvent != null)
+                {
+                    manualResetEvent.Set();
+                }
             }
         }
 
