@@ -90,9 +90,9 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
                 throw new ArgumentOutOfRangeException("id", id, id + " did not map to an icon. Last Win32Error = " + lastError + " " + exception.Message);
             }
 
-            // Icon.FromHandle does not copy the icon; the returned Icon still wraps the handle
-            // that is passed to DeleteObject on the next line.
-            Icon icon = Icon.FromHandle(handle);
+            // Icon.FromHandle does not copy the icon, so an owned copy is taken before the
+            // shared handle is released and the module is unloaded.
+            Icon icon = (Icon)Icon.FromHandle(handle).Clone();
             Gdi32NativeMethods.DeleteObject(handle);
 
             return icon;
