@@ -382,8 +382,12 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Logging.CustomAppender
             {
                 // Opening and releasing at once writes the buffer to the log if the file can now
                 // be opened, or dumps it to a backup once a threshold has passed.
-                AcquireLock();
-                ReleaseLock();
+                // The appender serialises its writes on itself, so the timer takes the same lock.
+                lock (CurrentAppender)
+                {
+                    AcquireLock();
+                    ReleaseLock();
+                }
             }
 
             /// <summary>
