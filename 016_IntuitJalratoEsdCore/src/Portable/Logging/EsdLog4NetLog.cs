@@ -74,9 +74,8 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Logging
         {
             try
             {
-                // Encoding.Default is the system ANSI code page, so characters in the XML that it
-                // cannot represent are altered before parsing.
-                var stream = new System.IO.MemoryStream(Encoding.Default.GetBytes(xmlConfiguration));
+                // The XML text is encoded as UTF-8, which the XML reader assumes by default.
+                var stream = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(xmlConfiguration));
 
                 log4net.Config.XmlConfigurator.Configure(stream);
             }
