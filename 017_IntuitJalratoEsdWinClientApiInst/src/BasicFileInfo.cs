@@ -211,7 +211,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
                 return null;
             }
 
-            return new Version( versionText.FileVersion );
+            return new Version( versionText.FileMajorPart, versionText.FileMinorPart, versionText.FileBuildPart, versionText.FilePrivatePart );
         }
 
         #endregion

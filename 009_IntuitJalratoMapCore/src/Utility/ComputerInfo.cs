@@ -447,9 +447,10 @@ namespace Intuit.Jalrato.Map.Core.Utility
                         return null;
                     }
 
-                    // FileVersion can be null or text that Version cannot parse; either way the
-                    // catch returns null.
-                    return new Version(FileVersionInfo.GetVersionInfo(msiPath).FileVersion);
+                    // The numeric parts are used because the version text can carry trailing
+                    // words; a file without a version resource gives null.
+                    FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(msiPath);
+                    return versionInfo.FileVersion == null ? null : new Version(versionInfo.FileMajorPart, versionInfo.FileMinorPart, versionInfo.FileBuildPart, versionInfo.FilePrivatePart);
                 }
                 catch (Exception e)
                 {
