@@ -275,10 +275,12 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
             {
                 sLogger.Method(System.Reflection.MethodBase.GetCurrentMethod(), fileName);
                 // Linear search with case-insensitive invariant comparison; if several match, the
-                // first wins.
+                // first wins. Names are stored with backslashes, so one given with forward slashes
+                // is looked up in that form.
+                string storedName = fileName == null ? null : fileName.Replace("/", @"\");
                 foreach (var item in this.DeliveryPackageFileInfos)
                 {
-                    if (string.Compare(fileName, item.FileName, StringComparison.InvariantCultureIgnoreCase) == 0)
+                    if (string.Compare(storedName, item.FileName, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         return item;
                     }

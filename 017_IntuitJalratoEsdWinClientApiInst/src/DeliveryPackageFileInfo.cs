@@ -18,13 +18,14 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
         internal DeliveryPackageFileInfo( string fileName, DeliveryPackageData deliveryPackageData )
         {
             // Stored with backslashes, e.g. "bin/app.dll" becomes "bin\app.dll"; the match below
-            // uses the name as given.
+            // takes a reference under either form of the name.
             FileName = fileName.Replace( "/", @"\" );
             foreach( var fileReferenceData in deliveryPackageData.FileContent.FileReferences )
             {
                 // Case-insensitive match on the local path. When no entry matches, FileSize stays
                 // 0 and Url and the reference stay null.
-                if( string.Compare( fileName, fileReferenceData.LocalPath, StringComparison.OrdinalIgnoreCase ) == 0 )
+                if( string.Compare( FileName, fileReferenceData.LocalPath, StringComparison.OrdinalIgnoreCase ) == 0
+                    || string.Compare( fileName, fileReferenceData.LocalPath, StringComparison.OrdinalIgnoreCase ) == 0 )
                 {
                     mFileReferenceData = fileReferenceData;
                     FileSize = fileReferenceData.FileSize;

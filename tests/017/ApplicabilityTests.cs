@@ -45,6 +45,17 @@ namespace Tests.Part017
 		}
 
 		[Fact]
+		public void FileInASubfolderFindsItsReferenceWhenNamedWithForwardSlashes()
+		{
+			var package = Package();
+			package.FileContent.FileReferences = new[] { new FileReferenceData { LocalPath = @"bin\app.dll", ContentNetworkPath = "bin/app.dll.gz", FileSize = 10 } };
+			var file = new BasicFileInfo(new BasicFileData { FileName = "bin/app.dll", Hash = new HashData { Algorithm = "SHA256", Value = "x" } }, package);
+
+			Assert.Equal(10, file.FileSize);
+			Assert.True(file.IsCompressed);
+		}
+
+		[Fact]
 		public void InstallerAndPatchAreDecidedByWhatIsInstalled()
 		{
 			var installer = new MicrosoftInstallerFileInfo(
