@@ -241,7 +241,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Application.UX
 				// Get localised display title.
 				// this is needed because of API bug. Details.UpdatePackage contains localisation only for language it 
 				// was originally installed. Have to do extra check on installed package
-				if (installActivity != null && update.UpdatePackage != null)
+				if ((installActivity != null || downloadActivity != null) && update.UpdatePackage != null)
 				{
 					sLogger.Debug("getting localised display title.");
 					
