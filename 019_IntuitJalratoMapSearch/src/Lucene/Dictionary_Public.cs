@@ -217,8 +217,12 @@ namespace Intuit.Jalrato.Map.Search.Lucene
 				if (mCachedWords == null)
 				{
 					mCachedWords = new Dictionary<string, string>(kDictionaryInitialCapacity);
-					for (int i = 0; i < Reader.NumDocs(); i++)
+					for (int i = 0; i < Reader.MaxDoc(); i++)
 					{
+						if (Reader.IsDeleted(i))
+						{
+							continue;
+						}
 						string word = Reader.Document(i).Get(kIndexFieldNameWord);
 						mCachedWords[word] = word;
 					}
@@ -322,7 +326,12 @@ namespace Intuit.Jalrato.Map.Search.Lucene
 				if (mDictionaryIndexWriter == null)
 				{
 					// With mCreateNew true the writer starts a new index, replacing any existing
-					// one. Opening it does not close an open reader.
+					// one. An open reader is closed first so it releases the index lock.
+					if (mDictionaryIndexReader != null)
+					{
+						mDictionaryIndexReader.Close();
+						mDictionaryIndexReader = null;
+					}
 					mDictionaryIndexWriter = new IndexWriter(mIndexDirPath, new KeywordAnalyzer(), mCreateNew);
 				}
 
