@@ -171,7 +171,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene
 					{
 						// Matches index the text as it was before this key's replacements; shift
 						// converts them to current positions.
-						MatchCollection matches = Regex.Matches(suggestedText, "\\W" + key + "\\W");
+						MatchCollection matches = Regex.Matches(suggestedText, "\\W" + Regex.Escape(key) + "\\W");
 						// Matches were found in the unmodified text; track how much earlier replacements moved them.
 						int shift = 0;
 						foreach (Match match in matches)
