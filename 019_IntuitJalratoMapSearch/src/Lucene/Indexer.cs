@@ -115,9 +115,10 @@ namespace Intuit.Jalrato.Map.Search.Lucene
                     // The analyzer takes the keyword field list as it is at this moment; fields
                     // added later apply only after the modifier is rebuilt.
                     Analyzer _a = new SPCSearchIndexAnalyzer(mTextExtractionPolicy, mKeywordFields);
-                    // With mCreateNew still true, every rebuild of the modifier opens the index in
-                    // create mode.
+                    // Only the first modifier opens the index in create mode; later rebuilds
+                    // reopen the existing index.
                     mIndexModifier = new IndexModifier(mIndexDirPath, _a, mCreateNew);
+                    mCreateNew = false;
 				}
 				return mIndexModifier;
 			}
