@@ -59,8 +59,10 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
         /// Clears both caches, so stems from earlier policy overrides stop being reused.
         /// </summary>
         public static void EmptyStemmingCache() {
-            mEnglishStemsCashe.Clear();
-            mFrenchStemsCashe.Clear();
+            lock (mStemsCache) {
+                mEnglishStemsCashe.Clear();
+                mFrenchStemsCashe.Clear();
+            }
         }
         
         /// <summary>
@@ -121,6 +123,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
             // is always lowercase.
             string stemKey = t.TermText().ToLower();
 
+            lock (mStemsCache) {
             // Cache the stems we have already computed
             if (!mStemsCache[mLanguageToUse].ContainsKey(stemKey)) {
 
@@ -150,8 +153,8 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
                     stemmedValue = mSnowballStemmer.GetCurrent();
                 }
 
-                // The caches are plain dictionaries with no locking, so filters running at once on
-                // other threads can corrupt them.
+                // The caches are plain dictionaries, so they are only touched while holding the
+                // lock on mStemsCache.
                 mStemsCache[mLanguageToUse][stemKey] = stemmedValue;
 
             }// if key exists
@@ -162,6 +165,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
                 t.EndOffset(),t.Type());
             retVal.SetPositionIncrement(t.GetPositionIncrement());
             return retVal;
+            }
         }
 
         /// <summary>
@@ -179,6 +183,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
             }
 
             word = word.ToLower();
+            lock (mStemsCache) {
             if (!mStemsCache[language].ContainsKey(word)) {
                 string stemmedValue;
 
@@ -207,6 +212,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene {
                 mStemsCache[language][word] = stemmedValue;
             }
             return mStemsCache[language][word];
+            }
         }
     }
 }
