@@ -200,9 +200,9 @@ namespace Intuit.Jalrato.Map.Search.Lucene
                 Spc.Map.Search.Tracing.SearchTraceUtil.TraceDefault(System.Diagnostics.TraceEventType.Verbose,
                     System.String.Format("Synonyms.GetSynonyms: stemmedSynonymKey='{0}'", stemmedSynonymKey));
                 // The sentence is wrapped in quotes so a key at the start or end still has a
-                // non-word character on both sides; the key is inserted as a regex pattern, and a
+                // non-word character on both sides; the key is matched as literal text, and a
                 // multi-word key matches only a consecutive run.
-                if (Regex.IsMatch("\"" + stemmedTermsSentence + "\"", ".*\\W+" + stemmedSynonymKey + "\\W+.*"))
+                if (Regex.IsMatch("\"" + stemmedTermsSentence + "\"", ".*\\W+" + Regex.Escape(stemmedSynonymKey) + "\\W+.*"))
                 {
                     foreach(string s in synonymsByStem[stemmedSynonymKey])
                     {
