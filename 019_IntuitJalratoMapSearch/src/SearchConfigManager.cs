@@ -130,8 +130,8 @@ namespace Intuit.Jalrato.Map.Search
                     // Read until the whole entry is in the buffer; a single Read may return fewer
                     // bytes than asked. The loop stops once the bytes read so far plus the last
                     // chunk reach the entry size, so a 10-byte entry read as 4 then 6 ends after
-                    // the second call.
-                    while ((len = stream.Read(b, pos, (int)size - pos)) + pos < size)
+                    // the second call; an entry that ends early returns 0, which also stops it.
+                    while ((len = stream.Read(b, pos, (int)size - pos)) > 0 && len + pos < size)
                     {
                         pos += len;
                     }

@@ -1095,11 +1095,15 @@ namespace Intuit.Jalrato.Map.Search.Lucene
             int num = 0;
             int totalBytesRead = 0;
             // Read may return fewer bytes than asked, so the loop repeats until the whole stream
-            // is in the buffer. A stream that ends early returns 0 and the loop never ends.
+            // is in the buffer. A stream that ends early returns 0, which stops the loop.
             while (totalBytesRead < streamSize)
             {
                 // The cast to int limits this to files under 2 GB.
                 num = stream.Read(bytes, totalBytesRead, (int)streamSize - totalBytesRead);
+                if (num <= 0)
+                {
+                    break;
+                }
                 totalBytesRead += num;
             }
 
@@ -1272,7 +1276,7 @@ namespace Intuit.Jalrato.Map.Search.Lucene
                                 // due to words (y and x) values from chunk.oHTML = {<meta content = "yyy" name = "xxx"/>} calling ChunkOffset
                                 // may return the most beginning ending tag or &{ sign
                                 // we need to offset based on the indexof for more precise offset for meta tag
-                                int offsetInTagHtml = chunk.oHTML.IndexOf((string)chunk.oParams["content"]);
+                                int offsetInTagHtml = chunk.oParams["content"] != null ? chunk.oHTML.IndexOf((string)chunk.oParams["content"]) : -1;
                                 if (offsetInTagHtml > -1)
                                 {
                                     // adjust offset of field value in doc
