@@ -238,6 +238,7 @@ namespace Intuit.Jalrato.Map.Search
                             throw new InvalidSearchConfigurationOrIndexException(this, string.Format("Corrupted config file '{0}': Main.xml is missing", mConfigFilePath));
                         }
                     }
+                    LoadSchemas();
                 }
 
                 // Index folders are checked only in read-only mode; in writable mode they may not
@@ -300,8 +301,8 @@ namespace Intuit.Jalrato.Map.Search
                 outStream.Flush();
             }
 
-            // Schema contents are only non-null after LoadSchemas or a setter; without that, Save
-            // leaves the schema entries out of the new zip.
+            // Schema contents come from the loaded file (Load calls LoadSchemas) or a setter; a
+            // schema that is null is left out of the new zip.
             if (SynonymXmlSchemaContent != null)
             {
                 ZipEntry entry = new ZipEntry(SYNONYMS_SCHEMA_FILE_NAME);
@@ -349,23 +350,23 @@ namespace Intuit.Jalrato.Map.Search
         {
             try
             {
-                // The old file is deleted before validation and writing, so a failure after this
-                // point leaves no config file on disk.
-                if (File.Exists(mConfigFilePath))
-                {
-                    File.Delete(mConfigFilePath);
-                }
-
                 // A null config is allowed so a config file can be saved with only word lists; a
                 // non-null one must be valid.
                 SearchException.Assert(this, SearchXMLConfig == null || SearchXMLConfig.IsValid(), "configuration XML is not valid: {0}", (SearchXMLConfig==null)?"":SearchXMLConfig.ToString());
-                using (ZipOutputStream outStream = new ZipOutputStream(File.Create(mConfigFilePath)))
+                string tempFilePath = mConfigFilePath + ".tmp";
+                using (ZipOutputStream outStream = new ZipOutputStream(File.Create(tempFilePath)))
                 {
                     AddFiles(outStream);
                     // Finish writes the zip central directory; without it the file cannot be
                     // opened by ZipFile.
                     outStream.Finish();
                 }
+                // The old file is replaced only after the new one has been fully written.
+                if (File.Exists(mConfigFilePath))
+                {
+                    File.Delete(mConfigFilePath);
+                }
+                File.Move(tempFilePath, mConfigFilePath);
                 // Cached objects are closed and cleared so the next getter rebuilds them from the
                 // content just saved.
                 Close();
@@ -472,7 +473,7 @@ namespace Intuit.Jalrato.Map.Search
         }
 
         /// <summary>
-        /// Schemas are read only on demand and only once; the check on the synonyms schema alone
+        /// Schemas are read by Load and only once; the check on the synonyms schema alone
         /// decides whether all three are reread. The config file must exist when this is called.
         /// </summary>
         internal void LoadSchemas()
@@ -742,7 +743,12 @@ namespace Intuit.Jalrato.Map.Search
         {
             Hashtable stopWords = originalStopWords.Clone() as Hashtable;
             SearchException.Assert(this, stopWords != null, "Cannot clone TextExtractionPolicy stop words");
-            foreach (string key in Synonyms.Keys)
+            IDictionary<string, IList<string>> synonyms = Synonyms;
+            if (synonyms == null)
+            {
+                synonyms = new System.Collections.Generic.Dictionary<string, IList<string>>();
+            }
+            foreach (string key in synonyms.Keys)
             {
                 string[] termsInKey = key.Trim().Split(' ');
                 foreach (string termInKey in termsInKey)
@@ -753,7 +759,7 @@ namespace Intuit.Jalrato.Map.Search
                     }
                 }
             }
-            foreach (IList<string> values in Synonyms.Values)
+            foreach (IList<string> values in synonyms.Values)
             {
                 foreach (string value in values)
                 {
