@@ -248,6 +248,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
 
