@@ -683,12 +683,14 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         
             get {
                 
-                // The whole path is searched for the last '.', not just the file name. A dot
-                // inside a directory name therefore counts when the name itself has none. For
-                // example, "d.x/f" gives "x/f".
+                // Only a '.' after the last separator counts, so a dot inside a directory name
+                // is ignored. For example, "d.x/f" gives "".
                 String name = Path;
                 // A trailing dot yields the empty string; for example, "a." gives "".
                 int suffixIdx = name.LastIndexOf('.');
+                if (suffixIdx < name.LastIndexOf(SpcfSystem.FileSeparator, StringComparison.Ordinal)) {
+                    suffixIdx = -1;
+                }
                 
                 return suffixIdx < 0 ? 
                     "" : 
