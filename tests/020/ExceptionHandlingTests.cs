@@ -54,5 +54,21 @@ namespace Tests.Foundations
         {
             Assert.Equal("An argument is not valid.", new Intuit.Jalrato.Foundations.Portability.SpcfIllegalArgumentException().Message);
         }
+
+        // A serialized copy keeps an overridden application id, as it keeps the other ids.
+        [Fact]
+        public void ASerializedExceptionKeepsItsApplicationIdOverride()
+        {
+            var original = new Intuit.Jalrato.Foundations.Portability.SpcfApplicationException("failed");
+            original.OverrideApplicationId(7);
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, original);
+            stream.Position = 0;
+
+            var copy = (Intuit.Jalrato.Foundations.Portability.SpcfApplicationException)formatter.Deserialize(stream);
+            Assert.Equal(7, copy.ApplicationId);
+            Assert.Equal(original.ExceptionCode, copy.ExceptionCode);
+        }
     }
 }

@@ -129,6 +129,13 @@ namespace Intuit.Jalrato.Foundations.Portability
             // field initializer. A deserialized copy therefore keeps the identity of the incident
             // it came from.
             mInstanceId = info.GetString("mInstanceId");
+            // The application id override is read only when present, so streams written without
+            // it still deserialize.
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "mApplicationIdOverride") mApplicationIdOverride = Convert.ToInt32(entry.Value);
+                if (entry.Name == "mApplicationIdOverridden") mApplicationIdOverridden = Convert.ToBoolean(entry.Value);
+            }
         }
 
         /// <summary>
@@ -154,6 +161,8 @@ namespace Intuit.Jalrato.Foundations.Portability
             info.AddValue("mMessageOverridden", mMessageOverridden);
             info.AddValue("mOperationalIdOverridden", mOperationalIdOverridden);
             info.AddValue("mInstanceId", mInstanceId);
+            info.AddValue("mApplicationIdOverride", mApplicationIdOverride);
+            info.AddValue("mApplicationIdOverridden", mApplicationIdOverridden);
             // The base call adds the standard Exception data, such as the message and inner
             // exception, that base(info, context) restores.
             base.GetObjectData(info, context);
