@@ -43,11 +43,16 @@ namespace Intuit.Jalrato.Foundations.Portability
 	    
         /// <summary>
         /// Reads back the values written by GetObjectData; a key that is missing makes the Get call
-        /// throw. Application id and its flag are not written or read, so an application id
-        /// override is lost after a round trip.
+        /// throw. Application id and its flag are read only when present, so streams written
+        /// without them still deserialize.
         /// </summary>
         public SpcfException(SerializationInfo info, StreamingContext context) : base(info, context)    
         {
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "mApplicationIdOverride") mApplicationIdOverride = Convert.ToInt32(entry.Value);
+                if (entry.Name == "mApplicationIdOverridden") mApplicationIdOverridden = Convert.ToBoolean(entry.Value);
+            }
             mArchitectureIdOverride = info.GetInt32("mArchitectureIdOverride");
             mErrorIdOverride = info.GetInt32("mErrorIdOverride");
             mModuleIdOverride = info.GetInt32("mModuleIdOverride");
@@ -66,6 +71,8 @@ namespace Intuit.Jalrato.Foundations.Portability
         
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
+            info.AddValue("mApplicationIdOverride", mApplicationIdOverride);
+            info.AddValue("mApplicationIdOverridden", mApplicationIdOverridden);
             info.AddValue("mArchitectureIdOverride", mArchitectureIdOverride);
             info.AddValue("mErrorIdOverride", mErrorIdOverride);
             info.AddValue("mModuleIdOverride", mModuleIdOverride);
