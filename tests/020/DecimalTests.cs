@@ -21,5 +21,13 @@ namespace Tests.Foundations
             Assert.Equal(0, SpcfDecimal.CreateInstance("1.10").CompareTo(SpcfDecimal.CreateInstance("1.1")));
             Assert.Equal("0.1", SpcfDecimal.CreateInstance(0.1).SetScale(1).ToString());
         }
+
+        // Milliseconds are written with three digits, so 5 ms is not read as 500 ms.
+        [Fact]
+        public void AnIso8601TimeWritesItsMillisecondsWithThreeDigits()
+        {
+            SpcfCalendar time = SpcfCalendar.CreateInstance(2020, 3, 4, 5, 6, 7, 5);
+            Assert.EndsWith(":07.005Z", time.ToISO8601());
+        }
     }
 }

@@ -163,6 +163,10 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 			buffer.Append(utc.Second);
 			buffer.Append('.');
 			
+			if (utc.Millisecond < 100) { 
+				buffer.Append('0'); }; 
+			if (utc.Millisecond < 10) { 
+				buffer.Append('0'); }; 
 			buffer.Append(utc.Millisecond);
 			buffer.Append('Z');
 			
