@@ -122,14 +122,13 @@ namespace Intuit.Jalrato.Foundations.Portability.Util
             int code = 0;
 
             // Fields are read directly here so that hashing does not create the item list.
-            if (mValue != null)
+            if (mItems != null && !mItems.IsEmpty())
+            {
+                code = mItems.GetHashCode();
+            }
+            else if (mValue != null)
             {
                 code = mValue.GetHashCode();
-            }
-
-            if (mItems != null)
-            {
-                code += mItems.GetHashCode();
             }
 
             return code;
