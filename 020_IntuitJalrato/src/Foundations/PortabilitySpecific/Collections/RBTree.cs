@@ -170,11 +170,11 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         }
 
         /// <summary>
-        /// The non-generic path does not reset, so it continues from wherever the shared enumerator
-        /// was left.
+        /// The non-generic path resets the same shared enumerator before handing it out.
         /// </summary>
         IEnumerator IEnumerable.GetEnumerator()
         {
+            collectionEnum.Reset();
             IEnumerator result = collectionEnum;
             return result;
         }
