@@ -104,5 +104,21 @@ namespace Tests.Foundations
             Assert.Equal(new[] { 10, 3 }, values);
             Assert.Equal(2, map.Size);
         }
+
+        // A key view taken before AddAll still shows the pairs it added.
+        [Fact]
+        public void AHashMapKeyViewShowsThePairsAddedByAddAll()
+        {
+            SpcfHashMap<string, int> map = SpcfFactory.Instance.CreateHashMap<string, int>();
+            map.Add("a", 1);
+            SpcfCollection<string> keys = map.KeyList;
+            SpcfHashMap<string, int> more = SpcfFactory.Instance.CreateHashMap<string, int>();
+            more.Add("b", 2);
+
+            map.AddAll(more);
+
+            Assert.Equal(2, keys.Size);
+            Assert.True(keys.Contains("b"));
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         }
 
         /// <summary>
-        /// Pairs are added to a clone and swapped in only at the end, so an exception midway leaves
+        /// Pairs are added to a clone and copied back only at the end, so an exception midway leaves
         /// this map unchanged.
         /// </summary>
         public override void AddAll(SpcfMap<K, V> map)
@@ -142,7 +142,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                     temp.Add(keyIt.Next(), valueIt.Next());
                 }
 
-                this.mThirdPartyDictionary = temp.ToSpecific();
+                foreach (System.Collections.Generic.KeyValuePair<K, V> pair in temp.ToSpecific())
+                {
+                    this.mThirdPartyDictionary[pair.Key] = pair.Value;
+                }
             }
             catch (System.NotSupportedException e)
             {
