@@ -151,7 +151,12 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 				// The spec for this method requires that we strip off
 				// the paths, so all we are left with are the file names.
 				//
-				int index_path = base_path.Length + 1;
+				int index_path = base_path.Length;
+				if (!base_path.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) &&
+					!base_path.EndsWith(System.IO.Path.AltDirectorySeparatorChar.ToString()))
+				{
+					index_path++;
+				}
 				for (int i = 0; i < full_paths.Length; i++)
 				{
 					full_paths[i] = full_paths[i].Substring(index_path);
