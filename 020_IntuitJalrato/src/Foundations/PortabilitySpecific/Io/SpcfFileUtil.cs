@@ -117,7 +117,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
           // The relative subpath is built by removing the source prefix, so an item at sourcePath
           // + "\a\b" lands at targetPath + "\a\b". This relies on the enumerated paths beginning
           // with sourcePath exactly as it was passed in.
-          string subpath = dirs[i].Substring(sourcePath.Length);
+          string subpath = Path.DirectorySeparatorChar + dirs[i].Substring(sourcePath.Length).TrimStart(
+              Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
           okay = Directory.Exists(targetPath + subpath);
           if (!okay)
           {
@@ -133,7 +134,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
             SearchOption.AllDirectories);
         for (int i = 0; ((i < files.Length) && result); i++)
         {
-          string subpath = files[i].Substring(sourcePath.Length);
+          string subpath = Path.DirectorySeparatorChar + files[i].Substring(sourcePath.Length).TrimStart(
+              Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
           // CopyFile throws if a target file exists, so copying into a tree that already holds the
           // same files ends with an exception.
           result = CopyFile(files[i], targetPath + subpath);
