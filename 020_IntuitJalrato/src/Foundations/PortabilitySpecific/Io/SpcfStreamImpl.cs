@@ -221,6 +221,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 
 				return (byte)result;
 			}
+			catch (System.IO.IOException ex)
+			{
+				throw new SpcfIOException(ex);
+			}
 			catch (System.NotSupportedException ex)
 			{
 				throw new SpcfInvalidOperationException(ex);
