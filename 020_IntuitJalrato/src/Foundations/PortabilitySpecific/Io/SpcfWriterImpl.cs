@@ -364,8 +364,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         }
 
         /// <summary>
-        /// Lets using blocks close the writer. Exceptions from Close are swallowed here, while a
-        /// direct call to Close lets them propagate.
+        /// Lets using blocks close the writer. An IO failure while closing, such as a failed final
+        /// flush, is reported as SpcfIOException.
         /// </summary>
         void IDisposable.Dispose()
         {
@@ -373,7 +373,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
             {
                 Close();
             }
-            catch { /* Nobody cares if there was exception closing */ }
+            catch (IOException ex)
+            {
+                throw new SpcfIOException(ex);
+            }
         }
     }
 }
