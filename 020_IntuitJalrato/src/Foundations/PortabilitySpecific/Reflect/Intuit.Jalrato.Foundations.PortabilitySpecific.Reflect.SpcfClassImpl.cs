@@ -1332,14 +1332,15 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 // resourceName is copied even if other resources also match.
                 if (s.EndsWith(resourceName))
                 {
-                    System.IO.TextReader input = new System.IO.StreamReader(asm.GetManifestResourceStream(s));
+                    System.IO.Stream input = asm.GetManifestResourceStream(s);
                  
-                    SpcfWriter output = SpcfWriter.CreateInstance(SpcfFile.OpenForBinaryWriting(pname));
-                    String line;
-                    // Read in all lines
-                    while ((line = input.ReadLine()) != null)
+                    SpcfStream output = SpcfFile.OpenForBinaryWriting(pname);
+                    byte[] buffer = new byte[4096];
+                    int count;
+                    // Copy all bytes as they are, line breaks included
+                    while ((count = input.Read(buffer, 0, buffer.Length)) > 0)
                     {
-                        output.Write(line);
+                        output.Write(buffer, 0, count);
                     }
                     output.Flush();
                     output.Close();
