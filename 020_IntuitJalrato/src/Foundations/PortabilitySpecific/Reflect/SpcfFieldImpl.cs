@@ -77,9 +77,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
     ///<summary>Returns true if and only if the field has the final modifier.</summary>
     public override bool IsFinal() {
       SpcfParamValidator.CheckIsNotNull(mEncapsulatedField, "encapsulated field");
-      // This reports IsLiteral, so only const fields count as final. readonly fields (IsInitOnly)
-      // report false.
-      return mEncapsulatedField.IsLiteral;
+      // This reports IsLiteral or IsInitOnly, so both const and readonly fields count as final.
+      return mEncapsulatedField.IsLiteral || mEncapsulatedField.IsInitOnly;
     }
     ///<summary>Returns true if and only if the field has the private modifier.</summary>
     public override bool IsPrivate() {
