@@ -143,7 +143,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			map.Add("java.lang.Character",  "System.Char");
 			map.Add("java.lang.Boolean",    "System.Boolean");
 			map.Add("java.lang.Exception",  "System.Exception");
-			map.Add("java.lang.Object",     "System.object");
+			map.Add("java.lang.Object",     "System.Object");
 			map.Add("java.lang.Throwable",	"System.Exception");
 			map.Add("java.lang.Class",      "System.Type");
 			map.Add("java.lang.ArithmeticException", "System.ArithmeticException");
