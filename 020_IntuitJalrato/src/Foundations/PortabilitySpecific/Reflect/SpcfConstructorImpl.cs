@@ -149,16 +149,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
         ParameterInfo[] paramTypesCLR = mEncapsulatedConstructor.GetParameters();
         string[] answer = new string[paramTypesCLR.Length];
         for (int i = 0; i < answer.Length; i++) {
-          answer[i] = paramTypesCLR[i].ParameterType.ToString();
           // The backtick marks a generic type in ToString output. The bracketed argument list is
           // rewritten in angle brackets, so "System.Collections.Generic.List`1[System.Int32]"
-          // becomes "System.Collections.Generic.List<System.Int32>". The +3 skip assumes a
-          // one-digit arity.
-          int index = answer[i].IndexOf("`"); // Not an apostrophe: an accent grave
-          if (index != -1) {
-            answer[i] = answer[i].Substring(0, index) + "<" +
-                answer[i].Substring(index + 3, answer[i].Length - index - 4) + ">";
-          }
+          // becomes "System.Collections.Generic.List<System.Int32>".
+          answer[i] = SpcfPropertyImpl.ToGenericName(paramTypesCLR[i].ParameterType);
         }
         return answer;
       }

@@ -122,15 +122,9 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
     public override string GenericType {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedField, "encapsulated field");
-        string answer = mEncapsulatedField.FieldType.ToString();
-        // This uses the same backtick rewrite as the method parameter types, so
-        // "Dictionary`2[K,V]" becomes "Dictionary<K,V>". It looks only at the first backtick, so
-        // nested generic arguments keep their original form.
-        int index = answer.IndexOf("`"); // Not an apostrophe: an accent grave
-        if (index != -1) {
-          answer = answer.Substring(0, index) + "<" +
-              answer.Substring(index + 3, answer.Length - index - 4) + ">";
-        }
+        // This uses the same rewrite as the property and method types, so "Dictionary`2[K,V]"
+        // becomes "Dictionary<K,V>", nested generic arguments and array element types included.
+        string answer = SpcfPropertyImpl.ToGenericName(mEncapsulatedField.FieldType);
         return answer;
       }
     }

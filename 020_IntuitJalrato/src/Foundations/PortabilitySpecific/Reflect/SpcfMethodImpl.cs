@@ -139,14 +139,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedMethod, "encapsulated Method");
         // ReturnParameter.ParameterType is the same type as ReturnType. A void method yields
         // "System.Void", which has no backtick and passes through unchanged.
-        string result = mEncapsulatedMethod.ReturnParameter.ParameterType.ToString();
-        int index = result.IndexOf("`"); // Not an apostrophe: an accent grave
-        if (index != -1) {
-          // "Nullable`1[System.Int32]" becomes "Nullable<System.Int32>". The fixed offsets assume
-          // one-digit arity and a closing bracket at the end.
-          result = result.Substring(0, index) + "<" +
-              result.Substring(index + 3, result.Length - index - 4) + ">";
-        }
+        // "Nullable`1[System.Int32]" becomes "Nullable<System.Int32>".
+        string result = SpcfPropertyImpl.ToGenericName(mEncapsulatedMethod.ReturnParameter.ParameterType);
         return result;
       }
     }
@@ -157,12 +151,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
         ParameterInfo[] paramTypesCLR = mEncapsulatedMethod.GetParameters();
         string[] answer = new string[paramTypesCLR.Length];
         for (int i = 0; i < answer.Length; i++) {
-          answer[i] = paramTypesCLR[i].ParameterType.ToString();
-          int index = answer[i].IndexOf("`"); // Not an apostrophe: an accent grave
-          if (index != -1) {
-            answer[i] = answer[i].Substring(0, index) + "<" +
-                answer[i].Substring(index + 3, answer[i].Length - index - 4) + ">";
-          }
+          answer[i] = SpcfPropertyImpl.ToGenericName(paramTypesCLR[i].ParameterType);
         }
         return answer;
       }

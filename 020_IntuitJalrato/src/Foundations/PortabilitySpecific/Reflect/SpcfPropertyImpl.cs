@@ -202,19 +202,35 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			get
 			{
 				SpcfParamValidator.CheckIsNotNull(mEncapsulatedProperty, "encapsulated Property");
-                string rType = mEncapsulatedProperty.PropertyType.ToString();
                 // Reflection writes generic types as
-                // "System.Collections.Generic.List`1[System.String]". The slice below rewrites
-                // that to "System.Collections.Generic.List<System.String>". It skips the three
-                // characters "`1[" and the closing "]", so it expects a one-digit arity.
-                int tickIndex = rType.IndexOf("`"); // Because Reflect messes it up
-                if (tickIndex != -1)
-                {
-                    rType = rType.Substring(0, tickIndex) + "<" + rType.Substring(tickIndex + 3, rType.Length - tickIndex - 4) + ">";
-                }
+                // "System.Collections.Generic.List`1[System.String]". The helper below rewrites
+                // that to "System.Collections.Generic.List<System.String>", including nested
+                // generic arguments and array element types.
+                string rType = ToGenericName(mEncapsulatedProperty.PropertyType);
                 return rType; 
 			}
 		} // getGenericType
+
+		internal static string ToGenericName(Type t)
+		{
+			if (t.IsArray)
+			{
+				return ToGenericName(t.GetElementType()) + "[" + new string(',', t.GetArrayRank() - 1) + "]";
+			}
+			string rType = t.ToString();
+			int tickIndex = rType.IndexOf("`"); // Because Reflect messes it up
+			if (tickIndex == -1 || !t.IsGenericType)
+			{
+				return rType;
+			}
+			Type[] args = t.GetGenericArguments();
+			string[] names = new string[args.Length];
+			for (int i = 0; i < args.Length; i++)
+			{
+				names[i] = ToGenericName(args[i]);
+			}
+			return rType.Substring(0, tickIndex) + "<" + string.Join(",", names) + ">";
+		}
 
 		public override SpcfMethod GetGetMethod(bool nonPublic)
 		{
