@@ -68,7 +68,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions
                 regex = "a-zA-Z0-9!\"#$%&'()*+,-./:;<=>?@\\[\\]^_`{|}~\\\\";
             }
             else if (posixClass == "Print") {
-                regex = "a-zA-Z0-9!\"#$%&'()*+,-./:;<=>?@\\[\\]^_`{|}~\\\\";
+                regex = "a-zA-Z0-9 !\"#$%&'()*+,-./:;<=>?@\\[\\]^_`{|}~\\\\";
             }
             else if (posixClass == "Blank") {
                 regex = " \\t";
@@ -81,6 +81,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions
             }
             else if (posixClass == "Space") {
                 regex = " \\t\\n\\x0B\\f\\r";
+            }
+
+            if (regex == null) {
+                return "\\p{" + posixClass + "}";
             }
 
             // Within an existing [...] the bare ranges are spliced in; standing alone they need
