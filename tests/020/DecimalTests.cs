@@ -1,3 +1,4 @@
+using Intuit.Jalrato.Foundations.Portability.Text;
 using Intuit.Jalrato.Foundations.Portability.Util;
 using Xunit;
 
@@ -28,6 +29,18 @@ namespace Tests.Foundations
         {
             SpcfCalendar time = SpcfCalendar.CreateInstance(2020, 3, 4, 5, 6, 7, 5);
             Assert.EndsWith(":07.005Z", time.ToISO8601());
+        }
+
+        // An ISO time parsed by a formatter is written back by the same one with its three
+        // millisecond digits and its Z; a one-digit fraction is tenths of a second.
+        [Fact]
+        public void AnIsoFormatWritesBackTheTimeItParsed()
+        {
+            SpcfDateFormat iso = SpcfDateFormat.CreateInstance();
+            iso.SetPattern(SpcfDateTimeEnum.Iso8601);
+            SpcfCalendar parsed = iso.Parse("2020-03-04T05:06:07.089Z");
+            Assert.Equal("2020-03-04T05:06:07.089Z", iso.Format(parsed));
+            Assert.Equal(500, iso.Parse("2020-03-04T05:06:07.5Z").Millisecond);
         }
     }
 }

@@ -608,10 +608,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
                 // Check for the f as a substitute for milliseconds pattern
                 if (patternChar == 'f')
                 {
-                    // Writes the milliseconds as a plain number with no padding, so 5 ms gives
-                    // "5"; the result is then a literal to .NET only while it holds no format
+                    // Writes the milliseconds as three zero-padded digits, so 5 ms gives
+                    // "005"; the result is then a literal to .NET only while it holds no format
                     // letters.
-                    buffer.Append(date.Millisecond);
+                    buffer.Append(date.Millisecond.ToString("000", CultureInfo.InvariantCulture));
 
                     // Assume we have an fff pattern, so lets just skip f + 2 chars
                     patternIndex += 2;
@@ -706,9 +706,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
                     // implementation from Microsoft 
                     try
                     {
-                        // Drops the trailing character, normally the Z, and parses the rest, so
-                        // "089Z" gives 89; a failed parse makes the text invalid.
-                        milliseconds = Int32.Parse(millisecondsText.Remove(millisecondsText.Length - 1));
+                        // Drops the trailing character, normally the Z, and parses the first three
+                        // fraction digits, padded with zeros, so "089Z" gives 89 and "5Z" gives 500;
+                        // a failed parse makes the text invalid.
+                        milliseconds = Int32.Parse((millisecondsText.Remove(millisecondsText.Length - 1) + "00").Substring(0, 3));
                         
                         // Update the date time text with the truncated pattern for parsing
                         dateTimeText = dateTimeText.Substring(0, indexOfDot);
@@ -751,6 +752,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
             }
 
             SpcfCalendarImpl lintDate = null;
+            string formatPattern = mCompiledPattern;
 
             try
             {
@@ -807,6 +809,10 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
             catch (System.FormatException fe)
             {
                 throw new SpcfFormatException(fe);
+            }
+            finally
+            {
+                mCompiledPattern = formatPattern;
             }
 
             return lintDate;
