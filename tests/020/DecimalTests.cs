@@ -42,5 +42,14 @@ namespace Tests.Foundations
             Assert.Equal("2020-03-04T05:06:07.089Z", iso.Format(parsed));
             Assert.Equal(500, iso.Parse("2020-03-04T05:06:07.5Z").Millisecond);
         }
+
+        // The pattern's ',' and '.' are the invariant placeholders whatever the locale's separators.
+        [Fact]
+        public void AGroupedPatternIsTakenInAFrenchLocale()
+        {
+            SpcfNumberFormat french = SpcfNumberFormat.CreateInstance(SpcfLocaleInfo.French);
+            french.SetPattern("#,##0.00");
+            Assert.Matches(@"^1\s234,50$", french.Format(1234.5));
+        }
     }
 }

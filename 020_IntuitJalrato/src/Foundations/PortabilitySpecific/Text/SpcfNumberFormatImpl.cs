@@ -153,7 +153,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
                         return "Pattern '" + pattern + "' contains 0s after the #s in the Numeric fractional format";
                     }
                 }
-                else if (c == mLocale.NumberFormat.NumberGroupSeparator[0])
+                else if (c == ',')
                 {
                     if (commaSeen)
                     {
@@ -165,7 +165,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
                     }
                     commaSeen = true;
                 }
-                else if (c == mLocale.NumberFormat.NumberDecimalSeparator[0])
+                else if (c == '.')
                 {
                     if (fracUsed)
                     {
