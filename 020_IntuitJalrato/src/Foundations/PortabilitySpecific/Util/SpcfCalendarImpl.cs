@@ -489,7 +489,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				// to work upon.
 				DateTime dt = calendarImpl.ToSpecific();
 
-				return GetEncapsulatedDateTime().CompareTo(dt) > 0;
+				return GetEncapsulatedDateTime().ToUniversalTime().CompareTo(dt.ToUniversalTime()) > 0;
 			}
 			throw new SpcfClassCastException();
 		}
@@ -512,7 +512,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				// to work upon.
 				DateTime dt = calendarImpl.ToSpecific();
 
-				return GetEncapsulatedDateTime().CompareTo(dt) < 0;
+				return GetEncapsulatedDateTime().ToUniversalTime().CompareTo(dt.ToUniversalTime()) < 0;
 			}
 			throw new SpcfClassCastException();
 		}
@@ -562,7 +562,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				SpcfCalendarImpl cImpl = (SpcfCalendarImpl) value;
 				DateTime dt = cImpl.ToSpecific();
 
-				return GetEncapsulatedDateTime().Equals(dt);
+				return GetEncapsulatedDateTime().ToUniversalTime().Equals(dt.ToUniversalTime());
 			}
 
 			return false;
@@ -600,7 +600,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			DateTime dt = GetEncapsulatedDateTime();
 
-			int hashCode = dt.GetHashCode();
+			int hashCode = dt.ToUniversalTime().GetHashCode();
 			return hashCode;
 		}
 
