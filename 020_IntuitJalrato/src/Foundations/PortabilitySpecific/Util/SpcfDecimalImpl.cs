@@ -814,16 +814,16 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		        SpcfDecimalImpl bigVal = (SpcfDecimalImpl) val.ToImpl();
 		        if (mType == SpcfDecimalType && bigVal.mType == SpcfDecimalType)
 		        {
-		            BigDecimal bigDecimal = mDecimal.multiply(bigVal.mDecimal);
-		            // Overflow is checked before rounding to the target scale, so a product that
-		            // rounding would bring back into range still becomes infinity.
+		            BigDecimal bigDecimal = mDecimal.multiply(bigVal.mDecimal).setScale(scale, RoundToBigDecimalType(roundingType));
+		            // Overflow is checked after rounding to the target scale, so a product that
+		            // rounding carries past thirteen integer digits becomes infinity.
 		            if (IsOverflow(bigDecimal))
 		            {
 		                return (bigDecimal.signum() > 0) ? PositiveInfinity : NegativeInfinity;
 		            }		            
 		            else
 		            {
-		                return new SpcfDecimalImpl(bigDecimal.setScale(scale, RoundToBigDecimalType(roundingType)));
+		                return new SpcfDecimalImpl(bigDecimal);
 		            }
 		        } 
 		        else if ((mType == NaNType || bigVal.mType == NaNType) || ((((mType == PositiveInfinityType) || (mType == NegativeInfinityType))
