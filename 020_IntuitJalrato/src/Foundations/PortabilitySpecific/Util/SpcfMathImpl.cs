@@ -709,9 +709,9 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 					   (a >= ((double) long.MaxValue))) {
 				result = long.MaxValue;
 			} else {
-				// Math.Round rounds halves to even, so 2.5 gives 2 and -2.5 gives -2. Values far
+				// Halves round up, as Java does, so 2.5 gives 3 and -2.5 gives -2. Values far
 				// below long.MinValue are not clamped before the cast.
-				result = (long) (System.Math.Round(a));
+				result = (long) (System.Math.Floor(a) + ((a - System.Math.Floor(a) >= 0.5) ? 1.0 : 0.0));
 			}
 
 			return result;
