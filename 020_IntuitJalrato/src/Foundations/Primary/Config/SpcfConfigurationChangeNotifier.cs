@@ -146,10 +146,16 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                 // All to Remove() and/or Add() while walking through iterator
                 lock (Listeners)
                 {
-                    // Walks the list under the lock so no listener is added or removed during
-                    // notification. Calls back into AddListener or RemoveListener from OnChange
+                    // Walks a copy of the list under the lock, so a listener added or removed
+                    // during notification does not disturb the walk. Calls back into AddListener or RemoveListener from OnChange
                     // run on the same thread, so they re-enter the lock and are not blocked by it.
-                    ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = listenerList.Iterator;
+                    SpcfList<ISpcfConfigurationChangeListener> snapshot = Factory.CreateArrayList<ISpcfConfigurationChangeListener>();
+                    ISpcfIterator<ISpcfConfigurationChangeListener> copyIterator = listenerList.Iterator;
+                    while (copyIterator.HasNext())
+                    {
+                        snapshot.Add((ISpcfConfigurationChangeListener)copyIterator.Next());
+                    }
+                    ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = snapshot.Iterator;
 
                     while (listenerIterator.HasNext())
                     {
@@ -216,7 +222,14 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                 // All to Remove() and/or Add() while walking through iterator
                 lock (Listeners)
                 {
-                    ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = listenerList.Iterator;
+                    // Walks a copy of the list, as in the other overload.
+                    SpcfList<ISpcfConfigurationChangeListener> snapshot = Factory.CreateArrayList<ISpcfConfigurationChangeListener>();
+                    ISpcfIterator<ISpcfConfigurationChangeListener> copyIterator = listenerList.Iterator;
+                    while (copyIterator.HasNext())
+                    {
+                        snapshot.Add((ISpcfConfigurationChangeListener)copyIterator.Next());
+                    }
+                    ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = snapshot.Iterator;
                     while (listenerIterator.HasNext())
                     {
                         // Notify all registered listeners that a configuration change has
