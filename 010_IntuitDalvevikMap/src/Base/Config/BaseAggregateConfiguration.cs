@@ -845,13 +845,11 @@ namespace  Intuit.Dalvevik.Map.Base.Config
                     throw new InvalidOperationException("BaseAggregateConfiguration needs to have at least one configuration");
                 }
 
-                // Keys present in several layers are counted once per layer. Example: k in two
-                // layers and j in one gives 3, whereas Keys yields 2.
+                // Keys present in several layers are counted once, as Keys yields them.
                 int count = 0;
-                for (int index = 0; index < sizeOfConfigList; index++) 
+                foreach (string key in Keys) 
                 {
-                    IBaseConfiguration configuration = mConfigList[index];
-                    count += configuration.Count;
+                    count++;
                 }
                 return count;
             }

@@ -597,14 +597,15 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
                     throw new SpcfInvalidOperationException("SpcfAggregateConfiguration needs to have at least one configuration");
                 }
                 
-                // This adds up the per-member counts, so a key held by two members is counted
-                // twice. With A{x} and B{x, y} the count is 3, while Keys yields 2 keys.
+                // This counts the merged keys, so a key held by two members is counted
+                // once. With A{x} and B{x, y} the count is 2, matching the keys Keys yields.
                 int retVal = 0;
 
-                for (int ii = 0; ii < size; ii++)
+                ISpcfIterator<String> keys = Keys;
+                while (keys.HasNext())
                 {
-                    ISpcfConfiguration config = mConfigList.GetItem(ii);
-                    retVal += config.Count;
+                    keys.Next();
+                    retVal++;
                 }
                 return retVal;
             }
