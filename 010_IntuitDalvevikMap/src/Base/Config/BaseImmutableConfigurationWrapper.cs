@@ -55,7 +55,7 @@ namespace Intuit.Dalvevik.Map.Base.Config
 
         public override Dictionary<string, object> ConfigurationEntries
         {
-            get { return mConfigCache; }
+            get { return new Dictionary<string, object>(mConfigCache); }
         }
     }
 }

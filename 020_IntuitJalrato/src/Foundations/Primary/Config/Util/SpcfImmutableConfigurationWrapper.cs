@@ -102,8 +102,18 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
         /// <inheritdoc/>
         public override SpcfMap<String, Object> ConfigurationEntries
         {
-            // This returns the backing map itself, not a copy.
-            get { return mConfigCache; }
+            // This returns a copy of the backing map, not the map itself.
+            get
+            {
+                SpcfMap<String, Object> copy = sFactory.CreateHashMap<String, Object>();
+                ISpcfIterator<String> iter = mConfigCache.KeyList.Iterator;
+                while (iter.HasNext())
+                {
+                    String key = iter.Next();
+                    copy.Add(key, mConfigCache.GetItem(key));
+                }
+                return copy;
+            }
         }
     }
 }
