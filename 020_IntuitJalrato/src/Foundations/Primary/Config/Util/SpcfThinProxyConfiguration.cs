@@ -37,6 +37,10 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
         {
             // Every member delegates to the provider cast as an entry provider, and that provider
             // performs the actual load on first use.
+            if (ConfigurationEntryProvider == null)
+            {
+                return true;
+            }
             return ConfigurationEntryProvider.IsEmpty();
         }
 
@@ -47,7 +51,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
         {
             // The read-only check runs before argument validation. A read-only provider therefore
             // rejects even a call with a null key.
-            if (ConfigurationProvider.Readonly)
+            if (ConfigurationProvider != null && ConfigurationProvider.Readonly)
             {
                 throw new SpcfMetaConfigEntryInvalidException("The last configuration provider for module '" + ModuleID + "' is readonly.");
             }
