@@ -230,24 +230,29 @@ internal class SpcfExceptionManager
         /// <returns>ExceptionManager if it has been configured, null otherwise</returns>
         public static SpcfExceptionManager TryGetInstance()
         {
-            // This first check runs without the lock, and the locked check below only returns an
-            // instance that is already set.
+            // This first check runs without the lock; the locked block below returns an instance
+            // that is already set or builds one.
             if(sInstance == null)
             {
                 lock (sLockObject) // preventing multithreaded entry during initialization.
                 {
                     if(sInstance != null)
                         return sInstance;
-                }
 
-                // The manager built here is never stored in sInstance, so while no instance has
-                // been set each call builds and initializes a new manager.
-                SpcfExceptionManager mgr = CreateUnconfiguredInstance();
-                // Initialize returns true even when neither configuration source is set, so this
-                // path gives an empty manager that falls back to default handling.
-                if(mgr.Initialize())
-                    return mgr;
-                return null;
+                    // The manager built here is stored in sInstance once it initializes from a
+                    // configuration source, so later calls reuse it.
+                    SpcfExceptionManager mgr = CreateUnconfiguredInstance();
+                    // Initialize returns true even when neither configuration source is set, so this
+                    // path gives an empty manager that falls back to default handling; that one is
+                    // not stored, so a configuration set later is still read.
+                    if(mgr.Initialize())
+                    {
+                        if(IsConfigured())
+                            sInstance = mgr;
+                        return mgr;
+                    }
+                    return null;
+                }
             }
             return sInstance;
         }
