@@ -129,7 +129,8 @@ namespace Intuit.Dalvevik.Map.Base.Config
                 }
 
                 configRoot.InnerXml = entries.ToString();
-                if (!Directory.Exists(Path.GetDirectoryName(ConfigurationFile)))
+                string parentDir = Path.GetDirectoryName(ConfigurationFile);
+                if (!string.IsNullOrEmpty(parentDir) && !Directory.Exists(parentDir))
                 {
                     throw new MetaConfigEntryInvalidException("The parent directory/directories for the configuration file specified in the meta configuration does not exist.  configurationFile=" + ConfigurationFile);
                 }

@@ -403,7 +403,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config.Xml {
             // The directory is never created, so a store to a path whose directory is missing
             // fails.
             string parentDir = System.IO.Path.GetDirectoryName(ConfigurationFile);
-            if (!Directory.Exists(parentDir)) {
+            if (!string.IsNullOrEmpty(parentDir) && !Directory.Exists(parentDir)) {
                 throw new SpcfMetaConfigEntryInvalidException("The parent directory/directories for the configuration file specified in the meta configuration does not exist.  configurationFile=" + this.ConfigurationFile);
             }
             xmlDoc.Save(this.ConfigurationFile);
