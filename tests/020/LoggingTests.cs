@@ -24,6 +24,22 @@ namespace Tests.Foundations
             Assert.DoesNotContain("below the level", text);
         }
 
+        // A logger first obtained through GetLogger still takes the level given when it is configured.
+        [Fact]
+        public void ALoggerObtainedBeforeItIsConfiguredTakesTheConfiguredLevel()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "h020-log-" + Guid.NewGuid() + ".log");
+            SpcfLogger logger = SpcfLogManager.GetLogger("Tests.Foundations.Early");
+            Assert.True(SpcfLogManager.ConfigureLogger("Tests.Foundations.Early", file, SpcfLevel.Info, false));
+
+            logger.Info("written", null, "7");
+            logger.Debug("below the level");
+
+            string text = Read(file);
+            Assert.Contains("[7] written", text);
+            Assert.DoesNotContain("below the level", text);
+        }
+
         // The platform XML names the buffered appender with a buffer larger than the first
         // event: that event waits in memory until the second one fills the buffer.
         [Fact]

@@ -441,15 +441,19 @@ namespace Intuit.Dalvevik.Map.Logging
             // Get a handle to the logger.
             ILogger logger = GetLoggerRepository().Exists(loggerName);
             // Whether the logger already existed decides below if its additivity and level may be
-            // changed; an existing logger keeps its own settings.
-            if (logger == null)
+            // changed; an existing logger with a level or an appender keeps its own settings.
+            if (logger == null || (((Logger)logger).Level == null && ((Logger)logger).Appenders.Count == 0))
             {
                 loggerExists = false;
                 logger = GetLoggerRepository().GetLogger(loggerName);
             }
 
             // Dynamically create the rolling file appender.
-            if (!IsSecurityAppender(appenderName.ToString()))
+            if (((Logger)logger).GetAppender(appenderName.ToString()) != null)
+            {
+                isConfigured = true;
+            }
+            else if (!IsSecurityAppender(appenderName.ToString()))
             {
                 PatternLayout layout = new PatternLayout(
                     "%d %-5p [%c] [Thread: %t]  [Process: " + procId + "] %m%n");
@@ -457,6 +461,7 @@ namespace Intuit.Dalvevik.Map.Logging
                 try
                 {
                     LogBufferedRollingFileAppender rollingAppender = new LogBufferedRollingFileAppender();
+                    rollingAppender.Name = appenderName.ToString();
                     rollingAppender.Layout = layout;
                     rollingAppender.File = fullFilePath;
                     rollingAppender.AppendToFile = true;
@@ -479,19 +484,24 @@ namespace Intuit.Dalvevik.Map.Logging
             }
 
             // Add console output.
-            if (outputToConsole && !IsSecurityAppender(consoleAppenderName.ToString()))
+            if (outputToConsole && ((Logger)logger).GetAppender(consoleAppenderName.ToString()) != null)
+            {
+                isConsoleConfigured = true;
+            }
+            else if (outputToConsole && !IsSecurityAppender(consoleAppenderName.ToString()))
             {
                 PatternLayout layout = new PatternLayout(
                     "%d %-5p [%c] [Thread: %t]  [Process: " + procId + "] %m%n");
                 // Dynamically create Console Appender.
                 ConsoleAppender consoleAppender = new ConsoleAppender();
+                consoleAppender.Name = consoleAppenderName.ToString();
                 consoleAppender.Layout = layout;
                 consoleAppender.ActivateOptions();
                 ((Logger)logger).AddAppender(consoleAppender);
                 isConsoleConfigured = true;
             }
 
-            // True if at least one appender was added. A logger whose name matches a security
+            // True if at least one appender was added or is already there. A logger whose name matches a security
             // appender on both counts gets nothing, and the method returns false.
             if (isConfigured || isConsoleConfigured)
             {

@@ -364,10 +364,10 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Logging
             string processId = SpcfSystem.CurrentProcessID;
 
             bool wasLoggerConfigured = true;
-            // Exists returns null for a logger never created, which is how a logger is told apart
-            // from one already configured.
+            // Exists returns null for a logger never created; one created but given no level and
+            // no appender (as by GetLogger) is not configured yet either.
             ILogger logger = GetLoggerRepository().Exists(loggerName);
-            if (logger == null)
+            if (logger == null || (((Logger)logger).Level == null && ((Logger)logger).Appenders.Count == 0))
             {
                 wasLoggerConfigured = false;
                 logger = GetLoggerRepository().GetLogger(loggerName);
@@ -375,7 +375,11 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Logging
 
             // An appender name that belongs to security logging is skipped so no second appender
             // with that name is added to the logger.
-            if (!SpcfLogManagerImpl.IsSecurityAppender(appenderNameStrBuffer.ToString()))
+            if (((Logger)logger).GetAppender(appenderNameStrBuffer.ToString()) != null)
+            {
+                appenderFound = true;
+            }
+            else if (!SpcfLogManagerImpl.IsSecurityAppender(appenderNameStrBuffer.ToString()))
             {
                 // Create the layout first.
                 PatternLayout layout =
@@ -387,6 +391,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Logging
                     // Try to configure the specified logger for file logging.
                     //
                     SpcfBufferedRollingFileAppender appenderToAdd = new SpcfBufferedRollingFileAppender();
+                    appenderToAdd.Name = appenderNameStrBuffer.ToString();
                     appenderToAdd.Layout = layout;
                     appenderToAdd.File = fullFilePath;
                     appenderToAdd.AppendToFile = true;
@@ -408,7 +413,11 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Logging
                 }
             }
 
-            if (outputToConsole && !SpcfLogManagerImpl.IsSecurityAppender(consoleAppenderNameStrBuffer.ToString()))
+            if (outputToConsole && ((Logger)logger).GetAppender(consoleAppenderNameStrBuffer.ToString()) != null)
+            {
+                consoleAppenderFound = true;
+            }
+            else if (outputToConsole && !SpcfLogManagerImpl.IsSecurityAppender(consoleAppenderNameStrBuffer.ToString()))
             {
                 // Create the layout first.
                 PatternLayout layout =
@@ -418,6 +427,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Logging
                 // Try to configure the specified logger for file console logging.
                 //
                 ConsoleAppender consoleAppender = new ConsoleAppender();
+                consoleAppender.Name = consoleAppenderNameStrBuffer.ToString();
                 consoleAppender.Layout = layout;
                 consoleAppender.ActivateOptions();
                 ((Logger)logger).AddAppender(consoleAppender);
