@@ -48,7 +48,7 @@ namespace Intuit.Jalrato.Map.Core.Transport.QuickBase {
 
 			foreach(XmlElement element in metaDataElements)
 			{
-				if (String.Compare(name, element.InnerText, /*ignoreCase*/true) == 0)
+				if (String.Compare(name, element.Name, /*ignoreCase*/true) == 0)
 				{
 					return element.InnerText;
 				}
