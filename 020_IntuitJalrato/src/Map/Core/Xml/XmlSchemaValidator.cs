@@ -11,8 +11,8 @@ namespace Intuit.Jalrato.Map.Core.Xml
 	internal class XmlSchemaValidator
 	{
         /// <summary>
-        /// Starts true and is only ever cleared, so one instance keeps reporting invalid after any
-        /// failed run.
+        /// Set to true at the start of each validation run and cleared when a schema error or
+        /// warning is reported.
         /// </summary>
         private bool isValidXml = true;
         private string validationError = "";
@@ -88,6 +88,7 @@ namespace Intuit.Jalrato.Map.Core.Xml
                 return false;
             }
 
+            this.isValidXml = true;
             try
             {
                 XmlReaderSettings settings = this.CreateReaderSettings(xmlSchemaSet);
