@@ -218,7 +218,6 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Configuration // ReSharper
         {
             try
             {
-                Remove();
                 Add();
             }
             catch (System.Exception ex)
