@@ -116,6 +116,11 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Configuration // ReSharper
 
             WindowsFirewallV1Rule existingFirewallRuleOfSameName = WindowsFirewallV1Rule.FindByName(Name);
 
+            if (existingFirewallRuleOfSameName != null)
+            {
+                existingFirewallRuleOfSameName.Remove();
+            }
+
             //--> Iterate through all the connections
             foreach (INetConnection netConnection in netSharingEveryConnectionCollection)
             {
@@ -126,12 +131,6 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Configuration // ReSharper
                 if (netConnectionMediaType == tagNETCON_MEDIATYPE.NCM_SHAREDACCESSHOST_LAN || netConnectionMediaType == tagNETCON_MEDIATYPE.NCM_SHAREDACCESSHOST_RAS)
                     continue; // skip connections shared over ethernet(LAN) or RAS
                 INetSharingConfiguration netSharingConfiguration = netSharingManager.get_INetSharingConfigurationForINetConnection(netConnection);
-
-                if (existingFirewallRuleOfSameName != null)
-                {
-                    existingFirewallRuleOfSameName.Remove();
-
-                }
 
                 //--> Add a port mapping to connection...
                 INetSharingPortMapping netSharingPortMapping = netSharingConfiguration.AddPortMapping(
@@ -196,7 +195,8 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Configuration // ReSharper
         {
             try
             {
-                Remove();
+                if (Enabled.OverrideUserSetting)
+                    Remove();
                 Add();
             }
             catch (Exception ex)
