@@ -271,7 +271,6 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Configuration
         {
             try
             {
-                Remove();
                 Add();
             }
             catch (Exception ex)
