@@ -148,7 +148,7 @@ namespace Intuit.Jalrato.Map.WindowsFirewallUtilities.Installer
             try
             {
                 logger.Method(msiUtil, MethodBase.GetCurrentMethod(), installerContext);
-                CreateFirewallRules2(msiUtil);
+                CreateFirewallRollback2(msiUtil);
                 logger.Info(msiUtil, "Returning from: " + MethodBase.GetCurrentMethod());
             }
             catch (Exception e)
