@@ -124,7 +124,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
 
             // Production reads configuration from a different host than the test environment, but
             // both send events to the same receive host.
-            this.QuickBaseConfigurationServiceHostName = @"http://metrix.example/";
+            this.QuickBaseConfigurationServiceHostName = @"https://metrix.example/";
             this.QuickBaseMetrixReceiveServiceHostName = @"https://corp-realm.example/";
 
             this.ApplicationConfigurationsTableId = "bhp8d76mw";
