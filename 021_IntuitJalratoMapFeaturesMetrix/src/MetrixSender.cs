@@ -217,7 +217,16 @@ namespace Intuit.Jalrato.Map.Features.Metrix
 
             SendWorkerEventHandler workerDelegate = SendWorker;
             // This runs SendWorker on a thread-pool thread, and SendAsync returns immediately.
-            workerDelegate.BeginInvoke(configuration, events, null, null);
+            workerDelegate.BeginInvoke(configuration, events, delegate(IAsyncResult ar)
+            {
+                Exception error = null;
+                try {
+                    workerDelegate.EndInvoke(ar);
+                } catch (Exception ex) {
+                    error = ex;
+                }
+                SendCompletionMethod(error, SendTaskCanceled(taskId), asyncOp);
+            }, null);
         }
 
         /// <summary>

@@ -139,6 +139,32 @@ namespace Tests.Metrix
             }
         }
 
+        // An asynchronous send raises SendCompleted for its task id once the events are sent.
+        [Fact]
+        public void AnAsynchronousSendReportsItsCompletion()
+        {
+            using (MetrixEventServer soap = new MetrixEventServer())
+            using (ManualResetEvent completed = new ManualResetEvent(false))
+            {
+                MetrixClientConfiguration configuration = new MetrixClientConfiguration
+                {
+                    ThrottlingPercentageTimes1000 = 500, SoapWebServiceEndpointUrl = soap.BaseUrl, SoapWebServiceSoapProtocolVersion = "SOAP 1.1"
+                };
+                SoapServiceMetrixSender sender = new SoapServiceMetrixSender();
+                MetrixSender.SendCompletedEventArgs result = null;
+                sender.SendCompleted += (s, e) => { result = e; completed.Set(); };
+                // Completion is posted to the caller's context; with none it runs on the thread pool.
+                SynchronizationContext.SetSynchronizationContext(null);
+
+                sender.SendAsync(configuration, 42, TwoEvents(), "task");
+
+                Assert.True(completed.WaitOne(10000));
+                Assert.Null(result.Error);
+                Assert.Equal("task", result.UserState);
+                Assert.Single(soap.EventSets);
+            }
+        }
+
         [Fact]
         public void ErrorsAreTracedToTheMetricsLogThatAProblemReportAttaches()
         {
