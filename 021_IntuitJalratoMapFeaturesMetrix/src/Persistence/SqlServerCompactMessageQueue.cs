@@ -146,8 +146,13 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
 
                 Directory.CreateDirectory(PersistentStoreDirectoryPath, directorySecurity);
 
-                //// 1. Create the file
-                File.Create(PersistentStoreFilePath).Close();
+                try
+                {
+                //// 1. Create the database file
+                using (var engine = new SqlCeEngine(ConnectionString))
+                {
+                    engine.CreateDatabase();
+                }
 
 
                 //// 2. Create the database
@@ -196,6 +201,12 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
                             });
 
                     metrixClientProfileEntitiesObjectContext.SaveChanges();
+                }
+                }
+                catch
+                {
+                    Delete();
+                    throw;
                 }
             }
         }
