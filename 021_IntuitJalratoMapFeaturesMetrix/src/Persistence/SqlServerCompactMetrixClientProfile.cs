@@ -118,8 +118,13 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
 
                 Directory.CreateDirectory(PersistentStoreDirectoryPath, directorySecurity);
 
+                try
+                {
                 //// 1. Create the file
-                File.Create(PersistentStoreFilePath).Close();
+                using (var engine = new SqlCeEngine(ConnectionString))
+                {
+                    engine.CreateDatabase();
+                }
 
                 //// 2. Create the database
                 using (var connection = new SqlCeConnection(ConnectionString))
@@ -156,6 +161,12 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
                         });
 
                     metrixClientProfileEntitiesObjectContext.SaveChanges();
+                }
+                }
+                catch
+                {
+                    Delete();
+                    throw;
                 }
             }
         }
