@@ -66,7 +66,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
                 tmpEvents = tmpEvents[0].SaveEventsToQuickBase(
                                                 AddRecordsToQuickBase, 
                                                 configuration, 
-                                                events,
+                                                tmpEvents,
                                                 out tmpRowsSent );
                     foreach(int i in tmpRowsSent){
                         rowsSent.Add ( i);

@@ -17,7 +17,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Transport
             while (tmpEvents.Count > 0) {
                 tmpEvents = tmpEvents[0].SaveEventsToSoapWebService(
                     configuration,
-                    events,
+                    tmpEvents,
                     out tmpRowsSent);
                 foreach (int i in tmpRowsSent) {
                     rowsSent.Add(i);
