@@ -22,6 +22,12 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 		/// </summary>
 		public void ReadXml( XmlReader reader )
 		{
+			reader.MoveToContent();
+			if ( reader.IsEmptyElement )
+			{
+				reader.Read();
+				return;
+			}
 			while ( reader.Read() )
 			{
 				if ( reader.NodeType == XmlNodeType.Element )
@@ -36,7 +42,11 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 					// ReadString leaves the reader on the end tag, so the next Read moves past it.
 					this.Add( key, reader.ReadString() );
 				}
-				else if ( reader.NodeType == XmlNodeType.EndElement ) return;
+				else if ( reader.NodeType == XmlNodeType.EndElement )
+				{
+					reader.Read();
+					return;
+				}
 			}
 		}
 
