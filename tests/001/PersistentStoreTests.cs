@@ -5,7 +5,7 @@ using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 using Xunit;
 
-namespace Tests.Part001
+namespace Tests.DataAccess
 {
 	public class PersistentStoreTests
 	{

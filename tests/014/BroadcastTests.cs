@@ -6,7 +6,7 @@ using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.Broadcast;
 using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific.SharedDownloads;
 using Xunit;
 
-namespace Tests.Part014
+namespace Tests.BusinessLogic
 {
 	public class BroadcastTests
 	{

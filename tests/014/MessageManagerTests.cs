@@ -4,10 +4,10 @@ using System.Linq;
 using Intuit.Jalrato.Esd.Client.BusinessLogic.Specific;
 using Intuit.Jalrato.Esd.Client.DataAccess.Portable;
 using Intuit.Jalrato.Esd.Core.Portable.Definitions.Metrics;
-using Tests.Part017;
+using Tests.Install;
 using Xunit;
 
-namespace Tests.Part014
+namespace Tests.BusinessLogic
 {
 	public class MessageManagerTests : IClassFixture<UpdateServerFixture>
 	{

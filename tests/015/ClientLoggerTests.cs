@@ -8,7 +8,7 @@ using log4net.Core;
 using log4net.Repository.Hierarchy;
 using Xunit;
 
-namespace Tests.Part015
+namespace Tests.ClientCommon
 {
     public class ClientLoggerTests
     {

@@ -7,7 +7,7 @@ using Intuit.Jalrato.Map.Features.Reporter;
 using LocalServers;
 using Xunit;
 
-namespace Tests.Part015
+namespace Tests.ClientCommon
 {
     public class QuickBaseReportTests
     {

@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using ReportServices;
 using Xunit;
 
-namespace Tests.Part015
+namespace Tests.ClientCommon
 {
     public class ReporterTests
     {

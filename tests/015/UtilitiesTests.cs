@@ -4,7 +4,7 @@ using Intuit.Jalrato.Esd.Client.Common.Specific.Utilities;
 using Intuit.Jalrato.Esd.Client.Common.Utilities;
 using Xunit;
 
-namespace Tests.Part015
+namespace Tests.ClientCommon
 {
     public class UtilitiesTests
     {

@@ -5,7 +5,7 @@ using Intuit.Jalrato.Esd.Core.Portable.Definitions;
 using Intuit.Jalrato.Esd.WinClient.Api.Install;
 using Xunit;
 
-namespace Tests.Part017
+namespace Tests.Install
 {
 	public class ApplicabilityTests
 	{

@@ -7,7 +7,7 @@ using System.Threading;
 using Intuit.Jalrato.Esd.WinClient.Api.Install;
 using Xunit;
 
-namespace Tests.Part017
+namespace Tests.Install
 {
 	public class UpdateRetrieverTests : IClassFixture<UpdateServerFixture>
 	{

@@ -11,7 +11,7 @@ using Intuit.Jalrato.Esd.Core.Portable.FileManagement;
 using Intuit.Jalrato.Esd.Core.Portable.Xml;
 using LocalUpdateServer;
 
-namespace Tests.Part017
+namespace Tests.Install
 {
 	/// <summary>
 	/// A local update server publishing delivery targets, at first one (QB Pro 2024) with one hot fix package holding

@@ -5,7 +5,7 @@ using Intuit.Jalrato.Esd.WinClient.Api.Updates.Advanced;
 using Intuit.Jalrato.Esd.WinClient.Application.UX;
 using Xunit;
 
-namespace Tests.Part018
+namespace Tests.ApplicationUX
 {
     public class ModelTests
     {

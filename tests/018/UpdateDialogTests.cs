@@ -6,11 +6,11 @@ using Intuit.Jalrato.Esd.WinClient.Api.Install;
 using Intuit.Jalrato.Esd.WinClient.Api.Internal.UX;
 using Intuit.Jalrato.Esd.WinClient.Api.Updates;
 using Intuit.Jalrato.Esd.WinClient.Application.UX;
-using Tests.Part017;
+using Tests.Install;
 using Xunit;
 using Advanced = Intuit.Jalrato.Esd.WinClient.Api.Updates.Advanced;
 
-namespace Tests.Part018
+namespace Tests.ApplicationUX
 {
     public class UpdateDialogTests : IClassFixture<UpdateServerFixture>
     {
