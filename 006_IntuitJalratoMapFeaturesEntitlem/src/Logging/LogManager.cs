@@ -66,8 +66,7 @@ namespace Intuit.Jalrato.Map.Features.EntitlementClient.Common.Logging
 				string reportLogPath = ReportLogFullPath;
 				// The report log keeps its current file plus up to three numbered older copies, so
 				// callers that collect reports should read all four paths.
-				string[] paths = new string[]{reportLogPath, reportLogPath + ".1", reportLogPath + ".2", reportLogPath + ".3"};
-				return paths;
+				return new string[]{reportLogPath, reportLogPath + ".1", reportLogPath + ".2", reportLogPath + ".3"};
 			}
 		}
 
