@@ -187,7 +187,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
             return  rval;
         }
 
-        // recognize the strings coming out of the Exiting event from the Federal interview (see WTE-91302)
+        // recognize the strings coming out of the Exiting event from the Federal interview
         private const int kEFInterviewExitGotoPrintForRecords        = 0;
         private const int kEFInterviewExitGotoState                  = 1;
         private const int kEFInterviewExitGotoStartEFInterview       = 2;

@@ -2597,7 +2597,7 @@ using Intuit.Dalvevik.Wte.Kernel.Core;
                 
                 //Set the Get Buy IDO flag to true if its a MyTaxFolder or IDO.
                 //This will help us determine to check for Maintenance Mode or a MyTaxFolder is Re-Directing to W2 Source.
-                //For MyTaxFolder post import maintenance checks defect 323590
+                //For MyTaxFolder post import maintenance checks
                 if (importInterop.IsMyTaxFolder(selectedSourceId))
                 {
                     return "kEPRC_True";

@@ -29,7 +29,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network
         {
             IEasyStepDebugTrace debugTrace = Ioc.Resolve<IEasyStepDebugTrace>();
 
-            // Start issue: 80183760 - Cost Basis not working
             string logName = kServiceName;
             //Log COA token in webtrace
             if (endPoint.BasicHttpBinding.CustomHeadersList.Count > 0)
@@ -39,7 +38,6 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network
                 logName = $"{kServiceName}: \r\n{endPoint.BasicHttpBinding.CustomHeadersList[0]}\r\n";
             }
             debugTrace.PostWebTransaction(logName, false, WebDataSource.Other, request, WebDataType.Json);
-            //End issue: 80183760
 
             IWebResponse webResponse = Ioc.TryResolve<IWebResponse>();
             // The request has already been traced by this point, even when no response service
