@@ -458,7 +458,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.EasyStep.Import
             XmlDocument persistedXMLDoc = new XmlDocument();
             persistedXMLDoc.LoadXml(persistedXML);
 
-            var xpath = ((JObject)jsonNodes)["xpath"].ToString();
+            var xpath = jsonNodes["xpath"].ToString();
             XmlNodeList nodes = persistedXMLDoc.SelectNodes(xpath);
             XmlNode importNode = xDoc.SelectSingleNode("/UEData/Import");
             foreach (var node in nodes)
