@@ -113,8 +113,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep
 
         public static string Is1040()
         {
-            string result = EasyStepActions.Is1040("", "", "");
-            return result;
+            return EasyStepActions.Is1040("", "", "");
         }
 
         /// <summary>
@@ -166,8 +165,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep
 
         public static string Is1041()
         {
-            string result = EasyStepActions.Is1041("", "", "");
-            return result;
+            return EasyStepActions.Is1041("", "", "");
         }
 
         public static string SupportsK1(string param1, string param2, string param3)
@@ -684,8 +682,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep
         public static string ProductName()
         {
             string xpath = @"//@productname";
-            string productName = ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.ProductResources", xpath, string.Empty);
-            return productName;
+            return ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.ProductResources", xpath, string.Empty);
         }
 
         public static string CheckUpdate(string param1, string param2, string param3)

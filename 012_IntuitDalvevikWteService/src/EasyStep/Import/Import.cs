@@ -2306,14 +2306,12 @@ using Intuit.Dalvevik.Wte.Kernel.Core;
         }
         public static string GetMinimumSupportedQuickBooksVersion()
         {
-            string qbMinVersion = ConfigManager.GetString(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.Service.Import.QuickBooks.MinSupportedQBVersion", string.Empty);
-            return qbMinVersion;
+            return ConfigManager.GetString(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.Service.Import.QuickBooks.MinSupportedQBVersion", string.Empty);
         }
 
         public static string GetMaximumSupportedQuickBooksVersion()
         {
-            string qbMaxVersion = ConfigManager.GetString(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.Service.Import.QuickBooks.MaxSupportedQBVersion", string.Empty);
-            return qbMaxVersion;
+            return ConfigManager.GetString(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.Service.Import.QuickBooks.MaxSupportedQBVersion", string.Empty);
         }
 
         /// <summary>
