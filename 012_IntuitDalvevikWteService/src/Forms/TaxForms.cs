@@ -302,8 +302,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms
         {
             // The host must call this first and subscribe to DebugMenuPromptUser before calling
             // DebugMenuFillAllFields, as the summary above describes.
-            bool b = FormsAccessor.Forms.EnableDebugMenuFillAll(FormAddress);
-            return b;
+            return FormsAccessor.Forms.EnableDebugMenuFillAll(FormAddress);
         }
 
         /// <summary>

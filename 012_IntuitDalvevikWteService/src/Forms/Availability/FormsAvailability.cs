@@ -1100,8 +1100,7 @@ namespace Intuit.Dalvevik.Wte.Service.Forms.Availability
         {
             // FolderLocation always ends with a directory separator, so for example
             // folder\\FED.xml.
-            string filename = FolderLocation + formset + kFileExtension;
-            return filename;
+            return FolderLocation + formset + kFileExtension;
         }
         #endregion
 

@@ -413,8 +413,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
         {
             if (sender is TextBoxBase && (sender as TextBoxBase).DataContext is TextBoxViewModel)
             {
-                TextBoxViewModel viewModel = (sender as TextBoxBase).DataContext as TextBoxViewModel;
-                return viewModel;
+                return (sender as TextBoxBase).DataContext as TextBoxViewModel;
             }
             else
                 return null;
