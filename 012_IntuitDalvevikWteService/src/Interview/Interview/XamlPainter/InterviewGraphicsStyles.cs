@@ -504,11 +504,10 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             foreach( XElement fill in iEnumerable )
             {
                 string name = fill.Name.ToString();
-                string text = name;
                 string tile;
-                if( text != null )
+                if( name != null )
                 {
-                    if( text == "solid" )
+                    if( name == "solid" )
                     {
                         Fill f = new Fill();
                         f.Kind = Fill.FillTypes.Solid;
@@ -517,7 +516,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
                         continue;
                     }
 
-                    if( text == "gradient" )
+                    if( name == "gradient" )
                     {
                         Fill f = new Fill();
                         f.Kind = Fill.FillTypes.Gradient;
@@ -540,12 +539,11 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
                         continue;
                     }
 
-                    if( text == "image" )
+                    if( name == "image" )
                     {
                         Fill f = new Fill();
                         f.Kind = Fill.FillTypes.Image;
                         ImageSpec image = new ImageSpec();
-                        ImageSpec imageSpec = image;
                         if( fill.Attribute( "tile" ) != null )
                         {
                             tile = fill.Attribute( "tile" ).Value;
@@ -554,7 +552,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
                         {
                             tile = "";
                         }
-                        imageSpec.Tile = tile;
+                        image.Tile = tile;
                         image.HorizontalAlignment = ( fill.Attribute( "halign" ) == null ) ? HorizontalAlignment.Left : ConvertToHorizontalContentAlignment( fill.Attribute( "halign" ).Value );
                         image.VerticalAlignment = ( fill.Attribute( "valign" ) == null ) ? VerticalAlignment.Top : ConvertToVerticalContentAlignment( fill.Attribute( "valign" ).Value );
                         image.Source = ( fill.Attribute( "src" ) == null ) ? "" : fill.Attribute( "src" ).Value;
