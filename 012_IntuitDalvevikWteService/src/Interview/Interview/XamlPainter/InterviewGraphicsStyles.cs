@@ -498,10 +498,10 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
         /// Element names are matched case sensitively. Unknown elements are skipped, and a gradient
         /// naming an unknown spec is dropped.
         /// </summary>
-        private List<Fill> LinqToFills( IEnumerable<XElement> iEnumerable )
+        private List<Fill> LinqToFills( IEnumerable<XElement> fillElements )
         {
             List<Fill> fills = new List<Fill>();
-            foreach( XElement fill in iEnumerable )
+            foreach( XElement fill in fillElements )
             {
                 string name = fill.Name.ToString();
                 string tile;
@@ -566,9 +566,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             return fills;
         }
 
-        private List<Stroke> LinqToStrokes( IEnumerable<XElement> iEnumerable )
+        private List<Stroke> LinqToStrokes( IEnumerable<XElement> strokeElements )
         {
-            return ( from stroke in iEnumerable
+            return ( from stroke in strokeElements
                      select new Stroke
                      {
                          // The color attribute is required; a stroke without one throws
@@ -579,9 +579,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
                      } ).ToList<Stroke>();
         }
 
-        private List<GradientSpec> LinqToGradients( IEnumerable<XElement> iEnumerable )
+        private List<GradientSpec> LinqToGradients( IEnumerable<XElement> gradientElements )
         {
-            return ( from gradient in iEnumerable
+            return ( from gradient in gradientElements
                      select new GradientSpec
                      {
                          // Colour stops without a position all sit at 0. The color attribute is
