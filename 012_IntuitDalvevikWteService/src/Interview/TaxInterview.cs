@@ -214,7 +214,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
       InterviewAccessor.Interview.ButtonPush(ControlId, value);
       // Result code 1005 is sent after the push; AddMcuiRecord and EditMcuiRecord send the same
       // code.
-      InterviewAccessor.Interview.SetUserControlResultCode(1005);
+      InterviewAccessor.Interview.SetUserControlResultCode(ResultCodes.kEPRC_Done);
     }
 
     public void PrintButtonPush(int ControlId, string value)
@@ -300,12 +300,12 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
     public void AddMcuiRecord(int controlId)
     {
       InterviewAccessor.Interview.AddMcuiRecord(controlId);
-      InterviewAccessor.Interview.SetUserControlResultCode(1005);
+      InterviewAccessor.Interview.SetUserControlResultCode(ResultCodes.kEPRC_Done);
     }
     public void EditMcuiRecord(int controlId, int selectedIndex)
     {
       InterviewAccessor.Interview.EditMcuiRecord(controlId, selectedIndex);
-      InterviewAccessor.Interview.SetUserControlResultCode(1005);
+      InterviewAccessor.Interview.SetUserControlResultCode(ResultCodes.kEPRC_Done);
     }
     public void DeleteMcuiRecord(int controlId, int selectedIndex)
     {

@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Kernel.Config;
 using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
 {
@@ -178,7 +179,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
             {
                 // Back button
                 IInterview iInterview = Ioc.Resolve<IInterview>();
-                iInterview.SetUserControlResultCode(1004);
+                iInterview.SetUserControlResultCode(ResultCodes.kEPRC_Back);
             }
             else if (!string.IsNullOrEmpty(param))
             {

@@ -8,6 +8,7 @@ using Intuit.Dalvevik.Map;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 using IntuitDalvevikMapFactory = Intuit.Dalvevik.Map.Factory;
 
@@ -160,11 +161,11 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Electroni
             }
             else if (param == "SuccessBack")  // "SuccessBack"
             {
-                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(1004); //back
+                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Back); //back
             }
             else if (param == "SuccessContinue")  // "SuccessContinue"
             {
-                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(1005); //next
+                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Done); //next
             }
             else if (param =="SuccessHoldGetLateDates")     // "SuccessHoldGetLateDates"
             {

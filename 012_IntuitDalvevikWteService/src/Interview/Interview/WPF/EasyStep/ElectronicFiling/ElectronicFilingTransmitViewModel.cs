@@ -10,6 +10,7 @@ using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.Help;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.ElectronicFiling
 {
@@ -120,13 +121,13 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Electroni
             }
             else if (param == "TransmitBack")  // "TransmitBack"
             {
-                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(1004); //back
+                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Back); //back
             }
             else if (param == "TransmitNow")  // "TransmitNow"
             {
                 // Result code 1005 moves the interview on to transmission, distinct from 1007 used
                 // on the review screen.
-                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(1005);
+                Intuit.Dalvevik.Map.Factory.Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Done);
             }
         }
 

@@ -9,6 +9,7 @@ using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.ProReview
 {
@@ -118,7 +119,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.ProReview
 
             if (param == "ProReviewTransmitBack")  // "ProReviewTransmitBack"
             {
-                Ioc.Resolve<IInterview>().SetUserControlResultCode(1004); //back
+                Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Back); //back
             }
             else if (param == "ProReviewTransmitContinue")  // "ProReviewTransmitContinue"
             {
@@ -134,7 +135,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.ProReview
                     // email still moves on.
                     Ioc.Resolve<IInterview>().SetEasyStepValue(kEmail, EmailAddress);
 
-                    Ioc.Resolve<IInterview>().SetUserControlResultCode(1007); //next
+                    Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Button1); //next
                 }
             }
         }
