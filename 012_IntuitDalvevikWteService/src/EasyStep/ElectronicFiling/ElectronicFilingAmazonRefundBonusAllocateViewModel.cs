@@ -10,6 +10,7 @@ using Intuit.Dalvevik.Wte.Service.Constants;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
 {
@@ -719,12 +720,12 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
                 IInterview myInterview = Ioc.Resolve<IInterview>();
                 // 1004 and 1005 are result codes the interview reads for Back and Continue; their
                 // meaning is set by the interview.
-                myInterview.SetUserControlResultCode(1004);
+                myInterview.SetUserControlResultCode(ResultCodes.kEPRC_Back);
             }
             else if (param == "Continue")
             {
                 IInterview myInterview = Ioc.Resolve<IInterview>();
-                myInterview.SetUserControlResultCode(1005);
+                myInterview.SetUserControlResultCode(ResultCodes.kEPRC_Done);
             }
             else if (param == "Change")
             {
@@ -734,7 +735,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.ElectronicFiling
                 BonusAllocation = 0;
 
                 IInterview myInterview = Ioc.Resolve<IInterview>();
-                myInterview.SetUserControlResultCode(1005);
+                myInterview.SetUserControlResultCode(ResultCodes.kEPRC_Done);
             }
         }
 

@@ -4,6 +4,7 @@ using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
 {
@@ -52,7 +53,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
             IInterview interviewManager = Ioc.Resolve<IInterview>();
             // The value 1005 is read by the interview as the Done result;
             // ErrorFreeSummaryScreenViewModel sends the same code for Done.
-            interviewManager.SetUserControlResultCode(1005);
+            interviewManager.SetUserControlResultCode(ResultCodes.kEPRC_Done);
         }
     }
 }

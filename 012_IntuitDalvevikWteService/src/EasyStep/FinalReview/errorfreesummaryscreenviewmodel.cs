@@ -13,6 +13,7 @@ using Intuit.Dalvevik.Wte.Service.Interview;
 using Intuit.Dalvevik.Wte.Service.Help;
 using Intuit.Dalvevik.Wte.Service.Filing;
 using Intuit.Dalvevik.Wte.Service.Analytics.TTLive;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
 {
@@ -109,7 +110,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
         {
             IInterview interviewManager = Ioc.Resolve<IInterview>();
             // The value 1004 is read by the interview as the Back result, while Done sends 1005.
-            interviewManager.SetUserControlResultCode(1004);
+            interviewManager.SetUserControlResultCode(ResultCodes.kEPRC_Back);
         }
 
 
@@ -134,7 +135,7 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.FinalReview
             IInterview interviewManager = Ioc.Resolve<IInterview>();
             // The result code is set before the metric is built, so navigation does not depend on
             // the entitlement check or the metric publish.
-            interviewManager.SetUserControlResultCode(1005);
+            interviewManager.SetUserControlResultCode(ResultCodes.kEPRC_Done);
 
             bool isTTLiveEnabled = false;
             // A missing entitlement service is treated as live help not enabled, so no metric is

@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.ViewModel;
 using Intuit.Dalvevik.Wte.Kernel;
 using Intuit.Dalvevik.Wte.Service.Interview;
+using Intuit.Dalvevik.Wte.Service.Outline;
 
 namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
 {
@@ -66,11 +67,11 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Finish.Personal
             // is logged and ignored.
             if (param == "Back")
             {
-                Ioc.Resolve<IInterview>().SetUserControlResultCode(1004);
+                Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Back);
             }
             else if (param == "kEPRC_Done")
             {
-                Ioc.Resolve<IInterview>().SetUserControlResultCode(1005);
+                Ioc.Resolve<IInterview>().SetUserControlResultCode(ResultCodes.kEPRC_Done);
             }
         }
     }
