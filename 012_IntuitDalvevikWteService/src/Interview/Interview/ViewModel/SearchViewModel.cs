@@ -119,8 +119,8 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
             // "B".
             for (int i = 0; i < 1000; i++)
             {
-                int val = i % 26;
-                string Name = char.ToString((char)('A' + val));
+                int letterOffset = i % 26;
+                string Name = char.ToString((char)('A' + letterOffset));
                SearchItem _SearchItem = new SearchItem { Description = Name, Item = new OutlineItem()};
                AutoSearchItem searchItem = new AutoSearchItem { SearchItem = _SearchItem };
 

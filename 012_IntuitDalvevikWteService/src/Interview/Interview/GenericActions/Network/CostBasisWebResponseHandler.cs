@@ -44,11 +44,11 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.GenericActions.Network
             // exists and nothing is sent.
             if (webResponse == null )
                 return null;
-            string text = webResponse.GetPostResponse(endPoint, request, Encoding.UTF8);
+            string responseText = webResponse.GetPostResponse(endPoint, request, Encoding.UTF8);
             // The response trace always uses the plain service name, without the header.
-            debugTrace.PostWebTransaction(kServiceName, true, WebDataSource.Other, text, WebDataType.Json);
+            debugTrace.PostWebTransaction(kServiceName, true, WebDataSource.Other, responseText, WebDataType.Json);
 
-            return text;
+            return responseText;
         }
     }
 }
