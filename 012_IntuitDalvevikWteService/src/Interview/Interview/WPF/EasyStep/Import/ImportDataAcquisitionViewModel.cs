@@ -70,28 +70,28 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Import
         {
             // Expects at least six '^'-separated, URL-encoded parts; fewer throw
             // IndexOutOfRangeException, and a null context throws.
-            string[] tmpList2 = acquisitionContext.Split('^');
-            if (tmpList2[0] != null)
-                Title = Decode(tmpList2[0]);
-            if (tmpList2[1] != null)
-                Logo = Decode(tmpList2[1]);
-            if (tmpList2[2] != null)
-                Explanatory = Decode(tmpList2[2]);
-            if (tmpList2[3] != null)
-                HelpText = Decode(tmpList2[3]);
-            if (tmpList2[4] != null)
-                UrlText = Decode(tmpList2[4]);
-            if (tmpList2[5] != null)
-                Url = Decode(tmpList2[5]);
+            string[] contextParts = acquisitionContext.Split('^');
+            if (contextParts[0] != null)
+                Title = Decode(contextParts[0]);
+            if (contextParts[1] != null)
+                Logo = Decode(contextParts[1]);
+            if (contextParts[2] != null)
+                Explanatory = Decode(contextParts[2]);
+            if (contextParts[3] != null)
+                HelpText = Decode(contextParts[3]);
+            if (contextParts[4] != null)
+                UrlText = Decode(contextParts[4]);
+            if (contextParts[5] != null)
+                Url = Decode(contextParts[5]);
            
         }
 
          private void ParseIdFields(string idFields)
          {
-             string[] tmpList2 = idFields.Split('^');
+             string[] idFieldEntries = idFields.Split('^');
              
              IdFields = new List<Identifaction>();
-             foreach (string item in tmpList2)
+             foreach (string item in idFieldEntries)
              {
                  Identifaction tmpIdentFD = new Identifaction();
                  

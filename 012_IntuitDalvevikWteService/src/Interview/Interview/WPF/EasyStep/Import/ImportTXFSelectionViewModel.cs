@@ -64,20 +64,20 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.WPF.EasyStep.Import
                 //      1. Path \ file name
                 //      2. Date
                 //      3. Source
-                string[] tmpList1 = TXFFilDataList.Split('^');
-                foreach (string item in tmpList1)
+                string[] fileEntries = TXFFilDataList.Split('^');
+                foreach (string item in fileEntries)
                 {
                     if (item != null && item.Length > 0)
                     {
-                        string[] tmpList2 = item.Split(',');
+                        string[] fileFields = item.Split(',');
                         // Entries with fewer than three fields are skipped; extra fields are
                         // ignored.
-                        if (tmpList2 != null && tmpList2.Length > 2 && tmpList2[2] != null)
+                        if (fileFields != null && fileFields.Length > 2 && fileFields[2] != null)
                         {
                             TXFFileItems tmpTXFFileItems = new TXFFileItems();
-                            tmpTXFFileItems.FilePath = tmpList2[0];  //FilePath
-                            tmpTXFFileItems.Date = tmpList2[1]; //Date
-                            tmpTXFFileItems.Source = tmpList2[2];    //Source
+                            tmpTXFFileItems.FilePath = fileFields[0];  //FilePath
+                            tmpTXFFileItems.Date = fileFields[1]; //Date
+                            tmpTXFFileItems.Source = fileFields[2];    //Source
                             // Only the display name drops the folder and extension; FilePath keeps
                             // the full value used for selection.
                             tmpTXFFileItems.FileName = ParseFileNameOnly(tmpTXFFileItems.FilePath);
