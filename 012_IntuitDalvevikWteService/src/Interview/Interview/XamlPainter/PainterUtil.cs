@@ -410,17 +410,17 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
                     }
                 }
                 else if (element is Grid) {
-                    Grid g1 = element as Grid;
-                    if (g1 != null) {
-                        string tag = g1.Tag as string;
+                    Grid nestedGrid = element as Grid;
+                    if (nestedGrid != null) {
+                        string tag = nestedGrid.Tag as string;
                         if (tag != null && tag == "RIGHT") {
-                            FrameworkElement fe1 = null;
+                            FrameworkElement nestedElement = null;
 
-                            foreach (UIElement uie in g1.Children) {
+                            foreach (UIElement uie in nestedGrid.Children) {
                                 if (uie is System.Windows.Controls.TextBox || uie is System.Windows.Controls.CheckBox || uie is System.Windows.Controls.TextBlock || uie is System.Windows.Controls.ComboBox || uie is System.Windows.Controls.Button || uie is System.Windows.Controls.RadioButton) {
-                                    fe1 = uie as FrameworkElement;
-                                    if (fe1 != null && fe1.VerticalAlignment == VerticalAlignment.Stretch) {
-                                        fe1.VerticalAlignment = VerticalAlignment.Top;
+                                    nestedElement = uie as FrameworkElement;
+                                    if (nestedElement != null && nestedElement.VerticalAlignment == VerticalAlignment.Stretch) {
+                                        nestedElement.VerticalAlignment = VerticalAlignment.Top;
                                         TextAlignmentBehavior.SetName(uie, alignName);
                                     }
                                 }
@@ -446,12 +446,12 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
         private static void SetTogglePanelGridBindingsInGrid(Grid g) {
             foreach (UIElement element in g.Children) {
                 if (element is Grid) {
-                    Grid g1 = element as Grid;
-                    if (g1 != null && g1.Tag != null && g1.Tag is TogglePanel) {
-                        TogglePanelPainter.BindTogglePanel(g1);
+                    Grid nestedGrid = element as Grid;
+                    if (nestedGrid != null && nestedGrid.Tag != null && nestedGrid.Tag is TogglePanel) {
+                        TogglePanelPainter.BindTogglePanel(nestedGrid);
                     }
 
-                    SetTogglePanelGridBindingsInGrid(g1);
+                    SetTogglePanelGridBindingsInGrid(nestedGrid);
                 }
             }
         }
