@@ -149,9 +149,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             // If no prebuilt style matched, ok, go ahead and make a new one.
             if (setStyle != null && setStyle.Contains(":"))
             {
-                Style s2 = StyleProcessor.ProcessStyle(setStyle);
-                if (s2 != null)
-                    r.Style = s2;
+                Style processedStyle = StyleProcessor.ProcessStyle(setStyle);
+                if (processedStyle != null)
+                    r.Style = processedStyle;
                 return;
             }
 
@@ -161,9 +161,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             {
                 if (setStyle != null)
                 {
-                    Style s3 = r.TryFindResource(setStyle) as Style;
-                    if (s3 != null)
-                        r.Style = s3;
+                    Style resourceStyle = r.TryFindResource(setStyle) as Style;
+                    if (resourceStyle != null)
+                        r.Style = resourceStyle;
                 }
             }
             catch (ResourceReferenceKeyNotFoundException)
