@@ -223,16 +223,16 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
                 // The first location for a state formset adds a new entry. Together with the
                 // search above, this keeps at most one entry per formset id.
                 StateFormsetStatus newFormset = new StateFormsetStatus(location.MapId, location.EntryId, formsetId);
-                var list = this.myStatus.StateStatusList;
-                if (list == null)
+                var stateStatusList = this.myStatus.StateStatusList;
+                if (stateStatusList == null)
                 {
-                    list = new List<StateFormsetStatus>();
+                    stateStatusList = new List<StateFormsetStatus>();
                 }
-                list.Add(newFormset);
+                stateStatusList.Add(newFormset);
 
                 // The list is rebuilt from StateStatusList and written back as the StateStatus
                 // array that the serializer persists.
-                this.myStatus.StateStatus = list.ToArray();
+                this.myStatus.StateStatus = stateStatusList.ToArray();
             }
 
             this.myStatus.SetCurrentFormsetId(formsetId, false);
