@@ -836,9 +836,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
                 gt.On = true;
                 foreach (Control c in panelMain.Controls)
                 {
-                    GraphicTab gt2 = c as GraphicTab;
-                    if (gt2 != gt)
-                        gt2.On = false;
+                    GraphicTab otherTab = c as GraphicTab;
+                    if (otherTab != gt)
+                        otherTab.On = false;
                 }
                 // Pending window messages, including the repaints for the new on/off states, are
                 // processed before subscribers run. This lets the tab change show even if a
@@ -996,9 +996,9 @@ namespace Intuit.Dalvevik.Wte.Service.Interview
                 gt.On = true;
                 foreach (Control c in panelSub.Controls)
                 {
-                    GraphicTab gt2 = c as GraphicTab;
-                    if (gt2 != gt)
-                        gt2.On = false;
+                    GraphicTab otherTab = c as GraphicTab;
+                    if (otherTab != gt)
+                        otherTab.On = false;
                 }
                 // Pending window messages, including the repaints for the new on/off states, are
                 // processed before subscribers run. This lets the tab change show even if a
