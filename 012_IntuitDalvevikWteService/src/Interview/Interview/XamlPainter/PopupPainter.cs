@@ -75,13 +75,13 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter {
                 combo.Width = deflt_min;
             }
 
-            Binding b1 = new Binding { Path = new PropertyPath("Items") };
-            combo.SetBinding(ItemsControl.ItemsSourceProperty, b1);
+            Binding itemsBinding = new Binding { Path = new PropertyPath("Items") };
+            combo.SetBinding(ItemsControl.ItemsSourceProperty, itemsBinding);
 
             combo.DisplayMemberPath = "Name";
 
-            Binding b2 = new Binding { Path = new PropertyPath("SelectedItem") };
-            combo.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, b2);
+            Binding selectedItemBinding = new Binding { Path = new PropertyPath("SelectedItem") };
+            combo.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, selectedItemBinding);
 
             // Selection and Tab key changes go to the view model through behavior commands.
             SelectionBehavior.SetSelectionChanged(combo, vm.SelectedItemChangedCommand);

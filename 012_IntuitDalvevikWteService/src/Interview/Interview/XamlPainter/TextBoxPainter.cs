@@ -91,15 +91,15 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
             if (PainterUtil.ShowDebugToolTips)
                 viewModel.ToolTipCellInfo = PainterUtil.GetCellTip(myCell);
 
-            Binding b = new Binding("FieldBackground") {
+            Binding backgroundBinding = new Binding("FieldBackground") {
                 Source = viewModel
             };
-            ctl.SetBinding(Control.BackgroundProperty, b);
+            ctl.SetBinding(Control.BackgroundProperty, backgroundBinding);
 
-            Binding b2 = new Binding("FieldForeground") {
+            Binding foregroundBinding = new Binding("FieldForeground") {
                 Source = viewModel
             };
-            ctl.SetBinding(Control.ForegroundProperty, b2);
+            ctl.SetBinding(Control.ForegroundProperty, foregroundBinding);
 
             var txtContent = new Binding("Value") {
                 Source = viewModel,
