@@ -222,26 +222,26 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 
             var sb = new System.Windows.Controls.TextBlock();
 
-            Run run1 = new Run();
+            Run messageRun = new Run();
 
             if (!string.IsNullOrEmpty(easyStepFile))
             {
-                run1.Text = "EasyStep screen not implemented yet.";
+                messageRun.Text = "EasyStep screen not implemented yet.";
             }
             else
             {
-                run1.Text = "Some error occured.";
+                messageRun.Text = "Some error occured.";
             }
 
-            sb.Inlines.Add(run1);
+            sb.Inlines.Add(messageRun);
             sb.Inlines.Add(new System.Windows.Documents.LineBreak());
             sb.Inlines.Add(new System.Windows.Documents.LineBreak());
 
             if (!string.IsNullOrEmpty(easyStepFile))
             {
-                Run run2 = new Run();
-                run2.Text = easyStepFile;
-                sb.Inlines.Add(run2);
+                Run fileRun = new Run();
+                fileRun.Text = easyStepFile;
+                sb.Inlines.Add(fileRun);
             }
 
             sb.Inlines.Add(new System.Windows.Documents.LineBreak());

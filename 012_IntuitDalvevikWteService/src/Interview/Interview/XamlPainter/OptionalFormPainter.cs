@@ -65,14 +65,14 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter
 
                 var sp = new StackPanel();
                 var sb = new System.Windows.Controls.TextBlock();
-                Run run1 = new Run();
-                run1.Text = "Optional Form";
-                sb.Inlines.Add(run1);
+                Run titleRun = new Run();
+                titleRun.Text = "Optional Form";
+                sb.Inlines.Add(titleRun);
                 LineBreak linebreak = new LineBreak();
                 sb.Inlines.Add(linebreak);
-                Run run2 = new Run();
-                run2.Text = formContext.Address;
-                sb.Inlines.Add(run2);
+                Run addressRun = new Run();
+                addressRun.Text = formContext.Address;
+                sb.Inlines.Add(addressRun);
                 sp.Children.Add(sb);
                 border.Child = sp;
             }
