@@ -275,9 +275,9 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
          StringBuilder exePath = new StringBuilder(MAX_FILE_PATH);
          // Quicken.ini is given without a folder, so Windows looks for it in the Windows
          // directory. A return of 0 means nothing was read and the entry is skipped.
-         int i = GetPrivateProfileString("Quicken", "ExePath", "", exePath, MAX_FILE_PATH, "Quicken.ini");
+         int charsRead = GetPrivateProfileString("Quicken", "ExePath", "", exePath, MAX_FILE_PATH, "Quicken.ini");
 
-         if (i > 0)
+         if (charsRead > 0)
             list.Add(Path.GetDirectoryName(exePath.ToString()));
 
          // get the quicken install directory
@@ -289,16 +289,16 @@ namespace Intuit.Dalvevik.Wte.Service.EasyStep.Import
          // get the value from WntaPrefs.ini : Import.Directory1
          string importTXFDirectory = IMPORT_DIRECTORY_KEY;
          ImportTXFDirectoryNum = 1;
-         string temp = ConfigManager.GetString(ConfigConst.WntaPreferences, importTXFDirectory + ImportTXFDirectoryNum.ToString(), string.Empty);
+         string savedDirectory = ConfigManager.GetString(ConfigConst.WntaPreferences, importTXFDirectory + ImportTXFDirectoryNum.ToString(), string.Empty);
 
          // Keys are read as Import.Directory1, 2, and so on, stopping at the first empty one, so
          // entries after a gap are never read.
-         while (temp.Length > 0)
+         while (savedDirectory.Length > 0)
          {
-            list.Add(temp);
+            list.Add(savedDirectory);
 
             ImportTXFDirectoryNum++;
-            temp = ConfigManager.GetString(ConfigConst.WntaPreferences, importTXFDirectory + ImportTXFDirectoryNum.ToString(), string.Empty);
+            savedDirectory = ConfigManager.GetString(ConfigConst.WntaPreferences, importTXFDirectory + ImportTXFDirectoryNum.ToString(), string.Empty);
          }
 
          string dataBackupFileDefaultDir;
