@@ -153,11 +153,11 @@ namespace Intuit.Jalrato.Esd.Client.BusinessLogic.Specific
             get
             {
                 if (mBitsErrorCode != 0)
-                    return (int)mBitsErrorCode;
+                    return mBitsErrorCode;
                 if (mHttpStatusCode != null)
                     return (int)mHttpStatusCode.Value;
                 if (mWebExceptionStatus != null)
-                    return (int)WEB_EXCEPTION_STATUS_ERROR_RANGE_BASE + (int)mWebExceptionStatus.Value;
+                    return WEB_EXCEPTION_STATUS_ERROR_RANGE_BASE + (int)mWebExceptionStatus.Value;
 				return 0;
             }
             set
