@@ -79,7 +79,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
             }
             catch (Exception e)
             {
-                ((Logger)sLogger).Error(e);
+                sLogger.Error(e);
             }
         }
         #endregion
