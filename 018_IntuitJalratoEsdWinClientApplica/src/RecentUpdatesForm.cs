@@ -186,15 +186,14 @@ namespace Intuit.Jalrato.Esd.WinClient.Application.UX
                 // HACK: We have to pass PackageDisplayProperties overriding to RecentUpdatePanel because all the other
                 //       entities which can hold them would not survive UpdateDialog.
                 var componentId = Model.GetComponentIdForPackage(updateActivity.UpdatePackage);
-                // Overrides are written onto the package itself. The cast to DeliveryPackage
-                // throws if the package is of another type.
+                // Overrides are written onto the package itself.
                 if (componentId != null
                     && ((UXUpdateDialogData)dialogData).PackageDisplayProperties.Contains(componentId))
                 {
                     PackageDisplayProperty displayOverriding = ((UXUpdateDialogData)dialogData).PackageDisplayProperties[componentId];
 
-                    ((DeliveryPackage)updateActivity.UpdatePackage).OverriddenDisplayTitle = displayOverriding.Title;
-                    ((DeliveryPackage)updateActivity.UpdatePackage).OverriddenSummary = displayOverriding.Summary;
+                    updateActivity.UpdatePackage.OverriddenDisplayTitle = displayOverriding.Title;
+                    updateActivity.UpdatePackage.OverriddenSummary = displayOverriding.Summary;
                 }
 
                 // The second argument is true only for a successful update when it is the only one
