@@ -205,9 +205,8 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
                         var diskScore = (float)objects["DiskScore"];
                         result = Math.Min(diskScore, result);
                     }
-                    var windowsExperienceIndex = result;
 
-                    return windowsExperienceIndex;
+                    return result;
                 }
                 catch (Exception exception)
                 {
