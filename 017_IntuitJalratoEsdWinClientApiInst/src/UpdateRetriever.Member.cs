@@ -302,8 +302,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
             httpClient.CancelableDownloadProgressChanged += CancelableDownloadProgressChanged;
 
             bool requestCanceled;
-            var result = httpClient.DownloadXml( new Uri( url ), out requestCanceled, out _ );
-            return result;
+            return httpClient.DownloadXml( new Uri( url ), out requestCanceled, out _ );
         }
 
 
@@ -444,8 +443,7 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
                 var status = (HttpStatusCode)httpEx.HttpStatusCode;
                 if (status == HttpStatusCode.NotFound)
                 {
-                    var ex = new DeliveryTargetNotPublishedException( httpEx );
-                    return ex;
+                    return new DeliveryTargetNotPublishedException( httpEx );
                 }
             }
 
