@@ -729,8 +729,8 @@ namespace Intuit.Jalrato.Esd.WinClient.Api.Install
                 PostDownloadUpdatesProgressChanged( 100, TimeSpan.Zero, asyncOperation );
 
                 //This line will post the event back to the main thread if this is a Windows Forms application; so UI updates can be made safely.
-                var updatePackages2 = new ReadOnlyCollection<UpdatePackage>( new List<UpdatePackage>( updatePackages ) );
-                this.PostDownloadUpdatesSucceeded( updatePackages2, topLevelDownloadDirectory, asyncOperation );
+                var readOnlyUpdatePackages = new ReadOnlyCollection<UpdatePackage>( new List<UpdatePackage>( updatePackages ) );
+                this.PostDownloadUpdatesSucceeded( readOnlyUpdatePackages, topLevelDownloadDirectory, asyncOperation );
 
             } catch (Exception ex) {
                 this.CleanUpDownloadedFiles( ex, packageDownloadDirectoryList, asyncOperation );
