@@ -248,8 +248,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Specific
         {
             try
             {
-                int result = command.ExecuteNonQuery();
-                return result;
+                return command.ExecuteNonQuery();
             }
             catch (SqlCeException ex)
             {
