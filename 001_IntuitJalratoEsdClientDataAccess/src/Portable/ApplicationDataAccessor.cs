@@ -64,9 +64,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                               + " WHERE ApplicationId = " + SqlFormatter.FormatString(applicationId) + ";";
             // The unboxing cast throws NullReferenceException when the application row is missing
             // or the column is NULL.
-            var result = (bool)mPersistenceHelper.ExecuteNonTransactedScalar(commandText);
-
-            return result;
+            return (bool)mPersistenceHelper.ExecuteNonTransactedScalar(commandText);
         }
 
 
@@ -98,9 +96,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
             var commandText = "SELECT SharedDownloadsServer FROM Application "
                               + " WHERE ApplicationId = " + SqlFormatter.FormatString(applicationId) + ";";
             // As in GetSharedDownloadsClient, a missing row or NULL value throws on the cast.
-            var result = (bool)mPersistenceHelper.ExecuteNonTransactedScalar(commandText);
-
-            return result;
+            return (bool)mPersistenceHelper.ExecuteNonTransactedScalar(commandText);
         }
 
 
