@@ -632,9 +632,7 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
 
             // Returns true when FlashWindowEx returns 0, which is that API's value for the window
             // not having been active before the call.
-            bool retVal = (User32NativeMethods.FlashWindowEx(ref fwi) == 0);
-
-            return retVal;
+            return User32NativeMethods.FlashWindowEx(ref fwi) == 0;
         }
 
         #endregion Private Members
