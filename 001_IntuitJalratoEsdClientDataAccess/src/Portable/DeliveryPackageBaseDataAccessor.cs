@@ -48,7 +48,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
         {
             ParamValidator.CheckIsNotNull(deliveryPackage, "deliveryPackage");
 
-            string text = null;
+            string displayTitle = null;
 
             // The first display title, if there is one, is stored as a plain column next to the
             // full XML. Null or empty title arrays leave the column NULL.
@@ -56,7 +56,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                 deliveryPackage.DisplayTitle.Length > 0 &&
                 deliveryPackage.DisplayTitle[0] != null)
             {
-                text = deliveryPackage.DisplayTitle[0].Text;
+                displayTitle = deliveryPackage.DisplayTitle[0].Text;
             }
 
             using (DbConnection connection = this.mPersistenceHelper.OpenConnection())
@@ -96,7 +96,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                     SqlFormatter.FormatString(deliveryPackage.Domain) + "," +
                     deliveryPackage.MajorVersion + "," +
                     deliveryPackage.MinorVersion + "," +
-                    SqlFormatter.FormatString(text) + "," +
+                    SqlFormatter.FormatString(displayTitle) + "," +
                     SqlFormatter.FormatString(deliveryPackage.DeliveryPackageType) + "," +
                     deliveryTargetIdResult + "," +
                     SqlFormatter.FormatString(deliveryPackage.PublishingPhase) + "," +
