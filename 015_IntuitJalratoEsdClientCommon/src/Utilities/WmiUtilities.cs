@@ -11,9 +11,9 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
             // into WQL text. Anything else returns false without querying.
             if (!IsWmiIdentifier(className)) return false;
             var meta = new ManagementObjectSearcher ("SELECT * FROM meta_class WHERE __CLASS = \"" + className + "\"");
-            ManagementObjectCollection analyzer = meta.Get(); 
-            if (analyzer == null) return false;             
-            if (analyzer.Count <= 0) return false;
+            ManagementObjectCollection metaClasses = meta.Get(); 
+            if (metaClasses == null) return false;             
+            if (metaClasses.Count <= 0) return false;
             
             return true;
         }
