@@ -19,21 +19,21 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
         }
         public static object QueryWmi (string className, string field)
         {
-            object text = null;           
-            if (!IsWmiIdentifier(className) || !IsWmiIdentifier(field)) return text;
+            object fieldValue = null;           
+            if (!IsWmiIdentifier(className) || !IsWmiIdentifier(field)) return fieldValue;
             var wmi = new WqlObjectQuery("SELECT " + field + " FROM " + className);
             var wmiCommand = new ManagementObjectSearcher(wmi);
-            ManagementObjectCollection mngObject = wmiCommand.Get(); 
-            if ((mngObject != null) && (mngObject.Count >= 1))
+            ManagementObjectCollection instances = wmiCommand.Get(); 
+            if ((instances != null) && (instances.Count >= 1))
             {
-                foreach (var o in mngObject)
+                foreach (var instance in instances)
                 {
                     // Returns the field of the first instance only; null when the class has no
                     // instances or either name is rejected.
-                    return o[field];
+                    return instance[field];
                 }
             }
-            return text;
+            return fieldValue;
         }
 
         public static string QueryWmiText(string domain, string field)
