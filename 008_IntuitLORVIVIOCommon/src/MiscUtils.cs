@@ -110,8 +110,8 @@ namespace Intuit.LORVIVIO.Common
             
             if (!string.IsNullOrWhiteSpace(mime))
             {
-                var tmp = XElement.Parse(mime);
-                bmp = MimeToBitmapDirectly(tmp.Value);
+                var mimeElement = XElement.Parse(mime);
+                bmp = MimeToBitmapDirectly(mimeElement.Value);
             }
             return bmp;
         }
@@ -335,10 +335,10 @@ namespace Intuit.LORVIVIO.Common
         {
             try
             {
-                object res = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Clients\\Mail", "", "none");
+                object mailClient = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Clients\\Mail", "", "none");
                 // Registry.GetValue returns null when the key itself does not exist, and then
                 // ToString throws and the result is an empty string.
-                return res.ToString();
+                return mailClient.ToString();
             }
             catch(Exception ex)
             {
