@@ -163,9 +163,9 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
 
                     foreach (DeliveryTargetData deliveryTarget in deliveryTargets)
                     {
-                        DbCommand command3 = connection.CreateCommand();
+                        DbCommand deliveryTargetIdCommand = connection.CreateCommand();
 
-                        command3.CommandText =
+                        deliveryTargetIdCommand.CommandText =
                             "SELECT Id FROM DeliveryTarget" +
                             " WHERE Domain = " +
                             SqlFormatter.FormatString(deliveryTarget.Domain) +
@@ -177,7 +177,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                             SqlFormatter.FormatString(deliveryTarget.Version) +
                             ";";
 
-                        object deliveryTargetIdResult = command3.ExecuteScalar();
+                        object deliveryTargetIdResult = deliveryTargetIdCommand.ExecuteScalar();
 
                         // Each target is assumed to exist. An unknown target gives a null scalar,
                         // and ToString then throws.
