@@ -242,12 +242,12 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
             ParamValidator.CheckIsNotNullOrEmptyString(uniqueId, "uniqueId");
 
             // Confirm existence
-            string sql1 = "SELECT Id FROM DeliveryPackage " +
+            string commandText = "SELECT Id FROM DeliveryPackage " +
                           " WHERE UniqueId = " + SqlFormatter.FormatString(uniqueId) + ";";
 
             // A package exists when any row matches its unique ID. The ID value itself is not
             // read.
-            return (this.mPersistenceHelper.ExecuteNonTransactedScalar(sql1) != null);
+            return (this.mPersistenceHelper.ExecuteNonTransactedScalar(commandText) != null);
         }
 
         public void SetDeliveryPackageEnabled(string uniqueId, bool enabled)
