@@ -476,9 +476,9 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
                     return false;
             }
 
-            CustomInfo rptInfo2 = new CustomInfo(kReportInfoDisplayName);
-            rptInfo2.AddCustomNameValuePair(kNameValuePairName, version);
-            report.AddInfo(rptInfo2);
+            CustomInfo versionInfo = new CustomInfo(kReportInfoDisplayName);
+            versionInfo.AddCustomNameValuePair(kNameValuePairName, version);
+            report.AddInfo(versionInfo);
             return true;
         }
 
