@@ -949,20 +949,20 @@ namespace Intuit.Jalrato.Esd.Client.Common.Utilities
                 while (ae.GetNextAssembly(IntPtr.Zero, out nameUnknown, 0) == 0)
                 {
                     string name = null;
-                    int iUnknown2 = 0;
-                    hr = nameUnknown.GetName(ref iUnknown2, IntPtr.Zero);
+                    int nameLength = 0;
+                    hr = nameUnknown.GetName(ref nameLength, IntPtr.Zero);
                     // GetName is first called with a null buffer so it reports the needed length
-                    // in iUnknown2 (in characters); only the insufficient-buffer result leads to a
+                    // in nameLength (in characters); only the insufficient-buffer result leads to a
                     // real read, and any other result skips this assembly silently.
                     if (hr == HRESULT_INSUFFICIENT_BUFFER)
                     {
                         // The length is in UTF-16 characters, so the byte size is twice that; e.g.
                         // a count of 8 allocates 16 bytes. The block is freed in the finally below
                         // even when the second GetName throws.
-                        IntPtr buf = Marshal.AllocCoTaskMem(iUnknown2 * 2);
+                        IntPtr buf = Marshal.AllocCoTaskMem(nameLength * 2);
                         try
                         {
-                            hr = nameUnknown.GetName(ref iUnknown2, buf);
+                            hr = nameUnknown.GetName(ref nameLength, buf);
                             Marshal.ThrowExceptionForHR(hr);
 
                             name = Marshal.PtrToStringUni(buf);
