@@ -291,17 +291,17 @@ namespace Intuit.SharedServices.SupportAssistant {
 		private string formatSpeed(long lSpeed)
 		{
 			float fSpeed  = 0;
-			string strSize = "";
+			string strSpeed = "";
 			if(lSpeed < 1000)
 			{
-				strSize = lSpeed.ToString() + "M Hz";
+				strSpeed = lSpeed.ToString() + "M Hz";
 			}
 			else 
 			{
 				fSpeed  = lSpeed  /1000.0f ;
-				strSize = fSpeed.ToString() + "G Hz";
+				strSpeed = fSpeed.ToString() + "G Hz";
 			}
-			return strSize;
+			return strSpeed;
 		}
 	}
 }
