@@ -179,22 +179,22 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
                     if (resultElement != null && resultElement.AccountName != null)
                     {
                         Account item = new Account();
-                        bool flag = false;
+                        bool parsed = false;
                         item.Name = resultElement.AccountName.ToString();
                         double result = 0;
                         // Parsing uses the current culture; an amount that will not parse becomes
                         // 0, so "abc" becomes 0.
-                        flag = double.TryParse(resultElement.AccountAmount.ToString(), out result);
-                        item.Amount = flag ? result : 0;
+                        parsed = double.TryParse(resultElement.AccountAmount.ToString(), out result);
+                        item.Amount = parsed ? result : 0;
                         QBAccountType type = QBAccountType.Undefined;
                         // The type name is matched ignoring case, so "bank" matches Bank; anything
                         // unknown becomes Undefined.
-                        flag = Enum.TryParse(resultElement.AccountType.ToString(), true, out type);
-                        item.Type = flag ? type : QBAccountType.Undefined;
+                        parsed = Enum.TryParse(resultElement.AccountType.ToString(), true, out type);
+                        item.Type = parsed ? type : QBAccountType.Undefined;
                         int id = 0;
-                        flag = Int32.TryParse(resultElement.AccountTaxLineID.ToString(), out id);
+                        parsed = Int32.TryParse(resultElement.AccountTaxLineID.ToString(), out id);
                         // A tax line ID that is not an integer gives a null TaxLine, not ID 0.
-                        item.TaxLine = flag ? new TaxLine { ID = id } : null;
+                        item.TaxLine = parsed ? new TaxLine { ID = id } : null;
 
                         accounts.Add(item);
                     }
