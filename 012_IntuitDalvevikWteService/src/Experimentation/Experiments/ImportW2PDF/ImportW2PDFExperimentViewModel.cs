@@ -61,13 +61,13 @@ namespace Intuit.Dalvevik.Wte.Service.Experimentation.Experiments.ImportW2PDF
 
                 ITaxDataModelService taxDataModel = Ioc.Resolve<ITaxDataModelService>();
                 // Number of FW2 copies, passed through to the field reads below.
-                int num = taxDataModel.GetNumOfFormCopies("FW2");
+                int fw2CopyCount = taxDataModel.GetNumOfFormCopies("FW2");
 
                 // Status rule: an empty ein gives "NoEIN". Otherwise an hResult of exactly "0"
                 // gives "Success", and anything else, empty included, gives "Fail".
-                if (!string.IsNullOrWhiteSpace(taxDataModel.GetFormFieldValue("FW2", "ein", 0, num)))
+                if (!string.IsNullOrWhiteSpace(taxDataModel.GetFormFieldValue("FW2", "ein", 0, fw2CopyCount)))
                 {
-                    var hResult = taxDataModel.GetFormFieldValue("FW2", "hResult", 0, num);
+                    var hResult = taxDataModel.GetFormFieldValue("FW2", "hResult", 0, fw2CopyCount);
                     if (!string.IsNullOrWhiteSpace(hResult) && hResult.Equals("0"))
                     {
                         einImportStatus = "Success";
