@@ -82,9 +82,9 @@ namespace Intuit.Dalvevik.Wte.Service.Printer.EasyStep.SmallBusiness
                 // Starts the folder dialog in the user's Documents folder.
                 preview.SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal); 
                 CommonDialogPromptProxy dialogPrompt = new CommonDialogPromptProxy(preview);
-                object obj = ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogPrompt, new EventArgs());
+                object promptResult = ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", dialogPrompt, new EventArgs());
                 // A cancelled or unanswered dialog returns without saving or alerting.
-                if (obj != null && DialogResult.OK == (DialogResult)obj)
+                if (promptResult != null && DialogResult.OK == (DialogResult)promptResult)
                 {
                     try
                     {
