@@ -511,10 +511,10 @@ namespace Intuit.Dalvevik.Wte.Service.Print
 
             // The dialog is shown through the command mediator. A null result or anything other
             // than OK leaves the form open.
-            object o = Intuit.Dalvevik.Wte.Kernel.ServiceMediator.CommandMediator.
+            object promptResult = Intuit.Dalvevik.Wte.Kernel.ServiceMediator.CommandMediator.
                 Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.DialogPrompt", proxy, new EventArgs());
 
-            if (o != null && DialogResult.OK == (DialogResult)o)
+            if (promptResult != null && DialogResult.OK == (DialogResult)promptResult)
             {
                 ctx.SavePDFFileName = dlg.FileName;
                 ctx.SavePDFFileView = myShowPDF;
