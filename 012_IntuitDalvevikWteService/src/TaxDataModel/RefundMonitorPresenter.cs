@@ -486,15 +486,15 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         /// </summary>
         private string GetStateValue(string sMCT, string sTargetValue)
         {
-            string str = "";
+            string stateValue = "";
             ITaxDataModelService svc = Ioc.TryResolve<ITaxDataModelService>();
 
             if (svc != null)
             {
-                str = svc.GetFormsetInfoMapValue("mct", sMCT, sTargetValue);
+                stateValue = svc.GetFormsetInfoMapValue("mct", sMCT, sTargetValue);
             }
 
-            return str;
+            return stateValue;
         }
 
         private bool CanShowInMonitor(string sMCT)
