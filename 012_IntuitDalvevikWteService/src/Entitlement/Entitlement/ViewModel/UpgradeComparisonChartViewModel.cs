@@ -64,7 +64,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel
         /// This is a format string with two slots, the state e-file fee and a year.
         /// E_FilingFeeWithIncrementDate fills them.
         /// </summary>
-        private static string str = XAML_Resource.upgradeComparisonChart_EfileFee;
+        private static string eFileFeeFormat = XAML_Resource.upgradeComparisonChart_EfileFee;
         private string myStateProductPrice;
         /// <summary>
         /// Gets the state product price text.
@@ -538,7 +538,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel
 
                 // The config lookup runs on every get. The year argument fills the second slot of
                 // the resource format.
-                return string.Format(str, eFileFeeFrom, "2024");
+                return string.Format(eFileFeeFormat, eFileFeeFrom, "2024");
             }
         }
 
