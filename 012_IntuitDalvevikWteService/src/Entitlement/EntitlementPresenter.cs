@@ -94,17 +94,17 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement
 			if (EasyStepActions.IsSmallBusiness && string.IsNullOrWhiteSpace(myContext.PrimaryFormsetId))
 			{
 				var service = Factory.Ioc.Resolve<ITaxDataModelService>();
-				string tmp = "/FormSetIDList/FormSetID";
+				string mappingXPath = "/FormSetIDList/FormSetID";
 				var mctCode = "";
 				// The foreach cast throws InvalidCastException if the first item is not a
 				// StateItem.
 				foreach (StateItem item in this.Items)
 				{
 					mctCode = service.GetFormsetInfoMapValue("tpsFormsetId", item.StateId, "mct");
-					tmp = String.Concat(tmp, "[@Key='", mctCode[mctCode.Length - 1].ToString().ToLower(), "']");
+					mappingXPath = String.Concat(mappingXPath, "[@Key='", mctCode[mctCode.Length - 1].ToString().ToLower(), "']");
 					break;
 				}
-				myContext.PrimaryFormsetId = ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.UseCase.HomeBase.BizMCTtoFedMapping", tmp, "");
+				myContext.PrimaryFormsetId = ConfigManager.GetStringUsingXPath(ConfigConst.WntaConfiguration, "Intuit.Dalvevik.Wte.UseCase.HomeBase.BizMCTtoFedMapping", mappingXPath, "");
 			}
 		}
 		private static bool isReviewTab = false;
