@@ -294,18 +294,18 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 			get
 			{
 				int count = 0;
-				int temp = 0;
+				int quantity = 0;
 				if (DeductionUserDataCloneList != null && DeductionUserDataCloneList.Count > 0)
 				{
 					foreach (DeductionsUserData d in DeductionUserDataCloneList)
 					{
-						if (int.TryParse(d.HighQuantity, out temp))
+						if (int.TryParse(d.HighQuantity, out quantity))
 						{
-							count += temp;
+							count += quantity;
 						}
-						if (int.TryParse(d.MediumQuantity, out temp))
+						if (int.TryParse(d.MediumQuantity, out quantity))
 						{
-							count += temp;
+							count += quantity;
 						}
 					}
 					return count;
@@ -484,18 +484,18 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 		internal void QueryForSave()
 		{
 			int total = 0;
-			int temp = 0;
+			int quantity = 0;
 			if (DeductionItemsList != null)
 			{
 				foreach (DeductionsUserData d in DeductionItemsList)
 				{
-					if (int.TryParse(d.HighQuantity, out temp))
+					if (int.TryParse(d.HighQuantity, out quantity))
 					{
-						total += temp;
+						total += quantity;
 					}
-					if (int.TryParse(d.MediumQuantity, out temp))
+					if (int.TryParse(d.MediumQuantity, out quantity))
 					{
-						total += temp;
+						total += quantity;
 					}
 				}
 				if (total > 0)
