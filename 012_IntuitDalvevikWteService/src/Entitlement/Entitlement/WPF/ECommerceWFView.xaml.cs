@@ -436,8 +436,8 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
 
                         if (GetElementById("ttax_Price", browser) != null)
                         {
-                            decimal x;
-                            string currencyString = (decimal.TryParse(myViewModel.PhoneInfo.Items[0].Price, out x)) ? "$" : "";
+                            decimal price;
+                            string currencyString = (decimal.TryParse(myViewModel.PhoneInfo.Items[0].Price, out price)) ? "$" : "";
 
                             if (!myViewModel.PhoneInfo.CommerceContext.FreeState.Equals("0") && myViewModel.PhoneInfo.Items[0].ProductType == ProductType.ttdesktop)
                             {
@@ -512,8 +512,8 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
                                 SetAttribute("ttax_price_row2", "class", "ON", frame);
                             }
 
-                            decimal x;
-                            string currencyString = (decimal.TryParse(myViewModel.PhoneInfo.Items[1].Price, out x)) ? "$" : "";
+                            decimal price;
+                            string currencyString = (decimal.TryParse(myViewModel.PhoneInfo.Items[1].Price, out price)) ? "$" : "";
 
                             if (myViewModel.PhoneInfo.Items[0].ProductType != ProductType.ttdesktop
                                 && myViewModel.PhoneInfo.Items[1].ProductType == ProductType.ttdesktop
