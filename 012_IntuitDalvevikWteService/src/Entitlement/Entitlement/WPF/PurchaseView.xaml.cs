@@ -477,9 +477,9 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
                             }
                         }
                         
-                        var task2 = GetElementById("ttax_SerialNumber2", browser);
-                        var task7 = GetElementById("ttax_serial_row2", browser);
-                        if (task2 != null && task7 != null)
+                        var serialNumber2 = GetElementById("ttax_SerialNumber2", browser);
+                        var serialRow2 = GetElementById("ttax_serial_row2", browser);
+                        if (serialNumber2 != null && serialRow2 != null)
                         {
                             this.SetAttribute("ttax_serial_row2", "class", "ON", mainFrame);
                             this.SetInnerText("ttax_SerialNumber2", myViewModel.PhoneInfo.Items[1].SerialNumber, mainFrame);
@@ -506,9 +506,9 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.WPF
                             }
                         }
 
-                        var task8 = GetElementById("ttax_ProductDescription2", browser);
-                        var task9 = GetElementById("ttax_description_row2", browser);
-                        if (task8 != null && task9 != null)
+                        var productDescription2 = GetElementById("ttax_ProductDescription2", browser);
+                        var descriptionRow2 = GetElementById("ttax_description_row2", browser);
+                        if (productDescription2 != null && descriptionRow2 != null)
                         {
                             this.SetAttribute("ttax_description_row2", "class", "ON", mainFrame);
                             if (myViewModel.PhoneInfo.Items[1].CommerceItem != null)
