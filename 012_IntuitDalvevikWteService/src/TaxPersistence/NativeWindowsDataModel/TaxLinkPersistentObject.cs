@@ -154,7 +154,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxPersistence.NativeWindowsDataModel
                 case DataKey.Version:
                     return version;
                 case DataKey.Name:
-                    return (object)name;
+                    return name;
                 case DataKey.ModificationTime:
                     return modificationTime;
                 default:
