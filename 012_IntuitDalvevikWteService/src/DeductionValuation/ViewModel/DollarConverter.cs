@@ -43,7 +43,7 @@ namespace Intuit.Dalvevik.Wte.Service.DeductionValuation.ViewModel
 				{
 					double d = 0.0;
 					double.TryParse((string)value, NumberStyles.Currency, CultureInfo.CurrentCulture, out d);
-					return (double)d;
+					return d;
 				}
 			}
 			// Null is returned for non-string input, and for an empty string bound to a string
