@@ -177,7 +177,7 @@ public ECommerceViewModel(IList<ICommerceItem> items, EntitlementPresenter anEnt
     // keep each order as it is unless the presenter is known not to depend on it.
     myEntitlementPresenter.SetFedFomId();
     // The presenter's interval is cast to int, so any fraction is truncated.
-    NavigationTimeoutInterval = (int)EntitlementPresenter.EstoreNavigationTimeoutInterval;
+    NavigationTimeoutInterval = EntitlementPresenter.EstoreNavigationTimeoutInterval;
     myEntitlementPresenter.Items = items;
 }
 

@@ -217,7 +217,7 @@ namespace Intuit.Dalvevik.Wte.Service.Entitlement.Entitlement.ViewModel
             }
             // Runs SetFedFomId after Items is assigned, the opposite order from
             // ECommerceViewModel.
-            NavigationTimeoutInterval = (int)EntitlementPresenter.EstoreNavigationTimeoutInterval;
+            NavigationTimeoutInterval = EntitlementPresenter.EstoreNavigationTimeoutInterval;
             myEntitlementPresenter.Items = items;
             myEntitlementPresenter.SetFedFomId();
         }
