@@ -70,12 +70,12 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 // A null selectedKey never matches, and a null Key on a source would throw.
                 if (fiSource.Key.CompareTo(selectedKey) == 0)
                 {
-                    matchIndex = (int)fiSource.Index;
+                    matchIndex = fiSource.Index;
                     break;
                 }
             }
 
-            // A source whose Index casts to a negative number is treated like no match.
+            // A source with a negative Index is treated like no match.
             if (matchIndex >= 0)
             {
                 ImportService.SetSelectedFiIndex(matchIndex);
