@@ -80,7 +80,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Wpf
 						
 			// Need to move Tax Help up more to compensate for its anchoring differently than the other full panels
 			//
-            if ((int) this.sourceType == (int) HelpOthersSourceType.TaxHelp)
+            if (this.sourceType == HelpOthersSourceType.TaxHelp)
             {
                 taxHelpVerticalAdjustment = 4;
             }
