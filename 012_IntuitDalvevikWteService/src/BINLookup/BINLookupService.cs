@@ -194,7 +194,7 @@ namespace Intuit.Dalvevik.Wte.Service.BINLookup
 			try
 			{
 				Endpoint endpoint = EndpointBuilder.EndpointFromConfig(ConfigConst.ProductUrlConfiguration, myBINLookupEndpointKey);
-				CardLookupService crdLookupSvc = (CardLookupService)((ISoapClientBuilder)new SoapClientBuilder()).GetSoapClient(endpoint);
+				CardLookupService crdLookupSvc = (CardLookupService)new SoapClientBuilder().GetSoapClient(endpoint);
 				if (crdLookupSvc == null)
 				{
 					// A null client, or any exception below, makes this attempt return null, so
