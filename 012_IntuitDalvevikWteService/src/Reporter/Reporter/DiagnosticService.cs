@@ -81,7 +81,7 @@ namespace Intuit.Dalvevik.Wte.Service.Reporter.Reporter
         /// </summary>
         public void showDialogForDiagnosticFeature(TaxDataModel.PersistTaxReturnProjectContext context)
         {
-            WpfDialogPromptProxy dialog = new WpfDialogPromptProxy((Window) new DiagnosticsDialog(context));
+            WpfDialogPromptProxy dialog = new WpfDialogPromptProxy(new DiagnosticsDialog(context));
             UseCaseMeditor.CommandMediator.Publish("Intuit.Dalvevik.Wte.UseCase.Commands.DialogPrompt", dialog, new EventArgs());
         }
 
