@@ -161,8 +161,7 @@ namespace Intuit.Dalvevik.Wte.Service.Filing
             {
                 if (myTaxDataModelService != null && myHyperHelpIdFieldAddress != null)
                 {
-                    string stringValue = myTaxDataModelService.GetFormFieldValue(myHyperHelpIdFieldAddress.FormId, myHyperHelpIdFieldAddress.FieldId, myHyperHelpIdFieldAddress.ElementIndex);
-                    return stringValue;
+                    return myTaxDataModelService.GetFormFieldValue(myHyperHelpIdFieldAddress.FormId, myHyperHelpIdFieldAddress.FieldId, myHyperHelpIdFieldAddress.ElementIndex);
                 }
 
                 return string.Empty; 
