@@ -106,8 +106,7 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.AppShellHandlers
             {
                 // Reads the host level on every get rather than caching it, so a level changed
                 // elsewhere in the host is seen at once.
-                LoggerLevel loggerLevel = MapLoggerLevel(Map.Logger.Instance().Level);
-                return loggerLevel;
+                return MapLoggerLevel(Map.Logger.Instance().Level);
             }
 
             set
