@@ -234,8 +234,7 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.Services
         /// </returns>
         public IList<UserProfile> GetUserProfiles()
         {
-            List<UserProfile> list = new List<UserProfile>();
-            return list;
+            return new List<UserProfile>();
         }
     }
 }
