@@ -118,8 +118,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help
                 subMenu = CreateMenuLevel(firstElement, parent);
             }
 
-            NavMenuItem menuItem = new NavMenuItem(text, subText, destination, subMenu);
-            return menuItem;
+            return new NavMenuItem(text, subText, destination, subMenu);
         }
     }
 }
