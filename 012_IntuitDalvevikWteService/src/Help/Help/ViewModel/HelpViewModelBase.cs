@@ -574,8 +574,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.ViewModel
         internal FlowDocumentScrollViewer FlowDocumentAsScrollViewer(FlowDocument flowDocument)
         {
             // The toolbar is hidden and zoom is limited to 50–200 percent.
-            FlowDocumentScrollViewer viewer = new FlowDocumentScrollViewer() { IsToolBarVisible = false, MinZoom = 50, MaxZoom = 200, Document = flowDocument };
-            return viewer;
+            return new FlowDocumentScrollViewer() { IsToolBarVisible = false, MinZoom = 50, MaxZoom = 200, Document = flowDocument };
         }
     }
 }
