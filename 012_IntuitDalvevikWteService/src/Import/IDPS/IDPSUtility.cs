@@ -83,8 +83,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import.IDPS
                                 Logger.Instance().Debug("Get Transport Key - IDPS success.");
                                 // A response that does not match TransportKey deserializes with
                                 // null properties rather than failing here.
-                                TransportKey TK = JsonConvert.DeserializeObject<TransportKey>(result);
-                                return TK;
+                                return JsonConvert.DeserializeObject<TransportKey>(result);
                             }
                             else
                                 throw new Exception("Empty response for TransportKey call.");
