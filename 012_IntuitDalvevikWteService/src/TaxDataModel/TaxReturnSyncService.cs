@@ -404,8 +404,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
         /// </remarks>
         public async Task<TaxReturnInfo> SaveCurrentTaxReturnAsync()
         {
-            TaxReturnInfo retInfo = await SaveCurrentTaxReturnAsync(false);
-            return retInfo;
+            return await SaveCurrentTaxReturnAsync(false);
         }
 
         /// <summary>
