@@ -30,8 +30,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
                 EnumerateGroupCopiesContext context = new EnumerateGroupCopiesContext(this.TaxReturn);
                 // Each read asks the service again, so callers get a fresh list and should not
                 // cache it across removals.
-                IList<GroupCopy> copies = TaxDataModelService.Instance.EnumerateGroupCopies(context);
-                return copies;
+                return TaxDataModelService.Instance.EnumerateGroupCopies(context);
             }
         }
 
