@@ -11,8 +11,7 @@ namespace Intuit.Dalvevik.Wte.Service.UXPlayer.Image
         public System.Windows.Media.Imaging.BitmapImage FindImage(string imageName)
         {
             Map.ViewModel.FindImageConverter img = new Map.ViewModel.FindImageConverter();
-            var bitmap = img.FindImage(imageName);
-            return bitmap;
+            return img.FindImage(imageName);
         }
     }
 }
