@@ -754,12 +754,12 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                     var nodes = tempDoc.DocumentElement.SelectNodes(resourceURI);
                     foreach (XmlNode node in nodes)
                     {
-                        var temp = tempDoc.CreateElement("node");
+                        var wrapper = tempDoc.CreateElement("node");
                         // AppendChild moves each matched node out of its original parent. That
                         // works here only because the document root is replaced right after with
                         // the collected nodes.
-                        temp.AppendChild(node);
-                        rootElement.AppendChild(temp);
+                        wrapper.AppendChild(node);
+                        rootElement.AppendChild(wrapper);
                     }
                     tempDoc.RemoveChild(tempDoc.DocumentElement);
                     tempDoc.AppendChild(rootElement);
