@@ -403,13 +403,13 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             List<ICommerceItem> commerceItems = new List<ICommerceItem>();
 
             // Adding/Editing state checks resident states and states already part of the return
-            var tmpList = from state in myStates
+            var residentOrReturnStates = from state in myStates
                           where state.Residency == StateResidency.FullTime ||
                           state.Residency == StateResidency.PartTime ||
                           state.IsPartOfReturn == true
                           select state;
 
-            foreach (IState state in tmpList)
+            foreach (IState state in residentOrReturnStates)
             {
                 StateItem si = new StateItem();
                 si.StateId = state.MctCode;
@@ -433,7 +433,7 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             }
 
             // Editing state: add the requested state when it is not in the list above.
-            if (!string.IsNullOrEmpty(formsetId) && !tmpList.Any(item=> item.FormsetId.Equals(formsetId)))
+            if (!string.IsNullOrEmpty(formsetId) && !residentOrReturnStates.Any(item=> item.FormsetId.Equals(formsetId)))
             {
                 StateItem si = new StateItem();
                 string mctCode = null;
