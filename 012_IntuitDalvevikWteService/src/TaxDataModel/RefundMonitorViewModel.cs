@@ -551,10 +551,10 @@ namespace Intuit.Dalvevik.Wte.Service.TaxDataModel
             // Every character other than digits and '.' is removed, so "$1,234.50" parses as
             // 1234.5 and any minus sign is dropped. The sign comes only from IsTaxDue, which turns
             // it into -1234.5. An amount that does not parse, including an empty one, shows as 0.
-            string s = Regex.Replace(rmdm.Amount, @"[^0-9\.]", "");
+            string amountText = Regex.Replace(rmdm.Amount, @"[^0-9\.]", "");
             
             double dblAmount = 0d;
-            if (double.TryParse(s, out dblAmount))
+            if (double.TryParse(amountText, out dblAmount))
             {
                 dblAmount = rmdm.IsTaxDue ? dblAmount * -1d : dblAmount;
             }
