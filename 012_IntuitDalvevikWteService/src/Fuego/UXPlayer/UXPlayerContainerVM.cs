@@ -258,7 +258,7 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.UXPlayer
                 Logger.Instance().Error("UXPlayerContainerVM: Initialization failed" + exception);
 
                 FuegoServiceOperationException fuegoEx = FuegoServiceOperationException.BuildFuegoServiceOperationException(
-                    80005, exception.Message, "Fuego", "UXPlayerContainerVM", ((Object)this).GetType().ToString());
+                    80005, exception.Message, "Fuego", "UXPlayerContainerVM", this.GetType().ToString());
 
                 throw fuegoEx;
             }
@@ -284,7 +284,7 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego.UXPlayer
                         FuegoServiceOperationException.BuildFuegoServiceOperationException(
                         80002,
                         errorMessage, "Fuego", 
-                        "UXPlayerContainerVM", ((Object)this).GetType().ToString());
+                        "UXPlayerContainerVM", this.GetType().ToString());
 
                     throw fuegoEx;
                 }
