@@ -307,7 +307,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
         {
             string currentUUID = "";
             string formUUID = "";
-            var isUUIDSet = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsUUIDSupported, true);
+            var isUUIDSet = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsUUIDSupported, true);
             ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
             if (taxDataModelService != null && isUUIDSet)
             {
@@ -340,7 +340,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
         {
             string oldUUID = "";
             string currentUUID = "";
-            var isUUIDSet = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsUUIDSupported, true);
+            var isUUIDSet = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsUUIDSupported, true);
             ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
             if (taxDataModelService != null && isUUIDSet)
             {
@@ -368,7 +368,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
         /// <returns>UUID</returns>
         public static string GetUUID()
         {
-            var isUUIDSet = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsUUIDSupported, true);
+            var isUUIDSet = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsUUIDSupported, true);
             ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
             // An empty string is returned when the service is unavailable or UUIDs are disabled,
             // so callers then send rid with no value.
@@ -473,7 +473,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
             try
             {
                 ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
-                var isBillingAddressSet = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsBillingAddressSupported, true);
+                var isBillingAddressSet = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsBillingAddressSupported, true);
                 // The billing fields are written only when a return is open. The four values are
                 // stored as given, and null or empty values are not checked.
                 if (taxDataModelService != null && taxDataModelService.ActiveTaxReturnProject != null && isBillingAddressSet)
@@ -507,9 +507,9 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
             IBaseConfiguration productConfiguration = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration);
             // The UUID read below happens before and apart from this switch. The indicator itself
             // is written only when this switch is on.
-            var is109xDownloadIndicatorSet = ((IBaseImmutableConfiguration)productConfiguration).GetBoolean(Is109xDownloadIndicatorSetSupported, true);
+            var is109xDownloadIndicatorSet = productConfiguration.GetBoolean(Is109xDownloadIndicatorSetSupported, true);
 
-            if (((IBaseImmutableConfiguration)productConfiguration).GetBoolean(IsUUIDSupported, true) && taxDataModelService != null)
+            if (productConfiguration.GetBoolean(IsUUIDSupported, true) && taxDataModelService != null)
             {
                 taxDataModelService.GetFormFieldValue(FORMID_EF, FIELD_UUID, 0);
             }
@@ -548,12 +548,12 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
 
                 Dictionary<string, string> properties = new Dictionary<string, string>();
 
-                if (((IBaseImmutableConfiguration)productConfiguration).GetBoolean(IsUUIDSupported, true))
+                if (productConfiguration.GetBoolean(IsUUIDSupported, true))
                 {
                     properties[KEY_UUID] = taxDataModelService.GetFormFieldValue(FORMID_EF, FIELD_UUID, 0);
                 }
 
-                if (((IBaseImmutableConfiguration)productConfiguration).GetBoolean(IsIPServiceSupported, true))
+                if (productConfiguration.GetBoolean(IsIPServiceSupported, true))
                 {
                     string ipEncryptedStringAtCreate = taxDataModelService.GetFormFieldValue(FORMID_EF, FIELD_IPENCRYPT_CREATE, 0);
                     // Encrypted values are reported only as "True" or "False" presence flags and
@@ -564,7 +564,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
                     properties[KEY_IPSUBMIT] = string.IsNullOrEmpty(ipEncryptedStringAtSubmit) ? VAL_BLANK : VAL_SET;
                 }
 
-                if (((IBaseImmutableConfiguration)productConfiguration).GetBoolean(Is109xDownloadIndicatorSetSupported, true))
+                if (productConfiguration.GetBoolean(Is109xDownloadIndicatorSetSupported, true))
                 {
                     string indicatorValue = taxDataModelService.GetFormFieldValue(FORMID_EF, FIELD_DOWNLOAD_109X, 0);
                     properties[KEY_DOWNLOAD_109X] = string.IsNullOrEmpty(indicatorValue) ? VAL_BLANK : VAL_SET;
@@ -581,7 +581,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
 
                 }
 
-                if (((IBaseImmutableConfiguration)productConfiguration).GetBoolean(IsBillingAddressSupported, true))
+                if (productConfiguration.GetBoolean(IsBillingAddressSupported, true))
                 {
                     string billingAddress = taxDataModelService.GetFormFieldValue(FORMID_EF, FIELD_BILLING_ADDRESS, 0);
                     // Billing keys are prefixed with the form ID, for example "FEFHDSUM.BILLADDR",
@@ -617,7 +617,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
 
             try
             {
-                var isMacAddressSupported = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsMacAddressSupported, true);
+                var isMacAddressSupported = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsMacAddressSupported, true);
                 ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
 
                 if (isMacAddressSupported && taxDataModelService != null)
@@ -644,7 +644,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
 
             try
             {
-                var isMacAddressSupported = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsMacAddressSupported, true);
+                var isMacAddressSupported = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsMacAddressSupported, true);
                 ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
 
                 if (isMacAddressSupported && taxDataModelService != null)
@@ -675,7 +675,7 @@ namespace Intuit.Dalvevik.Wte.Service.IRSSchema
 
             try
             {
-                var isMacAddressSupported = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetBoolean(IsMacAddressSupported, true);
+                var isMacAddressSupported = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetBoolean(IsMacAddressSupported, true);
                 ITaxDataModelService taxDataModelService = Ioc.TryResolve<ITaxDataModelService>();
 
                 if (isMacAddressSupported && taxDataModelService != null)
