@@ -1300,7 +1300,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             var wntaConfig = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration);
             var wntaPrefConfig = ConfigManager.GetConfiguration(ConfigConst.WntaPreferences);
 
-            var quickenNewerConfigFileKey = ((IBaseImmutableConfiguration)wntaConfig).GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenConfigFileKeyFor2018AndAbove", string.Empty);
+            var quickenNewerConfigFileKey = wntaConfig.GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenConfigFileKeyFor2018AndAbove", string.Empty);
 
             // The flag is reset to false before the newer configuration key is tried. It is set to
             // true only when the fallback to the older key is used.
@@ -1317,7 +1317,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             // older one is tried.
             if (NativeMethods.GetPrivateProfileString("Quicken", "Version", Section, keyValue, keyValue.Length - 1, quickenNewerConfigFileKey) == 0)
             {
-                var quickenOlderConfigFileKey = ((IBaseImmutableConfiguration)wntaConfig).GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenConfigFileKeyFor2017andBelow", string.Empty);
+                var quickenOlderConfigFileKey = wntaConfig.GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenConfigFileKeyFor2017andBelow", string.Empty);
 
                 NativeMethods.GetPrivateProfileString("Quicken", "Version", Section, keyValue, keyValue.Length - 1, quickenOlderConfigFileKey);
 
@@ -1334,7 +1334,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             if ((quickenVersionArr.Length >= 1) && (!string.IsNullOrEmpty(quickenVersionArr[0])))
             {
                 bool quickenVersionMatches = false;
-                string[] quickenVersionSupportedArr = ((IBaseImmutableConfiguration)wntaConfig).GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenSupportedVersion", string.Empty).Split(',');
+                string[] quickenVersionSupportedArr = wntaConfig.GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenSupportedVersion", string.Empty).Split(',');
 
                 foreach (string ver1 in quickenVersionSupportedArr)
                 {
@@ -1354,7 +1354,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
 
                 if (quickenVersionMatches)
                 {
-                    string filePath = ((IBaseImmutableConfiguration)wntaConfig).GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenImportSCDFilePathKey", string.Empty);
+                    string filePath = wntaConfig.GetString("Intuit.Dalvevik.Wte.Service.Import.QuickenImportSCDFilePathKey", string.Empty);
 
                     // A supported version still fails when the configured SCD file path is empty
                     // or the file does not exist.
@@ -1483,7 +1483,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             {
                 try
                 {
-                    importPath = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration)).GetString("Intuit.Dalvevik.Wte.Service.Import.PartnerPath", string.Empty);
+                    importPath = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration).GetString("Intuit.Dalvevik.Wte.Service.Import.PartnerPath", string.Empty);
                     if (!string.IsNullOrEmpty(importPath))
                     {
                         if (!Directory.Exists(importPath))
