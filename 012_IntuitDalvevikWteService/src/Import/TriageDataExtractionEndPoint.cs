@@ -84,7 +84,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
             // Null is returned for a blank path, a missing endpoint or key, an unresolved web
             // response, or an empty body.
             TriageDataExtractionResponse triageDataExtractionResponse = null;
-            IBaseImmutableConfiguration wnta = (IBaseImmutableConfiguration)(ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration));
+            IBaseImmutableConfiguration wnta = ConfigManager.GetConfiguration(ConfigConst.WntaConfiguration);
             // Sent as the intuit_offeringid header.
             string offeringID = wnta.GetString(DataStoreConstants.OfferingIDKey);
             ILogger logger = Logger.Instance();
