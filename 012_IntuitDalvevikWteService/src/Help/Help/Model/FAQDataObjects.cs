@@ -155,7 +155,7 @@ namespace Intuit.Dalvevik.Wte.Service.Help.Help.Model
 
         private static string GetFormPath()
         {
-            return ((Map.Base.Config.IBaseImmutableConfiguration)ConfigManager.GetConfiguration(ConfigConst.ProductConfiguration)).GetString("EngineOptions.FormPath1", string.Empty);
+            return ConfigManager.GetConfiguration(ConfigConst.ProductConfiguration).GetString("EngineOptions.FormPath1", string.Empty);
         }
 
         private static string GetFormsetPath(string fileName)
