@@ -228,11 +228,11 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
                 newSynonymRow.TaxLineIDList.Add("1120S", taxline1120SID);
                 newSynonymRow.TaxLineIDList.Add("1065", taxline1065ID);
                 newSynonymRow.AccountType = GetQBAccountType(parts[3].Trim());
-                newSynonymRow.Name = ((string)parts[4]).Replace('"', ' ').Trim();
+                newSynonymRow.Name = parts[4].Replace('"', ' ').Trim();
 
                 // Keywords are separated by ';' and trimmed. Empty entries are removed, so "Rent;
                 // Lease;" gives ["Rent", "Lease"].
-                string[] keywords = ((string)parts[5]).Trim().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] keywords = parts[5].Trim().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 newSynonymRow.KeyWords = keywords.Select((keyword) =>
                                                 {
                                                     return keyword.Trim();
@@ -246,9 +246,9 @@ namespace Intuit.Dalvevik.Wte.Service.Import.QuickBooks
                 newSynonymRow.TaxLineIDList = new Dictionary<string, int>();
                 newSynonymRow.TaxLineIDList.Add("1040", taxline1040ID);
                 newSynonymRow.AccountType = GetQBAccountType(parts[1].Trim());
-                newSynonymRow.Name = ((string)parts[2]).Replace('"', ' ').Trim(); ;
+                newSynonymRow.Name = parts[2].Replace('"', ' ').Trim(); ;
 
-                string[] keywords = ((string)parts[3]).Trim().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] keywords = parts[3].Trim().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 newSynonymRow.KeyWords = keywords.Select((keyword) =>
                                                 {
                                                     return keyword.Trim();
