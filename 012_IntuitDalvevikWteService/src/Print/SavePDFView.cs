@@ -138,7 +138,7 @@ namespace Intuit.Dalvevik.Wte.Service.Print
             ctx.NumCopies = 1; // not currently user selectable, therefore defaulting this to 1 copy.
             if (myPresenter.SelectedFormSetNode != null)
             {
-                ctx.SelectedFormSet = (PrintBundle)myPresenter.SelectedFormSetNode.SetID;
+                ctx.SelectedFormSet = myPresenter.SelectedFormSetNode.SetID;
                 ctx.HasMiniWorksheets = myPresenter.SelectedFormSetNode.HasMiniWorksheets;
             }
             else
