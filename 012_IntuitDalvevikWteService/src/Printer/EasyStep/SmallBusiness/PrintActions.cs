@@ -110,7 +110,7 @@ namespace Intuit.Dalvevik.Wte.Service.Printer.EasyStep.SmallBusiness
                             catch (Exception ex)
                             {
                                 AlertEventArgs args = new AlertEventArgs("We could not save your PDF file to \"" + folderPath + "\"\n\n1. Check that the file name is valid and that there isn’t a file with the same name already open in another application.\n2. Make sure you have write access to the selected location.", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                                ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", (IMessage)null, (EventArgs)args);
+                                ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", null, args);
                                 
                                 LoggerUtil.CloudLoggingError(printTag, "Failure: Could not save.print K1s :: Exception thrown by GeneratePDF" + ex.Message);
                                 Logger.Instance().Error("Could not save " + saveFilePath + ". Exception :", ex);
@@ -129,13 +129,13 @@ namespace Intuit.Dalvevik.Wte.Service.Printer.EasyStep.SmallBusiness
                         {
                             LoggerUtil.CloudLoggingInfo(printTag, "Success: K-1 PDF files saved succesfully");
                             AlertEventArgs args = new AlertEventArgs("Your PDF files have been saved to " + folderPath, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                            ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", (IMessage)null, (EventArgs)args);
+                            ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", null, args);
                         }
                     }
                     catch (ArgumentException ex)
                     {
                         AlertEventArgs args = new AlertEventArgs("We could not save your K-1 PDF files to the selected location. Try choosing a different location.", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                        ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", (IMessage)null, (EventArgs)args);
+                        ServiceMediator.CommandMediator.Publish("Intuit.Dalvevik.Wte.Kernel.ServiceCommands.AlertPrompt", null, args);
                         LoggerUtil.CloudLoggingError(printTag, "Failure: We could not save your K-1 PDF files to the selected location" + ex.Message);
                         Logger.Instance().Error("SaveK1PacketsAsPDF threw an exception: ", ex);
                     }
