@@ -355,7 +355,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
         {
             // This assumes the target is a ChromiumWebBrowser. Any other target leaves browser
             // null.
-            ChromiumWebBrowser browser = (ChromiumWebBrowser)(e.TargetObject as ChromiumWebBrowser);
+            ChromiumWebBrowser browser = e.TargetObject as ChromiumWebBrowser;
 
             string url = browser.Address;
             if (!string.IsNullOrEmpty(browser.Address))
