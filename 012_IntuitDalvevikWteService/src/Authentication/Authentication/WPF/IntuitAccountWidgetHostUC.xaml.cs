@@ -196,7 +196,7 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
 
         private void InitializeWebBrowser()
         {
-            CefWebControl w = new CefWebControl();
+            CefWebControl webControl = new CefWebControl();
 
             Binding binding = new Binding
             {
@@ -208,28 +208,28 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
             // Address is bound to this control's Source (webWindow is the control's own x:Name).
             // Setting Source, as OnRequestNavigateToHostingPage does, is what navigates the
             // browser.
-            BindingOperations.SetBinding(w, ChromiumWebBrowser.AddressProperty, binding);
+            BindingOperations.SetBinding(webControl, ChromiumWebBrowser.AddressProperty, binding);
 
-            this.cefPlaceHolder.Content = w;
+            this.cefPlaceHolder.Content = webControl;
 
-            if (w != null)
+            if (webControl != null)
             {
                 // Legacy binding exposes "external" to page script without an explicit bind call.
                 // With NameConverter null, methods keep their C# names, so the page calls
                 // ExecuteAction, not executeAction. With isAsync false, calls return synchronously
                 // to script.
-                w.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
+                webControl.JavascriptObjectRepository.Settings.LegacyBindingEnabled = true;
                 CefSharpSettings.WcfEnabled = true;
-                w.AllowDrop = false;
-                w.SetHandlers(this);
+                webControl.AllowDrop = false;
+                webControl.SetHandlers(this);
 
                 // Create the object
-                this.myInterop = new BoundObject(this.Username, w, myVM); 
-                w.JavascriptObjectRepository.NameConverter = null;
-                w.JavascriptObjectRepository.Register("external", this.myInterop, isAsync:false, options:null);
-                w.ShowProgress += new RoutedEventHandler(this.OnShowProgress);
-                w.CloseProgress += new RoutedEventHandler(this.OnCloseProgress);
-                w.LoadError += this.Browser_LoadError;
+                this.myInterop = new BoundObject(this.Username, webControl, myVM); 
+                webControl.JavascriptObjectRepository.NameConverter = null;
+                webControl.JavascriptObjectRepository.Register("external", this.myInterop, isAsync:false, options:null);
+                webControl.ShowProgress += new RoutedEventHandler(this.OnShowProgress);
+                webControl.CloseProgress += new RoutedEventHandler(this.OnCloseProgress);
+                webControl.LoadError += this.Browser_LoadError;
             }
         }
 
