@@ -249,10 +249,10 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication.Authentication.WPF
                     // continue only if there is a valid duration
                     if (timeTaken != -1)
                     {
-                        var d = new PerformanceMetrics(trackingId, timeTaken);
+                        var metrics = new PerformanceMetrics(trackingId, timeTaken);
                         EventMediator.Publish("Intuit.Dalvevik.Map.ImprovedMetricsEvent",
                             null,
-                            new ImprovedMetricsAggregatorEventArgs(d) { SendToSplunk = true });
+                            new ImprovedMetricsAggregatorEventArgs(metrics) { SendToSplunk = true });
                     }
                 }
             }
