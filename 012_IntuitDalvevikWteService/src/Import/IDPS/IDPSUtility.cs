@@ -114,9 +114,9 @@ namespace Intuit.Dalvevik.Wte.Service.Import.IDPS
         {
             try
             {
-                CryptoManagerService r = new CryptoManagerService();
+                CryptoManagerService cryptoManager = new CryptoManagerService();
 
-                string TransportKeyEncryptionOutput = r.IDPSEncryption(input, publicKey, keyVersion);
+                string TransportKeyEncryptionOutput = cryptoManager.IDPSEncryption(input, publicKey, keyVersion);
 
                 Logger.Instance().Debug("Transport Key Encryption success.");
                 return TransportKeyEncryptionOutput;
