@@ -378,7 +378,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
         private static string getSSNMappingTargetContent(XPathNavigator navigator)
         {
             string xpath = "";
-            string val = "";
+            string ssn = "";
             try
             {
                 // Forms are checked in this order: W2, 1095, 1099, 1098. The first one holding an
@@ -386,25 +386,25 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 if (navigator.SelectSingleNode("OFX/TAXW2MSGSRQV1/TAXW2TRNRQ/TAXW2RQ/SSN/text()") != null)
                 {
                     xpath = "OFX/TAXW2MSGSRQV1/TAXW2TRNRQ/TAXW2RQ/SSN/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    ssn = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/TAX1095MSGSRQV1/TAX1095TRNRQ/TAX1095RQ/SSN/text()") != null)
                 {
                     xpath = "OFX/TAX1095MSGSRQV1/TAX1095TRNRQ/TAX1095RQ/SSN/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    ssn = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/SSN/text()") != null)
                 {
                     xpath = "OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/SSN/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    ssn = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/TAX1098MSGSRQV1/TAX1098TRNRQ/TAX1098RQ/SSN/text()") != null)
                 {
                     xpath = "OFX/TAX1098MSGSRQV1/TAX1098TRNRQ/TAX1098RQ/SSN/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    ssn = navigator.SelectSingleNode(xpath).Value;
                 }
 
-                return val;
+                return ssn;
             }
 
             catch (Exception ex)
@@ -420,7 +420,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
         private static string getRECIDMappingTargetContent(XPathNavigator navigator)
         {
             string xpath = "";
-            string val = "";
+            string recId = "";
             try
             {
                 // The 1099 RECID takes priority over USERCRED2. An empty string is returned when
@@ -428,15 +428,15 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 if (navigator.SelectSingleNode("OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/RECID/text()") != null)
                 {
                     xpath = "OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/RECID/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    recId = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/SIGNONMSGSRQV1/SONRQ/USERCRED2/text()") != null)
                 {
                     xpath = "OFX/SIGNONMSGSRQV1/SONRQ/USERCRED2/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    recId = navigator.SelectSingleNode(xpath).Value;
                 }
 
-                return val;
+                return recId;
             }
 
             catch (Exception ex)
@@ -452,7 +452,7 @@ namespace Intuit.Dalvevik.Wte.Service.Import
         private static string getACCTNUMMappingTargetContent(XPathNavigator navigator)
         {
             string xpath = "";
-            string val = "";
+            string accountNumber = "";
             try
             {
                 // The 1099 account number takes priority over the 1098 one, which takes priority
@@ -460,20 +460,20 @@ namespace Intuit.Dalvevik.Wte.Service.Import
                 if (navigator.SelectSingleNode("OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/ACCTNUM/text()") != null)
                 {
                     xpath = "OFX/TAX1099MSGSRQV1/TAX1099TRNRQ/TAX1099RQ/ACCTNUM/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    accountNumber = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/TAX1098MSGSRQV1/TAX1098TRNRQ/TAX1098RQ/ACCTNUM/text()") != null)
                 {
                     xpath = "OFX/TAX1098MSGSRQV1/TAX1098TRNRQ/TAX1098RQ/ACCTNUM/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    accountNumber = navigator.SelectSingleNode(xpath).Value;
                 }
                 else if (navigator.SelectSingleNode("OFX/SIGNONMSGSRQV1/SONRQ/USERCRED1/text()") != null)
                 {
                     xpath = "OFX/SIGNONMSGSRQV1/SONRQ/USERCRED1/text()";
-                    val = navigator.SelectSingleNode(xpath).Value;
+                    accountNumber = navigator.SelectSingleNode(xpath).Value;
                 }
 
-                return val;
+                return accountNumber;
             }
 
             catch (Exception ex)
