@@ -53,8 +53,8 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Filters {
         protected override bool DoIsMatch(System.Exception ex) {
             SpcfParamValidator.CheckIsNotNull(ex, "ex");
             if (ex is ISpcfException) {
-                ISpcfException ex2 = (ISpcfException)ex;
-                return HasErrorId(ex2.ErrorId);
+                ISpcfException spex = (ISpcfException)ex;
+                return HasErrorId(spex.ErrorId);
             } else {
                 return false;
             }
