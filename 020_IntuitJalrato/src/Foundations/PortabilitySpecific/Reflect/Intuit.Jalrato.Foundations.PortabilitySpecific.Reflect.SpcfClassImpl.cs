@@ -386,13 +386,13 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                     }
 
                     Assembly lib = SpcfClassImpl.GetAssembly(library);
-                    System.Type type2 = lib.GetType(typeFullName);
-                    if (type2 == null)
+                    System.Type libraryType = lib.GetType(typeFullName);
+                    if (libraryType == null)
                     {
                         throw new SpcfClassNotFoundException(typeFullName);
                     }
 
-                    if (type2.IsAbstract == true || type2.IsClass == false)
+                    if (libraryType.IsAbstract == true || libraryType.IsClass == false)
                     {
                         throw new SpcfInstantiationException(new System.MissingMethodException());
                     }
