@@ -826,8 +826,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>true if this calendar instance is UTC, false otherwise.</returns>
 		public override bool IsUTC()
 		{
-			bool flag = (mDateTimeKind == DateTimeKind.Utc);
-			return flag;
+			return mDateTimeKind == DateTimeKind.Utc;
 		}
 
 		/// <summary>
@@ -837,8 +836,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>true if this calendar instance is LOCAL, false otherwise.</returns>
 		public override bool IsLocal()
 		{
-			bool flag = (mDateTimeKind == DateTimeKind.Local);
-			return flag;
+			return mDateTimeKind == DateTimeKind.Local;
 		}
 
 		/// <summary>
