@@ -217,7 +217,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
 
 		protected override object DoCastToObject(object obj)
 		{
-			return (object)obj;
+			return obj;
 		}
     }
 }

@@ -121,7 +121,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             {
                 // Clone goes through reflection, so a wrapped list with no public Clone method
                 // makes AddAll throw unsupported-operation before anything is added.
-                SpcfArrayListImpl<T> copy = (SpcfArrayListImpl<T>)(object)this.Clone(); 
+                SpcfArrayListImpl<T> copy = (SpcfArrayListImpl<T>)this.Clone(); 
                 ISpcfIterator<T> iter = collection.Iterator;
                 // The iterator is checked here, inside the try, so a null iterator is reported
                 // before the loop rather than as a null dereference.
@@ -312,7 +312,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             // generic iterator-based path.
             if (mThirdPartyList is List<T>)
             {
-                ret = SpcfArraysUtilImpl.CopyToObjectArray<T>(((List<T>)(object)mThirdPartyList).ToArray());
+                ret = SpcfArraysUtilImpl.CopyToObjectArray<T>(((List<T>)mThirdPartyList).ToArray());
             }
             else
             {
@@ -326,7 +326,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             E[] ret;
             if (mThirdPartyList is List<T>)
             {
-                List<T> myList = (List<T>)(object)mThirdPartyList;
+                List<T> myList = (List<T>)mThirdPartyList;
                 ret = SpcfToArrayImpl.CopyArray<E, T>(a, myList.ToArray());
             }
             else
