@@ -448,7 +448,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             SpcfParamValidator.CheckIsNotNull(oldArray, "Old Array");
             
             //the new size must be non negative
-            SpcfParamValidator.CheckIsNonNegative((long)newSize, "New Array Size");
+            SpcfParamValidator.CheckIsNonNegative(newSize, "New Array Size");
 
             if (oldArray.Length == newSize)
             {

@@ -70,7 +70,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         [Serializable]
         protected class NullableKeyEqualityComparer<V> : System.Collections.Generic.IEqualityComparer<object>
         {
-            protected int sHashConst = (int)0xFFFF;
+            protected int sHashConst = 0xFFFF;
             private bool isValueType = typeof(V).IsValueType;
 
             #region IEqualityComparer<object> Members

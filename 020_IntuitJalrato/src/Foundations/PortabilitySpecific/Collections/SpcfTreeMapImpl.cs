@@ -46,7 +46,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             // The comparator is cast to IComparer<K>; an object that does not also implement it
             // fails here with InvalidCastException.
-            this.mThirdPartyTreeMap = new RBTree<K,V>((IComparer<K>)c);
+            this.mThirdPartyTreeMap = new RBTree<K,V>(c);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             // The cast to K assumes Min already holds a K; its behaviour on an empty tree is
             // whatever the tree does.
-            K resultObj = (K)this.mThirdPartyTreeMap.Min;
+            K resultObj = this.mThirdPartyTreeMap.Min;
             return resultObj;
         }
 
@@ -430,7 +430,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>the highest key</returns>
         public override K LastKey()
         {
-            K resultObj = (K)this.mThirdPartyTreeMap.Max;
+            K resultObj = this.mThirdPartyTreeMap.Max;
             return resultObj;
         }
         

@@ -25,7 +25,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 		{
 			// The comparator is cast to IComparer<T>, so it must also implement that interface or
 			// this cast throws InvalidCastException.
-			this.mThirdPartyTreeSet = new RBTree<T, System.Object>((IComparer<T>)c);
+			this.mThirdPartyTreeSet = new RBTree<T, System.Object>(c);
 		}
 
 		public SpcfTreeSetImpl()
@@ -241,13 +241,13 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 		public override T First()
 		{
 			// Min and Max are cast to T; what an empty set yields here depends on RBTree.
-			T ret = (T)mThirdPartyTreeSet.Min;
+			T ret = mThirdPartyTreeSet.Min;
 			return ret;
 		}
 
 		public override T Last()
 		{
-			T ret = (T)mThirdPartyTreeSet.Max;
+			T ret = mThirdPartyTreeSet.Max;
 			return ret;
 		}
 
