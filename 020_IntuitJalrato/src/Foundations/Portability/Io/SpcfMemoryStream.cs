@@ -244,7 +244,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             //  1) those requested by count param, or
             //  2) those remaining in the memory stream from the current position
             //     to the EOF
-            int remainingCount = (int)(mCount - mCurrentPosition);
+            int remainingCount = mCount - mCurrentPosition;
             int bytesRemaining = (count < remainingCount) ? count : remainingCount;
 
             if(bytesRemaining <= 0)

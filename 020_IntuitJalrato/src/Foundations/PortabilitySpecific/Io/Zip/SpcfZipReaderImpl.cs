@@ -195,7 +195,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
                             // A DOS time of 0 leaves Time unset on the new entry.
                             b = ( entry.DosTime != 0 );
                             if ( b ) {
-                                result.Time = (SpcfCalendar)new SpcfCalendarImpl(entry.DateTime);
+                                result.Time = new SpcfCalendarImpl(entry.DateTime);
                             }
                         } else {
                             result = new SpcfZipEntryImpl( entry );
