@@ -87,7 +87,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
             for (int i = 0; i < mBytes.Length; i++) {
                 hash += (mBytes[i] * 31) ^ (mBytes.Length - (i + 1));
             }
-            return (int)hash;
+            return hash;
         }
 
         public override string ToString() {

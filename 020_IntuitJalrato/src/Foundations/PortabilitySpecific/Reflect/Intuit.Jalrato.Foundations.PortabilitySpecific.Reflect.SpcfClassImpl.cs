@@ -1730,7 +1730,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 for (int i = 0; i < p.Length; i++)
                 {
                     SpcfPropertyImpl newProperty = new SpcfPropertyImpl(p[i]);
-                    SpcfProperty rp = (SpcfProperty)newProperty;
+                    SpcfProperty rp = newProperty;
 
                     SpcfMethod getMethod = newProperty.GetGetMethod(true);
                     SpcfMethod setMethod = newProperty.GetSetMethod(true);

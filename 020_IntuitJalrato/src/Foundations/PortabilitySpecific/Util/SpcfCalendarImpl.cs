@@ -367,7 +367,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			try {
 				DateTime dateTime = GetGregorianCalendarInstance()
-					.AddMilliseconds(GetEncapsulatedDateTime(), (double) milliseconds);
+					.AddMilliseconds(GetEncapsulatedDateTime(), milliseconds);
 
 				dateTime = DateTime.SpecifyKind(dateTime, mDateTimeKind);
 
@@ -922,7 +922,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				GetGregorianCalendarInstance(), DateTimeKind.Utc);
 			// The offset is applied from the 1970 UTC origin. For example, 86,400,000 ms gives
 			// 1970-01-02 00:00:00 UTC and -1,000 ms gives 1969-12-31 23:59:59 UTC.
-			dateTimeInstance = dateTimeInstance.AddMilliseconds((double) milliseconds);
+			dateTimeInstance = dateTimeInstance.AddMilliseconds(milliseconds);
 
 			// The range is checked on the UTC instant before any switch to local time. The stored
 			// ticks are then local wall-clock time while the instant stays the same.
