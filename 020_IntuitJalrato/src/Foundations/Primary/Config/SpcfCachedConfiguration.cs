@@ -114,7 +114,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
         {
             set
             {
-                this.mConfiguration = (ISpcfConfiguration)value;
+                this.mConfiguration = value;
             }
             get
             {
@@ -129,7 +129,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
         {
             set
             {
-                this.mConfigurationProvider = (ISpcfConfigurationProvider)value;
+                this.mConfigurationProvider = value;
             }
             get
             {
@@ -217,7 +217,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                 }
                 // The wrapper keeps no module id of its own; the value lives only in the wrapped
                 // configuration.
-                this.mConfiguration.ModuleID = (string)value;
+                this.mConfiguration.ModuleID = value;
             }
         }
     }

@@ -153,7 +153,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                     ISpcfIterator<ISpcfConfigurationChangeListener> copyIterator = listenerList.Iterator;
                     while (copyIterator.HasNext())
                     {
-                        snapshot.Add((ISpcfConfigurationChangeListener)copyIterator.Next());
+                        snapshot.Add(copyIterator.Next());
                     }
                     ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = snapshot.Iterator;
 
@@ -161,7 +161,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                     {
                         // Notify all registered listeners that a configuration change has
                         // occured.
-                        ISpcfConfigurationChangeListener listener = (ISpcfConfigurationChangeListener)listenerIterator.Next();
+                        ISpcfConfigurationChangeListener listener = listenerIterator.Next();
 
                         // The first listener that throws is removed and the loop ends with a
                         // SpcfConfigChangeNotificationException; listeners after it are not
@@ -227,14 +227,14 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
                     ISpcfIterator<ISpcfConfigurationChangeListener> copyIterator = listenerList.Iterator;
                     while (copyIterator.HasNext())
                     {
-                        snapshot.Add((ISpcfConfigurationChangeListener)copyIterator.Next());
+                        snapshot.Add(copyIterator.Next());
                     }
                     ISpcfIterator<ISpcfConfigurationChangeListener> listenerIterator = snapshot.Iterator;
                     while (listenerIterator.HasNext())
                     {
                         // Notify all registered listeners that a configuration change has
                         // occured.
-                        ISpcfConfigurationChangeListener listener = (ISpcfConfigurationChangeListener)listenerIterator.Next();
+                        ISpcfConfigurationChangeListener listener = listenerIterator.Next();
 
                         // Failure handling is the same as in the other overload: the failing
                         // listener is dropped and the rest are skipped.

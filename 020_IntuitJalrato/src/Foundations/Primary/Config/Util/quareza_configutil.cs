@@ -363,7 +363,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
 			// wrapper.
 			if (IsEmpty()) return SpcfImmutableConfiguration.Empty;
 
-			return new SpcfImmutableConfigurationWrapper((ISpcfConfiguration)this);
+			return new SpcfImmutableConfigurationWrapper(this);
 		}
 
 
