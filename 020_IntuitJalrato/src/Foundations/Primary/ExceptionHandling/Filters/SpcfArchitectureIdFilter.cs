@@ -38,7 +38,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Filters {
             bool res = false;
             ISpcfIterator<int> it = mTargetedValues.Iterator;
             while (it.HasNext()) {
-                if ((int)it.Next() == val) {
+                if (it.Next() == val) {
                     res = true;
                     break;
                 }

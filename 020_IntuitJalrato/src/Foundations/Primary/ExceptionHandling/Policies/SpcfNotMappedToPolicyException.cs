@@ -42,7 +42,7 @@ internal class SpcfNotMappedToPolicyException : SpcfExceptionHandlingModuleExcep
         /// <summary>
         /// Nothing in this class reads this constant.
         /// </summary>
-        private const long serialVersionUID = (Int64)1859609942733467634;
+        private const long serialVersionUID = 1859609942733467634;
         #endregion Member Data
 
         #region Constructors

@@ -41,7 +41,7 @@ internal class SpcfPolicyNotFoundException : SpcfExceptionHandlingModuleExceptio
         /// <summary>
         /// Nothing in this class reads this constant.
         /// </summary>
-        private const long serialVersionUID = (Int64)3003011250245535134;
+        private const long serialVersionUID = 3003011250245535134;
         #endregion Member Data
 
         #region Constructors
