@@ -56,7 +56,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
                     {
                         throw new MetrixDataException("The MetrixWorker cannot be initialized without a value for ApplicationConfigurationId. If you are going to call the default contstructor for MetrixWorker you must first set AbstractMetrixEvent.CurrentApplicationConfigurationId");
                     }
-                    mApplicationConfigurationIds.Add((long)MetrixConfiguration.CurrentApplicationConfigurationId.Value);
+                    mApplicationConfigurationIds.Add(MetrixConfiguration.CurrentApplicationConfigurationId.Value);
                     InitializeDelegates();
                     break;
                 case ProcessingScope.Global:
@@ -1268,7 +1268,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix
                                     foreach (var registeredApplicationConfiguration in registeredApplicationConfigurationsQueried)
                                     {
                                         msg = msg + registeredApplicationConfiguration.ApplicationConfigurationId + ", ";
-                                        mApplicationConfigurationIds.Add((long)registeredApplicationConfiguration.ApplicationConfigurationId);
+                                        mApplicationConfigurationIds.Add(registeredApplicationConfiguration.ApplicationConfigurationId);
                                     }
                                     // This trims the trailing separator left by the loop above.
                                     // For example, "appConfigIds: 3, 7, " becomes "appConfigIds:
