@@ -79,8 +79,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions
           throw new SpcfArgumentOutOfRangeException("methodName", "DoHandleException");
         }
 
-        bool result = (bool) mi.Invoke(mManager, runtimeParams);
-        return result;
+        return (bool) mi.Invoke(mManager, runtimeParams);
       }
       catch (Exception e) {
         // Any failure here, including a missing method or an exception the policy throws (which
