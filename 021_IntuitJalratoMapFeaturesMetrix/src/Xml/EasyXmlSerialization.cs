@@ -25,8 +25,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
                 serializer.Serialize( writer, obj, ns );
 				// The writer emits a UTF-8 byte order mark, so the decoded string may start with
 				// U+FEFF.
-				string xml = Encoding.UTF8.GetString( stream.ToArray() );
-				return xml;
+				return Encoding.UTF8.GetString( stream.ToArray() );
 			}
 		}
 
@@ -41,8 +40,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 				// statically be serialized.
 				XmlSerializer serializer = new XmlSerializer( obj.GetType(), extraTypes );
                 serializer.Serialize(writer, obj, ns);
-				string xml = Encoding.UTF8.GetString( stream.ToArray() );
-				return xml;
+				return Encoding.UTF8.GetString( stream.ToArray() );
 			}
 		}
 
@@ -57,8 +55,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 				serializer.Serialize( writer, obj, ns );
 				// These are the raw UTF-8 bytes, byte order mark included, so decoding the Base64
 				// yields the same bytes as the XML stream.
-				string xml = Convert.ToBase64String( stream.ToArray() );
-				return xml;
+				return Convert.ToBase64String( stream.ToArray() );
 			}
 		}
 
@@ -81,8 +78,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Xml
 			{
 				reader.XmlResolver = null;
 				XmlSerializer serializer = new XmlSerializer( t );
-				Object obj = serializer.Deserialize( reader );
-				return obj;
+				return serializer.Deserialize( reader );
 			}
 		}
 	}
