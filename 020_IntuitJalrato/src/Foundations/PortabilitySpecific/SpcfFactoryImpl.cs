@@ -46,20 +46,17 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         }
 
         public override SpcfVersion CreateVersion(System.String ver) {
-            SpcfVersion SpcfVersion = new SpcfVersionImpl(ver);
-            return SpcfVersion;
+            return new SpcfVersionImpl(ver);
         }
 
 
         public override SpcfArraysUtil CreateArraysUtil() {
-            SpcfArraysUtil SpcfArraysUtil = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfArraysUtilImpl();
-            return SpcfArraysUtil;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfArraysUtilImpl();
         }
 
 
         public override SpcfCollectionsUtil CreateCollectionsUtil() {
-            SpcfCollectionsUtil SpcfCollectionsUtil = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfCollectionsUtilImpl();
-            return SpcfCollectionsUtil;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfCollectionsUtilImpl();
         }
 
 
@@ -139,8 +136,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
             Type generic = t.MakeGenericType(typeof(T));
             // The result is cast to SpcfArrayList<T>, so the loaded type must derive from it or an
             // InvalidCastException is thrown here.
-            SpcfArrayList<T> SpcfArrayList = (SpcfArrayList<T>) Activator.CreateInstance(generic, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, p, null);
-            return SpcfArrayList;
+            return (SpcfArrayList<T>) Activator.CreateInstance(generic, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, p, null);
         }
 
         /// <summary>
@@ -192,284 +188,237 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
 
 
         public override SpcfTreeSet<T> CreateTreeSet<T>() {
-            SpcfTreeSet<T> SpcfTreeSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>();
-            return SpcfTreeSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>();
         }
 
 
         public override SpcfTreeSet<T> CreateTreeSet<T>(ISpcfComparator<T> c) {
-            SpcfTreeSet<T> SpcfTreeSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>(c);
-            return SpcfTreeSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>(c);
         }
 
 
         public override SpcfTreeSet<T> CreateTreeSet<T>(SpcfClass typeParam) {
-            SpcfTreeSet<T> SpcfTreeSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>(typeParam);
-            return SpcfTreeSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeSetImpl<T>(typeParam);
         }
 
 
         public override SpcfHashSet<T> CreateHashSet<T>() {
-            SpcfHashSet<T> SpcfHashSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>();
-            return SpcfHashSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>();
         }
 
 
         public override SpcfHashSet<T> CreateHashSet<T>(SpcfClass typeParam) {
-            SpcfHashSet<T> SpcfHashSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(typeParam);
-            return SpcfHashSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(typeParam);
         }
 
 
         public override SpcfQueue<T> CreateQueue<T>() {
-            SpcfQueue<T> SpcfQueue = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfQueueImpl<T>();
-            return SpcfQueue;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfQueueImpl<T>();
         }
 
 
         public override SpcfQueue<T> CreateQueue<T>(SpcfClass typeParam) {
-            SpcfQueue<T> SpcfQueue = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfQueueImpl<T>(typeParam);
-            return SpcfQueue;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfQueueImpl<T>(typeParam);
         }
 
 
         public override SpcfSet<T> CreateEmptySet<T>() {
-            SpcfSet<T> SpcfSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptySetImpl<T>();
-            return SpcfSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptySetImpl<T>();
         }
 
 
         public override SpcfSet<T> CreateEmptySet<T>(SpcfClass typeParam) {
-            SpcfSet<T> SpcfSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptySetImpl<T>(typeParam);
-            return SpcfSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptySetImpl<T>(typeParam);
         }
 
 
         public override SpcfList<T> CreateEmptyList<T>() {
-            SpcfList<T> SpcfList = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyListImpl<T>();
-            return SpcfList;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyListImpl<T>();
         }
 
 
         public override SpcfList<T> CreateEmptyList<T>(SpcfClass typeParam) {
-            SpcfList<T> SpcfList = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyListImpl<T>(typeParam);
-            return SpcfList;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyListImpl<T>(typeParam);
         }
 
 
         public override SpcfMap<K, V> CreateEmptyMap<K, V>() {
-            SpcfMap<K, V> SpcfMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyMapImpl<K, V>();
-            return SpcfMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyMapImpl<K, V>();
         }
 
 
         public override SpcfMap<K, V> CreateEmptyMap<K, V>(SpcfClass param1, SpcfClass param2) {
-            SpcfMap<K, V> SpcfMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyMapImpl<K, V>(param1, param2);
-            return SpcfMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfEmptyMapImpl<K, V>(param1, param2);
         }
 
 
         public override SpcfHashSet<T> CreateHashSet<T>(int initialCapacity) {
-            SpcfHashSet<T> SpcfHashSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(initialCapacity);
-            return SpcfHashSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(initialCapacity);
         }
 
 
         public override SpcfHashSet<T> CreateHashSet<T>(int initialCapacity, SpcfClass typeParam) {
-            SpcfHashSet<T> SpcfHashSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(initialCapacity, typeParam);
-            return SpcfHashSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(initialCapacity, typeParam);
         }
 
 
         public override SpcfHashSet<T> CreateHashSet<T>(SpcfCollection<T> c) {
-            SpcfHashSet<T> SpcfHashSet = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(c);
-            return SpcfHashSet;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashSetImpl<T>(c);
         }
 
 
         public override SpcfHashMap<K, V> CreateHashMap<K, V>() {
-            SpcfHashMap<K, V> SpcfHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>();
-            return SpcfHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>();
         }
 
 
         public override SpcfHashMap<K, V> CreateHashMap<K, V>(SpcfClass param1, SpcfClass param2) {
-            SpcfHashMap<K, V> SpcfHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(param1, param2);
-            return SpcfHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(param1, param2);
         }
 
 
         public override SpcfHashMap<K, V> CreateHashMap<K, V>(int initialCapacity) {
-            SpcfHashMap<K, V> SpcfHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(initialCapacity);
-            return SpcfHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(initialCapacity);
         }
 
 
         public override SpcfHashMap<K, V> CreateHashMap<K, V>(int initialCapacity, SpcfClass param1, SpcfClass param2) {
-            SpcfHashMap<K, V> SpcfHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(initialCapacity, param1, param2);
-            return SpcfHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfHashMapImpl<K, V>(initialCapacity, param1, param2);
         }
 
 
         public override SpcfLinkedHashMap<K, V> CreateLinkedHashMap<K, V>() {
-            SpcfLinkedHashMap<K, V> SpcfLinkedHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>();
-            return SpcfLinkedHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>();
         }
 
 
         public override SpcfLinkedHashMap<K, V> CreateLinkedHashMap<K, V>(SpcfClass param1, SpcfClass param2) {
-            SpcfLinkedHashMap<K, V> SpcfLinkedHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(param1, param2);
-            return SpcfLinkedHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(param1, param2);
         }
 
 
         public override SpcfLinkedHashMap<K, V> CreateLinkedHashMap<K, V>(int initialCapacity) {
-            SpcfLinkedHashMap<K, V> SpcfLinkedHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(initialCapacity);
-            return SpcfLinkedHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(initialCapacity);
         }
 
 
         public override SpcfLinkedHashMap<K, V> CreateLinkedHashMap<K, V>(int initialCapacity, SpcfClass param1, SpcfClass param2) {
-            SpcfLinkedHashMap<K, V> SpcfLinkedHashMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(initialCapacity, param1, param2);
-            return SpcfLinkedHashMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfLinkedHashMapImpl<K, V>(initialCapacity, param1, param2);
         }
 
 
         public override SpcfTreeMap<K, V> CreateTreeMap<K, V>() {
-            SpcfTreeMap<K, V> SpcfTreeMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>();
-            return SpcfTreeMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>();
         }
 
 
         public override SpcfTreeMap<K, V> CreateTreeMap<K, V>(SpcfClass param1, SpcfClass param2) {
-            SpcfTreeMap<K, V> SpcfTreeMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>(param1, param2);
-            return SpcfTreeMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>(param1, param2);
         }
 
 
         public override SpcfTreeMap<K, V> CreateTreeMap<K, V>(ISpcfComparator<K> c) {
-            SpcfTreeMap<K, V> SpcfTreeMap = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>(c);
-            return SpcfTreeMap;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfTreeMapImpl<K, V>(c);
         }
 
 
         public override SpcfStack<T> CreateStack<T>() {
-            SpcfStack<T> SpcfStack = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>();
-            return SpcfStack;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>();
         }
 
 
         public override SpcfStack<T> CreateStack<T>(SpcfClass typeParam) {
-            SpcfStack<T> SpcfStack = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(typeParam);
-            return SpcfStack;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(typeParam);
         }
 
 
         public override SpcfStack<T> CreateStack<T>(int initialCapacity) {
-            SpcfStack<T> SpcfStack = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(initialCapacity);
-            return SpcfStack;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(initialCapacity);
         }
 
 
         public override SpcfStack<T> CreateStack<T>(int initialCapacity, SpcfClass typeParam) {
-            SpcfStack<T> SpcfStack = new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(initialCapacity, typeParam);
-            return SpcfStack;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Collections.SpcfStackImpl<T>(initialCapacity, typeParam);
         }
 
 
         public override SpcfSystem CreateSystem() {
-            SpcfSystem SpcfSystem = new SpcfSystemImpl();
-            return SpcfSystem;
+            return new SpcfSystemImpl();
         }
 
 
         public override SpcfCalendar CreateCalendar() {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl();
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl();
         }
 
 
         public override SpcfCalendar CreateCalendar(SpcfTimeZone zone) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(zone);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(zone);
         }
 
 
         public override SpcfCalendar CreateCalendar(int year, int month, int day, int hour, int minute, int second, int millisecond) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, hour, minute, second, millisecond);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, hour, minute, second, millisecond);
         }
 
 
         public override SpcfCalendar CreateCalendar(int year, int month, int day, int hour, int minute, int second, int millisecond, SpcfTimeZone zone) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, hour, minute, second, millisecond, zone);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, hour, minute, second, millisecond, zone);
         }
 
 
         public override SpcfCalendar CreateCalendar(int year, int month, int day) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day);
         }
 
 
         public override SpcfCalendar CreateCalendar(int year, int month, int day, SpcfTimeZone zone) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, zone);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(year, month, day, zone);
         }
 
 
         public override SpcfCalendar CreateCalendar(long milliseconds) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(milliseconds);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(milliseconds);
         }
 
 
         public override SpcfCalendar CreateCalendar(long milliseconds, SpcfTimeZone zone) {
-            SpcfCalendar SpcfCalendar = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(milliseconds, zone);
-            return SpcfCalendar;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfCalendarImpl(milliseconds, zone);
         }
 
 
         public override SpcfMath CreateMath() {
-            SpcfMath SpcfMath = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfMathImpl();
-            return SpcfMath;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfMathImpl();
         }
 
 
         public override SpcfStringUtil CreateStringUtil() {
-            SpcfStringUtil SpcfStringUtil = new SpcfStringUtilImpl();
-            return SpcfStringUtil;
+            return new SpcfStringUtilImpl();
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder() {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl();
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl();
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder(string str) {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl(str);
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl(str);
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder(SpcfStringBuilder str) {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl(str);
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl(str);
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder(char[] buffer) {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl(buffer);
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl(buffer);
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder(int capacity) {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl(capacity);
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl(capacity);
         }
 
 
@@ -477,79 +426,66 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
             // A null encoding is passed on, leaving the choice of default encoding to
             // SpcfStringBuilderImpl.
             SpcfEncoding encoding = null;
-            SpcfStringBuilder SpcfStringBuilder = CreateStringBuilder(buffer, offset, length, encoding);
-            return SpcfStringBuilder;
+            return CreateStringBuilder(buffer, offset, length, encoding);
         }
 
 
         public override SpcfStringBuilder CreateStringBuilder(byte[] buffer, int offset, int length, SpcfEncoding encoding) {
-            SpcfStringBuilder SpcfStringBuilder = new SpcfStringBuilderImpl(buffer, offset, length, encoding);
-            return SpcfStringBuilder;
+            return new SpcfStringBuilderImpl(buffer, offset, length, encoding);
         }
 
 
         public override SpcfDateFormat CreateDateFormat() {
-            SpcfDateFormat SpcfDateFormat = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfDateFormatImpl();
-            return SpcfDateFormat;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfDateFormatImpl();
         }
 
 
         public override SpcfDateFormat CreateDateFormat(SpcfLocaleInfo localeInfo) {
-            SpcfDateFormat SpcfDateFormat = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfDateFormatImpl(localeInfo);
-            return SpcfDateFormat;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfDateFormatImpl(localeInfo);
         }
 
 
         public override SpcfNumberFormat CreateNumberFormat() {
-            SpcfNumberFormat SpcfNumberFormat = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfNumberFormatImpl();
-            return SpcfNumberFormat;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfNumberFormatImpl();
         }
 
 
         public override SpcfNumberFormat CreateNumberFormat(SpcfLocaleInfo localeInfo) {
-            SpcfNumberFormat SpcfNumberFormat = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfNumberFormatImpl(localeInfo);
-            return SpcfNumberFormat;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.SpcfNumberFormatImpl(localeInfo);
         }
 
 
         public override SpcfDecimal CreateDecimal(string decimalString) {
-            SpcfDecimal SpcfDecimal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalString);
-            return SpcfDecimal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalString);
         }
 
 
         public override SpcfDecimal CreateDecimal(int sign, long integerPart, int fractionalPart, int scale) {
-            SpcfDecimal SpcfDecimal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(sign, integerPart, fractionalPart, scale);
-            return SpcfDecimal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(sign, integerPart, fractionalPart, scale);
         }
 
 
         public override SpcfDecimal CreateDecimal(byte[] bytes) {
-            SpcfDecimal SpcfDecimal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(bytes);
-            return SpcfDecimal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(bytes);
         }
 
 
         public override SpcfDecimal CreateDecimal(double decimalVar) {
-            SpcfDecimal SpcfDecimal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalVar);
-            return SpcfDecimal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalVar);
         }
 
 
         public override SpcfDecimal CreateDecimal(long decimalVar) {
-            SpcfDecimal SpcfDecimal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalVar);
-            return SpcfDecimal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfDecimalImpl(decimalVar);
         }
 
 
         public override SpcfClass CreateClass() {
-            SpcfClass SpcfClass = new Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect.SpcfClassImpl();
-            return SpcfClass;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect.SpcfClassImpl();
         }
         
         public override SpcfPortabilityResolver CreatePortabilityResolver() {
-            SpcfPortabilityResolver SpcfPortabilityResolver = new SpcfPortabilityResolverImpl();
-            return SpcfPortabilityResolver;
+            return new SpcfPortabilityResolverImpl();
         }
 
 
@@ -590,8 +526,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         /// typeParams is ignored; the result depends only on the runtime type of classInstance.
         /// </summary>
         public override SpcfClass CreateClassFromInstance(System.Object classInstance, SpcfClass[] typeParams) {
-            SpcfClass SpcfClass = CreateClassFromInstance(classInstance);
-            return SpcfClass;
+            return CreateClassFromInstance(classInstance);
         }
 
 
@@ -600,103 +535,84 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         /// element handling.
         /// </summary>
         public override SpcfClass CreateClass(Type c, SpcfClass[] typeParams) {
-            SpcfClass SpcfClass = CreateClass(c);
-            return SpcfClass;
+            return CreateClass(c);
         }
 
 
         public override SpcfPattern CreateRegexPattern(string regex) {
-            SpcfPattern SpcfPattern = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions.SpcfPatternImpl(regex);
-            return SpcfPattern;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions.SpcfPatternImpl(regex);
         }
 
 
         public override SpcfPattern CreateRegexPattern(string regex, int options) {
-            SpcfPattern SpcfPattern = new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions.SpcfPatternImpl(regex, options);
-            return SpcfPattern;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions.SpcfPatternImpl(regex, options);
         }
 
 
         public override SpcfZipReader CreateZipReader(SpcfStream zipIn) {
-            SpcfZipReader SpcfZipReader = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipReaderImpl(zipIn);
-            return SpcfZipReader;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipReaderImpl(zipIn);
         }
 
 
         public override SpcfZipWriter CreateZipWriter(SpcfStream zipOut) {
-            SpcfZipWriter SpcfZipWriter = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipWriterImpl(zipOut);
-            return SpcfZipWriter;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipWriterImpl(zipOut);
         }
 
 
         public override SpcfZipFile CreateZipFile(SpcfFile file) {
-            SpcfZipFile SpcfZipFile = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(file);
-            return SpcfZipFile;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(file);
         }
 
 
         public override SpcfZipFile CreateZipFile(string name) {
-            SpcfZipFile SpcfZipFile = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(name);
-            return SpcfZipFile;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(name);
         }
 
 
         public override SpcfZipFile CreateZipFile(SpcfFile file, int mode) {
-            SpcfZipFile SpcfZipFile = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(file, mode);
-            return SpcfZipFile;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipFileImpl(file, mode);
         }
 
         public override SpcfZipEntry CreateZipEntry(string zipEntryName) {
-            SpcfZipEntry SpcfZipEntry = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipEntryImpl(zipEntryName);
-            return SpcfZipEntry;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfZipEntryImpl(zipEntryName);
         }
 
         public override SpcfCRC32 CreateCRC32() {
-            SpcfCRC32 SpcfCRC32 = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfCRC32Impl();
-            return SpcfCRC32;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip.SpcfCRC32Impl();
         }
 
         public override SpcfUrl CreateUrl(string spec) {
-            SpcfUrl SpcfUrl = new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(spec);
-            return SpcfUrl;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(spec);
         }
 
         public override SpcfUrlDecoder CreateUrlDecoder() {
-            SpcfUrlDecoder SpcfUrlDecoder = new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlDecoderImpl();
-            return SpcfUrlDecoder;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlDecoderImpl();
         }
         public override SpcfUrlEncoder CreateUrlEncoder() {
-            SpcfUrlEncoder SpcfUrlEncoder = new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlEncoderImpl();
-            return SpcfUrlEncoder;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlEncoderImpl();
         }
 
         public override SpcfUrl CreateUrl(System.String protocol, System.String host, System.String file) {
-            SpcfUrl SpcfUrl = new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(protocol, host, file);
-            return SpcfUrl;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(protocol, host, file);
         }
         public override SpcfUrl CreateUrl(System.String protocol, System.String host, int port, System.String file) {
-            SpcfUrl SpcfUrl = new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(protocol, host, port, file);
-            return SpcfUrl;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Net.SpcfUrlImpl(protocol, host, port, file);
         }
 
         public override SpcfFile CreateFile(System.String path) {
-            SpcfFile SpcfFile = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfFileImpl(path);
-            return SpcfFile;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfFileImpl(path);
         }
 
         public override SpcfDirectory CreateDirectory(System.String path) {
-            SpcfDirectory SpcfDirectory = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfDirectoryImpl(path);
-            return SpcfDirectory;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfDirectoryImpl(path);
         }
 
         public override SpcfReader CreateReader(SpcfStream binaryStream, SpcfEncoding encoding) {
-            SpcfReader SpcfReader = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfReaderImpl(binaryStream, encoding);
-            return SpcfReader;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfReaderImpl(binaryStream, encoding);
         }
 
         public override SpcfWriter CreateWriter(SpcfStream binaryStream, SpcfEncoding encoding) {
-            SpcfWriter SpcfWriter = new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfWriterImpl(binaryStream, encoding);
-            return SpcfWriter;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Io.SpcfWriterImpl(binaryStream, encoding);
         }
 
         /// <summary>
@@ -718,33 +634,27 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         }
 
         public override SpcfThread CreateThread(Intuit.Jalrato.Foundations.Portability.Threading.ISpcfRunnable runnableObject) {
-            SpcfThread SpcfThread = new Intuit.Jalrato.Foundations.PortabilitySpecific.Threading.SpcfThreadImpl(runnableObject);
-            return SpcfThread;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Threading.SpcfThreadImpl(runnableObject);
         }
 
         public override SpcfThread CreateThread() {
-            SpcfThread SpcfThread = new Intuit.Jalrato.Foundations.PortabilitySpecific.Threading.SpcfThreadImpl();
-            return SpcfThread;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Threading.SpcfThreadImpl();
         }
 
         public override SpcfResourceManager CreateResourceManager(System.String baseName, System.String assemblyName) {
-            SpcfResourceManager SpcfResourceManager = new Intuit.Jalrato.Foundations.PortabilitySpecific.Resources.SpcfResourceManagerImpl(baseName, assemblyName);
-            return SpcfResourceManager;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Resources.SpcfResourceManagerImpl(baseName, assemblyName);
         }
 
         public override SpcfResourceManager CreateResourceManager(System.String baseName, Intuit.Jalrato.Foundations.Portability.Text.SpcfLocaleInfo locale, System.String assemblyName) {
-            SpcfResourceManager SpcfResourceManager = new Intuit.Jalrato.Foundations.PortabilitySpecific.Resources.SpcfResourceManagerImpl(baseName, locale, assemblyName);
-            return SpcfResourceManager;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Resources.SpcfResourceManagerImpl(baseName, locale, assemblyName);
         }
 
         public override SpcfPasswordDerivedKey CreatePasswordDerivedKey() {
-            SpcfPasswordDerivedKey SpcfPasswordDerivedKey = new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfPasswordDerivedKeyImpl();
-            return SpcfPasswordDerivedKey;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfPasswordDerivedKeyImpl();
         }
 
         public override SpcfUniqueId CreateUniqueId() {
-            SpcfUniqueId SpcfUniqueId = new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl();
-            return SpcfUniqueId;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl();
         }
 
         /// <summary>
@@ -752,54 +662,45 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         /// leaves that choice to the default constructor.
         /// </summary>
         public override SpcfUniqueId CreateUniqueId( bool initializeToRandomValue ) {
-            SpcfUniqueId SpcfUniqueId = new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl(initializeToRandomValue);
-            return SpcfUniqueId;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl(initializeToRandomValue);
         }
 
         public override SpcfUniqueId CreateUniqueId( String s ) {
-            SpcfUniqueId SpcfUniqueId = new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl(s);
-            return SpcfUniqueId;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.SpcfUniqueIdImpl(s);
         }
 
         /// <summary>
         /// All five arguments go to SpcfPrincipalImpl as given, with no checking here.
         /// </summary>
         public override SpcfPrincipal CreatePrincipal( String id, SpcfRealm realm, String name, SpcfList<SpcfRole> roles, SpcfList<SpcfRealm> realms ) {
-            SpcfPrincipal SpcfPrincipal = new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfPrincipalImpl(id, realm, name, roles, realms);
-            return SpcfPrincipal;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfPrincipalImpl(id, realm, name, roles, realms);
         }
 
         public override SpcfCurrentPrincipalStrategy CreateCurrentPrincipalStrategy() {
-            SpcfCurrentPrincipalStrategy SpcfCurrentPrincipalStrategy = new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfCurrentPrincipalStrategyImpl();
-            return SpcfCurrentPrincipalStrategy;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfCurrentPrincipalStrategyImpl();
         }
 
         public override SpcfRole CreateRole( String name ) {
-            SpcfRole SpcfRole = new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfRoleImpl(name);
-            return SpcfRole;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfRoleImpl(name);
         }
 
         public override SpcfRole CreateRole( String name, String roleType ) {
-            SpcfRole SpcfRole = new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfRoleImpl(name, roleType);
-            return SpcfRole;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Security.SpcfRoleImpl(name, roleType);
         }
 
         public override SpcfRealm CreateRealm( String realmId ) {
             // Realms, itemizable decimals and items are built from types in the portable assembly
             // itself, not from platform-specific implementations.
-            SpcfRealm SpcfRealm = new Intuit.Jalrato.Foundations.Portability.Security.SpcfRealm(realmId);
-            return SpcfRealm;
+            return new Intuit.Jalrato.Foundations.Portability.Security.SpcfRealm(realmId);
         }
 
         public override SpcfItemizableDecimal CreateItemizableDecimal( SpcfDecimal dec ) {
             // The decimal passed in is handed straight to the constructor.
-            SpcfItemizableDecimal SpcfItemizableDecimal = new Intuit.Jalrato.Foundations.Portability.Util.SpcfItemizableDecimal(dec);
-            return SpcfItemizableDecimal;
+            return new Intuit.Jalrato.Foundations.Portability.Util.SpcfItemizableDecimal(dec);
         }
 
         public override SpcfItem CreateItem( String description, SpcfDecimal amount ) {
-            SpcfItem SpcfItem = new Intuit.Jalrato.Foundations.Portability.Util.SpcfItem(description, amount);
-            return SpcfItem;
+            return new Intuit.Jalrato.Foundations.Portability.Util.SpcfItem(description, amount);
         }
 
         /// <summary>
@@ -807,8 +708,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
         /// zone.
         /// </summary>
         public override SpcfTimeZone CreateLocalTimeZone() {
-            SpcfTimeZone SpcfTimeZone = new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfTimeZoneImpl();
-            return SpcfTimeZone;
+            return new Intuit.Jalrato.Foundations.PortabilitySpecific.Util.SpcfTimeZoneImpl();
         }
     }
 }
