@@ -23,8 +23,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			// Hands out the live inner builder, not a copy. Edits made through it show up in this
 			// object.
-			StringBuilder r = mStringBuilder;
-			return r;
+			return mStringBuilder;
 		}
 		#endregion Public Methods
 
@@ -132,8 +131,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			CheckIsNotNull(str, "str");
 			string s = ToString();
-			int result = string.CompareOrdinal(s, str);
-			return result;
+			return string.CompareOrdinal(s, str);
 		}
 
 		/// <summary>
@@ -165,14 +163,12 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 
 		public override int GetHashCode()
 		{
-			int hash = mStringBuilder.ToString().GetHashCode();
-			return hash;
+			return mStringBuilder.ToString().GetHashCode();
 		}
 
 		public override string ToString()
 		{
-			string s = mStringBuilder.ToString();
-			return s;
+			return mStringBuilder.ToString();
 		}
 
 		#region Length
@@ -180,8 +176,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			get
 			{
-				int length = mStringBuilder.Length;
-				return length;
+				return mStringBuilder.Length;
 			}
 			set
 			{
@@ -206,8 +201,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			get
 			{
 				TextEncoding encoding = null;
-				byte[] bytes = SpcfStringUtil.GetBytes(ToString(), encoding);
-				return bytes;
+				return SpcfStringUtil.GetBytes(ToString(), encoding);
 			}
 		}
 		#endregion Bytes
@@ -237,8 +231,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion Char Methods
 
@@ -246,8 +239,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		public override SpcfStringBuilder SetToUpperCase()
 		{
 			LocaleInfo locale = null;
-			SpcfStringBuilder s = SetToUpperCase(locale);			
-			return s;
+			return SetToUpperCase(locale);			
 		}
 
 		public override SpcfStringBuilder SetToUpperCase(LocaleInfo locale)
@@ -263,15 +255,13 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 					SpcfLocaleInfoUtility.GetCultureInfo(locale);
 				resultString = mStringBuilder.ToString().ToUpper(cultureInfo);
 			}
-			SpcfStringBuilder s = Replace(resultString);			
-			return s;
+			return Replace(resultString);			
 		}
 
 		public override SpcfStringBuilder SetToLowerCase()
 		{
 			LocaleInfo locale = null;
-			SpcfStringBuilder s = SetToLowerCase(locale);
-			return s;
+			return SetToLowerCase(locale);
 		}
 
 		public override SpcfStringBuilder SetToLowerCase(LocaleInfo locale)
@@ -287,8 +277,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 					SpcfLocaleInfoUtility.GetCultureInfo(locale);
 				resultString = mStringBuilder.ToString().ToLower(cultureInfo);
 			}
-			SpcfStringBuilder s = Replace(resultString);
-			return s;
+			return Replace(resultString);
 		}
 		#endregion Case Methods
 
@@ -333,57 +322,49 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			// Writes lowercase "true" or "false" in the Java style. Appending the bool directly
 			// would give "True" or "False".
 			mStringBuilder.Append(b == true ? "true" : "false");
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(char c)
 		{
 			mStringBuilder.Append(c);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(int i)
 		{
 			mStringBuilder.Append(i);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(long l)
 		{
 			mStringBuilder.Append(l);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(float f)
 		{
 			mStringBuilder.Append(f);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(double d)
 		{
 			mStringBuilder.Append(d);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(object o)
 		{
 			mStringBuilder.Append(o);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(string f)
 		{
 			mStringBuilder.Append(f);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
         #region SpcfStringBuilder
@@ -398,8 +379,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				mStringBuilder.Append(sb.ToString());
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion SpcfStringBuilder
 
@@ -407,8 +387,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			CheckIsNotNull(str, "str");
 			mStringBuilder.Append(str);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Append(char[] str, int offset, int len)
@@ -423,8 +402,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion Append Methods
 
@@ -440,8 +418,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, char c)
@@ -454,8 +431,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, int i)
@@ -468,8 +444,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, long l)
@@ -482,8 +457,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, float f)
@@ -496,8 +470,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, double d)
@@ -510,8 +483,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, object o)
@@ -524,8 +496,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, string f)
@@ -538,8 +509,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, SpcfStringBuilder sb)
@@ -560,8 +530,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int offset, char[] str)
@@ -576,8 +545,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		public override SpcfStringBuilder Insert(int index, char[] str, int offset,
@@ -595,8 +563,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion Insert
 
@@ -613,8 +580,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			{
 				throw new SpcfIndexOutOfBoundsException(e);
 			}
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		/// <summary>
@@ -634,8 +600,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 				end = mStringBuilder.Length;
 			}
 			mStringBuilder.Remove(start, end - start);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion Delete
 
@@ -652,8 +617,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			}
 			// Delete runs first, so the insert point start is still valid afterwards.
 			Delete(start, end).Insert(start, str);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		/// <summary>
@@ -668,8 +632,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 			CheckIsNotNullOrEmptyString(oldValue, "oldValue");
 			CheckIsNotNull(newValue, "newValue");
 			mStringBuilder.Replace(oldValue, newValue);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 
 		/// <summary>
@@ -688,8 +651,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 				mStringBuilder.Remove(position, oldValue.Length);
 				mStringBuilder.Insert(position, newValue);
 			}
-			SpcfStringBuilder s = this;			
-			return s;
+			return this;			
 		}
 		#endregion Replace Methods
 
@@ -698,8 +660,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			get
 			{
-				int capacity = mStringBuilder.Capacity;
-				return capacity;
+				return mStringBuilder.Capacity;
 			}
 		}
 
@@ -723,8 +684,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			mStringBuilder.Remove(0, mStringBuilder.Length);
 			mStringBuilder.Append(str);
-			SpcfStringBuilder s = this;
-			return s;
+			return this;
 		}
 		#endregion Protected Methods
 	
