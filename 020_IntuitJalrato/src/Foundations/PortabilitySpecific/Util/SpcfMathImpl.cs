@@ -50,8 +50,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A double.</returns>
 		protected override double GetAbs(double a)
 		{
-			double result = System.Math.Abs(a);
-			return result;
+			return System.Math.Abs(a);
 		}
 
 		/// <summary>
@@ -63,8 +62,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A float.</returns>
 		protected override float GetAbs(float a)
 		{
-			float result = System.Math.Abs(a);
-			return result;
+			return System.Math.Abs(a);
 		}
 
 		/// <summary>
@@ -127,8 +125,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetAcos(double a)
 		{
-			double result = System.Math.Acos(a);
-			return result;
+			return System.Math.Acos(a);
 		}
 
 		/// <summary>
@@ -141,8 +138,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetAsin(double a)
 		{
-			double result = System.Math.Asin(a);
-			return result;
+			return System.Math.Asin(a);
 		}
 
 		/// <summary>
@@ -155,8 +151,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetAtan(double a)
 		{
-			double result = System.Math.Atan(a);
-			return result;
+			return System.Math.Atan(a);
 		}
 
 		/// <summary>
@@ -247,8 +242,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// </returns>
 		protected override double GetCeil(double a)
 		{
-			double result = System.Math.Ceiling(a);
-			return result;
+			return System.Math.Ceiling(a);
 		}
 
 		/// <summary>
@@ -261,8 +255,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>a 64-bit floating point number.</returns>
 		protected override double GetCos(double a)
 		{
-			double result = System.Math.Cos(a);
-			return result;
+			return System.Math.Cos(a);
 		}
 
 		/// <summary>
@@ -285,8 +278,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetExp(double a)
 		{
-			double result = System.Math.Exp(a);
-			return result;
+			return System.Math.Exp(a);
 		}
 
 		/// <summary>
@@ -303,8 +295,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// mathematical integer.</returns>
 		protected override double GetFloor(double a)
 		{
-			double result = System.Math.Floor(a);
-			return result;
+			return System.Math.Floor(a);
 		}
 
 		/// <summary>
@@ -364,8 +355,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The 64-bit long integer.</returns>
 		protected override long DoDoubleToLongBits(double d)
 		{
-			long result = System.BitConverter.DoubleToInt64Bits(d);
-			return result;
+			return System.BitConverter.DoubleToInt64Bits(d);
 		}
 
 		/// <summary>
@@ -382,8 +372,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The double value.</returns>
 		protected override double DoLongBitsToDouble(long l)
 		{
-			double result = System.BitConverter.Int64BitsToDouble(l);
-			return result;
+			return System.BitConverter.Int64BitsToDouble(l);
 		}
 
 		/// <summary>
@@ -406,8 +395,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetLog(double a)
 		{
-			double result = System.Math.Log(a);
-			return result;
+			return System.Math.Log(a);
 		}
 
 		/// <summary>
@@ -489,8 +477,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The greater of a and b.</returns>
 		protected override int GetMax(int a, int b)
 		{
-			int result = System.Math.Max(a, b);
-			return result;
+			return System.Math.Max(a, b);
 		}
 
 		/// <summary>
@@ -503,8 +490,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The greater of a and b.</returns>
 		protected override long GetMax(long a, long b)
 		{
-			long result = System.Math.Max(a, b);
-			return result;
+			return System.Math.Max(a, b);
 		}
 
 		/// <summary>
@@ -513,8 +499,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		private static bool IsSignBitSet(double x)
 		{
 			long x_bits = BitConverter.DoubleToInt64Bits(x);
-			bool result = ((x_bits & SignBit) != 0);
-			return result;
+			return ((x_bits & SignBit) != 0);
 		}
 
 		private static bool IsSignBitSet(float x)
@@ -522,33 +507,28 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 			// The float is widened to double first. Widening keeps the sign, so the double SignBit
 			// mask still applies.
 			long x_bits = BitConverter.DoubleToInt64Bits(x);
-			bool result = ((x_bits & SignBit) != 0);
-			return result;
+			return ((x_bits & SignBit) != 0);
 		}
 
 		protected internal static bool IsNegativeZero(double x)
 		{
 			// True only for -0.0. Negative nonzero values fail the == 0.0 test.
-			bool result = (x == 0.0 && IsSignBitSet(x));
-			return result;
+			return (x == 0.0 && IsSignBitSet(x));
 		}
 
 		protected internal static bool IsNegativeZero(float x)
 		{
-			bool result = (x == 0.0f && IsSignBitSet(x));
-			return result;
+			return (x == 0.0f && IsSignBitSet(x));
 		}
 
 		protected internal static bool IsPositiveZero(double x)
 		{
-			bool result = (x == 0.0 && !IsSignBitSet(x));
-			return result;
+			return (x == 0.0 && !IsSignBitSet(x));
 		}
 
 		protected internal static bool IsPositiveZero(float x)
 		{
-			bool result = (x == 0.0f && !IsSignBitSet(x));
-			return result;
+			return (x == 0.0f && !IsSignBitSet(x));
 		}
 
 		/// <summary>
@@ -622,8 +602,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The smaller of a and b.</returns>
 		protected override int GetMin(int a, int b)
 		{
-			int result = System.Math.Min(a, b);
-			return result;
+			return System.Math.Min(a, b);
 		}
 
 		/// <summary>
@@ -636,8 +615,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>The smaller of a and b. </returns>
 		protected override long GetMin(long a, long b)
 		{
-			long result = System.Math.Min(a, b);
-			return result;
+			return System.Math.Min(a, b);
 		}
 
 		/// <summary>
@@ -727,8 +705,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetSin(double a)
 		{
-			double result = System.Math.Sin(a);
-			return result;
+			return System.Math.Sin(a);
 		}
 
 		/// <summary>
@@ -740,8 +717,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetSqrt(double a)
 		{
-			double result = System.Math.Sqrt(a);
-			return result;
+			return System.Math.Sqrt(a);
 		}
 
 		/// <summary>
@@ -754,8 +730,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>A 64-bit floating point number.</returns>
 		protected override double GetTan(double a)
 		{
-			double result = System.Math.Tan(a);
-			return result;
+			return System.Math.Tan(a);
 		}
 
 		/// <summary>
@@ -769,8 +744,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				rand = new Random();
 			}
 
-			int result = rand.Next(lbound, ubound);
-			return result;
+			return rand.Next(lbound, ubound);
 		}
 
 		#endregion
