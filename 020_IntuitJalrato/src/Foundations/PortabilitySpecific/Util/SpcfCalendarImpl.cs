@@ -188,8 +188,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		// get gregorian calendar instance
 		private GregorianCalendar GetGregorianCalendarInstance()
 		{
-			GregorianCalendar gCalendarInstance = new GregorianCalendar();
-			return gCalendarInstance;
+			return new GregorianCalendar();
 		}
 
 		public DateTime ToSpecific()
@@ -575,8 +574,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>formatted date</returns>
 		public override string Format(string pattern)
 		{
-			string dateFormat = SpcfDateFormat.Format(this, pattern);
-			return dateFormat;
+			return SpcfDateFormat.Format(this, pattern);
 		}
 
 		/// <summary>
@@ -587,8 +585,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int day = GetGregorianCalendarInstance().GetDayOfMonth(GetEncapsulatedDateTime());
-				return day;
+				return GetGregorianCalendarInstance().GetDayOfMonth(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -600,8 +597,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			DateTime dt = GetEncapsulatedDateTime();
 
-			int hashCode = dt.ToUniversalTime().GetHashCode();
-			return hashCode;
+			return dt.ToUniversalTime().GetHashCode();
 		}
 
 		/// <summary>
@@ -612,8 +608,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int hour = GetGregorianCalendarInstance().GetHour(GetEncapsulatedDateTime());
-				return hour;
+				return GetGregorianCalendarInstance().GetHour(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -626,8 +621,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 			get
 			{
 				// GetMilliseconds returns a double in 0 to 999, so the cast loses nothing.
-				int mill = (int) GetGregorianCalendarInstance().GetMilliseconds(GetEncapsulatedDateTime());
-				return mill;
+				return (int) GetGregorianCalendarInstance().GetMilliseconds(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -639,8 +633,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int min = GetGregorianCalendarInstance().GetMinute(GetEncapsulatedDateTime());
-				return min;
+				return GetGregorianCalendarInstance().GetMinute(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -652,8 +645,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int month = GetGregorianCalendarInstance().GetMonth(GetEncapsulatedDateTime());
-				return month;
+				return GetGregorianCalendarInstance().GetMonth(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -665,8 +657,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int sec = GetGregorianCalendarInstance().GetSecond(GetEncapsulatedDateTime());
-				return sec;
+				return GetGregorianCalendarInstance().GetSecond(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -683,8 +674,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				// A tick is 100 ns, so there are 10,000 per millisecond. For example, 1970-01-01
 				// 00:00:01 UTC is 10,000,000 ticks past Epoch, which gives 1,000. Stored values
 				// are already whole milliseconds, so the division is exact on both sides of 1970.
-				long msecs = (dt.Ticks - Epoch.Ticks) / TimeSpan.TicksPerMillisecond;
-				return msecs;
+				return (dt.Ticks - Epoch.Ticks) / TimeSpan.TicksPerMillisecond;
 			}
 		}
 
@@ -696,8 +686,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int year = GetGregorianCalendarInstance().GetYear(GetEncapsulatedDateTime());
-				return year;
+				return GetGregorianCalendarInstance().GetYear(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -709,8 +698,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				int day = GetGregorianCalendarInstance().GetDayOfYear(GetEncapsulatedDateTime());
-				return day;
+				return GetGregorianCalendarInstance().GetDayOfYear(GetEncapsulatedDateTime());
 			}
 		}
 
@@ -726,8 +714,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 				// through 7 for Saturday.
 				int day = (int) GetGregorianCalendarInstance().GetDayOfWeek(GetEncapsulatedDateTime());
 				// .NET actually starts with 0 instead of 1, thus we need to adjust it.
-				int retval = day + 1;
-				return retval;
+				return day + 1;
 			}
 		}
 
@@ -743,8 +730,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 
 				// Month and year come from the stored wall-clock value, so a local instance
 				// reports its local month.
-				int days = GetGregorianCalendarInstance().GetDaysInMonth(dt.Year, dt.Month); 
-				return days;
+				return GetGregorianCalendarInstance().GetDaysInMonth(dt.Year, dt.Month); 
 			}
 		}
 
@@ -758,8 +744,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 			{
 				DateTime dt = GetEncapsulatedDateTime();
 
-				int days = GetGregorianCalendarInstance().GetDaysInYear(dt.Year); 
-				return days;
+				return GetGregorianCalendarInstance().GetDaysInYear(dt.Year); 
 			}
 		}
 		
@@ -792,8 +777,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			// Both sides are in UTC milliseconds, so calendars of different kinds subtract
 			// correctly. A positive result means this instance is later.
-			long retVal = this.TimeInMilliseconds - calendar.TimeInMilliseconds;
-			return retVal;
+			return this.TimeInMilliseconds - calendar.TimeInMilliseconds;
 		}
 
 		/// <summary>
@@ -802,8 +786,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>String representation of DateTime.</returns>
 		public override string ToString()
 		{
-			string retValue = SpcfDateFormat.Format(this, "yyyy/MM/dd HH:mm:ss.S");
-			return retValue;
+			return SpcfDateFormat.Format(this, "yyyy/MM/dd HH:mm:ss.S");
 		}
 
 		/// <summary>
@@ -846,8 +829,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			get
 			{
-				string result = ToISO8601();
-				return result;
+				return ToISO8601();
 			}
 			set
 			{
@@ -943,8 +925,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			// Only ticks and kind are kept, which keeps serialized state to two primitive fields.
 			// A DateTime is rebuilt on every read.
-			DateTime dt = new DateTime(mTicks, mDateTimeKind);
-			return dt;
+			return new DateTime(mTicks, mDateTimeKind);
 		}
 
 		/// <summary>
