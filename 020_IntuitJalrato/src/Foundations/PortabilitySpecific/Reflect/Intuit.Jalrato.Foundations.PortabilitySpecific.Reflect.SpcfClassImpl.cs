@@ -121,8 +121,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         protected override SpcfClass DoGetSpcfType(string portableTypeStr)
         {
             System.Type type = SpcfClass.GetType(portableTypeStr);
-            SpcfClass spcfClass = SpcfClass.CreateInstance(type);
-            return spcfClass;
+            return SpcfClass.CreateInstance(type);
         }
 
 
@@ -482,8 +481,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             SpcfParamValidator.CheckIsNotNull(type, "type");
             SpcfClass cls = new SpcfClassImpl(type);
-            object val = cls.CreateInstanceOfEncapsulatedClass(new object[0], new System.Type[0]);
-            return val;
+            return cls.CreateInstanceOfEncapsulatedClass(new object[0], new System.Type[0]);
         }
 
 
@@ -491,8 +489,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             SpcfParamValidator.CheckIsNotNull(type, "type");
             SpcfClass cls = new SpcfClassImpl(type);
-            object val = cls.CreateInstanceOfEncapsulatedClass(args, argTypes);
-            return val;
+            return cls.CreateInstanceOfEncapsulatedClass(args, argTypes);
         }
 
         private Object createInstanceOfEncapsulatedPrimitiveType()
@@ -635,68 +632,57 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 
         public override SpcfField GetField(string name, bool includeNonPublic)
         {
-            SpcfField spf = GetField(name, includeNonPublic, false);
-            return spf;
+            return GetField(name, includeNonPublic, false);
         }
 
         public override SpcfField GetField(string name)
         {
-            SpcfField spf = GetField(name, false, false);
-            return spf;
+            return GetField(name, false, false);
         }
 
         public override SpcfField GetDeclaredField(string name)
         {
-            SpcfField spf = GetField(name, false, true);
-            return spf;
+            return GetField(name, false, true);
         }
 
         public override SpcfProperty GetProperty(string name)
         {
-            SpcfProperty spp = GetPropertyInHierarchy(name, false, false, false, true);
-            return spp;
+            return GetPropertyInHierarchy(name, false, false, false, true);
         }
 
         public override SpcfProperty GetDeclaredProperty(string name)
         {
-            SpcfProperty spp = GetPropertyInHierarchy(name, false, true, false, true);
-            return spp;
+            return GetPropertyInHierarchy(name, false, true, false, true);
         }
 
         public override SpcfMethod GetMethod(string name, System.Type[] parameterTypes, bool usePortabilityResolver)
         {
-            SpcfMethod m = this.GetMethod(name, false, false, parameterTypes, usePortabilityResolver);
-            return m;
+            return this.GetMethod(name, false, false, parameterTypes, usePortabilityResolver);
         }
 
         public override SpcfMethod GetDeclaredMethod(string name, System.Type[] parameterTypes, bool usePortabilityResolver)
         {
-            SpcfMethod m = this.GetMethod(name, false, true, parameterTypes, usePortabilityResolver);
-            return m;
+            return this.GetMethod(name, false, true, parameterTypes, usePortabilityResolver);
         }
 
         public override SpcfMethod GetDeclaredMethod(string name, System.Type[] parameterTypes)
         {
-            SpcfMethod m = this.GetMethod(name, false, true, parameterTypes, false);
-            return m;
+            return this.GetMethod(name, false, true, parameterTypes, false);
         }
 
         public override SpcfMethod GetMethod(string name, bool includeNonPublic, System.Type[] parameterTypes, bool usePortabilityResolver)
         {
-            SpcfMethod m = this.GetMethod(name, includeNonPublic, false, parameterTypes, usePortabilityResolver);
-            return m;
+            return this.GetMethod(name, includeNonPublic, false, parameterTypes, usePortabilityResolver);
         }
 
         public override SpcfMethod GetMethod(string name, bool includeNonPublic, System.Type[] parameterTypes)
         {
-            SpcfMethod m = this.GetMethod(name, includeNonPublic, false, parameterTypes, false);
-            return m;
+            return this.GetMethod(name, includeNonPublic, false, parameterTypes, false);
         }
 
         public override SpcfMethod GetMethod(string name, System.Type[] parameterTypes)
         {
-            SpcfMethod m = this.GetMethod(name, false, false, parameterTypes, false);
-            return m;
+            return this.GetMethod(name, false, false, parameterTypes, false);
         }
 
         public override bool IsAbstract()
@@ -884,16 +870,14 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 
         public override SpcfField[] GetFields(bool includeNonPublic)
         {
-            SpcfField[] fields = GetFields(includeNonPublic, false);
-            return fields;
+            return GetFields(includeNonPublic, false);
         }
 
         public override SpcfField[] Fields
         {
             get
             {
-                SpcfField[] fields = GetFields(false, false);
-                return fields;
+                return GetFields(false, false);
             }
         }
 
@@ -901,8 +885,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             get
             {
-                SpcfField[] fields = GetFields(false, true);
-                return fields;
+                return GetFields(false, true);
             }
         }
 
@@ -910,8 +893,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             get
             {
-                SpcfProperty[] SpcfProperties = this.GetProperties(false, true);
-                return SpcfProperties;
+                return this.GetProperties(false, true);
             }
         }
 
@@ -929,36 +911,31 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             get
             {
-                SpcfProperty[] SpcfProperties = this.GetProperties(false, false);
-                return SpcfProperties;
+                return this.GetProperties(false, false);
             }
         }
 
 
         public override bool HasProperty(string name, bool includeNonPublic)
         {
-            bool hasProp = HasPropertyInHierarchy(name, includeNonPublic, false);
-            return hasProp; 
+            return HasPropertyInHierarchy(name, includeNonPublic, false);
         }
 
         public override bool HasAncestorPropertyWithPrivateAccessor(string name)
         {
-            bool hasProp = HasPropertyInHierarchy(name, true, true);
-            return hasProp;
+            return HasPropertyInHierarchy(name, true, true);
         }
 
         public override SpcfProperty GetAncestorPropertyWithPrivateAccessor(string name)
         {
-            SpcfProperty p = GetPropertyInHierarchy(name, true, false, true, true);
-            return p;
+            return GetPropertyInHierarchy(name, true, false, true, true);
         }
 
         public override SpcfProperty[] AncestorPropertiesWithPrivateAccessor
         {
             get
             {
-                SpcfProperty[] SpcfProperties = GetPrivateAncestorProperties();
-                return SpcfProperties;
+                return GetPrivateAncestorProperties();
             }
         }
 
@@ -1037,8 +1014,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 }
             }
 
-            SpcfProperty[] toReturn = inheritedPublicProperties.ToArray();
-            return toReturn;
+            return inheritedPublicProperties.ToArray();
         }
 
 
@@ -1096,8 +1072,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 }
             }
 
-            SpcfMethod[] toReturn = inheritedPublicMethods.ToArray();
-            return toReturn;
+            return inheritedPublicMethods.ToArray();
         }
 
 
@@ -1105,8 +1080,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             get
             {
-                SpcfMethod[] methods = this.GetMethods(false, false);
-                return methods;
+                return this.GetMethods(false, false);
             }
         }
 
@@ -1115,8 +1089,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
         {
             get
             {
-                SpcfMethod[] methods = this.GetMethods(false, true);
-                return methods;
+                return this.GetMethods(false, true);
             }
         }
 
@@ -1130,8 +1103,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 {
                     return null;
                 }
-                SpcfClass sc = new SpcfClassImpl(superType);
-                return sc;
+                return new SpcfClassImpl(superType);
             }
         }
 
@@ -1158,8 +1130,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
             SpcfParamValidator.CheckIsNotNull(mEncapsulatedType, "encapsulated type");
             SpcfParamValidator.CheckIsNotNull(name, "interface name");
             // A missing interface gives a wrapper around null, not a null result.
-            SpcfClass iFace = new SpcfClassImpl(mEncapsulatedType.GetInterface(name));
-            return iFace;
+            return new SpcfClassImpl(mEncapsulatedType.GetInterface(name));
         }
 
         public System.Type ToSpecific()
@@ -1217,8 +1188,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
             get
             {
                 SpcfParamValidator.CheckIsNotNull(mEncapsulatedType, "encapsulated type");
-                SpcfClass toReturn = mElementType;
-                return toReturn;
+                return mElementType;
             }
             set
             {
@@ -2296,14 +2266,12 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 
         private System.String RemoveFullClassNameIndicator(System.String classFullName)
         {
-            System.String str = classFullName.Replace(SpcfClass.FullClassNameIndicator, "");
-            return str;
+            return classFullName.Replace(SpcfClass.FullClassNameIndicator, "");
         }
 
         private System.String RemoveAssemblySimpleNameIndicator(System.String classFullName)
         {
-            System.String str = classFullName.Replace(SpcfClass.AssemblySimpleNameIndicator, "");
-            return str;
+            return classFullName.Replace(SpcfClass.AssemblySimpleNameIndicator, "");
         }
 
         /// <summary>
