@@ -173,8 +173,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             {
                 throw new SpcfClassCastException(e);
             }
-            SpcfArrayList<T> newArrayList = new SpcfArrayListImpl<T>(clone);
-            return newArrayList;
+            return new SpcfArrayListImpl<T>(clone);
         }
 
         public override T GetItem(int index)
@@ -197,15 +196,13 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// </summary>
         public override bool Contains(T obj)
         {
-            bool ret = mThirdPartyList.Contains(obj);
-            return ret;
+            return mThirdPartyList.Contains(obj);
         }
 
         public override int IndexOf(T obj)
         {
             // Returns -1 when the element is absent, as in java.util.List.
-            int ret = mThirdPartyList.IndexOf(obj);
-            return ret;
+            return mThirdPartyList.IndexOf(obj);
         }
 
         public override void RemoveAt(int index)
@@ -289,8 +286,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                int ret = mThirdPartyList.Count;
-                return ret;
+                return mThirdPartyList.Count;
             }
         }
 
@@ -300,8 +296,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             {
                 // The iterator wraps a live enumerator, so changing the list during iteration
                 // follows the underlying list's own enumeration rules.
-                ISpcfIterator<T> ret = new SpcfIteratorImpl<T>(mThirdPartyList.GetEnumerator());
-                return ret;
+                return new SpcfIteratorImpl<T>(mThirdPartyList.GetEnumerator());
             }
         }
 
@@ -385,8 +380,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             public new int BinarySearch(S item)
             {
                 CheckAndThrowForOneItemNullCompare();
-                int ret = base.BinarySearch(item, new SpcfNullCheckComparatorDecorator<S>());
-                return ret;
+                return base.BinarySearch(item, new SpcfNullCheckComparatorDecorator<S>());
             }
 
             public new void Sort()
@@ -401,8 +395,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             public object Clone()
             {
                 // Shallow copy: a new list holding the same element references.
-                object ret = new SpcfInternalListImpl<S>(this);
-                return ret;
+                return new SpcfInternalListImpl<S>(this);
             }
 
             #endregion

@@ -78,8 +78,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             {
                 NullableKey<V> xKey = (NullableKey<V>)x;
                 NullableKey<V> yKey = (NullableKey<V>)y;
-                bool isequal = System.Collections.Generic.EqualityComparer<V>.Default.Equals(xKey.Value, yKey.Value);
-                return isequal;
+                return System.Collections.Generic.EqualityComparer<V>.Default.Equals(xKey.Value, yKey.Value);
             }
 
             public int GetHashCode(object obj)
@@ -232,8 +231,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             // reference equality on the wrappers.
             System.Collections.Generic.Dictionary<object, object> newSet =
                 new System.Collections.Generic.Dictionary<object, object>(mThirdPartySet, mThirdPartySet.Comparer);
-            SpcfHashSet<T> hashSet = new SpcfHashSetImpl<T>(newSet);
-            return hashSet;
+            return new SpcfHashSetImpl<T>(newSet);
         }
 
         /// <summary>

@@ -67,8 +67,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>found</returns>
         public RBTree<K,V> ToSpecific()
         {
-            RBTree<K, V> resultObj = this.mThirdPartyTreeMap;
-            return resultObj;
+            return this.mThirdPartyTreeMap;
         }
         #endregion
 
@@ -219,8 +218,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         public override SpcfTreeMap<K, V> Clone()
         {
             RBTree<K, V> treeMapClone = (RBTree<K,V>)this.mThirdPartyTreeMap.Clone();
-            SpcfTreeMap<K,V> resultObj = new SpcfTreeMapImpl<K,V>(treeMapClone);
-            return resultObj;
+            return new SpcfTreeMapImpl<K,V>(treeMapClone);
         }
 
 
@@ -380,8 +378,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                int resultObj = this.mThirdPartyTreeMap.Count;
-                return resultObj;
+                return this.mThirdPartyTreeMap.Count;
             }
         }
 
@@ -392,8 +389,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                SpcfCollection<K> resultObj = new SpcfCollectionReadOnlyImpl<K>(this.mThirdPartyTreeMap.KeySet());
-                return resultObj;
+                return new SpcfCollectionReadOnlyImpl<K>(this.mThirdPartyTreeMap.KeySet());
             }
         }
 
@@ -404,8 +400,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                SpcfCollection<V> resultObj = new SpcfCollectionReadOnlyImpl<V>(this.mThirdPartyTreeMap.ValueSet());
-                return resultObj;
+                return new SpcfCollectionReadOnlyImpl<V>(this.mThirdPartyTreeMap.ValueSet());
             }
         }
         #endregion collection method impls
@@ -420,8 +415,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             // The cast to K assumes Min already holds a K; its behaviour on an empty tree is
             // whatever the tree does.
-            K resultObj = this.mThirdPartyTreeMap.Min;
-            return resultObj;
+            return this.mThirdPartyTreeMap.Min;
         }
 
         /// <summary>
@@ -430,8 +424,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>the highest key</returns>
         public override K LastKey()
         {
-            K resultObj = this.mThirdPartyTreeMap.Max;
-            return resultObj;
+            return this.mThirdPartyTreeMap.Max;
         }
         
         /// <summary>

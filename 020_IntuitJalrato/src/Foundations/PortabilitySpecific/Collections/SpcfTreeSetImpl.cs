@@ -178,8 +178,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 		{
 			get
 			{
-				int result = this.mThirdPartyTreeSet.Count;
-				return result;
+				return this.mThirdPartyTreeSet.Count;
 			}
 		}
 
@@ -187,22 +186,19 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 		{
 			get
 			{
-				ISpcfIterator<T> result = new SpcfIteratorImpl<T>(mThirdPartyTreeSet.GetEnumerator());
-				return result;
+				return new SpcfIteratorImpl<T>(mThirdPartyTreeSet.GetEnumerator());
 			}
 		}
 
 		Object ICloneable.Clone()
 		{
-			Object retObj = Clone();
-			return retObj;
+			return Clone();
 		}
 
 		public override SpcfTreeSet<T> Clone()
 		{
 			RBTree<T, System.Object> clonedTree = (RBTree<T, System.Object>)mThirdPartyTreeSet.Clone();
-			SpcfTreeSet<T> ret = new SpcfTreeSetImpl<T>(clonedTree);
-			return ret;
+			return new SpcfTreeSetImpl<T>(clonedTree);
 		}
 
 		public override bool Contains(T obj)
@@ -228,27 +224,23 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 
 		public override System.Object[] ToArray()
 		{
-			System.Object[] ret = SpcfToArrayImpl.ToArray<T>(this);
-			return ret;
+			return SpcfToArrayImpl.ToArray<T>(this);
 		}
 
 		public override E[] ToArray<E>(E[] a)
 		{
-			E[] ret = SpcfToArrayImpl.ToArray<E, T>(a, this);
-			return ret;
+			return SpcfToArrayImpl.ToArray<E, T>(a, this);
 		}
 
 		public override T First()
 		{
 			// Min and Max are cast to T; what an empty set yields here depends on RBTree.
-			T ret = mThirdPartyTreeSet.Min;
-			return ret;
+			return mThirdPartyTreeSet.Min;
 		}
 
 		public override T Last()
 		{
-			T ret = mThirdPartyTreeSet.Max;
-			return ret;
+			return mThirdPartyTreeSet.Max;
 		}
 
 		public override ISpcfComparator<T> Comparator()
