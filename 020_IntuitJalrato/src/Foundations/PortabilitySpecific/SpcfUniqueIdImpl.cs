@@ -121,8 +121,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific {
 
         public Guid Specific {
             get {
-                Guid g = new Guid(mBytes);
-                return g;
+                return new Guid(mBytes);
             }
         }
 

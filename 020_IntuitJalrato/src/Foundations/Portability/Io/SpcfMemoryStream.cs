@@ -68,8 +68,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
 
         public static SpcfMemoryStream CreateInstance()
         {
-            SpcfMemoryStream spcfMemoryStream = new SpcfMemoryStream();
-            return spcfMemoryStream;
+            return new SpcfMemoryStream();
         }
 
         /// <param name="size">
@@ -77,8 +76,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         /// </param>
         public static SpcfMemoryStream CreateInstance(int size)
         {
-            SpcfMemoryStream spcfMemoryStream = new SpcfMemoryStream(size);
-            return spcfMemoryStream;
+            return new SpcfMemoryStream(size);
         }
 
         /// <param name="buffer">
@@ -86,8 +84,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         /// </param>
         public static SpcfMemoryStream CreateInstance(byte[] buffer)
         {
-            SpcfMemoryStream spcfMemoryStream = new SpcfMemoryStream(buffer);
-            return spcfMemoryStream;
+            return new SpcfMemoryStream(buffer);
         }
 
         /// <param name="buffer">
@@ -102,8 +99,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         /// </param>
         public static SpcfMemoryStream CreateInstance(byte[] buffer, int offset, int count)
         {
-            SpcfMemoryStream spcfMemoryStream = new SpcfMemoryStream(buffer, offset, count);
-            return spcfMemoryStream;
+            return new SpcfMemoryStream(buffer, offset, count);
         }
 
         /// <summary>
@@ -194,8 +190,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
                 {
                     throw new SpcfIOException();
                 }
-                long l = mCurrentPosition;
-                return l;
+                return mCurrentPosition;
             }
         }
 
@@ -429,8 +424,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
                 {
                     throw new SpcfIOException();
                 }
-                byte[] bytes = mBuffer;
-                return bytes;
+                return mBuffer;
             }
         }
 
@@ -445,8 +439,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
                 {
                     throw new SpcfIOException();
                 }
-                long l = mCount;
-                return l;
+                return mCount;
             }
         }
 

@@ -78,8 +78,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
 
         public override int Available() {
             EnsureOpen();
-            int result = mPlatformSpecific.Available;
-            return result;
+            return mPlatformSpecific.Available;
         }
         
         /// <summary>
@@ -216,8 +215,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
 
         public virtual System.IO.Stream ToInputStream() {
             // Reading this stream directly bypasses the closed flag and the exception translation.
-            System.IO.Stream result = mPlatformSpecific;
-            return result;
+            return mPlatformSpecific;
         }
 
         //
@@ -236,18 +234,15 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         }
 
         public override bool CanRead() {
-            bool result = true;
-            return result;
+            return true;
         }
 
         public override bool CanSeek() {
-            bool result = false;
-            return result;
+            return false;
         }
     
         public override bool CanWrite() {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public override void Flush() {
@@ -296,8 +291,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
             if ( b ) {
                 throw new SpcfEofException();
             }
-            byte bresult = (byte)result;
-            return bresult;
+            return (byte)result;
         }
             
         public override long Seek(long position, SpcfSeekOriginEnum origin) {
