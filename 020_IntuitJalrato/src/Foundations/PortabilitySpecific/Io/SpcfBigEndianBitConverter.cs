@@ -50,8 +50,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		public override byte[] FromBoolean(bool b)
 		{
 			// A bool is a single byte, so no reversal is needed.
-			byte[] result = BitConverter.GetBytes(b);
-			return result;
+			return BitConverter.GetBytes(b);
 		}
 
 		/// <summary>
@@ -159,8 +158,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			// Requires at least one byte from offset 0. Any nonzero first byte reads as true.
 			Portability.SpcfParamValidator.CheckArrayParams(buffer, 0, 1);
 
-			bool result = BitConverter.ToBoolean(buffer, 0);
-			return result;
+			return BitConverter.ToBoolean(buffer, 0);
 		}
 
 		/// <summary>
@@ -189,8 +187,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			// Reversing restores native order before BitConverter reads it, e.g. { 0x00, 0x41 }
 			// reads as 'A'.
 			Array.Reverse(tmpArr);
-			char result = BitConverter.ToChar(tmpArr, 0);
-			return result;
+			return BitConverter.ToChar(tmpArr, 0);
 		}
 
 		/// <summary>
@@ -217,8 +214,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			Array.Copy(buffer, 0, tmpArr, 0, 8);
 
 			Array.Reverse(tmpArr);
-			double result = BitConverter.ToDouble(tmpArr, 0);
-			return result;
+			return BitConverter.ToDouble(tmpArr, 0);
 		}
 
 		/// <summary>
@@ -244,8 +240,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			Array.Copy(buffer, 0, tmpArr, 0, 4);
 
 			Array.Reverse(tmpArr);
-			float result = BitConverter.ToSingle(tmpArr, 0);
-			return result;
+			return BitConverter.ToSingle(tmpArr, 0);
 		}
 
 		/// <summary>
@@ -272,8 +267,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			Array.Copy(buffer, 0, tmpArr, 0, 4);
 
 			Array.Reverse(tmpArr);
-			int result = BitConverter.ToInt32(tmpArr, 0);
-			return result;
+			return BitConverter.ToInt32(tmpArr, 0);
 		}
 
 		/// <summary>
@@ -298,8 +292,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			Array.Copy(buffer, 0, tmpArr, 0, 8);
 
 			Array.Reverse(tmpArr);
-			long result = BitConverter.ToInt64(tmpArr, 0);
-			return result;
+			return BitConverter.ToInt64(tmpArr, 0);
 		}
 
 		/// <summary>
@@ -324,8 +317,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 			Array.Copy(buffer, 0, tmpArr, 0, 2);
 
 			Array.Reverse(tmpArr);
-			short result = BitConverter.ToInt16(tmpArr, 0);
-			return result;
+			return BitConverter.ToInt16(tmpArr, 0);
 		}
 
 		#endregion

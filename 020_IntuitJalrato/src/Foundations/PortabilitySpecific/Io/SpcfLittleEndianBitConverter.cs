@@ -18,8 +18,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
     {
       get
       {
-        SpcfByteOrderEnum result = SpcfByteOrderEnum.LittleEndian;
-        return result;
+        return SpcfByteOrderEnum.LittleEndian;
       }
     }
 
@@ -29,44 +28,37 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
     /// </summary>
     public override byte[] FromBoolean( bool b )
     {
-      byte[] buf = BitConverter.GetBytes(b);
-      return buf;
+      return BitConverter.GetBytes(b);
     }
 
     public override byte[] FromChar( char c )
     {
-      byte[] buf = BitConverter.GetBytes(c);
-      return buf;
+      return BitConverter.GetBytes(c);
     }
 
     public override byte[] FromDouble( double d )
     {
-      byte[] buf = BitConverter.GetBytes(d);
-      return buf;
+      return BitConverter.GetBytes(d);
     }
 
     public override byte[] FromFloat( float f )
     {
-      byte[] buf = BitConverter.GetBytes(f);
-      return buf;
+      return BitConverter.GetBytes(f);
     }
 
     public override byte[] FromInt( int i )
     {
-      byte[] buf = BitConverter.GetBytes(i);
-      return buf;
+      return BitConverter.GetBytes(i);
     }
 
     public override byte[] FromLong( long l )
     {
-      byte[] buf = BitConverter.GetBytes(l);
-      return buf;
+      return BitConverter.GetBytes(l);
     }
 
     public override byte[] FromShort( short s )
     {
-      byte[] buf = BitConverter.GetBytes(s);
-      return buf;
+      return BitConverter.GetBytes(s);
     }
 
     /// <summary>
@@ -76,50 +68,43 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
     public override bool ToBoolean( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 1);
-      bool i = BitConverter.ToBoolean(buffer, 0);
-      return i;
+      return BitConverter.ToBoolean(buffer, 0);
     }
 
     public override char ToChar( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 2);
-      char c = BitConverter.ToChar(buffer, 0);
-      return c;
+      return BitConverter.ToChar(buffer, 0);
     }
 
     public override double ToDouble( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 8);
-      double d = BitConverter.ToDouble(buffer, 0);
-      return d;
+      return BitConverter.ToDouble(buffer, 0);
     }
 
     public override float ToFloat( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 4);
-      float f = BitConverter.ToSingle(buffer, 0);
-      return f;
+      return BitConverter.ToSingle(buffer, 0);
     }
 
     public override int ToInt( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 4);
-      int i = BitConverter.ToInt32(buffer, 0);
-      return i;
+      return BitConverter.ToInt32(buffer, 0);
     }
 
     public override long ToLong( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 8);
-      long l = BitConverter.ToInt64(buffer, 0);
-      return l;
+      return BitConverter.ToInt64(buffer, 0);
     }
 
     public override short ToShort( byte[] buffer )
     {
       SpcfParamValidator.CheckArrayParams(buffer, 0, 2);
-      short s = BitConverter.ToInt16(buffer, 0);
-      return s;
+      return BitConverter.ToInt16(buffer, 0);
     }
 
   }
