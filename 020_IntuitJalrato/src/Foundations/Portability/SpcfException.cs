@@ -165,8 +165,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                bool retVal = mApplicationIdOverridden;
-                return retVal;
+                return mApplicationIdOverridden;
             }
         }
 
@@ -201,8 +200,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                int retVal = 0;
-                return retVal;
+                return 0;
             }
         }
         
@@ -210,8 +208,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                bool retVal = mArchitectureIdOverridden;
-                return retVal;
+                return mArchitectureIdOverridden;
             }
         }
         
@@ -242,8 +239,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                int retVal = 0;
-                return retVal;
+                return 0;
             }
         }
         
@@ -251,8 +247,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                bool retVal = mModuleIdOverridden;
-                return retVal;
+                return mModuleIdOverridden;
             }
         }
         
@@ -283,8 +278,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                int retVal = 0;
-                return retVal;
+                return 0;
             }
         }
         
@@ -292,8 +286,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                bool retVal = mErrorIdOverridden;
-                return retVal;
+                return mErrorIdOverridden;
             }
         }
 
@@ -324,23 +317,20 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                int retVal = 0;
-                return retVal;
+                return 0;
             }
         }
 
         public static String GetStackTraceInfo(Exception t)
         {
-            String retVal = SpcfPortabilityUtilNT.GetStackTraceInfo(t);
-            return retVal;
+            return SpcfPortabilityUtilNT.GetStackTraceInfo(t);
         }
         
         public virtual Exception InnerCause
         {
             get
             {
-                Exception retVal = InnerException;
-                return retVal;
+                return InnerException;
             }
         }
 
@@ -364,8 +354,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                String retVal = GetStackTraceInfo(this);
-                return retVal;
+                return GetStackTraceInfo(this);
             }
         }
 
@@ -373,8 +362,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                Exception retVal = this;
-                return retVal;
+                return this;
             }
         }
         
@@ -408,8 +396,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         { 
             get
             {
-                SpcfPriority retVal = mPriority;
-                return retVal;
+                return mPriority;
             }
             
             set
@@ -422,8 +409,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                bool retVal = mOperationalIdOverridden;
-                return retVal;
+                return mOperationalIdOverridden;
             }
         }
 
@@ -456,8 +442,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                String retVal = mInstanceId;
-                return retVal;
+                return mInstanceId;
             }
         }
 
