@@ -110,8 +110,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// platform's DoParse.
 		/// </summary>
 		public static SpcfCalendar Parse(string pattern, string dateString) {
-			SpcfCalendar ret = sCalendar.DoParse(pattern, dateString);
-			return ret;
+			return sCalendar.DoParse(pattern, dateString);
 		}
 		
 		protected abstract SpcfCalendar DoParse(string pattern, string dateString);
@@ -121,8 +120,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// ToISO8601.
 		/// </summary>
 		public static SpcfCalendar FromISO8601(string date) {
-			SpcfCalendar ret = Intuit.Jalrato.Foundations.Portability.Text.SpcfDateFormat.Parse(date, SpcfDateTimeEnum.Iso8601);
-			return ret;
+			return Intuit.Jalrato.Foundations.Portability.Text.SpcfDateFormat.Parse(date, SpcfDateTimeEnum.Iso8601);
 		}
 		
 		/// <summary>
@@ -170,8 +168,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 			buffer.Append(utc.Millisecond);
 			buffer.Append('Z');
 			
-			string ret = buffer.ToString();
-			return ret;
+			return buffer.ToString();
 		}
 		
 		/// <summary> Converts the this SpcfCalendar to
@@ -184,8 +181,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		public virtual SpcfCalendar ToUtc() {
 			// Keeps the same instant (TimeInMilliseconds) in a new object built by the zone-less
 			// factory overload. This instance is not changed.
-			SpcfCalendar ret = CreateInstance(TimeInMilliseconds);
-			return ret;
+			return CreateInstance(TimeInMilliseconds);
 		}
 
 		/// <summary> Converts the this SpcfCalendar to
@@ -198,8 +194,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		public virtual SpcfCalendar ToLocal() {
 			// Keeps the same instant in a new object in SpcfTimeZone.LocalTimeZone, leaving this
 			// one untouched.
-			SpcfCalendar ret = CreateInstance(TimeInMilliseconds, SpcfTimeZone.LocalTimeZone);
-			return ret;
+			return CreateInstance(TimeInMilliseconds, SpcfTimeZone.LocalTimeZone);
 		}
 
 		/// <summary> Checks if this SpcfCalendar is UTC.
@@ -428,8 +423,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		public static SpcfCalendar Now {
 			// Each read asks the platform for a fresh calendar, so two reads can differ.
 			get {
-				SpcfCalendar ret = sCalendar.DoGetNow();
-				return ret;
+				return sCalendar.DoGetNow();
 			}
 		}
 		
@@ -448,8 +442,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		public static SpcfCalendar CreateInstance() {
 			// Every CreateInstance overload returns a new object from SpcfFactory. Argument checks
 			// and the default time zone are left to the factory.
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar();
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar();
 		}
 		
 		/// <summary> Creates a SpcfCalendar with the platform-specific implementation.
@@ -462,8 +455,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// <returns> a platform implementation of SpcfCalendar in the given time zone
 		/// </returns>
 		public static SpcfCalendar CreateInstance(SpcfTimeZone zone) {
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(zone);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(zone);
 		}
 		
 		/// <summary> Creates a SpcfCalendar with the platform-specific implementation.
@@ -495,8 +487,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// time set from the arguments
 		/// </returns>
 		public static SpcfCalendar CreateInstance(int year, int month, int day, int hour, int minute, int second, int millisecond) {
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(year, month, day, hour, minute, second, millisecond);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(year, month, day, hour, minute, second, millisecond);
 		}
 		
 		/// <summary> Creates a SpcfCalendar with the platform-specific implementation.
@@ -532,8 +523,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// 
 		/// </returns>
 		public static SpcfCalendar CreateInstance(int year, int month, int day, int hour, int minute, int second, int millisecond, SpcfTimeZone zone) {
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(year, month, day, hour, minute, second, millisecond, zone);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(year, month, day, hour, minute, second, millisecond, zone);
 		}
 		
 		/// <summary> 
@@ -544,8 +534,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// <param name="day">the day</param>
 		/// <returns>a platform implementation of SpcfCalendar with the date set from the arguments</returns>
 		public static SpcfCalendar CreateInstance(int year, int month, int day) {
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(year, month, day);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(year, month, day);
 		}
 		/// <summary> 
 		/// Gets a new instance of the platform-specific SpcfCalendar object.
@@ -556,8 +545,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// <param name="zone"></param>
 		/// <returns>a platform implementation of SpcfCalendar with the date set from the arguments</returns>
 		public static SpcfCalendar CreateInstance(int year, int month, int day, SpcfTimeZone zone) {
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(year, month, day, zone);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(year, month, day, zone);
 		}
 
 		/// <summary> 
@@ -569,8 +557,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 			// milliseconds counts from midnight on 1 January 1970 UTC, the same origin
 			// TimeInMilliseconds uses. The documented span runs from MinMillisecond to
 			// MaxMillisecond.
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(milliseconds);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(milliseconds);
 		}
 		
 		/// <summary> 
@@ -582,8 +569,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		/// <returns></returns>
 		public static SpcfCalendar CreateInstance(long milliseconds, SpcfTimeZone zone) {
 			// Same instant as the overload above, with the field values expressed in zone.
-			SpcfCalendar calendar = SpcfFactory.Instance.CreateCalendar(milliseconds, zone);
-			return calendar;
+			return SpcfFactory.Instance.CreateCalendar(milliseconds, zone);
 		}
 	}
 }
