@@ -54,8 +54,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                K ret = key;
-                return ret;
+                return key;
             }
             set
             {
@@ -67,8 +66,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                V ret = valuePart;
-                return ret;
+                return valuePart;
             }
             set
             {
@@ -80,8 +78,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                RBTreeNode<K, V> ret = father;
-                return ret;
+                return father;
             }
             set
             {
@@ -93,8 +90,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                RBTreeNode<K, V> ret = left;
-                return ret;
+                return left;
             }
             set
             {
@@ -106,8 +102,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                RBTreeNode<K, V> ret = right;
-                return ret;
+                return right;
             }
             set
             {
@@ -119,8 +114,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                bool ret = color;
-                return ret;
+                return color;
             }
             set
             {
@@ -175,8 +169,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         IEnumerator IEnumerable.GetEnumerator()
         {
             collectionEnum.Reset();
-            IEnumerator result = collectionEnum;
-            return result;
+            return collectionEnum;
         }
         #endregion
 
@@ -190,8 +183,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             {
                 // Keys and values each map one-to-one to tree nodes, so the tree's count serves
                 // both views.
-                int result = tree.Count;
-                return result;
+                return tree.Count;
             }
         }
 
@@ -315,8 +307,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                RBTreeNode<K, V> ret = current;
-                return ret;
+                return current;
             }
         }
 
@@ -324,8 +315,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                bool ret = isValid;
-                return ret;
+                return isValid;
             }
         }
 
@@ -333,8 +323,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                bool ret = started;
-                return ret;
+                return started;
             }
         }
 
@@ -477,8 +466,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                     throw new InvalidOperationException(
                        "After last element");
                 }
-                K resultKey = CurrentNode.Key;
-                return resultKey;
+                return CurrentNode.Key;
             }
         }
     }
@@ -513,8 +501,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                     throw new InvalidOperationException(
                        "After last element");
                 }
-                V resultValue = CurrentNode.Value;
-                return resultValue;
+                return CurrentNode.Value;
             }
         }
     }
