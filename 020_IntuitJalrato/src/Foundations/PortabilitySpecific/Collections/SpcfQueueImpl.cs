@@ -70,8 +70,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             // An empty queue throws the platform InvalidOperationException here; it is not
             // translated to a portable exception.
-            T resultObj = mThirdPartyQueue.Dequeue();
-            return resultObj;
+            return mThirdPartyQueue.Dequeue();
         }
 
         /// <summary>
@@ -80,8 +79,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>see interface documentation</returns>
         public override T Peek()
         {
-            T resultObj = mThirdPartyQueue.Peek();
-            return resultObj;
+            return mThirdPartyQueue.Peek();
         }
 
         /// <summary>
@@ -91,8 +89,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>see interface documentation</returns>
         public override Boolean Contains(T obj)
         {
-            Boolean resultObj = mThirdPartyQueue.Contains(obj);
-            return resultObj;
+            return mThirdPartyQueue.Contains(obj);
         }
 
         /// <summary>
@@ -132,8 +129,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                     }
                 }
             }
-            bool resultObj = removed;
-            return resultObj;
+            return removed;
         }
 
 
@@ -144,8 +140,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         public override Object[] ToArray()
         {
             // The platform ToArray already returns elements in dequeue order, head first.
-            Object[] resultObj = SpcfArraysUtilImpl.CopyToObjectArray<T>(this.mThirdPartyQueue.ToArray());
-            return resultObj;
+            return SpcfArraysUtilImpl.CopyToObjectArray<T>(this.mThirdPartyQueue.ToArray());
         }
 
         /// <summary>
@@ -159,8 +154,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             // CopyArray may return a instead of a new array when a is large enough, clearing it
             // first.
-            E[] resultObj = SpcfToArrayImpl.CopyArray(a, mThirdPartyQueue.ToArray());
-            return resultObj;
+            return SpcfToArrayImpl.CopyArray(a, mThirdPartyQueue.ToArray());
         }
         #endregion delegated collection impl
 
@@ -170,8 +164,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                int resultObj = mThirdPartyQueue.Count;
-                return resultObj;
+                return mThirdPartyQueue.Count;
             }
         }
 
@@ -179,8 +172,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                ISpcfIterator<T> resultObj = new SpcfIteratorImpl<T>(this.mThirdPartyQueue.GetEnumerator());
-                return resultObj;
+                return new SpcfIteratorImpl<T>(this.mThirdPartyQueue.GetEnumerator());
             }
         }
 
@@ -189,8 +181,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// </summary>
         public override Int32 GetHashCode()
         {
-            Int32 resultObj = mThirdPartyQueue.GetHashCode();
-            return resultObj;
+            return mThirdPartyQueue.GetHashCode();
         }
 
         /// <summary>
@@ -199,8 +190,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>found</returns>
         public Queue<T> ToSpecific()
         {
-            Queue<T> resultObj = this.mThirdPartyQueue;
-            return resultObj;
+            return this.mThirdPartyQueue;
         }
 
 

@@ -91,8 +91,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
             // The clone is shallow: elements themselves are shared with the original.
             Stack<T> thirdPartyStack = new Stack<T>(cloneArr);
 
-            SpcfStack<T> resultObj = new SpcfStackImpl<T>(thirdPartyStack);
-            return resultObj;
+            return new SpcfStackImpl<T>(thirdPartyStack);
         }
 
         public override Boolean Equals(object obj)
@@ -142,8 +141,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>true if the stack holds no elements</returns>
         public override Boolean Empty()
         {
-            Boolean resultObj = (mThirdPartyStack.Count == 0);
-            return resultObj;
+            return (mThirdPartyStack.Count == 0);
         }
 
 
@@ -229,8 +227,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 
         public override Boolean Contains(T obj)
         {
-            Boolean resultObj = mThirdPartyStack.Contains(obj);
-            return resultObj;
+            return mThirdPartyStack.Contains(obj);
         }
 
 
@@ -242,8 +239,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                int resultObj = mThirdPartyStack.Count;
-                return resultObj;
+                return mThirdPartyStack.Count;
             }
         }
 
@@ -251,8 +247,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                ISpcfIterator<T> resultObj = new SpcfIteratorImpl<T>(mThirdPartyStack.GetEnumerator());
-                return resultObj;
+                return new SpcfIteratorImpl<T>(mThirdPartyStack.GetEnumerator());
             }
         }
 
@@ -262,8 +257,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// <returns>found</returns>
         public Stack<T> ToSpecific()
         {
-            Stack<T> resultObj = mThirdPartyStack;
-            return resultObj;
+            return mThirdPartyStack;
         }
 
         #region functional overrides
@@ -273,8 +267,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// </summary>
         Object ICloneable.Clone()
         {
-            Object resultObj = this.Clone();
-            return resultObj;
+            return this.Clone();
         }
 
 
@@ -287,14 +280,12 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         public override Object[] ToArray()
         {
             // Array is top of stack first, matching pop order.
-            object[] resultObj = SpcfArraysUtilImpl.CopyToObjectArray<T>(this.mThirdPartyStack.ToArray());
-            return resultObj;
+            return SpcfArraysUtilImpl.CopyToObjectArray<T>(this.mThirdPartyStack.ToArray());
         }
 
         public override E[] ToArray<E>(E[] a)
         {
-            E[] resultObj = SpcfToArrayImpl.CopyArray(a, mThirdPartyStack.ToArray());
-            return resultObj;
+            return SpcfToArrayImpl.CopyArray(a, mThirdPartyStack.ToArray());
         }
         #endregion
     }
