@@ -67,8 +67,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         public virtual SpcfValidationErrorDetailField AddValidationErrorDetailField(SpcfValidationErrorDetailField entry) {
             //Add to collection and return...
             mErrorDetailFieldList.Add(entry);
-            SpcfValidationErrorDetailField rc = entry;
-            return rc;
+            return entry;
         }
 
         /// <summary>
@@ -78,8 +77,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string Category {
             get {
-                string rc = mCategory;
-                return rc;
+                return mCategory;
             }
             // Category and Severity accept any string; no set of allowed values is enforced here.
             set  {
@@ -95,8 +93,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         public virtual SpcfList<SpcfValidationErrorDetailField> ValidationErrorDetailFieldList {
             // Returns the live list, not a copy, so additions through it are seen by this detail.
             get {
-                SpcfList<SpcfValidationErrorDetailField> rc = mErrorDetailFieldList;
-                return rc;
+                return mErrorDetailFieldList;
             }
             // Replaces the whole list; entries added before are no longer reachable through this
             // detail.
@@ -112,8 +109,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string HelpContext {
             get {
-                string rc = mHelpContext;
-                return rc;
+                return mHelpContext;
             }
             set  {
                 this.mHelpContext = value;
@@ -127,8 +123,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string HelpId {
             get {
-                string rc = mHelpId;
-                return rc;
+                return mHelpId;
             }
             set  {
                 this.mHelpId = value;
@@ -142,8 +137,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual SpcfUrl HelpURL {
             get {
-                SpcfUrl rc = mHelpURL;
-                return rc;
+                return mHelpURL;
             }
             set  {
                 this.mHelpURL = value;
@@ -157,8 +151,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string ProblemMessage {
             get {
-                string rc = mProblemMessage;
-                return rc;
+                return mProblemMessage;
             }
             set  {
                 this.mProblemMessage = value;
@@ -172,8 +165,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string Severity {
             get {
-                string rc = mSeverity;
-                return rc;
+                return mSeverity;
             }
             set  {
                 this.mSeverity = value;
@@ -187,8 +179,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string SolutionMessage {
             get {
-                string rc = mSolutionMessage;
-                return rc;
+                return mSolutionMessage;
             }
             set  {
                 this.mSolutionMessage = value;
@@ -202,8 +193,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string SupportMessage {
             get {
-                string rc = mSupportMessage;
-                return rc;
+                return mSupportMessage;
             }
             set  {
                 this.mSupportMessage = value;
