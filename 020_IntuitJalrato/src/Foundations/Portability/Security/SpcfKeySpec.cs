@@ -21,8 +21,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         public static SpcfKeySpec CreateInstance() 
         {
             // A new, unshared spec on each call.
-            SpcfKeySpec instance = new SpcfKeySpec();
-            return instance;
+            return new SpcfKeySpec();
         }
 
         #endregion FactoryMethod
@@ -36,8 +35,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                string result = this.algorithm;
-                return result;
+                return this.algorithm;
             }
             set 
             {
@@ -52,8 +50,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                string result = this.password;
-                return result;
+                return this.password;
             }
             set 
             {
@@ -71,8 +68,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                byte[] result = this.salt;
-                return result;
+                return this.salt;
             }
             set 
             {
@@ -89,8 +85,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                int result = this.iterationCount;
-                return result;
+                return this.iterationCount;
             }
             set 
             {
@@ -106,8 +101,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                int result = this.keySize;
-                return result;
+                return this.keySize;
             }
             set 
             {
@@ -124,8 +118,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                SpcfPasswordQualitySpec result =  this.spec;
-                return result;
+                return this.spec;
             }
             set 
             {
@@ -142,8 +135,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Security
         {
             get 
             {
-                string result = this.prf;
-                return result;
+                return this.prf;
             }
             set 
             {
