@@ -46,8 +46,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public string ToSpecific()
 		{
-			string result = mPath;
-			return result;
+			return mPath;
 		}
 
 		#endregion
@@ -282,8 +281,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override bool Exists()
 		{
-			bool result = System.IO.Directory.Exists(mPath);
-			return result;
+			return System.IO.Directory.Exists(mPath);
 		}
 
 		/// <summary>
@@ -294,8 +292,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		public override bool IsDirectory()
 		{
 			// Same test as Exists: for this class the path exists only as a directory.
-			bool result = System.IO.Directory.Exists(mPath);
-			return result;
+			return System.IO.Directory.Exists(mPath);
 		}
 
 		/// <summary>
@@ -306,8 +303,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override bool IsFile()
 		{
-			bool result = System.IO.File.Exists(mPath);
-			return result;
+			return System.IO.File.Exists(mPath);
 		}
 
 		/// <summary>
@@ -396,8 +392,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		{
 			get
 			{
-				string result = SpcfFileUtil.GetFullPath(mPath);
-				return result;
+				return SpcfFileUtil.GetFullPath(mPath);
 			}
 		}
 
@@ -512,8 +507,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override string ToString()
 		{
-			string result = this.Path;
-			return result;
+			return this.Path;
 		}
 
 		#endregion

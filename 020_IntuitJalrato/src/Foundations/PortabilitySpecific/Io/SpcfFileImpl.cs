@@ -46,8 +46,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public string ToSpecific()
 		{
-			string result = mPath;
-			return result;
+			return mPath;
 		}
 
 		#endregion
@@ -283,8 +282,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override bool Exists()
 		{
-			bool result = System.IO.File.Exists(mPath);
-			return result;
+			return System.IO.File.Exists(mPath);
 		}
 
 		/// <summary>
@@ -297,8 +295,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override bool IsDirectory()
 		{
-			bool result = System.IO.Directory.Exists(mPath);
-			return result;
+			return System.IO.Directory.Exists(mPath);
 		}
 
 		/// <summary>
@@ -311,8 +308,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override bool IsFile()
 		{
-			bool result = System.IO.File.Exists(mPath);
-			return result;
+			return System.IO.File.Exists(mPath);
 		}
 
 		/// <summary>
@@ -444,8 +440,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		{
 			get
 			{
-				string result = SpcfFileUtil.GetFullPath(mPath);
-				return result;
+				return SpcfFileUtil.GetFullPath(mPath);
 			}
 		}
 
@@ -512,8 +507,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </returns>
 		public override string ToString()
 		{
-			string result = this.Path;
-			return result;
+			return this.Path;
 		}
 
 		#endregion
