@@ -266,8 +266,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// Parsing uses only the date pattern set just before, so text must follow that form.
 			SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
 			dateFormat.SetPattern(dateEnum);
-			SpcfCalendar rc = dateFormat.Parse(text);
-			return rc;
+			return dateFormat.Parse(text);
 		}
 
 		/// <summary>
@@ -298,8 +297,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// The text must carry both the date part and the time part in the combined pattern.
 			SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
 			dateFormat.SetPattern(dateEnum, timeEnum);
-			SpcfCalendar rc = dateFormat.Parse(text);
-			return rc;
+			return dateFormat.Parse(text);
 		}
 
 		/// <summary>
@@ -325,8 +323,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// instance's Parse.
 			SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
 			dateFormat.SetPattern(dateTimeEnum);
-			SpcfCalendar rc = dateFormat.Parse(text);
-			return rc;
+			return dateFormat.Parse(text);
 		}
 
 		/// <summary>
@@ -345,8 +342,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// pattern.
 			SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
 			dateFormat.SetPattern(pattern);
-			SpcfCalendar rc = dateFormat.Parse(text);
-			return rc;
+			return dateFormat.Parse(text);
 		}
         
         /// <summary>
@@ -357,8 +353,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
         public static SpcfDateFormat CreateInstance() {
             // The new formatter has no pattern set by this code; call SetPattern before Format or
             // Parse.
-            SpcfDateFormat rc = SpcfFactory.Instance.CreateDateFormat();
-            return rc;
+            return SpcfFactory.Instance.CreateDateFormat();
         }   
         
         /// <summary>
@@ -370,8 +365,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
         public static SpcfDateFormat CreateInstance(SpcfLocaleInfo localeInfo) {
             // The static Format and Parse helpers above use the factory call without a locale; use
             // this one when a locale must apply.
-            SpcfDateFormat rc = SpcfFactory.Instance.CreateDateFormat(localeInfo);
-            return rc;
+            return SpcfFactory.Instance.CreateDateFormat(localeInfo);
         }
 	}
 }

@@ -119,8 +119,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			SpcfNumberFormat numberFormat = Intuit.Jalrato.Foundations.Portability.SpcfFactory.Instance.CreateNumberFormat();
 			numberFormat.SetPattern(pattern);
 
-			string formattedNumber = numberFormat.Format(number);
-			return formattedNumber;
+			return numberFormat.Format(number);
 		}
 
 		/// <summary> Creates a formatted number
@@ -144,8 +143,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			SpcfNumberFormat numberFormat = Intuit.Jalrato.Foundations.Portability.SpcfFactory.Instance.CreateNumberFormat();
 			numberFormat.SetPattern(pattern);
 
-			string formattedNumber = numberFormat.Format(number);
-			return formattedNumber;
+			return numberFormat.Format(number);
 		}
 
 		/// <summary> parses text from the beginning of the given string to produce a double.
@@ -162,8 +160,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// Parsing uses a default-context instance with no locale and no pattern set. How bad
 			// or partial text is handled depends on the platform's DoParseDouble.
 			SpcfNumberFormat numberFormat = Intuit.Jalrato.Foundations.Portability.SpcfFactory.Instance.CreateNumberFormat();
-			double value_Renamed = numberFormat.DoParseDouble(text);
-			return value_Renamed;
+			return numberFormat.DoParseDouble(text);
 		}
 		
 		/// <summary> parses text from the beginning of the given string to produce a long.
@@ -180,8 +177,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 			// Works like ParseDouble but goes through DoParseLong. Text whose value falls outside
 			// the long range is handled by the platform implementation.
 			SpcfNumberFormat numberFormat = Intuit.Jalrato.Foundations.Portability.SpcfFactory.Instance.CreateNumberFormat();
-			long value_Renamed = numberFormat.DoParseLong(text);
-			return value_Renamed;
+			return numberFormat.DoParseLong(text);
 		}
 		
 		/// <summary> Gets a number format with default context
@@ -192,8 +188,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		/// </returns>
 		public static SpcfNumberFormat CreateInstance() {
 			// Each call returns a new instance, and the factory chooses its default context.
-			SpcfNumberFormat numberFormat = SpcfFactory.Instance.CreateNumberFormat();
-			return numberFormat;
+			return SpcfFactory.Instance.CreateNumberFormat();
 		}
 		
 		/// <summary> Gets an number format using specific locale information.
@@ -209,8 +204,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		public static SpcfNumberFormat CreateInstance(SpcfLocaleInfo localeInfo) {
 			// The locale is passed through unchanged. A null localeInfo, which
 			// GetLocaleInfoFromString can return, reaches the factory as is.
-			SpcfNumberFormat numberFormat = SpcfFactory.Instance.CreateNumberFormat(localeInfo);
-			return numberFormat;
+			return SpcfFactory.Instance.CreateNumberFormat(localeInfo);
 		}
 	}
 }
