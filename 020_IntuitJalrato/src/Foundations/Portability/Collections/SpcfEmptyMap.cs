@@ -40,8 +40,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         public override Int32 GetHashCode()
         {
             // A constant 0 is consistent with Equals and with SpcfMap.GetHashCode on an empty map.
-            Int32 hashCode = 0;
-            return hashCode;
+            return 0;
         }
         
         /// <summary>
@@ -54,8 +53,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         public override V Add(K key, V val)
         {
             // Nothing is stored. The "old value" returned is always default(V).
-            V retVal = default(V);
-            return retVal;
+            return default(V);
         }
 
         /// <summary>
@@ -101,8 +99,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         /// <returns> null </returns>
         public override V GetItem(K key)
         {
-            V retVal = default(V);
-            return retVal;
+            return default(V);
         }
 
         /// <summary>
@@ -112,8 +109,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         /// <returns> null </returns>
         public override V Remove(K key)
         {
-            V retVal = default(V);
-            return retVal;
+            return default(V);
         }
 
         /// <summary>
@@ -145,8 +141,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
             {
                 // A new empty list is built on each call, so callers may change it without
                 // affecting this map.
-                SpcfCollection<K> keyList = SpcfFactory.Instance.CreateArrayList<K>();
-                return keyList;
+                return SpcfFactory.Instance.CreateArrayList<K>();
             }
         }
 
@@ -158,8 +153,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         {
             get
             {
-                SpcfCollection<V> valueList = SpcfFactory.Instance.CreateArrayList<V>();
-                return valueList;
+                return SpcfFactory.Instance.CreateArrayList<V>();
             }
         }
 
