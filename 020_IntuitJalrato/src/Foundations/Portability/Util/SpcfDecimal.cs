@@ -57,28 +57,23 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		public abstract SpcfDecimal Remainder(SpcfDecimal val);
 
 		public static SpcfDecimal CreateInstance(string decimalString) {
-			SpcfDecimal decimalVar = SpcfFactory.Instance.CreateDecimal(decimalString);
-			return decimalVar;
+			return SpcfFactory.Instance.CreateDecimal(decimalString);
 		}
 		
 		public static SpcfDecimal CreateInstance(byte[] bytes) {
-			SpcfDecimal decimalVar = SpcfFactory.Instance.CreateDecimal(bytes);
-			return decimalVar;
+			return SpcfFactory.Instance.CreateDecimal(bytes);
 		}
 
 		public static SpcfDecimal CreateInstance(double decimalVar) {
-			SpcfDecimal d = SpcfFactory.Instance.CreateDecimal(decimalVar);
-			return d;
+			return SpcfFactory.Instance.CreateDecimal(decimalVar);
 		}
 
 		public static SpcfDecimal CreateInstance(Int64 decimalVar) {
-			SpcfDecimal d = SpcfFactory.Instance.CreateDecimal(decimalVar);
-			return d;
+			return SpcfFactory.Instance.CreateDecimal(decimalVar);
 		}
 
 		public static SpcfDecimal CreateInstance(int sign, Int64 integerPart, int fractionalPart, int scale) {
-			SpcfDecimal d = SpcfFactory.Instance.CreateDecimal(sign, integerPart, fractionalPart, scale);
-			return d;
+			return SpcfFactory.Instance.CreateDecimal(sign, integerPart, fractionalPart, scale);
 		}
 
 		public abstract override string ToString();

@@ -1111,26 +1111,22 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 
 		public override bool IsNAN()
 		{
-		        bool result = (mType == NaNType);
-		        return result;
+		        return (mType == NaNType);
 		}
 
 		public override bool IsPositiveInfinity()
 		{
-		        bool result = (mType == PositiveInfinityType);
-		        return result;
+		        return (mType == PositiveInfinityType);
 		}
 
 		public override bool IsNegativeInfinity()
 		{
-		        bool result = (mType == NegativeInfinityType);
-		        return result;
+		        return (mType == NegativeInfinityType);
 		}
 
 		public override bool IsNumber()
 		{
-		        bool result = (mType == SpcfDecimalType);
-		        return result;
+		        return (mType == SpcfDecimalType);
 		}
 
 		/// <summary>
@@ -1140,8 +1136,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		public decimal ToSpecific()
 		{
 		        // Only valid for ordinary numbers, since mDecimal is null for infinities and NaN.
-		        decimal dVal = mDecimal.ToDecimal();
-		        return dVal;
+		        return mDecimal.ToDecimal();
 		}
 		#endregion
 	
