@@ -98,8 +98,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Threading
         /// </summary>
         public Thread ToSpecific()
         {
-            Thread ret = mThread;
-            return ret;
+            return mThread;
         }
         #endregion
  
@@ -133,8 +132,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Threading
             {
                 ObjectSemanticCheck();
                 // A thread with no name is reported as an empty string, never null.
-                string ret = (mThread.Name == null) ? string.Empty : mThread.Name;
-                return ret;
+                return (mThread.Name == null) ? string.Empty : mThread.Name;
             }
             set
             {
@@ -291,8 +289,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Threading
             get
             {
                 ObjectSemanticCheck();
-                bool ret = mThread.IsBackground;
-                return ret;
+                return mThread.IsBackground;
             }
             set
             {
@@ -326,8 +323,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Threading
             get
             {
                 ObjectSemanticCheck();
-                long ret = mThread.ManagedThreadId;
-                return ret;
+                return mThread.ManagedThreadId;
             }
         }
  
@@ -404,8 +400,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Threading
             {
                 // A new wrapper is returned on each call. These wrappers compare equal through
                 // Equals, not by reference.
-                SpcfThread ret = new SpcfThreadImpl(Thread.CurrentThread);
-                return ret;
+                return new SpcfThreadImpl(Thread.CurrentThread);
             }
         }
         #endregion
