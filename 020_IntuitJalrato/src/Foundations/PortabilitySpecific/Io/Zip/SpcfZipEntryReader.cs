@@ -98,18 +98,15 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         //
 
         public override bool CanRead() {
-            bool result = !mClosed;
-            return result;
+            return !mClosed;
         }
 
         public override bool CanSeek() {
-            bool result = false;
-            return result;
+            return false;
         }
     
         public override bool CanWrite() {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public override void Flush() {
@@ -161,8 +158,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
             if ( b ) {
                 throw new SpcfEofException();
             }
-            byte bresult = (byte)result;
-            return bresult;
+            return (byte)result;
         }
             
         public override long Seek(long position, SpcfSeekOriginEnum origin) {

@@ -165,8 +165,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         /// </summary>
         public override String Name {
             get {
-                String result = mPlatformSpecific.Name;
-                return result;
+                return mPlatformSpecific.Name;
             }
         }
 
@@ -202,8 +201,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
                 // Each access builds a new iterator over the library's own entry enumerator.
                 IEnumerator licenseEnumerator = mPlatformSpecific.GetEnumerator();
                 SpcfZipEntryEnumerator<SpcfZipEntry> enumerator = new SpcfZipEntryEnumerator<SpcfZipEntry>(licenseEnumerator); // get the enumerator
-                ISpcfIterator<SpcfZipEntry> iterator = new SpcfIteratorImpl<SpcfZipEntry>( enumerator );
-                return iterator;
+                return new SpcfIteratorImpl<SpcfZipEntry>( enumerator );
             }
         }
 
@@ -228,8 +226,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         /// </summary>
 
         public ZipFile ToSpecific() {
-            ZipFile result = mPlatformSpecific;
-            return result;
+            return mPlatformSpecific;
         }
     }
     
@@ -249,8 +246,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         public virtual T Current {
             get {
                 // T must be assignable from SpcfZipEntryImpl, or this cast throws.
-                T result = (T)((IEnumerator)this).Current;
-                return result;
+                return (T)((IEnumerator)this).Current;
             }
         }
 
@@ -264,8 +260,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         }
      
         public virtual bool MoveNext() {
-            bool result = mEnumerator.MoveNext();
-            return result;
+            return mEnumerator.MoveNext();
         }
 
         public virtual void Reset() {

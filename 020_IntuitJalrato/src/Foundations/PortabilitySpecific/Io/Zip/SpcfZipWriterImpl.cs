@@ -285,8 +285,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         public virtual System.IO.Stream ToOutputStream() {
             // Writing to this stream directly bypasses the closed flag, the duplicate-name check
             // and the exception translation.
-            System.IO.Stream result = mPlatformSpecific;
-            return result;
+            return mPlatformSpecific;
         }
 
         //
@@ -302,18 +301,15 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         }
 
         public override bool CanRead() {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public override bool CanSeek() {
-            bool result = false;
-            return result;
+            return false;
         }
     
         public override bool CanWrite() {
-            bool result = true;
-            return result;
+            return true;
         }
             
         public override long Length {
@@ -371,8 +367,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         }
 
         public ZipOutputStream ToSpecific() {
-            ZipOutputStream result = mPlatformSpecific;
-            return result;
+            return mPlatformSpecific;
         }
     }
 }
