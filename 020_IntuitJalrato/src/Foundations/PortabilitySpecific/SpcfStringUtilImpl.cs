@@ -20,8 +20,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		{
 			CheckIsNotNull(strA, "strA");
 			CheckIsNotNull(strB, "strB");
-			int result = string.Compare(strA, strB, true);
-			return result;
+			return string.Compare(strA, strB, true);
 		}
 		#endregion DoCompareStringsIgnoreCase
 
@@ -43,8 +42,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 				// fall to default it encoding was not provided
 				c = System.Text.Encoding.Default;
 			}
-			byte[] bytes = c.GetBytes(s);
-			return bytes;
+			return c.GetBytes(s);
 		}
 		#endregion DoGetBytes
 		#region DoGetChars
@@ -84,8 +82,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 				// does not refer to a plain (...) group.
 				System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(regex, 
 					System.Text.RegularExpressions.RegexOptions.ExplicitCapture);
-				string aString = r.Replace(s, replacement);
-				return aString;
+				return r.Replace(s, replacement);
 			}
 			catch(System.ArgumentException e)
 			{
@@ -109,8 +106,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 				System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(regex, 
 					System.Text.RegularExpressions.RegexOptions.ExplicitCapture);
 				// A count of 1 replaces only the leftmost match.
-				string aString = r.Replace(s, replacement, 1);
-				return aString;
+				return r.Replace(s, replacement, 1);
 			}
 			catch(System.ArgumentException e)
 			{
