@@ -16,16 +16,14 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedField, "encapsulated field");
         Type clrDeclaringClass = mEncapsulatedField.DeclaringType;
-        SpcfClass answer = new SpcfClassImpl(clrDeclaringClass);
-        return answer;
+        return new SpcfClassImpl(clrDeclaringClass);
       }
     }
     public override SpcfClass FieldType {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedField, "encapsulated field");
         Type clrType = mEncapsulatedField.FieldType;
-        SpcfClass answer = new SpcfClassImpl(clrType);
-        return answer;
+        return new SpcfClassImpl(clrType);
       }
     }
     ///<summary>
@@ -114,8 +112,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
       return mEncapsulatedField.ToString();
     }
     public FieldInfo ToSpecific() {
-      FieldInfo answer = mEncapsulatedField;
-      return answer;
+      return mEncapsulatedField;
     }
 
     ///<summary>Returns the type of the specified field in a (possibly) genericized string form</summary>
@@ -124,8 +121,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedField, "encapsulated field");
         // This uses the same rewrite as the property and method types, so "Dictionary`2[K,V]"
         // becomes "Dictionary<K,V>", nested generic arguments and array element types included.
-        string answer = SpcfPropertyImpl.ToGenericName(mEncapsulatedField.FieldType);
-        return answer;
+        return SpcfPropertyImpl.ToGenericName(mEncapsulatedField.FieldType);
       }
     }
 

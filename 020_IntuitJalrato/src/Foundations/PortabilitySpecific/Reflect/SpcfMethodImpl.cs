@@ -48,8 +48,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedMethod, "encapsulated Method");
         Type clrDeclaringClass = mEncapsulatedMethod.DeclaringType;
-        SpcfClass answer = new SpcfClassImpl(clrDeclaringClass);
-        return answer;
+        return new SpcfClassImpl(clrDeclaringClass);
       }
     }
     public override int GetHashCode() {
@@ -115,8 +114,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
     public override SpcfClass ReturnType {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedMethod, "encapsulated Method");
-        SpcfClass answer = new SpcfClassImpl(mEncapsulatedMethod.ReturnType);
-        return answer;
+        return new SpcfClassImpl(mEncapsulatedMethod.ReturnType);
       }
     }
     ///<summary>Compares the Methods.</summary>
@@ -140,8 +138,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
         // ReturnParameter.ParameterType is the same type as ReturnType. A void method yields
         // "System.Void", which has no backtick and passes through unchanged.
         // "Nullable`1[System.Int32]" becomes "Nullable<System.Int32>".
-        string result = SpcfPropertyImpl.ToGenericName(mEncapsulatedMethod.ReturnParameter.ParameterType);
-        return result;
+        return SpcfPropertyImpl.ToGenericName(mEncapsulatedMethod.ReturnParameter.ParameterType);
       }
     }
     ///<summary>Returns an array of the Method's parameter types' names.</summary>
@@ -158,8 +155,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
     }
 
     public MethodInfo ToSpecific() {
-      MethodInfo answer = mEncapsulatedMethod;
-      return answer;
+      return mEncapsulatedMethod;
     }
     ///<summary>Returns true if and only if the Method has type parameters.</summary>
     public override bool IsGenericMethod() {

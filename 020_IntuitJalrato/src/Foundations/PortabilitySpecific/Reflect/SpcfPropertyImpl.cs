@@ -112,8 +112,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			get
 			{
 				SpcfParamValidator.CheckIsNotNull(mEncapsulatedProperty, "encapsulated property");
-				SpcfClass sc = new SpcfClassImpl(mEncapsulatedProperty.DeclaringType);
-				return sc;
+				return new SpcfClassImpl(mEncapsulatedProperty.DeclaringType);
 			}
 		}
 
@@ -122,8 +121,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			get
 			{
 				SpcfParamValidator.CheckIsNotNull(mEncapsulatedProperty, "encapsulated property");
-				string s = mEncapsulatedProperty.Name;
-				return s;
+				return mEncapsulatedProperty.Name;
 			}
 		}
 
@@ -145,8 +143,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			get
 			{
 				SpcfParamValidator.CheckIsNotNull(mEncapsulatedProperty, "encapsulated property");
-				SpcfClass sc = new SpcfClassImpl(mEncapsulatedProperty.PropertyType);
-				return sc;
+				return new SpcfClassImpl(mEncapsulatedProperty.PropertyType);
 			}
 		} // type
 
@@ -206,8 +203,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 // "System.Collections.Generic.List`1[System.String]". The helper below rewrites
                 // that to "System.Collections.Generic.List<System.String>", including nested
                 // generic arguments and array element types.
-                string rType = ToGenericName(mEncapsulatedProperty.PropertyType);
-                return rType; 
+                return ToGenericName(mEncapsulatedProperty.PropertyType);
 			}
 		} // getGenericType
 
