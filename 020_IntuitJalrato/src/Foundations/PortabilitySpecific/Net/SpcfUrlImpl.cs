@@ -278,8 +278,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Net
 			get
 			{
 				AssertInit();
-				int result = mPlatformSpecific.Port;
-				return result;
+				return mPlatformSpecific.Port;
 			}
 		}
 
@@ -317,8 +316,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Net
 			get
 			{
 				AssertInit();
-				string result = mPlatformSpecific.Scheme;
-				return result;
+				return mPlatformSpecific.Scheme;
 			}
 		}
 
@@ -383,8 +381,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Net
 		/// <returns></returns>
 		public string ToSpecific()
 		{
-			string retVal = mURL;
-			return retVal;
+			return mURL;
 		}
 
 		/// <summary>
@@ -392,8 +389,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Net
 		/// </summary>
 		public override String ToString()
 		{
-			string retVal = mURL;
-			return retVal;
+			return mURL;
 		}
 
 		/// <summary>
