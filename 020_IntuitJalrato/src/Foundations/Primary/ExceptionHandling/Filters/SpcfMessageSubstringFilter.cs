@@ -10,7 +10,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Filters
 	/// <summary>
 	/// <b>PURPOSE:             </b>To Create a filter based on a substring of the exception message
 	/// <br>                     
-	/// <br><b>NIS:                 </b> [8/16/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622615], [Reviewed]
+	/// <br><b>NIS:                 </b> [8/16/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// <br>                     
 	/// <br><b>DEPENDENCIES:       </b>SpcfExceptionFilter
 	/// </summary>

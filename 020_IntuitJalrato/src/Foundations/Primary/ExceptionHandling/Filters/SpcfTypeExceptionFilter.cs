@@ -8,7 +8,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Filters
 {
 	/// <summary><b>PURPOSE:             </b> To Create a filter based on the type of an exception.
 	/// <br>                     
-	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622281], [Reviewed]
+	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// <br>                     
 	/// <br><b>DEPENDENCIES:       </b>SpcfExceptionFilter
 	/// </summary>

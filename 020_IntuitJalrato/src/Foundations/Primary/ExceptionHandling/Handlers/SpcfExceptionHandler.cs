@@ -9,7 +9,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Handlers
 	/// <summary>
 	/// <b>PURPOSE:             </b> To Create an exception handler base class.
 	/// <br>                     
-	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622281], [Reviewed]
+	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// </summary>
 	internal abstract class SpcfExceptionHandler : ISpcfExceptionHandler 
 	{

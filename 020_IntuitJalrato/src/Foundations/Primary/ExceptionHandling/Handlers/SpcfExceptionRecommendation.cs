@@ -12,7 +12,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Handlers
 	/// is left blank and needs to be implemented by the client API.  An implementation of this class can be
 	/// provided by using the Factory method provided.
 	/// <br>                     
-	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622281], [Reviewed]
+	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// <br>                     
 	/// <br><b>DEPENDENCIES:       </b>Exception
 	/// </summary>

@@ -10,7 +10,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Handlers
 	/// <b>PURPOSE:             </b> To Create an exception handler based on sending
 	/// a notification, but rethrowing the exception.
 	/// <br>                     
-	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622281], [Reviewed]
+	/// <br><b>NIS:                 </b> [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// <br>                     
 	/// <br><b>DEPENDENCIES:       </b>SpcfExceptionHandler
 	/// </summary>

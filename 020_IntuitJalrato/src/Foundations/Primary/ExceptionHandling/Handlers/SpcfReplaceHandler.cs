@@ -12,7 +12,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Handlers
 	/// an exception with another.
 	/// <br>
 	/// <br><b>NIS:                 </b>
-	/// [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1],[JALRATO04622281], [Reviewed]
+	/// [8/13/2004], [Foundations v 1.1], [Exception Framework Wave 1], [Reviewed]
 	/// <br>
 	/// <br><b>DEPENDENCIES:       </b>SpcfExceptionHandler
 	/// </summary>
