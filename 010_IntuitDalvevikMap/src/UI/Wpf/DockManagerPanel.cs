@@ -164,89 +164,89 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         protected Size ArrangeChildrenOverride(UIElementCollection children, Size finalSize)
         {
-            double num = 0.0;
-            double num2 = 0.0;
-            double num3 = 0.0;
+            double x = 0.0;
+            double y = 0.0;
+            double rowHeight = 0.0;
             if (this._sortedItems != null)
             {
-                double num4 = double.NaN;
+                double currentRow = double.NaN;
                 foreach (SortedDockItem sortedDockItem in this._sortedItems)
                 {
                     if (sortedDockItem.IsDocked)
                     {
                         Point location;
-                        if (sortedDockItem.Item.Row != num4)
+                        if (sortedDockItem.Item.Row != currentRow)
                         {
-                            num4 = sortedDockItem.Item.Row;
-                            num2 += num3;
-                            location = new Point(0.0, num2);
+                            currentRow = sortedDockItem.Item.Row;
+                            y += rowHeight;
+                            location = new Point(0.0, y);
                             // The x cursor and row height already include the trailing splitter
                             // gap.
-                            num = sortedDockItem.ActualSize.Width + this.splitterSize;
-                            num3 = sortedDockItem.ActualSize.Height + this.splitterSize;
+                            x = sortedDockItem.ActualSize.Width + this.splitterSize;
+                            rowHeight = sortedDockItem.ActualSize.Height + this.splitterSize;
                         }
                         else
                         {
-                            location = new Point(num, num2);
-                            num += sortedDockItem.ActualSize.Width + this.splitterSize;
-                            num3 = Math.Max(num3, sortedDockItem.ActualSize.Height + this.splitterSize);
+                            location = new Point(x, y);
+                            x += sortedDockItem.ActualSize.Width + this.splitterSize;
+                            rowHeight = Math.Max(rowHeight, sortedDockItem.ActualSize.Height + this.splitterSize);
                         }
-                        DockManagerItem dockManagerItem = null;
+                        DockManagerItem overflowHolder = null;
                         // All tabs of a group share one rectangle; TabOffset shifts each header
                         // right by the widths of the headers before it.
                         if (sortedDockItem.IsTabGroup)
                         {
-                            double num5 = 0.0;
+                            double tabOffset = 0.0;
                             for (int i = 0; i < sortedDockItem.TabItems.Count; i++)
                             {
-                                DockManagerItem dockManagerItem2 = sortedDockItem.TabItems[i];
-                                dockManagerItem2.TabOffset = new Thickness(num5, 0.0, 0.0, 0.0);
-                                dockManagerItem2.Arrange(new Rect(location, sortedDockItem.ActualSize));
+                                DockManagerItem tabItem = sortedDockItem.TabItems[i];
+                                tabItem.TabOffset = new Thickness(tabOffset, 0.0, 0.0, 0.0);
+                                tabItem.Arrange(new Rect(location, sortedDockItem.ActualSize));
                                 sortedDockItem.Location = location;
-                                num5 += dockManagerItem2.TabElement.ActualWidth;
+                                tabOffset += tabItem.TabElement.ActualWidth;
                                 // The header is measured unconstrained so its full desired width
                                 // is used in the overflow test.
-                                dockManagerItem2.TabElement.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-                                double num6 = num5 - dockManagerItem2.TabElement.ActualWidth + dockManagerItem2.TabElement.DesiredSize.Width;
+                                tabItem.TabElement.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                                double tabRight = tabOffset - tabItem.TabElement.ActualWidth + tabItem.TabElement.DesiredSize.Width;
                                 // Every tab but the last reserves MoreTabWidth for the overflow
                                 // button.
                                 if (i < sortedDockItem.TabItems.Count - 1)
                                 {
-                                    num6 += dockManagerItem2.MoreTabWidth;
+                                    tabRight += tabItem.MoreTabWidth;
                                 }
                                 // The first tab too wide for the pane becomes the overflow holder
                                 // with a fresh list holding itself. Later overflowing tabs are
                                 // appended to that list, and their own lists are cleared.
-                                if (num6 > sortedDockItem.ActualSize.Width)
+                                if (tabRight > sortedDockItem.ActualSize.Width)
                                 {
-                                    if (dockManagerItem == null)
+                                    if (overflowHolder == null)
                                     {
-                                        dockManagerItem2.MoreTabs = new System.Collections.ObjectModel.ObservableCollection<MoreItemData>();
-                                        dockManagerItem2.MoreTabs.Add(new MoreItemData
+                                        tabItem.MoreTabs = new System.Collections.ObjectModel.ObservableCollection<MoreItemData>();
+                                        tabItem.MoreTabs.Add(new MoreItemData
                                         {
-                                            Header = dockManagerItem2.Header,
-                                            Item = dockManagerItem2
+                                            Header = tabItem.Header,
+                                            Item = tabItem
                                         });
-                                        dockManagerItem2.IsMoreTabGroup = true;
-                                        dockManagerItem = dockManagerItem2;
+                                        tabItem.IsMoreTabGroup = true;
+                                        overflowHolder = tabItem;
                                     }
                                     else
                                     {
-                                        dockManagerItem2.IsMoreTab = true;
-                                        dockManagerItem2.IsMoreTabGroup = false;
-                                        dockManagerItem2.MoreTabs = null;
-                                        dockManagerItem.MoreTabs.Add(new MoreItemData
+                                        tabItem.IsMoreTab = true;
+                                        tabItem.IsMoreTabGroup = false;
+                                        tabItem.MoreTabs = null;
+                                        overflowHolder.MoreTabs.Add(new MoreItemData
                                         {
-                                            Header = dockManagerItem2.Header,
-                                            Item = dockManagerItem2
+                                            Header = tabItem.Header,
+                                            Item = tabItem
                                         });
                                     }
                                 }
                                 else
                                 {
-                                    dockManagerItem2.IsMoreTab = false;
-                                    dockManagerItem2.IsMoreTabGroup = false;
-                                    dockManagerItem2.MoreTabs = null;
+                                    tabItem.IsMoreTab = false;
+                                    tabItem.IsMoreTabGroup = false;
+                                    tabItem.MoreTabs = null;
                                 }
                             }
                         }
