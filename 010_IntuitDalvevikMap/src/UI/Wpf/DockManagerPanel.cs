@@ -125,20 +125,20 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             if (this._sortedItems != null)
             {
                 DockManager dockManager = (DockManager)ItemsControl.GetItemsOwner(this);
-                bool flag = false;
+                bool hit = false;
                 foreach (SortedDockItem sortedDockItem in this._sortedItems)
                 {
-                    Rect rect2 = new Rect(sortedDockItem.Location, sortedDockItem.ActualSize);
-                    if (rect2.Contains(position))
+                    Rect bounds = new Rect(sortedDockItem.Location, sortedDockItem.ActualSize);
+                    if (bounds.Contains(position))
                     {
-                        flag = true;
-                        dockManager.UpdateDockItemDrag(new UpdateDockItemDragEventArgs(draggedItem, rect2, this._PreviousDraggedOverItem, sortedDockItem.Item, position));
+                        hit = true;
+                        dockManager.UpdateDockItemDrag(new UpdateDockItemDragEventArgs(draggedItem, bounds, this._PreviousDraggedOverItem, sortedDockItem.Item, position));
                         this._PreviousDraggedOverItem = sortedDockItem.Item;
                         this._DragOverItem = sortedDockItem;
                         break;
                     }
                 }
-                if (!flag)
+                if (!hit)
                 {
                     dockManager.UpdateDockItemDrag(new UpdateDockItemDragEventArgs(draggedItem, Rect.Empty, this._PreviousDraggedOverItem, null, position));
                     this._PreviousDraggedOverItem = null;
@@ -276,79 +276,79 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         private Size MeasureRow(double locationY, Size availableSize, IList<SortedDockItem> items)
         {
-            double num = 0.0;
-            int num2 = 0;
-            int num3 = 0;
-            bool flag = false;
+            double fixedWidth = 0.0;
+            int fixedCount = 0;
+            int index = 0;
+            bool lastMadeFlexible = false;
             foreach (SortedDockItem sortedDockItem in items)
             {
                 if (!double.IsNaN(sortedDockItem.DockWidth) && items.Count > 1)
                 {
-                    if (num2 + 1 < items.Count)
+                    if (fixedCount + 1 < items.Count)
                     {
-                        num2++;
-                        num += sortedDockItem.DockWidth;
+                        fixedCount++;
+                        fixedWidth += sortedDockItem.DockWidth;
                     }
                     else
                     {
-                        flag = true;
+                        lastMadeFlexible = true;
                     }
                 }
-                num3++;
+                index++;
             }
-            double num4 = 0.0;
-            num3 = 0;
-            foreach (SortedDockItem sortedDockItem2 in items)
+            double x = 0.0;
+            index = 0;
+            foreach (SortedDockItem sortedDockItem in items)
             {
-                Size availableSize2;
-                if (double.IsNaN(sortedDockItem2.DockWidth) || items.Count == 1 || (num3 == items.Count - 1 && flag))
+                Size paneSize;
+                if (double.IsNaN(sortedDockItem.DockWidth) || items.Count == 1 || (index == items.Count - 1 && lastMadeFlexible))
                 {
-                    availableSize2 = new Size(Math.Max((availableSize.Width - num) / (double)(items.Count - num2), 0.0), availableSize.Height);
+                    paneSize = new Size(Math.Max((availableSize.Width - fixedWidth) / (double)(items.Count - fixedCount), 0.0), availableSize.Height);
                 }
                 else
                 {
-                    availableSize2 = new Size(sortedDockItem2.DockWidth, availableSize.Height);
+                    paneSize = new Size(sortedDockItem.DockWidth, availableSize.Height);
                 }
                 // Keeps the width at zero or above when fixed widths exceed the row.
-                availableSize2.Width = Math.Max(availableSize2.Width, 0.0);
-                if (sortedDockItem2.IsTabGroup)
+                paneSize.Width = Math.Max(paneSize.Width, 0.0);
+                if (sortedDockItem.IsTabGroup)
                 {
-                    foreach (DockManagerItem dockManagerItem in sortedDockItem2.TabItems)
+                    foreach (DockManagerItem tabItem in sortedDockItem.TabItems)
                     {
-                        dockManagerItem.Measure(availableSize2);
+                        tabItem.Measure(paneSize);
                     }
                 }
                 else
                 {
-                    sortedDockItem2.Item.Measure(availableSize2);
+                    sortedDockItem.Item.Measure(paneSize);
                 }
-                sortedDockItem2.ActualSize = availableSize2;
-                num4 += availableSize2.Width;
+                sortedDockItem.ActualSize = paneSize;
+                x += paneSize.Width;
                 // Splitters are not built while a pane is being dragged.
-                if (!this.IsDraggingItem && num3 < items.Count - 1)
+                if (!this.IsDraggingItem && index < items.Count - 1)
                 {
                     SplitterInfo splitterInfo = new SplitterInfo
                     {
                         Direction = SplitterResizeDirection.LeftRight,
-                        Fill = new Rect(num4, locationY, this.splitterSize, availableSize2.Height)
+                        Fill = new Rect(x, locationY, this.splitterSize, paneSize.Height)
                     };
                     // The first splitter resizes the pane on its left. Later splitters resize the
                     // pane on their right, with the drag direction inverted.
-                    if (num3 == 0)
+                    if (index == 0)
                     {
-                        splitterInfo.ResizeItems.Add(items[num3].Item);
-                        splitterInfo.UnresizedItems.Add(items[num3 + 1].Item);
+                        splitterInfo.ResizeItems.Add(items[index].Item);
+                        splitterInfo.UnresizedItems.Add(items[index + 1].Item);
                     }
                     else
                     {
                         splitterInfo.InvertResize = true;
-                        splitterInfo.ResizeItems.Add(items[num3 + 1].Item);
-                        splitterInfo.UnresizedItems.Add(items[num3].Item);
+                        splitterInfo.ResizeItems.Add(items[index + 1].Item);
+                        splitterInfo.UnresizedItems.Add(items[index].Item);
                     }
                     this._Splitters.Add(splitterInfo);
-                    num4 += this.splitterSize;
+                    x += this.splitterSize;
                 }
-                num3++;
+                index++;
             }
             return availableSize;
         }
@@ -365,30 +365,30 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         private void ResolveTabs()
         {
-            SortedDockItem sortedDockItem = null;
+            SortedDockItem group = null;
             DockManager dockManager = (DockManager)ItemsControl.GetItemsOwner((DependencyObject)this);
             for (int i = 0; i < this._sortedItems.Count; i++)
             {
-                SortedDockItem sortedDockItem2 = this._sortedItems[i];
-                if (!sortedDockItem2.IsTabGroup || sortedDockItem2.Item.IsDragged)
+                SortedDockItem current = this._sortedItems[i];
+                if (!current.IsTabGroup || current.Item.IsDragged)
                 {
-                    sortedDockItem2.Item.IsTab = false;
+                    current.Item.IsTab = false;
                 }
-                if (sortedDockItem == null)
+                if (group == null)
                 {
-                    sortedDockItem = sortedDockItem2;
+                    group = current;
                 }
-                else if (sortedDockItem.IsInTabGroup(sortedDockItem2))
+                else if (group.IsInTabGroup(current))
                 {
-                    if (!sortedDockItem2.Item.IsDragged)
+                    if (!current.Item.IsDragged)
                     {
-                        if (!sortedDockItem.IsTabGroup)
+                        if (!group.IsTabGroup)
                         {
-                            sortedDockItem.Item.IsTab = true;
-                            sortedDockItem.IsTabGroup = true;
+                            group.Item.IsTab = true;
+                            group.IsTabGroup = true;
                         }
-                        sortedDockItem2.Item.IsTab = true;
-                        sortedDockItem.TabItems.Add(sortedDockItem2.Item);
+                        current.Item.IsTab = true;
+                        group.TabItems.Add(current.Item);
                         // Removing the merged item and stepping i back keeps the loop on the next
                         // unvisited item.
                         this._sortedItems.RemoveAt(i);
@@ -397,22 +397,22 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                 }
                 else
                 {
-                    if (sortedDockItem.TabItems.Count > 0)
+                    if (group.TabItems.Count > 0)
                     {
-                        sortedDockItem.SetupSelectedTab();
+                        group.SetupSelectedTab();
                     }
                     else
                     {
-                        sortedDockItem.Item.IsTab = false;
+                        group.Item.IsTab = false;
                     }
-                    sortedDockItem = sortedDockItem2;
+                    group = current;
                 }
             }
-            if (sortedDockItem != null && sortedDockItem.TabItems.Count > 0)
+            if (group != null && group.TabItems.Count > 0)
             {
                 // Only the final group's SetupSelectedTab result can trigger NormalizeIndices.
-                int num = sortedDockItem.SetupSelectedTab();
-                if (1 == num)
+                int setupResult = group.SetupSelectedTab();
+                if (1 == setupResult)
                 {
                     dockManager.NormalizeIndices();
                 }
@@ -427,16 +427,16 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         private RowInfoCollection ResolveRows()
         {
             RowInfoCollection rowInfoCollection = new RowInfoCollection();
-            int num = -1;
-            double num2 = double.NaN;
+            int rowIndex = -1;
+            double currentRow = double.NaN;
             foreach (SortedDockItem sortedDockItem in this._sortedItems)
             {
                 if (sortedDockItem.IsDocked)
                 {
-                    if (sortedDockItem.Item.Row != num2)
+                    if (sortedDockItem.Item.Row != currentRow)
                     {
-                        num2 = sortedDockItem.Item.Row;
-                        num++;
+                        currentRow = sortedDockItem.Item.Row;
+                        rowIndex++;
                         RowInfo rowInfo = new RowInfo();
                         if (!double.IsNaN(sortedDockItem.DockHeight))
                         {
@@ -453,9 +453,9 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     {
                         if (!double.IsNaN(sortedDockItem.DockHeight))
                         {
-                            rowInfoCollection.Rows[num].DesiredHeight = double.IsNaN(rowInfoCollection.Rows[num].DesiredHeight) ? sortedDockItem.DockHeight : Math.Max(sortedDockItem.DockHeight, rowInfoCollection.Rows[num].DesiredHeight);
+                            rowInfoCollection.Rows[rowIndex].DesiredHeight = double.IsNaN(rowInfoCollection.Rows[rowIndex].DesiredHeight) ? sortedDockItem.DockHeight : Math.Max(sortedDockItem.DockHeight, rowInfoCollection.Rows[rowIndex].DesiredHeight);
                         }
-                        rowInfoCollection.Rows[num].Items.Add(sortedDockItem);
+                        rowInfoCollection.Rows[rowIndex].Items.Add(sortedDockItem);
                     }
                 }
                 else
@@ -463,26 +463,26 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     sortedDockItem.ActualSize = sortedDockItem.Item.RenderSize;
                 }
             }
-            int num3 = 0;
-            foreach (RowInfo rowInfo2 in rowInfoCollection.Rows)
+            int index = 0;
+            foreach (RowInfo rowInfo in rowInfoCollection.Rows)
             {
                 // The last row is forced to auto height when no earlier row is auto, so at least
                 // one row always takes the remaining height.
-                if (num3 + 1 == rowInfoCollection.Rows.Count && rowInfoCollection.AutoColumnCount == 0)
+                if (index + 1 == rowInfoCollection.Rows.Count && rowInfoCollection.AutoColumnCount == 0)
                 {
-                    rowInfo2.DesiredHeight = double.NaN;
+                    rowInfo.DesiredHeight = double.NaN;
                     rowInfoCollection.AutoColumnCount++;
                 }
-                else if (rowInfo2.HasHeight)
+                else if (rowInfo.HasHeight)
                 {
-                    rowInfoCollection.TotalUsedHeight += rowInfo2.DesiredHeight;
+                    rowInfoCollection.TotalUsedHeight += rowInfo.DesiredHeight;
                 }
                 else
                 {
-                    rowInfo2.DesiredHeight = double.NaN;
+                    rowInfo.DesiredHeight = double.NaN;
                     rowInfoCollection.AutoColumnCount++;
                 }
-                num3++;
+                index++;
             }
             return rowInfoCollection;
         }
@@ -512,21 +512,21 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             this._sortedItems.Sort();
             this.ResolveTabs();
             RowInfoCollection rowInfoCollection = this.ResolveRows();
-            int num = 0;
-            int num2 = rowInfoCollection.Rows.Count - 1;
+            int rowIndex = 0;
+            int rowGaps = rowInfoCollection.Rows.Count - 1;
             // Reserves the gaps between rows first. Example: 3 rows with splitterSize 4 remove 8
             // from the height, never going below 0.
-            availableSize.Height = Math.Max(0.0, availableSize.Height - (double)num2 * this.splitterSize);
+            availableSize.Height = Math.Max(0.0, availableSize.Height - (double)rowGaps * this.splitterSize);
             foreach (RowInfo row in rowInfoCollection.Rows)
             {
                 Size rowAvailableSize = rowInfoCollection.GetRowAvailableSize(row, availableSize);
-                int num3 = row.Items.Count - 1;
+                int paneGaps = row.Items.Count - 1;
                 // Reserves the splitter gaps between the panes of this row.
-                rowAvailableSize.Width -= (double)num3 * this.splitterSize;
-                Size size2 = this.MeasureRow(size.Height, rowAvailableSize, row.Items);
-                size.Height += size2.Height;
-                size.Width = Math.Max(size2.Width, size.Width);
-                if (!this.IsDraggingItem && num < num2)
+                rowAvailableSize.Width -= (double)paneGaps * this.splitterSize;
+                Size rowSize = this.MeasureRow(size.Height, rowAvailableSize, row.Items);
+                size.Height += rowSize.Height;
+                size.Width = Math.Max(rowSize.Width, size.Width);
+                if (!this.IsDraggingItem && rowIndex < rowGaps)
                 {
                     SplitterInfo splitterInfo = new SplitterInfo
                     {
@@ -535,33 +535,33 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     };
                     // The first row splitter resizes the top row. Later ones resize the row below,
                     // with the drag direction inverted.
-                    if (num == 0)
+                    if (rowIndex == 0)
                     {
-                        foreach (SortedDockItem sortedDockItem in rowInfoCollection.Rows[num].Items)
+                        foreach (SortedDockItem sortedDockItem in rowInfoCollection.Rows[rowIndex].Items)
                         {
                             splitterInfo.ResizeItems.Add(sortedDockItem.Item);
                         }
-                        foreach (SortedDockItem sortedDockItem2 in rowInfoCollection.Rows[num + 1].Items)
+                        foreach (SortedDockItem sortedDockItem in rowInfoCollection.Rows[rowIndex + 1].Items)
                         {
-                            splitterInfo.UnresizedItems.Add(sortedDockItem2.Item);
+                            splitterInfo.UnresizedItems.Add(sortedDockItem.Item);
                         }
                     }
                     else
                     {
                         splitterInfo.InvertResize = true;
-                        foreach (SortedDockItem sortedDockItem3 in rowInfoCollection.Rows[num + 1].Items)
+                        foreach (SortedDockItem sortedDockItem in rowInfoCollection.Rows[rowIndex + 1].Items)
                         {
-                            splitterInfo.ResizeItems.Add(sortedDockItem3.Item);
+                            splitterInfo.ResizeItems.Add(sortedDockItem.Item);
                         }
-                        foreach (SortedDockItem sortedDockItem4 in rowInfoCollection.Rows[num].Items)
+                        foreach (SortedDockItem sortedDockItem in rowInfoCollection.Rows[rowIndex].Items)
                         {
-                            splitterInfo.UnresizedItems.Add(sortedDockItem4.Item);
+                            splitterInfo.UnresizedItems.Add(sortedDockItem.Item);
                         }
                     }
                     this._Splitters.Add(splitterInfo);
                     size.Height += this.splitterSize;
                 }
-                num++;
+                rowIndex++;
             }
             return size;
         }
@@ -574,7 +574,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             // splitter is being dragged.
             if (!base.IsMouseCaptured)
             {
-                bool flag = false;
+                bool overSplitter = false;
                 foreach (SplitterInfo splitterInfo in this._Splitters)
                 {
                     if (splitterInfo.Fill.Contains(position))
@@ -587,11 +587,11 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                         {
                             Cursor = Cursors.SizeNS;
                         }
-                        flag = true;
+                        overSplitter = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!overSplitter)
                 {
                     Cursor = null;
                     return;
@@ -630,69 +630,69 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                 {
                     while (enumerator.MoveNext())
                     {
-                        DockManagerItem dockManagerItem = enumerator.Current;
-                        double num = 0.0;
-                        if (double.IsNaN(dockManagerItem.DefaultDockHeight))
+                        DockManagerItem item = enumerator.Current;
+                        double height = 0.0;
+                        if (double.IsNaN(item.DefaultDockHeight))
                         {
-                            num = dockManagerItem.ActualHeight + diff.Y;
+                            height = item.ActualHeight + diff.Y;
                         }
                         else
                         {
-                            num = dockManagerItem.DefaultDockHeight + diff.Y;
+                            height = item.DefaultDockHeight + diff.Y;
                         }
-                        if (num < 0.0)
+                        if (height < 0.0)
                         {
-                            num = 0.0;
+                            height = 0.0;
                         }
                         else
                         {
-                            double num2 = this._DraggedSplitter.FindMaxResize();
-                            if (num > num2)
+                            double maxHeight = this._DraggedSplitter.FindMaxResize();
+                            if (height > maxHeight)
                             {
-                                num = num2;
+                                height = maxHeight;
                             }
                         }
-                        dockManagerItem.DefaultDockHeight = num;
+                        item.DefaultDockHeight = height;
                     }
                 }
-                using (List<DockManagerItem>.Enumerator enumerator2 = this._DraggedSplitter.UnresizedItems.GetEnumerator())
+                using (List<DockManagerItem>.Enumerator enumerator = this._DraggedSplitter.UnresizedItems.GetEnumerator())
                 {
-                    while (enumerator2.MoveNext())
+                    while (enumerator.MoveNext())
                     {
-                        DockManagerItem dockManagerItem2 = enumerator2.Current;
-                        dockManagerItem2.ClearValue(DockManagerItem.DefaultDockHeightProperty);
+                        DockManagerItem item = enumerator.Current;
+                        item.ClearValue(DockManagerItem.DefaultDockHeightProperty);
                     }
                     return;
                 }
             }
-            foreach (DockManagerItem dockManagerItem3 in this._DraggedSplitter.ResizeItems)
+            foreach (DockManagerItem item in this._DraggedSplitter.ResizeItems)
             {
-                double num3 = 0.0;
-                if (double.IsNaN(dockManagerItem3.DefaultDockWidth))
+                double width = 0.0;
+                if (double.IsNaN(item.DefaultDockWidth))
                 {
-                    num3 = dockManagerItem3.ActualWidth + diff.X;
+                    width = item.ActualWidth + diff.X;
                 }
                 else
                 {
-                    num3 = dockManagerItem3.DefaultDockWidth + diff.X;
+                    width = item.DefaultDockWidth + diff.X;
                 }
-                if (num3 < 0.0)
+                if (width < 0.0)
                 {
-                    num3 = 0.0;
+                    width = 0.0;
                 }
                 else
                 {
-                    double num4 = this._DraggedSplitter.FindMaxResize();
-                    if (num3 > num4)
+                    double maxWidth = this._DraggedSplitter.FindMaxResize();
+                    if (width > maxWidth)
                     {
-                        num3 = num4;
+                        width = maxWidth;
                     }
                 }
-                dockManagerItem3.DefaultDockWidth = num3;
+                item.DefaultDockWidth = width;
             }
-            foreach (DockManagerItem dockManagerItem4 in this._DraggedSplitter.UnresizedItems)
+            foreach (DockManagerItem item in this._DraggedSplitter.UnresizedItems)
             {
-                dockManagerItem4.ClearValue(DockManagerItem.DefaultDockWidthProperty);
+                item.ClearValue(DockManagerItem.DefaultDockWidthProperty);
             }
         }
 
