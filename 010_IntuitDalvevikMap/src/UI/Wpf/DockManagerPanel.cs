@@ -366,7 +366,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         private void ResolveTabs()
         {
             SortedDockItem group = null;
-            DockManager dockManager = (DockManager)ItemsControl.GetItemsOwner((DependencyObject)this);
+            DockManager dockManager = (DockManager)ItemsControl.GetItemsOwner(this);
             for (int i = 0; i < this._sortedItems.Count; i++)
             {
                 SortedDockItem current = this._sortedItems[i];
