@@ -127,15 +127,15 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             }
         }
 
-        private void myPrintController_StartPrint(PrintDocument arg1, PrintEventArgs arg2)
+        private void myPrintController_StartPrint(PrintDocument document, PrintEventArgs e)
         {
             this.Dispatcher.BeginInvoke(new Action<string>(this.UpdateStatusText), System.Windows.Threading.DispatcherPriority.Normal, string.Empty);
             // Copying the flag into Cancel at each stage is what stops the print job after the
             // user cancels.
-            arg2.Cancel = this.WasCanceled;
+            e.Cancel = this.WasCanceled;
         }
 
-        private void myPrintController_StartPage(PrintDocument arg1, PrintPageEventArgs arg2)
+        private void myPrintController_StartPage(PrintDocument document, PrintPageEventArgs e)
         {
             // The first page shows as 1. When PageCount is 0 the total is treated as unknown, so
             // only the current page is shown. For example, the third page of 5 formats with 3 and
@@ -146,23 +146,23 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                               : string.Format(CS_Resource.Printing_Single_Page, this.myPage);
 
             this.Dispatcher.BeginInvoke(new Action<string>(this.UpdateStatusText), System.Windows.Threading.DispatcherPriority.Normal, message);
-            arg2.Cancel = this.WasCanceled;
+            e.Cancel = this.WasCanceled;
         }
 
-        private void myPrintController_EndPage(PrintDocument arg1, PrintPageEventArgs arg2)
+        private void myPrintController_EndPage(PrintDocument document, PrintPageEventArgs e)
         {
-            arg2.Cancel = this.WasCanceled;
+            e.Cancel = this.WasCanceled;
         }
 
-        private void myPrintController_EndPrint(PrintDocument arg1, PrintEventArgs arg2)
+        private void myPrintController_EndPrint(PrintDocument document, PrintEventArgs e)
         {
             // A cancel reported by the pipeline is folded into WasCanceled so SendToPrinter
             // returns false.
-            if ( arg2.Cancel )
+            if ( e.Cancel )
             {
                 this.WasCanceled = true;
             }
-            arg2.Cancel = this.WasCanceled;
+            e.Cancel = this.WasCanceled;
             // Marks completion so Closed does not treat this close as a user cancel.
             this.myPrintComplete = true;
         }
