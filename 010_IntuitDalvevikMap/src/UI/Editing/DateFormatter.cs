@@ -132,9 +132,9 @@ namespace Intuit.Dalvevik.Map.UI.Editing
                 string text = myTextBox.Text.Trim();
                 if (DateTime.TryParse(myTextBox.Text.Trim(), CultureInfo.CreateSpecificCulture("en-US"), DateTimeStyles.None, out dt))
                 {
-                    string result1 = dt.Date.ToString(SimpleMask);
-                    if (!result1.Equals("") && !text.Equals(result1)) 
-                       myTextBox.Text = result1;
+                    string formatted = dt.Date.ToString(SimpleMask);
+                    if (!formatted.Equals("") && !text.Equals(formatted)) 
+                       myTextBox.Text = formatted;
 
                 }
 
