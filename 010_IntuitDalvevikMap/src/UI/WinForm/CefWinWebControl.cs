@@ -198,28 +198,28 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
                 { 
                 }
             }
-            string assetPath1 = ConfigManager.GetString(PRODUCT_URL_CONFIGURATION,
+            string dialogFolderPath = ConfigManager.GetString(PRODUCT_URL_CONFIGURATION,
                @"Intuit.Dalvevik.Map.UI.Wpf.CEFLocalDialogFolder",
                string.Empty);
-            if (!string.IsNullOrEmpty(assetPath1))
+            if (!string.IsNullOrEmpty(dialogFolderPath))
             {
                 try
                 {
-                    Uri dialogFolder = new Uri(assetPath1);
+                    Uri dialogFolder = new Uri(dialogFolderPath);
                     myUrlWhiteList.Add(dialogFolder.AbsoluteUri);
                 }
                 catch (Exception)
                 {
                 }
             }
-            string assetPath2 = ConfigManager.GetString(PRODUCT_URL_CONFIGURATION,
+            string fuegoHelpFolderPath = ConfigManager.GetString(PRODUCT_URL_CONFIGURATION,
                @"Intuit.Dalvevik.Map.UI.Wpf.CEFLocalFuegoHelpFolder",
                string.Empty);
-            if (!string.IsNullOrEmpty(assetPath2))
+            if (!string.IsNullOrEmpty(fuegoHelpFolderPath))
             {
                 try
                 {
-                    Uri fuegoHelpFolder = new Uri(assetPath2);
+                    Uri fuegoHelpFolder = new Uri(fuegoHelpFolderPath);
                     myUrlWhiteList.Add(fuegoHelpFolder.AbsoluteUri);
                 }
                 catch (Exception)
