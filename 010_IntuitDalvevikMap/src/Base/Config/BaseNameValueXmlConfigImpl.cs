@@ -177,15 +177,15 @@ namespace Intuit.Dalvevik.Map.Base.Config
 
                 if (constants != null)
                 {
-                    string key2 = BaseConfigUtils.ExpandConstant(constants, key);
-                    string val2 = BaseConfigUtils.ExpandConstant(constants, val);
-                    if (key2 == null || val2 == null)
+                    string expandedKey = BaseConfigUtils.ExpandConstant(constants, key);
+                    string expandedVal = BaseConfigUtils.ExpandConstant(constants, val);
+                    if (expandedKey == null || expandedVal == null)
                     {
                         throw new ConfigInvalidException("The configuration key or value contains an invalid constant reference. id=" + key + ", value=" + val);
                     }
 
-                    key = key2;
-                    val = val2;
+                    key = expandedKey;
+                    val = expandedVal;
                 }
 
                 retconfig.SetString(key, val.Trim());
