@@ -19,11 +19,11 @@ namespace Intuit.Dalvevik.Map.ViewModel {
     public override object ProvideValue(IServiceProvider serviceProvider) {
       if ((bool)DependencyPropertyDescriptor.FromProperty(DesignerProperties.IsInDesignModeProperty, typeof(DependencyObject)).Metadata.DefaultValue) {
         try {
-          object obj = Activator.CreateInstance(Type);
+          object instance = Activator.CreateInstance(Type);
           if (Property == null) {
-            return obj;
+            return instance;
           } else {
-            return Type.GetProperty(Property).GetValue(obj, null);
+            return Type.GetProperty(Property).GetValue(instance, null);
           }
         } catch {
           return DependencyProperty.UnsetValue;
