@@ -993,78 +993,78 @@ namespace Intuit.Dalvevik.Map.Factory
         {
             // The local name of a typed parameter selects its type; names not listed here are
             // treated as enumeration names and resolved through the strategies.
-            object obj = null;
+            object value = null;
             switch (node.LocalName)
             {
                 // Both spellings of string are accepted; int and Int32, and float and Single, map
                 // to the same types.
                 case "String" : case "string":
-                    obj = node.Value;
+                    value = node.Value;
                     break;
                 case "Boolean":
                     // Parse methods use the current culture, so numbers and dates such as "1,5" or
                     // "3/4/2020" read differently on machines with different regional settings; a
                     // value that fails to parse throws from here.
-                    obj = Boolean.Parse(node.Value);
+                    value = Boolean.Parse(node.Value);
                     break;
                 case "Char":
-                    obj = Char.Parse(node.Value);
+                    value = Char.Parse(node.Value);
                     break;
                 case "SByte":
-                    obj = SByte.Parse(node.Value);
+                    value = SByte.Parse(node.Value);
                     break;
                 case "Byte":
-                    obj = Byte.Parse(node.Value);
+                    value = Byte.Parse(node.Value);
                     break;
                 case "int":
-                    obj = Int32.Parse(node.Value);
+                    value = Int32.Parse(node.Value);
                     break;
                 case "Int16":
-                    obj = Int16.Parse(node.Value);
+                    value = Int16.Parse(node.Value);
                     break;
                 case "Int32":
-                    obj = Int32.Parse(node.Value);
+                    value = Int32.Parse(node.Value);
                     break;
                 case "Int64":
-                    obj = Int64.Parse(node.Value);
+                    value = Int64.Parse(node.Value);
                     break;
                 case "UInt16":
-                    obj = UInt16.Parse(node.Value);
+                    value = UInt16.Parse(node.Value);
                     break;
                 case "UInt32":
-                    obj = UInt32.Parse(node.Value);
+                    value = UInt32.Parse(node.Value);
                     break;
                 case "UInt64":
-                    obj = UInt64.Parse(node.Value);
+                    value = UInt64.Parse(node.Value);
                     break;
                 case "float":
-                    obj = Single.Parse(node.Value);
+                    value = Single.Parse(node.Value);
                     break;
                 case "Single":
-                    obj = Single.Parse(node.Value);
+                    value = Single.Parse(node.Value);
                     break;
                 case "Double":
-                    obj = Double.Parse(node.Value);
+                    value = Double.Parse(node.Value);
                     break;
                 case "Decimal":
-                    obj = Decimal.Parse(node.Value);
+                    value = Decimal.Parse(node.Value);
                     break;
                 case "DateTime":
-                    obj = DateTime.Parse(node.Value);
+                    value = DateTime.Parse(node.Value);
                     break;
                 // A class parameter builds a full object from its first child element using the
                 // normal node strategies.
                 case "class":
-                    obj = ConvertClassParamterToObject(node);
+                    value = ConvertClassParamterToObject(node);
                     break;
                 default:
-                    obj = ConvertEnumParamterToObject(node);
+                    value = ConvertEnumParamterToObject(node);
                     break;
             }
 
             // Null means neither a native type nor any strategy could produce a value, and a
             // parameter never receives null.
-            if (obj == null)
+            if (value == null)
             {
                 StringBuilder exceptionMsg = new StringBuilder();
                 exceptionMsg.AppendFormat("Unknown type {0}; If this is not a native type, it must have a type definition in the builder defintion in order to use it as a typed paramter",
@@ -1072,7 +1072,7 @@ namespace Intuit.Dalvevik.Map.Factory
                 throw new NodeNotHandledException(exceptionMsg.ToString()) { SourceXmlNode = node };
             }
 
-            return obj;
+            return value;
         }
 
 
