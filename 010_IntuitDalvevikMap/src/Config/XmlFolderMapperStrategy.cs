@@ -132,8 +132,7 @@ namespace Intuit.Dalvevik.Map.Config
         }
         // Read after the writer is disposed so that its buffered output has been flushed into the
         // StringWriter.
-        string res = sw.ToString();
-        return res;
+        return sw.ToString();
       }
     }
     #endregion
