@@ -54,8 +54,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
         {
             string script = "(function(){return document.getElementById('" + elementId + "').value;})()";
 
-            string result = await GetTaskResult(Browser, script);
-            return result;
+            return await GetTaskResult(Browser, script);
         }
 
         public static void SetInnerText(string elementId, string innerText, IFrame frame)
@@ -82,8 +81,7 @@ namespace Intuit.Dalvevik.Map.UI.WinForm
         /// </summary>
         public static async Task<string> GetDocument(this IWebBrowser cefWebControl)
         {
-            string result = await GetTaskResult(cefWebControl, "(function(){return document;})()");
-            return result;
+            return await GetTaskResult(cefWebControl, "(function(){return document;})()");
         }
 
         public static void DisposeCefContentControl(this ContentControl cefPlaceHolder)
