@@ -45,8 +45,7 @@ namespace Intuit.Dalvevik.Map.Factory
       if (navigator.LocalName != this.myTagName)
         throw new NodeNotHandledException("XamlClassReferenceNodeBuilder for type " + this.myTagName + " asked to build node " + navigator.LocalName);
 
-      object result = theBuilder.CreateInstanceFromTypeReference(this.myTypeSpecification, sourceXmlNode);
-      return result;
+      return theBuilder.CreateInstanceFromTypeReference(this.myTypeSpecification, sourceXmlNode);
     }
 
 
