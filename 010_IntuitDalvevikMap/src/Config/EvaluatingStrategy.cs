@@ -65,7 +65,7 @@ namespace Intuit.Dalvevik.Map.Config
                     if (myEnvVariables != null && myEnvVariables.ContainsKey(varString.ToLower()))
                     {
                         // Keys are stored lowercased, so macro names match case-insensitively.
-                        replaceString = (string)myEnvVariables[varString.ToLower()];
+                        replaceString = myEnvVariables[varString.ToLower()];
                         evaluation = evaluation.Replace(matchString, replaceString);
                     }
                     // $(VisualStudioDir): C:\program files\....
@@ -86,7 +86,7 @@ namespace Intuit.Dalvevik.Map.Config
                                 string variantSource = strs[0];
                                 string variantKey = strs[1];
 
-                                IBaseImmutableConfiguration dynamicConfig = (IBaseImmutableConfiguration)ConfigManager.GetConfiguration(variantSource);
+                                IBaseImmutableConfiguration dynamicConfig = ConfigManager.GetConfiguration(variantSource);
                                 // A missing entry expands to an empty string rather than leaving
                                 // the macro text in place.
                                 string dynamicReplacement = dynamicConfig.GetString(variantKey, string.Empty);
@@ -170,7 +170,7 @@ namespace Intuit.Dalvevik.Map.Config
                 string configName = configNavigator.Value;
                 string strEntry = entryNavigator.Value;
 
-                IBaseImmutableConfiguration config = (IBaseImmutableConfiguration)ConfigManager.GetConfiguration(configName);
+                IBaseImmutableConfiguration config = ConfigManager.GetConfiguration(configName);
                 return config.GetString(strEntry, "");
             }
             return string.Empty;
@@ -285,7 +285,7 @@ namespace Intuit.Dalvevik.Map.Config
                     default:
                         if (myEnvVariables != null && myEnvVariables.ContainsKey(envNavigator.Value.ToLower()))
                         {
-                            return (string) myEnvVariables[envNavigator.Value.ToLower()];
+                            return myEnvVariables[envNavigator.Value.ToLower()];
                         }
                         else
                         {
