@@ -966,7 +966,7 @@ namespace Intuit.Dalvevik.Map.Factory
             // next strategy is tried, and null is returned only when none succeeds.
             for (int i = 0; i < nodeBuilderStrategies.Count; i++)
             {
-                INodeBuilder builder = (INodeBuilder)nodeBuilderStrategies[i];
+                INodeBuilder builder = nodeBuilderStrategies[i];
                 Type enumType = builder.GetNodeType(this, nav);
                 try
                 {
