@@ -162,7 +162,7 @@ namespace Intuit.Dalvevik.Map.Factory
       {
         // The configuration value is an XML fragment parsed by TypeDefinition. The empty default
         // means the element is undeclared.
-        String typeSpec = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration(this.TypeDefinitionConfiguration)).GetString(me.LocalName, "");
+        String typeSpec = ConfigManager.GetConfiguration(this.TypeDefinitionConfiguration).GetString(me.LocalName, "");
         if (typeSpec.Length != 0)
         {
           this.fTypeDictionary[me.LocalName] = new TypeDefinition(typeSpec);
@@ -201,7 +201,7 @@ namespace Intuit.Dalvevik.Map.Factory
       }
       string textDefinitionKey = typeDef.TextDefinition;
 
-      string textDef = ((IBaseImmutableConfiguration)textDefinitionConfig).GetString(textDefinitionKey, "");
+      string textDef = textDefinitionConfig.GetString(textDefinitionKey, "");
       // A missing key and an empty value are both rejected here.
       if (String.IsNullOrEmpty(textDef))
       {
