@@ -83,7 +83,7 @@ namespace Intuit.Dalvevik.Map.ViewModel {
             "local" + Path.DirectorySeparatorChar.ToString() +
             "EasyStep" + Path.DirectorySeparatorChar.ToString();
         } else {
-          TemplateFilesDir = ((IBaseImmutableConfiguration)ConfigManager.GetConfiguration("WntaConfiguration")).GetString("Intuit.Dalvevik.Map.ViewModel.EasyStepImagesPath", string.Empty);
+          TemplateFilesDir = ConfigManager.GetConfiguration("WntaConfiguration").GetString("Intuit.Dalvevik.Map.ViewModel.EasyStepImagesPath", string.Empty);
         }
         //////Add JPG
         foreach (string fileDirectory in Directory.GetFiles(TemplateFilesDir, "*.JPG")) {
