@@ -66,7 +66,7 @@ namespace Intuit.Dalvevik.Map.ViewModel
         private static void OnPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             TextBox box = (TextBox)sender;
-            Behavior behavior = (Behavior)GetMask(box);
+            Behavior behavior = GetMask(box);
             e.Handled = true;
             foreach (char c in e.Text.Where(c => Accepts(behavior, c)))
             {
@@ -85,7 +85,7 @@ namespace Intuit.Dalvevik.Map.ViewModel
         private static void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
             TextBox box = (TextBox)sender;
-            Behavior behavior = (Behavior)GetMask(box);
+            Behavior behavior = GetMask(box);
             if (e.Key == Key.Back || e.Key == Key.Delete)
             {
                 if (behavior.text.Length > 0)
