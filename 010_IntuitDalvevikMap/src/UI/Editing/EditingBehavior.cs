@@ -87,32 +87,32 @@ namespace Intuit.Dalvevik.Map.UI.Editing
         void OnEditTypeAsStringChanged(DependencyPropertyChangedEventArgs e)
         {
             // string to parameter
-            string str = EditTypeAsString;
+            string typeName = EditTypeAsString;
 
             // An empty or unknown name leaves Type unchanged or falls back to SimpleText
             // respectively.
-            if (!String.IsNullOrEmpty(str))
+            if (!String.IsNullOrEmpty(typeName))
             {
                 // override default value
                 EditType cutType = EditType.SimpleText;
               
-                if (str.Equals(EditType.SimpleText.ToString()))
+                if (typeName.Equals(EditType.SimpleText.ToString()))
                 {
                     cutType = EditType.SimpleText;
                 }
-                else if (str.Equals(EditType.SimpleMask.ToString()))
+                else if (typeName.Equals(EditType.SimpleMask.ToString()))
                 {
                     cutType = EditType.SimpleMask;
                 }
-                else if (str.Equals(EditType.Numeric.ToString()))
+                else if (typeName.Equals(EditType.Numeric.ToString()))
                 {
                     cutType = EditType.Numeric;
                 }
-                else if (str.Equals(EditType.Date.ToString()))
+                else if (typeName.Equals(EditType.Date.ToString()))
                 {
                     cutType = EditType.Date;
                 }
-                else if (str.Equals(EditType.CreditCard.ToString()))
+                else if (typeName.Equals(EditType.CreditCard.ToString()))
                 {
                     cutType = EditType.CreditCard;
                 }
