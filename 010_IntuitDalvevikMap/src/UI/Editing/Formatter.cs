@@ -185,10 +185,10 @@ namespace Intuit.Dalvevik.Map.UI.Editing
 			// paste and leaves the earlier ones in place.
 			foreach (char c in pastedText.ToCharArray())
 			{
-				string temp = new string(c, 1);
-				if (ProcessText(ref temp))
+				string charText = new string(c, 1);
+				if (ProcessText(ref charText))
 				{
-					AddText(temp);
+					AddText(charText);
 				}
 				else
 				{
