@@ -18,13 +18,13 @@ namespace Intuit.Dalvevik.Map.ViewModel
         /// </summary>
         public static void SetDisableBringIntoViewStateForElement(UIElement element, bool state)
         {
-            DependencyObject temp = VisualTreeHelpers.GetAncestorByType(element, typeof(ContentControl));
-            if (temp == null)
+            DependencyObject ancestor = VisualTreeHelpers.GetAncestorByType(element, typeof(ContentControl));
+            if (ancestor == null)
             {
                 return;
             }
 
-            ContentControl container = temp as ContentControl;
+            ContentControl container = ancestor as ContentControl;
             if (container == null)
             {
                 return;
