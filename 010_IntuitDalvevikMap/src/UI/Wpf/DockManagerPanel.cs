@@ -77,7 +77,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         private List<DockManagerItem> FindTabItems(DockManagerItem item)
         {
-            List<DockManagerItem> list = new List<DockManagerItem>();
+            List<DockManagerItem> siblings = new List<DockManagerItem>();
             foreach (SortedDockItem sortedDockItem in this._sortedItems)
             {
                 if (sortedDockItem.TabItems != null && sortedDockItem.TabItems.Count > 0)
@@ -86,16 +86,16 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
                     {
                         if (item != dockManagerItem && item.Row == dockManagerItem.Row && item.RowIndex == dockManagerItem.RowIndex)
                         {
-                            list.Add(dockManagerItem);
+                            siblings.Add(dockManagerItem);
                         }
                     }
                 }
                 else if (sortedDockItem.Item != null && sortedDockItem.Item != item && item.Row == sortedDockItem.Item.Row && item.RowIndex == sortedDockItem.Item.RowIndex)
                 {
-                    list.Add(sortedDockItem.Item);
+                    siblings.Add(sortedDockItem.Item);
                 }
             }
-            return list;
+            return siblings;
         }
 
         /// <summary>
@@ -105,10 +105,10 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         {
             DockManagerPanel dockManagerPanel = (DockManagerPanel)sender;
             DockManagerItem originalSource = (DockManagerItem)e.OriginalSource;
-            List<DockManagerItem> list = dockManagerPanel.FindTabItems(originalSource);
-            if (list != null)
+            List<DockManagerItem> siblings = dockManagerPanel.FindTabItems(originalSource);
+            if (siblings != null)
             {
-                foreach (DockManagerItem dockManagerItem in list)
+                foreach (DockManagerItem dockManagerItem in siblings)
                 {
                     dockManagerItem.IsTabSelected = false;
                 }
