@@ -3,7 +3,7 @@ using System.Net;
 
 namespace Intuit.Dalvevik.Map.Net {
     public class WebClientWithTimeout : WebClient {
-        private int timeout = 100000;
+        private int timeout = WebResponse.DefaultTimeout;
 
         public int Timeout {
             set { timeout = value; }
