@@ -11,9 +11,9 @@ namespace Intuit.Dalvevik.Map.ViewModel
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			// The value must be a boxed double; an int or null throws here.
-			var intValue = (double)value;
+			var number = (double)value;
 			// Only exactly zero collapses; the element takes no layout space.
-			return intValue == 0 ? Visibility.Collapsed : Visibility.Visible;
+			return number == 0 ? Visibility.Collapsed : Visibility.Visible;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
