@@ -868,13 +868,13 @@ namespace Intuit.Dalvevik.Map.UI.Editing
 				format += "0";
 			}
 
-			double doubleStr = 0.0;
+			double parsedValue = 0.0;
 			// Text that does not parse, such as a lone "-", is left as typed.
-			if (double.TryParse(curString, out doubleStr))
+			if (double.TryParse(curString, out parsedValue))
 			{
 				// A freshly constructed NumberFormatInfo is used, so the output uses
 				// invariant-style separators, not the user's culture.
-				myTextBox.Text = doubleStr.ToString(format, myNumberFormatInfo);
+				myTextBox.Text = parsedValue.ToString(format, myNumberFormatInfo);
 			}
 		}
 	} //// class NumericFormatter
