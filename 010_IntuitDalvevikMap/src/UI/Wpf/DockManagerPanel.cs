@@ -32,8 +32,8 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         private static void OnDragLocationChangedEvent(object sender, RoutedEventArgs e)
         {
-            DockManagerItem originalSource = (DockManagerItem)e.OriginalSource;
-            ((DockManagerPanel)sender).HandleDragPreview(originalSource);
+            DockManagerItem draggedItem = (DockManagerItem)e.OriginalSource;
+            ((DockManagerPanel)sender).HandleDragPreview(draggedItem);
         }
 
         /// <summary>
@@ -103,14 +103,14 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
         /// </summary>
         private static void OnTabSelectedEvent(object sender, RoutedEventArgs e)
         {
-            DockManagerPanel dockManagerPanel = (DockManagerPanel)sender;
-            DockManagerItem originalSource = (DockManagerItem)e.OriginalSource;
-            List<DockManagerItem> siblings = dockManagerPanel.FindTabItems(originalSource);
+            DockManagerPanel panel = (DockManagerPanel)sender;
+            DockManagerItem selectedItem = (DockManagerItem)e.OriginalSource;
+            List<DockManagerItem> siblings = panel.FindTabItems(selectedItem);
             if (siblings != null)
             {
-                foreach (DockManagerItem dockManagerItem in siblings)
+                foreach (DockManagerItem sibling in siblings)
                 {
-                    dockManagerItem.IsTabSelected = false;
+                    sibling.IsTabSelected = false;
                 }
             }
         }
