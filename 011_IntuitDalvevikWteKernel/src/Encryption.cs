@@ -80,10 +80,10 @@ namespace Intuit.Dalvevik.Wte.Kernel
             {
                 // Dashes are stripped before hashing, so "12-34" and "1234" hash the same. ASCII
                 // turns each non-ASCII character into '?'.
-                byte[] input1 = Encoding.ASCII.GetBytes(input.Replace("-",string.Empty));
-                var sHA256 = new SHA256CryptoServiceProvider();
+                byte[] inputBytes = Encoding.ASCII.GetBytes(input.Replace("-",string.Empty));
+                var sha256 = new SHA256CryptoServiceProvider();
 
-                byte[] outputBytes = sHA256.ComputeHash(input1);
+                byte[] outputBytes = sha256.ComputeHash(inputBytes);
                 // Output is 64 uppercase hex characters with the separators removed.
                 return BitConverter.ToString(outputBytes).Replace("-", string.Empty);
             }
