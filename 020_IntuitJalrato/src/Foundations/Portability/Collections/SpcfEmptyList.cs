@@ -77,8 +77,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Collections
         {
             // Any index returns default(T), with no range check. For a value type this is the
             // type's zero value, not null.
-            T retVal = default(T);
-            return retVal;
+            return default(T);
         }
 
         /// <summary>
