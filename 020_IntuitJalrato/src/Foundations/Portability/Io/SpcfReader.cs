@@ -23,9 +23,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         /// <param name="encoding"></param>
         public static SpcfReader CreateInstance(SpcfStream binaryStream, Text.SpcfEncoding encoding)
         {
-            SpcfReader spcReader = SpcfFactory.Instance.CreateReader(binaryStream, encoding);
-
-            return spcReader;
+            return SpcfFactory.Instance.CreateReader(binaryStream, encoding);
         }
 
         /// <summary>
@@ -35,9 +33,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         public static SpcfReader CreateInstance(SpcfStream binaryStream)
         {
             // With no encoding given, UTF-8 is used.
-            SpcfReader spcReader = SpcfFactory.Instance.CreateReader(binaryStream, Text.SpcfEncoding.Utf8);
-
-            return spcReader;
+            return SpcfFactory.Instance.CreateReader(binaryStream, Text.SpcfEncoding.Utf8);
         }
 
         /// <summary>

@@ -34,9 +34,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         {
             // The concrete writer comes from the shared factory, so the type returned depends on
             // that factory.
-            SpcfWriter spcWriter = SpcfFactory.Instance.CreateWriter(binaryStream, encoding);
-
-            return spcWriter;
+            return SpcfFactory.Instance.CreateWriter(binaryStream, encoding);
         }
 
         /// <summary>
@@ -46,9 +44,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
         public static SpcfWriter CreateInstance(SpcfStream binaryStream)
         {
             // With no encoding given, UTF-8 is used.
-            SpcfWriter spcWriter = SpcfFactory.Instance.CreateWriter(binaryStream, Text.SpcfEncoding.Utf8);
-
-            return spcWriter;
+            return SpcfFactory.Instance.CreateWriter(binaryStream, Text.SpcfEncoding.Utf8);
         }
 
         /// <summary>
