@@ -38,9 +38,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            bool value = mBitConverter.ToBoolean(bytes);
-
-            return value;
+            return mBitConverter.ToBoolean(bytes);
         }
 
 
@@ -86,9 +84,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            char value = mBitConverter.ToChar(bytes);
-
-            return value;
+            return mBitConverter.ToChar(bytes);
         }
 
         public virtual double ReadDouble()
@@ -100,9 +96,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             }
             // Eight bytes decoded in the current byte order; a short read throws rather than
             // returning a partial value.
-            double value = mBitConverter.ToDouble(bytes);
-
-            return value;
+            return mBitConverter.ToDouble(bytes);
         }
 
         public virtual float ReadFloat()
@@ -112,9 +106,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            float value = mBitConverter.ToFloat(bytes);
-
-            return value;
+            return mBitConverter.ToFloat(bytes);
         }
 
         public virtual int ReadInt()
@@ -124,9 +116,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            int value = mBitConverter.ToInt(bytes);
-
-            return value;
+            return mBitConverter.ToInt(bytes);
         }
 
         public virtual long ReadLong()
@@ -136,9 +126,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            long value = mBitConverter.ToLong(bytes);
-
-            return value;
+            return mBitConverter.ToLong(bytes);
         }
 
         public virtual short ReadShort()
@@ -148,9 +136,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io
             {
                 throw new SpcfEofException();
             }
-            short value = mBitConverter.ToShort(bytes);
-
-            return value;
+            return mBitConverter.ToShort(bytes);
         }
 
 
