@@ -14,8 +14,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
         public static SpcfCRC32 CreateInstance()
         {
             // The concrete implementation comes from the shared factory.
-            SpcfCRC32 spcfCRC32 = SpcfFactory.Instance.CreateCRC32();
-            return spcfCRC32;
+            return SpcfFactory.Instance.CreateCRC32();
         }
 
         /// <summary>

@@ -13,8 +13,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
         /// </summary>
         public static SpcfZipEntry CreateInstance(String zipEntryName)
         {
-            SpcfZipEntry spcfZipEntry = SpcfFactory.Instance.CreateZipEntry(zipEntryName);
-            return spcfZipEntry;
+            return SpcfFactory.Instance.CreateZipEntry(zipEntryName);
         }
 
         /// <include file='doc/zipEntry.xml' path='doc/zipEntryClass/zipEntryName'/>

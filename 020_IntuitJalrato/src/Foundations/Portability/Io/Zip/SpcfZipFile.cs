@@ -17,15 +17,13 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
 
         public static SpcfZipFile CreateInstance(SpcfFile file)
         {
-            SpcfZipFile spcfZipFile = SpcfFactory.Instance.CreateZipFile(file);
-            return spcfZipFile;
+            return SpcfFactory.Instance.CreateZipFile(file);
         }
 
 
         public static SpcfZipFile CreateInstance(String name)
         {
-            SpcfZipFile spcfZipFile = SpcfFactory.Instance.CreateZipFile(name);
-            return spcfZipFile;
+            return SpcfFactory.Instance.CreateZipFile(name);
         }
 
         /// <summary>
@@ -33,8 +31,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
         /// </summary>
         public static SpcfZipFile CreateInstance(SpcfFile file, int mode)
         {
-            SpcfZipFile spcfZipFile = SpcfFactory.Instance.CreateZipFile(file, mode);
-            return spcfZipFile;
+            return SpcfFactory.Instance.CreateZipFile(file, mode);
         }
 
         /// <returns>The entry from this zip file that has the name provided</returns>

@@ -17,8 +17,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
         /// <param name="zipIn"></param>
         public static SpcfZipReader CreateInstance(SpcfStream zipIn)
         {
-            SpcfZipReader spcfZipReader = SpcfFactory.Instance.CreateZipReader(zipIn);
-            return spcfZipReader;
+            return SpcfFactory.Instance.CreateZipReader(zipIn);
         }
 
         /// <summary>
@@ -31,9 +30,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
             byte[] buffer = new byte[1];
 
             // The mask gives 0 to 255 for a byte, so -1 stays free to mean end of entry.
-            int ret = (Read(buffer,0, 1) > 0) ? (buffer[0] & 0xff) : -1;
-
-            return ret;
+            return (Read(buffer,0, 1) > 0) ? (buffer[0] & 0xff) : -1;
         }
         
         /// <summary>

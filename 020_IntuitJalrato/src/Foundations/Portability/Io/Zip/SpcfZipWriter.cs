@@ -21,9 +21,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Io.Zip
         public static SpcfZipWriter CreateInstance(SpcfStream zipOut)
         {
             // The concrete writer comes from the shared factory.
-            SpcfZipWriter spcfZipWriter = SpcfFactory.Instance.CreateZipWriter(zipOut);
-
-            return spcfZipWriter;
+            return SpcfFactory.Instance.CreateZipWriter(zipOut);
         }
 
         /// <summary>
