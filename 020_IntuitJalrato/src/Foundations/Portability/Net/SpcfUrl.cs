@@ -89,8 +89,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Net
 			// All construction goes through SpcfFactory.Instance, so the concrete URL type and any
 			// parse failure for a malformed spec come from the factory's platform binding, not
 			// from this class.
-			SpcfUrl instance = SpcfFactory.Instance.CreateUrl( spec );
-			return instance;
+			return SpcfFactory.Instance.CreateUrl( spec );
 		}
 
 		//----------------------------------------------------------------------
@@ -111,8 +110,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Net
 		{
 			// Passes no port, so the binding picks the protocol's default port; the documented
 			// null-to-empty handling of host and file happens there, not here.
-			SpcfUrl instance = SpcfFactory.Instance.CreateUrl( protocol, host, file );
-			return instance;
+			return SpcfFactory.Instance.CreateUrl( protocol, host, file );
 		}
 
 		//----------------------------------------------------------------------
@@ -138,8 +136,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Net
 		{
 			// A port of -1 asks for the protocol default; this method passes every value through
 			// unchanged and does no range check.
-			SpcfUrl instance = SpcfFactory.Instance.CreateUrl( protocol, host, port, file );
-			return instance;
+			return SpcfFactory.Instance.CreateUrl( protocol, host, port, file );
 		}
 
 		#endregion Factory

@@ -32,8 +32,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Net
         {
             // The one-argument form always uses UTF-8, matching the decoder's one-argument form so
             // default pairs round-trip.
-            string encoded = Encode( text, SpcfEncoding.Utf8 );
-            return encoded;
+            return Encode( text, SpcfEncoding.Utf8 );
         }
 
         /// <summary>
