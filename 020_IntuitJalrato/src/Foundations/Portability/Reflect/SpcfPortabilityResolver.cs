@@ -18,8 +18,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Reflect
 		{
             // Goes through the factory-chosen resolver, which is set once in the static
             // constructor.
-            string translation = sResolver.DoTranslateMethodName( name );
-            return translation;
+            return sResolver.DoTranslateMethodName( name );
         }
 
         /// <summary>
@@ -35,8 +34,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Reflect
         public static string TranslateTypeFullName( string name )
 		{
             // Same shared resolver as TranslateMethodName.
-            string translation = sResolver.DoTranslateTypeFullName( name );
-            return translation;
+            return sResolver.DoTranslateTypeFullName( name );
         }
     
         protected abstract string DoTranslateTypeFullName( string name ); 
