@@ -26,11 +26,10 @@ namespace Intuit.Jalrato.Foundations.Portability.Resources
         {
             // The factory decides how resources are found by base name and assembly, and uses the
             // current locale since none is passed.
-            SpcfResourceManager instance = SpcfFactory.Instance.CreateResourceManager(
+            return SpcfFactory.Instance.CreateResourceManager(
 				baseName,
 				assemblyName
 			);
-            return instance;
         }
 
         /// <summary>
