@@ -102,8 +102,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                SpcfPortabilityErrorEnum retVal = SpcfPortabilityErrorEnum.ArgumentOutOfRange;
-                return retVal;
+                return SpcfPortabilityErrorEnum.ArgumentOutOfRange;
             }
         }
 #pragma warning restore 628

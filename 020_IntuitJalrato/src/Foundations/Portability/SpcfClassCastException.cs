@@ -87,8 +87,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                SpcfPortabilityErrorEnum retVal = SpcfPortabilityErrorEnum.ClassCast;
-                return retVal;
+                return SpcfPortabilityErrorEnum.ClassCast;
             }
         }
 #pragma warning restore 628

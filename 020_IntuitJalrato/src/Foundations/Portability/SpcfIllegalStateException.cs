@@ -85,8 +85,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                SpcfPortabilityErrorEnum retVal = SpcfPortabilityErrorEnum.IllegalState;
-                return retVal;
+                return SpcfPortabilityErrorEnum.IllegalState;
             }
         }
 #pragma warning restore 628

@@ -77,8 +77,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         /// </summary>
         protected override SpcfPortabilityErrorEnum SpcfPortabilityError {
             get { 
-                SpcfPortabilityErrorEnum rval = SpcfPortabilityErrorEnum.UnsupportedOperation;
-                return rval;
+                return SpcfPortabilityErrorEnum.UnsupportedOperation;
             }
         }
 

@@ -71,8 +71,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
         /// </summary>
         protected override SpcfPortabilityErrorEnum SpcfPortabilityError {
             get { 
-                SpcfPortabilityErrorEnum rval = SpcfPortabilityErrorEnum.Format;
-                return rval;
+                return SpcfPortabilityErrorEnum.Format;
             }
         }
 

@@ -72,8 +72,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         /// </summary>
         protected override SpcfPortabilityErrorEnum SpcfPortabilityError {
             get { 
-                SpcfPortabilityErrorEnum rval = SpcfPortabilityErrorEnum.InvalidRegex;
-                return rval;
+                return SpcfPortabilityErrorEnum.InvalidRegex;
             }
         }
 
