@@ -450,9 +450,8 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                String retVal = ApplicationId + ".".ToString() + ArchitectureId +
+                return ApplicationId + ".".ToString() + ArchitectureId +
                     ".".ToString() + ModuleId + ".".ToString() + ErrorId;
-                return retVal;
             }
         }
 
