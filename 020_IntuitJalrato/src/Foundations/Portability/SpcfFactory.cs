@@ -46,8 +46,7 @@ namespace Intuit.Jalrato.Foundations.Portability
         {
             get
             {
-                SpcfFactory retVal = sFactory;
-                return retVal;
+                return sFactory;
             }
         }
 
