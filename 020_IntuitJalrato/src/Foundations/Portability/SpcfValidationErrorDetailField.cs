@@ -43,8 +43,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string ContextAttribute {
             get {
-                string rc = mContextAttribute;
-                return rc;
+                return mContextAttribute;
             }
             set  {
                 this.mContextAttribute = value;
@@ -58,8 +57,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string ContextId {
             get {
-                string rc = mContextId;
-                return rc;
+                return mContextId;
             }
             set  {
                 this.mContextId = value;
@@ -73,8 +71,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
         /// </summary>
         public virtual string ContextName {
             get {
-                string rc = mContextName;
-                return rc;
+                return mContextName;
             }
             set  {
                 this.mContextName = value;

@@ -73,8 +73,7 @@ namespace Intuit.Jalrato.Foundations.Portability {
             // Returns the live list, or null if none was assigned; callers must check before
             // iterating.
             get {
-                SpcfList<SpcfValidationErrorDetail> rc = mErrorDetailList;
-                return rc;
+                return mErrorDetailList;
             }
             // Replaces the list reference outright; the list is not copied.
             set {
