@@ -39,8 +39,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         public virtual SpcfPattern Pattern {
             // Returns the same pattern instance that was passed in at construction.
             get {
-                SpcfPattern rc = mPattern;
-                return rc;
+                return mPattern;
             }
         }
 	}

@@ -47,8 +47,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         public static SpcfPattern CreateInstance(string regex) {
             // The concrete pattern type comes from the factory; this overload passes no option
             // flags.
-            SpcfPattern rc = SpcfFactory.Instance.CreateRegexPattern(regex);
-            return rc;
+            return SpcfFactory.Instance.CreateRegexPattern(regex);
         }
 
         /// <summary>
@@ -62,8 +61,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         public static SpcfPattern CreateInstance(string regex, int options) {
 			// The options value goes to the factory unchanged; any filtering happens when the
 			// pattern is constructed.
-			SpcfPattern rc = SpcfFactory.Instance.CreateRegexPattern(regex, options);
-			return rc;
+			return SpcfFactory.Instance.CreateRegexPattern(regex, options);
 		}
 
         /// <summary>
@@ -147,8 +145,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
             // Always one of the four flags or a combination of them, because the constructor
             // rejected every other bit.
             get {
-                int rc = mOptions;
-                return rc;
+                return mOptions;
             }
         }
 
@@ -165,8 +162,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         /// Returns the expression text only; the options are not included.
         /// </summary>
         public override string ToString() {
-            string rc = Regex;
-			return rc;
+            return Regex;
 		}
 	}
 }

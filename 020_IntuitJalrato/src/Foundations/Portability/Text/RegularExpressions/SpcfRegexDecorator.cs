@@ -34,8 +34,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions {
         /// </summary>
         public virtual string RegexPattern {
             get {
-                string rc = mRegexPattern;
-                return rc;
+                return mRegexPattern;
             }
             // Accepts any string, including null, with no regex validation.
             set  {
