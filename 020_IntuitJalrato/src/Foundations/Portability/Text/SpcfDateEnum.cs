@@ -63,8 +63,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
         /// Returns Name, which Parse accepts, so Parse(x.ToString()) gives back x.
         /// </summary>
         public override string ToString() {
-            string rc = Name;
-            return rc;
+            return Name;
         }
 
         /// <summary>
@@ -74,8 +73,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		/// </summary>
         public virtual int Id {
             get {
-                int rc = mId;
-                return rc;
+                return mId;
             }
             // Private, so an instance's values never change once it is built.
             private set {
@@ -90,8 +88,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		/// </summary>
         public virtual string Name {
             get {
-                string rc = mName;
-                return rc;
+                return mName;
             }
             private set {
                 this.mName = value;

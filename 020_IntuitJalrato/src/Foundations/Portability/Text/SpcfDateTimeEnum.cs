@@ -66,8 +66,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
         /// Returns Name, which Parse accepts in any case, so Parse(x.ToString()) gives back x.
         /// </summary>
         public override string ToString() {
-            string rc = Name;
-            return rc;
+            return Name;
         }
 
         /// <summary>
@@ -77,8 +76,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		/// </summary>
         public virtual int Id {
             get {
-                int rc = mId;
-                return rc;
+                return mId;
             }
             // Private, so an instance's values never change once it is built.
             private set {
@@ -93,8 +91,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
 		/// </summary>
         public virtual string Name {
             get {
-                string rc = mName;
-                return rc;
+                return mName;
             }
             private set {
                 this.mName = value;

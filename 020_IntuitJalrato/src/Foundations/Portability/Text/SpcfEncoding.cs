@@ -43,8 +43,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // Returns the name given at construction, which matches the field name; for example,
             // Utf8.Encoding is "Utf8".
             get {
-                string rc = mEncoding;
-                return rc;
+                return mEncoding;
             }
         }
 
