@@ -147,8 +147,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // The pattern must be set before Format, because Format uses the previously defined
             // pattern.
             dateFormat.SetPattern(dateEnum);
-            string rc = dateFormat.Format(date);
-			return rc;
+            return dateFormat.Format(date);
 		}
 
 		/// <summary>
@@ -172,8 +171,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // Same steps as the date overload, with a time pattern; a fresh formatter each call.
             SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
             dateFormat.SetPattern(timeEnum);
-            string rc = dateFormat.Format(date);
-			return rc;
+            return dateFormat.Format(date);
 		}
 
 		/// <summary>
@@ -200,8 +198,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // Date and time patterns are set in one call, so neither one replaces the other.
             SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
             dateFormat.SetPattern(dateEnum, timeEnum);
-            string rc = dateFormat.Format(date);
-			return rc;
+            return dateFormat.Format(date);
 		}
 
 		/// <summary>
@@ -224,8 +221,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // Uses one combined date-time preset rather than separate date and time parts.
             SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
             dateFormat.SetPattern(dateTimeEnum);
-            string rc = dateFormat.Format(date);
-			return rc;
+            return dateFormat.Format(date);
 		}
 
 		/// <summary>
@@ -243,8 +239,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Text {
             // The pattern goes to SetPattern unchanged; no check is made here.
             SpcfDateFormat dateFormat = SpcfFactory.Instance.CreateDateFormat();
             dateFormat.SetPattern(pattern);
-            string rc = dateFormat.Format(date);
-			return rc;
+            return dateFormat.Format(date);
 		}
 
 		/// <summary>
