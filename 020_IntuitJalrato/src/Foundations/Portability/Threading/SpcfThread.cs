@@ -158,16 +158,14 @@ namespace Intuit.Jalrato.Foundations.Portability.Threading {
 		/// starts it.
 		/// </summary>
 		public static SpcfThread CreateInstance() {
-			SpcfThread thread = SpcfFactory.Instance.CreateThread();
-			return thread;
+			return SpcfFactory.Instance.CreateThread();
 		}
 		
 		/// <summary>
 		/// Same as the overload above, except the runnable is handed to the factory at creation.
 		/// </summary>
 		public static SpcfThread CreateInstance(ISpcfRunnable runnable) {
-			SpcfThread thread = SpcfFactory.Instance.CreateThread(runnable);
-			return thread;
+			return SpcfFactory.Instance.CreateThread(runnable);
 		}
 		
 		public SpcfThread() {
