@@ -52,8 +52,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util {
 		}
 		
 		public static SpcfItem CreateInstance(string description, SpcfDecimal amount) {
-			SpcfItem item = SpcfFactory.Instance.CreateItem(description, amount);
-			return item;
+			return SpcfFactory.Instance.CreateItem(description, amount);
 		}
 
 		public virtual string Description {

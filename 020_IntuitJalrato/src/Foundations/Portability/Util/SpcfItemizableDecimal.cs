@@ -185,8 +185,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util
         {
             get
             {
-                SpcfDecimal dec = mValue;
-                return dec;
+                return mValue;
             }
         }
 

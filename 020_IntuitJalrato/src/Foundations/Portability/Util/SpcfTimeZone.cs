@@ -15,8 +15,7 @@ namespace Intuit.Jalrato.Foundations.Portability.Util
             // The calendar is built in this zone, so the instant tested is the given date as read
             // in this zone. This matters on days with a daylight change.
             SpcfCalendar cal = SpcfCalendar.CreateInstance(year, month, day, this);
-            int offset = GetOffset(cal.TimeInMilliseconds);
-            return offset;
+            return GetOffset(cal.TimeInMilliseconds);
         }
 
         public override string ToString()
