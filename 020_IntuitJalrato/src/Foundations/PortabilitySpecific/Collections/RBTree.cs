@@ -159,8 +159,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         IEnumerator<C> IEnumerable<C>.GetEnumerator()
         {
             collectionEnum.Reset();
-            IEnumerator<C> result = collectionEnum;
-            return result;
+            return collectionEnum;
         }
 
         /// <summary>
@@ -333,8 +332,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         {
             get
             {
-                object result = this.Current;
-                return result;
+                return this.Current;
             }
         }
 
