@@ -13,20 +13,17 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
         /// </summary>
         protected override SpcfSet<T> DoEmptySet<T>()
         {
-            SpcfSet<T> emptySet = SpcfEmptySetImpl<T>.Instance;
-            return emptySet;
+            return SpcfEmptySetImpl<T>.Instance;
         }
 
         protected override SpcfList<T> DoEmptyList<T>()
         {
-            SpcfList<T> emptyList = SpcfEmptyListImpl<T>.Instance; 
-            return emptyList;
+            return SpcfEmptyListImpl<T>.Instance; 
         }
 
         protected override SpcfMap<K, V> DoEmptyMap<K, V>()
         {
-            SpcfMap<K, V> emptyMap = SpcfEmptyMapImpl<K, V>.Instance;
-            return emptyMap;
+            return SpcfEmptyMapImpl<K, V>.Instance;
         }
 
         /// <summary>
