@@ -144,8 +144,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 
         public override SpcfHashMap<K, V> Clone()
         {
-            SpcfHashMap<K, V> linkedHashMap = new SpcfLinkedHashMapImpl<K, V>(this);
-            return linkedHashMap;
+            return new SpcfLinkedHashMapImpl<K, V>(this);
         }
 
         public override bool ContainsKey(K key)
@@ -247,8 +246,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
                 valueNode = valueNode.Next;
             }
 
-            int hashCode = key ^ keyListHashCode ^ valueListHashCode;
-            return hashCode;
+            return key ^ keyListHashCode ^ valueListHashCode;
         }
 
         /// <summary>
@@ -300,8 +298,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Collections
 
         public override V GetItem(K key)
         {
-            V val = mHashMap.GetItem(key);
-            return val;
+            return mHashMap.GetItem(key);
         }
 
         /// <summary>
