@@ -131,10 +131,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		{
 			// Routing the target through SpcfFile.CreateInstance gives it the same absolute path
 			// form as this.Path.
-			bool ret = SpcfFileUtil.CopyFile(
+			return SpcfFileUtil.CopyFile(
 				this.Path, SpcfFile.CreateInstance(targetPath).Path);
-
-			return ret;
 		}
 
 		/// <summary>
@@ -450,25 +448,22 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		/// </summary>
 		public override SpcfStream OpenForBinaryWriting(SpcfFileLockEnum fileLock)
 		{
-			SpcfStream result = new SpcfFileStream(this,
+			return new SpcfFileStream(this,
 				SpcfFileAccessEnum.Write, fileLock);
-			return result;
 		}
 
 		public override SpcfStream OpenForBinaryRandomAccess(
 			SpcfFileLockEnum fileLock)
 		{
-			SpcfStream result = new SpcfFileStream(this,
+			return new SpcfFileStream(this,
 				SpcfFileAccessEnum.RandomAccess, fileLock);
-			return result;
 		}
 
 		public override SpcfStream OpenForBinaryReading(
 			SpcfFileLockEnum fileLock)
 		{
-			SpcfStream result = new SpcfFileStream(this,
+			return new SpcfFileStream(this,
 				SpcfFileAccessEnum.Read, fileLock);
-			return result;
 		}
 
 		/// <summary>
@@ -477,25 +472,22 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 		public override SpcfWriter OpenForTextAppending(
 			SpcfFileLockEnum fileLock, SpcfEncoding encoding)
 		{
-			SpcfWriter result = new SpcfWriterImpl(this, encoding,
+			return new SpcfWriterImpl(this, encoding,
 				fileLock, true);
-			return result;
 		}
 
 		public override SpcfWriter OpenForTextWriting(
 			SpcfFileLockEnum fileLock, SpcfEncoding encoding)
 		{
-			SpcfWriter result = new SpcfWriterImpl(this, encoding,
+			return new SpcfWriterImpl(this, encoding,
 				fileLock, false);
-			return result;
 		}
 
 		public override SpcfReader OpenForTextReading(
 			SpcfFileLockEnum fileLock, SpcfEncoding encoding)
 		{
-			SpcfReader result = new SpcfReaderImpl(this, encoding,
+			return new SpcfReaderImpl(this, encoding,
 				fileLock);
-			return result;
 		}
 
 		/// <summary>
