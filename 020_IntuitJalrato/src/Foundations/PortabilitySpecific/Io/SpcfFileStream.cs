@@ -292,20 +292,17 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
 
     public override bool CanRead()
     {
-      bool result = mCanRead;
-      return result;
+      return mCanRead;
     }
 
     public override bool CanSeek()
     {
-      bool result = mCanSeek;
-      return result;
+      return mCanSeek;
     }
 
     public override bool CanWrite()
     {
-      bool result = mCanWrite;
-      return result;
+      return mCanWrite;
     }
 
     /// <summary>

@@ -210,8 +210,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
       // Remove trailing file separator (if any).
       fullPath = RemoveTrailingFileSeparator(fullPath);
 
-      string result = fullPath;
-      return result;
+      return fullPath;
     }
 
     /// <summary>
