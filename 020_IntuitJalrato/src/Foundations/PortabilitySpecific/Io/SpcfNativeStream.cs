@@ -24,9 +24,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         {
             get
             {
-                bool result = mBinaryStream.CanRead();
-
-                return result;
+                return mBinaryStream.CanRead();
             }
         }
 
@@ -34,9 +32,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         {
             get
             {
-                bool result = mBinaryStream.CanSeek();
-
-                return result;
+                return mBinaryStream.CanSeek();
             }
         }
 
@@ -44,9 +40,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         {
             get
             {
-                bool result = mBinaryStream.CanWrite();
-
-                return result;
+                return mBinaryStream.CanWrite();
             }
         }
 
@@ -70,9 +64,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         {
             get
             {
-                long result = mBinaryStream.Length;
-
-                return result;
+                return mBinaryStream.Length;
             }
         }
 
@@ -80,9 +72,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
         {
             get
             {
-                long result = mBinaryStream.Position;
-
-                return result;
+                return mBinaryStream.Position;
             }
 
             set
@@ -99,16 +89,12 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
             int result = mBinaryStream.Read(buffer, offset, count);
 
             // Must return 0 if end of file is encountered
-            int result2 = (result < 0) ? 0 : result;
-
-            return result2;
+            return (result < 0) ? 0 : result;
         }
 
         public override int ReadByte()
         {
-            int result = mBinaryStream.ReadByte();
-
-            return result;
+            return mBinaryStream.ReadByte();
         }
 
         public override long Seek(long offset, SeekOrigin origin)
@@ -125,9 +111,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io
                 platformSpecificSpcfSeekOrigin = SpcfSeekOriginEnum.FromEnd;
             }
 
-            long result = mBinaryStream.Seek(offset, platformSpecificSpcfSeekOrigin);
-
-            return result;
+            return mBinaryStream.Seek(offset, platformSpecificSpcfSeekOrigin);
         }
 
         public override void SetLength(long value)
