@@ -26,8 +26,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
         {
             get
             {
-                long value = mPlatformSpecific.Value;                    
-                return value;
+                return mPlatformSpecific.Value;                    
             }
         }
 

@@ -57,18 +57,14 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
 
         public override bool IsDirectory()
         {
-            bool result = mPlatformSpecific.IsDirectory;
-
-            return result;
+            return mPlatformSpecific.IsDirectory;
         }
 
         public override string Name
         {
             get
             {
-                string result = mPlatformSpecific.Name;
-
-                return result;
+                return mPlatformSpecific.Name;
             }
         }
 
@@ -110,8 +106,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
             {
                 long size = mPlatformSpecific.Size;
                 // A size of 0 is returned as -1. For example, an empty file entry reads as -1.
-                long result = (size == 0) ? -1 : size;
-                return result;
+                return (size == 0) ? -1 : size;
             }
             
             set
@@ -133,8 +128,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
             {
                 long compressedSize = mPlatformSpecific.CompressedSize;
                 // A compressed size of 0 is returned as -1, the same as Size.
-                long result = (compressedSize == 0) ? -1 : compressedSize;
-                return result;
+                return (compressedSize == 0) ? -1 : compressedSize;
             }
             
             set
@@ -156,8 +150,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
             {
                 long crc = mPlatformSpecific.Crc;
                 // A CRC of 0 is returned as -1, the same as Size.
-                long result = (crc == 0) ? -1 : crc;
-                return result;
+                return (crc == 0) ? -1 : crc;
             }
             
             set
@@ -225,9 +218,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
         {
             get
             {
-                string result = mPlatformSpecific.Comment;
-
-                return result;
+                return mPlatformSpecific.Comment;
             }
             
             set
@@ -247,9 +238,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip
         {
             // Returns the wrapped entry itself, not a copy, so changes made through it show in
             // this wrapper.
-            ZipEntry result = mPlatformSpecific;
-
-            return result;
+            return mPlatformSpecific;
         }
     }
 }
