@@ -254,8 +254,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
             get {
                 // Each read of Current wraps the library entry in a new object, so two reads
                 // return distinct instances for the same entry.
-                Object result = new SpcfZipEntryImpl((ZipEntry)this.mEnumerator.Current);
-                return result;
+                return new SpcfZipEntryImpl((ZipEntry)this.mEnumerator.Current);
             }
         }
      

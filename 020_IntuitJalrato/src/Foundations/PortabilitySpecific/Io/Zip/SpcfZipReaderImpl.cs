@@ -225,8 +225,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Io.Zip {
         public override Intuit.Jalrato.Foundations.Portability.Io.SpcfByteOrderEnum ByteOrder {
             get {
                 // Delegates to the base class; this class adds no byte-order handling.
-                SpcfByteOrderEnum result = base.ByteOrder;
-                return result;
+                return base.ByteOrder;
             }
             set {
                 base.ByteOrder = value;
