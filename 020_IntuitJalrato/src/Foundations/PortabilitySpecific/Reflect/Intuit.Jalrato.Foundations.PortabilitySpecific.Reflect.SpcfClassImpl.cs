@@ -1402,9 +1402,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
                 }
             }
 
-            string finalString = fullClassName + simpleAssemblyNames;
-
-            return finalString;
+            return fullClassName + simpleAssemblyNames;
         }
 
         /// <summary>
@@ -1599,9 +1597,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
             // With declaredOnly set, non-public members are always included and includeNonPublic
             // is ignored. Otherwise FlattenHierarchy adds public and protected static members of
             // base classes. Instance and static members are always included.
-            System.Reflection.BindingFlags flags = (declaredOnly) ? System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic : (includeNonPublic) ? System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+            return (declaredOnly) ? System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic : (includeNonPublic) ? System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
             | System.Reflection.BindingFlags.FlattenHierarchy : System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.FlattenHierarchy;
-            return flags;
         }
 
         /// <summary>
