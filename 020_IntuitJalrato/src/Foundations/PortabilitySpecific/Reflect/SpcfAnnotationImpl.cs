@@ -31,8 +31,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect
 			// parameterless constructor.
 			SpcfParamValidator.CheckIsNotNull(mEncapsulatedAnnotation, "encapsulated annotation");
 
-			SpcfClass retVal = new SpcfClassImpl(mEncapsulatedAnnotation.GetType());
-			return retVal;
+			return new SpcfClassImpl(mEncapsulatedAnnotation.GetType());
 		}
 
 

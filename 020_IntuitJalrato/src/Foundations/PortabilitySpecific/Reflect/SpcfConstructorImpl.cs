@@ -49,8 +49,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedConstructor, "encapsulated constructor");
         Type clrDeclaringClass = mEncapsulatedConstructor.DeclaringType;
-        SpcfClass answer = new SpcfClassImpl(clrDeclaringClass);
-        return answer;
+        return new SpcfClassImpl(clrDeclaringClass);
       }
     }
     public override int GetHashCode() {
@@ -139,8 +138,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
     }
 
     public ConstructorInfo ToSpecific() {
-      ConstructorInfo answer = mEncapsulatedConstructor;
-      return answer;
+      return mEncapsulatedConstructor;
     }
     ///<summary>Returns an array of the constructor's parameter types' names.</summary>
     public override string[] GenericParameterTypes {
@@ -169,8 +167,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Reflect {
       // Constructors cannot declare their own type parameters, so the array is always empty.
       get {
         SpcfParamValidator.CheckIsNotNull(mEncapsulatedConstructor, "encapsulated type");
-        string[] ret = new string[0];
-        return ret;
+        return new string[0];
       }
     }
     ///<summary>Returns the annotation of the constructor of the specified type.</summary>
