@@ -236,8 +236,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Resources
 				{
 					l.Add(iter.Key.ToString());
 				}
-				SpcfIterator<string> s = new SpcfIteratorImpl<string>(l.GetEnumerator());
-				return s;
+				return new SpcfIteratorImpl<string>(l.GetEnumerator());
 			}
 		}
 	}
