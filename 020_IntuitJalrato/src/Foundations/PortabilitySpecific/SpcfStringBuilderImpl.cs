@@ -285,34 +285,30 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific
 		public override SpcfStringBuilder ReplaceAll(string regex, 
 			string replacement)
 		{
-			SpcfStringBuilder s = Replace(SpcfStringUtil.GetReplaceAll(ToString(),
+			return Replace(SpcfStringUtil.GetReplaceAll(ToString(),
 				regex, replacement, false));
-			return s;
 		}
 			
 		public override SpcfStringBuilder ReplaceAll(string regex, 
 			string replacement, bool escapeMetaCharacters)
 		{
-			SpcfStringBuilder s = Replace(SpcfStringUtil.GetReplaceAll(ToString(),
+			return Replace(SpcfStringUtil.GetReplaceAll(ToString(),
 				regex, replacement, escapeMetaCharacters));
-			return s;
 		}
 		#endregion ReplaceAll
 
 		#region ReplaceFirst
 		public override SpcfStringBuilder ReplaceFirst(string regex, string replacement)
 		{
-			SpcfStringBuilder s = Replace(SpcfStringUtil.GetReplaceFirst(ToString(),
+			return Replace(SpcfStringUtil.GetReplaceFirst(ToString(),
 				regex, replacement, false));
-			return s;
 		}
 
 		public override SpcfStringBuilder ReplaceFirst(string regex, 
 			string replacement, bool escapeMetaCharacters)
 		{
-			SpcfStringBuilder s = Replace(SpcfStringUtil.GetReplaceFirst(ToString(),
+			return Replace(SpcfStringUtil.GetReplaceFirst(ToString(),
 				regex, replacement, escapeMetaCharacters));
-			return s;
 		}
 		#endregion ReplaceFirst
 
