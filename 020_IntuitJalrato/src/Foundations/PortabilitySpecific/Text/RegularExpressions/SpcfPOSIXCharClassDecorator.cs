@@ -30,8 +30,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions
 
             //Take the second group in Regex string, which is posixClass..
             String posixClass = m.Groups[2].Value;
-            string value = GetPosixClassValue(posixClass, posixClassStartIdx);
-            return value;
+            return GetPosixClassValue(posixClass, posixClassStartIdx);
         }
 
         /**

@@ -61,8 +61,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text.RegularExpressions
 
         public override Intuit.Jalrato.Foundations.Portability.Text.RegularExpressions.SpcfMatcher Matcher(String input) {
             SpcfParamValidator.CheckIsNotNull(input, "input");
-            SpcfMatcher m = new SpcfMatcherImpl(this, input);
-            return m;
+            return new SpcfMatcherImpl(this, input);
         }
     }
 }
