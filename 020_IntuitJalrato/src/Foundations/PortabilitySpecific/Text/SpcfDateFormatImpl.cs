@@ -322,8 +322,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Text
                 }
             }
 
-            string retvalCompiledPattern = compiledValue.ToString();
-            return retvalCompiledPattern;
+            return compiledValue.ToString();
         }
 
         /// <summary>
