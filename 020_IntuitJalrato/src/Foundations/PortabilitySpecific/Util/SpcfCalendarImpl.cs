@@ -193,9 +193,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 
 		public DateTime ToSpecific()
 		{
-			DateTime date = GetEncapsulatedDateTime();
-
-			return date;
+			return GetEncapsulatedDateTime();
 		}
 
 		///<summary>
@@ -269,10 +267,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		{
 			// SpcfDateFormat.Parse takes the text first and the pattern second, the reverse of
 			// this method's parameters.
-			SpcfCalendar timeReturn =
-				SpcfDateFormat.Parse(dateString, pattern);
-
-			return timeReturn;
+			return SpcfDateFormat.Parse(dateString, pattern);
 		}
 
 		/// <summary>
@@ -281,9 +276,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>SpcfCalendar instance representing max date.</returns>
 		protected override SpcfCalendar DoGetMaxDate()
 		{
-			SpcfCalendar maxCalendarInstance =
-				new SpcfCalendarImpl(MaxDateValue);
-			return maxCalendarInstance;
+			return new SpcfCalendarImpl(MaxDateValue);
 		}
 
 		/// <summary>
@@ -292,9 +285,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>SpcfCalendar instance representing min date.</returns>
 		protected override SpcfCalendar DoGetMinDate()
 		{
-			SpcfCalendar minCalendarInstance =
-				new SpcfCalendarImpl(MinDateValue);
-			return minCalendarInstance;
+			return new SpcfCalendarImpl(MinDateValue);
 		}
 
 		/// <summary>
@@ -303,9 +294,8 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// <returns>SpcfCalendar instance representing the current time.</returns>
 		protected override SpcfCalendar DoGetNow()
 		{
-			SpcfCalendar now = new SpcfCalendarImpl(DateTime.UtcNow
+			return new SpcfCalendarImpl(DateTime.UtcNow
 				);
-			return now;
 		}
 
 		/// <summary>
