@@ -381,9 +381,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 		/// </summary>
 		protected override string DoToStringUnrounded(double val)
 		{
-			string ret = val.ToString("R");
-
-			return ret;
+			return val.ToString("R");
 		}
 
 		/// <summary>
