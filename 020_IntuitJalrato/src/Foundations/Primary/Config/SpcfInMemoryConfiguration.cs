@@ -124,8 +124,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config
 			{
 				// The copy goes through an immutable view; the keys are new but the values are the
 				// same objects.
-				ISpcfConfiguration result = new SpcfInMemoryConfiguration(ToImmutable());
-				return result;
+				return new SpcfInMemoryConfiguration(ToImmutable());
 			}
 		}
 

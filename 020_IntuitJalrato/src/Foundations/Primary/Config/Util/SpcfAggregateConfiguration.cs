@@ -579,8 +579,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
 
                 // The copy is an in-memory snapshot of the merged view. It has a single member, so
                 // writes to it do not reach the aggregate's members.
-                ISpcfConfiguration config = new SpcfInMemoryConfiguration(this.ToImmutable());
-                return config;
+                return new SpcfInMemoryConfiguration(this.ToImmutable());
             }
         }
 
