@@ -51,8 +51,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Config {
         /// A null argument appears as an empty string.
         /// </summary>
         public static System.String GetErrorMessage(System.String property, System.String type) {
-            System.String message = "Failed to call method " + property + " in " + type;
-            return message;
+            return "Failed to call method " + property + " in " + type;
         }
 
         /// <summary>

@@ -64,8 +64,7 @@ namespace Intuit.Jalrato.Foundations.Primary.ExceptionHandling.Config {
         /// "Count", typeof(int)) gives "Failed to convert abc for property Count in System.Int32".
         /// </summary>
         public static System.String GetErrorMessage(System.String configValue, System.String propName, System.Type targetType) {
-            System.String message = "Failed to convert " + configValue + " for property " + propName + " in " + targetType;
-            return message;
+            return "Failed to convert " + configValue + " for property " + propName + " in " + targetType;
         }
 
         /// <summary>
