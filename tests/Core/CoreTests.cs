@@ -13,7 +13,7 @@ namespace Tests.Core
         [Fact]
         public void CoreTracesRollOverToNumberedFilesWithCallerColumns()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "h009trace" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "core-trace-" + Guid.NewGuid().ToString("N"));
             RollingLogTraceListener listener = new RollingLogTraceListener(Path.Combine(folder, "Core.log"));
             listener.Attributes.Add("maxTotalSizeInBytes", "4000");
             listener.Attributes.Add("maxFileCount", "2");

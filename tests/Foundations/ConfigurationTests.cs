@@ -12,7 +12,7 @@ namespace Tests.Foundations
         [Fact]
         public void ModuleConfigurationIsReadLayeredFromTheProviderFilesOfTheMetaConfig()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "h020-config-" + Guid.NewGuid());
+            string dir = Path.Combine(Path.GetTempPath(), "foundations-config-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
             string baseFile = Path.Combine(dir, "base.xml");
             string userFile = Path.Combine(dir, "user.xml");

@@ -12,7 +12,7 @@ namespace Tests.Foundations
         [Fact]
         public void ALoggerConfiguredForAFileWritesTheEventsAtOrAboveItsLevel()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h020-log-" + Guid.NewGuid() + ".log");
+            string file = Path.Combine(Path.GetTempPath(), "foundations-log-" + Guid.NewGuid() + ".log");
             Assert.True(SpcfLogManager.ConfigureLogger("Tests.Foundations.File", file, SpcfLevel.Info, false));
 
             SpcfLogger logger = SpcfLogManager.GetLogger("Tests.Foundations.File");
@@ -28,7 +28,7 @@ namespace Tests.Foundations
         [Fact]
         public void ALoggerObtainedBeforeItIsConfiguredTakesTheConfiguredLevel()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h020-log-" + Guid.NewGuid() + ".log");
+            string file = Path.Combine(Path.GetTempPath(), "foundations-log-" + Guid.NewGuid() + ".log");
             SpcfLogger logger = SpcfLogManager.GetLogger("Tests.Foundations.Early");
             Assert.True(SpcfLogManager.ConfigureLogger("Tests.Foundations.Early", file, SpcfLevel.Info, false));
 
@@ -45,7 +45,7 @@ namespace Tests.Foundations
         [Fact]
         public void LoggersConfiguredByPlatformXmlWriteThroughTheBufferedAppender()
         {
-            string file = Path.Combine(Path.GetTempPath(), "h020-xmllog-" + Guid.NewGuid() + ".log");
+            string file = Path.Combine(Path.GetTempPath(), "foundations-xmllog-" + Guid.NewGuid() + ".log");
             ISpcfConfiguration config = new SpcfInMemoryConfiguration();
             config.SetString(SpcfLogManagerImpl.PlatformSpecificConfigStr,
                 "<log4net update=\"Merge\">" +

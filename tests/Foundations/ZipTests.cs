@@ -13,7 +13,7 @@ namespace Tests.Foundations
         [Fact]
         public void AnEntryWrittenByTheZipWriterIsReadBackByTheZipFile()
         {
-            string path = Path.Combine(Path.GetTempPath(), "h020-zip-" + Guid.NewGuid() + ".zip");
+            string path = Path.Combine(Path.GetTempPath(), "foundations-zip-" + Guid.NewGuid() + ".zip");
             byte[] content = Encoding.UTF8.GetBytes("portable zip content");
 
             SpcfZipWriter writer = SpcfFactory.Instance.CreateZipWriter(SpcfFile.CreateInstance(path).OpenForBinaryWriting());

@@ -51,7 +51,7 @@ namespace Tests.Interview
 
         private static string TempFolder()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "h012i-" + Guid.NewGuid().ToString("N"));
+            string dir = Path.Combine(Path.GetTempPath(), "interview-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "easystep"));
             return dir;
         }

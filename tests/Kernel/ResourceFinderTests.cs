@@ -15,7 +15,7 @@ namespace Tests.Kernel
         [Fact]
         public void ImageIsFoundInAConfiguredFolder()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "h011-images-" + Guid.NewGuid());
+            string dir = Path.Combine(Path.GetTempPath(), "kernel-images-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
             string config = Path.Combine(dir, "locations.xml");
             File.WriteAllText(config, "<configuration><entry key=\"images\">" + dir + "</entry></configuration>");

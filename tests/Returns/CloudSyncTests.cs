@@ -53,7 +53,7 @@ namespace Tests.Returns
             var previousWeb = Ioc.TryResolve<IWebResponse>();
             var previousTrace = Ioc.TryResolve<IEasyStepDebugTrace>();
             var trace = new Trace();
-            string mappingFile = Path.Combine(Path.GetTempPath(), "h012r-sync-" + Guid.NewGuid() + ".xml");
+            string mappingFile = Path.Combine(Path.GetTempPath(), "returns-sync-" + Guid.NewGuid() + ".xml");
             using (var server = new CloudReturnStoreServer())
             using (new WntaConfig(new Dictionary<string, string>
             {

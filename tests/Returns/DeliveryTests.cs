@@ -39,7 +39,7 @@ namespace Tests.Returns
         [Fact]
         public void FormsAvailabilityXmlIsDownloadedAndRead()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "h012r-fa-" + Path.GetRandomFileName());
+            string folder = Path.Combine(Path.GetTempPath(), "returns-fa-" + Path.GetRandomFileName());
             using (var server = new FormsAvailabilityServer())
             using (new WntaConfig(new Dictionary<string, string> { { "Intuit.Dalvevik.Wte.Service.Delivery.FAXMLLocation", folder } }))
             {
@@ -64,7 +64,7 @@ namespace Tests.Returns
         [Fact]
         public void FormDatesAreReadFromTheAskedFormSetsFile()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "h012r-fa-" + Path.GetRandomFileName());
+            string folder = Path.Combine(Path.GetTempPath(), "returns-fa-" + Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             string file = "<formsavail><platform><product><formset formsetid=\"{0}\"><form formid=\"F1\" formactualefiledate=\"{1}\" />" +
                           "</formset></product></platform></formsavail>";

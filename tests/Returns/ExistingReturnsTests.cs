@@ -17,8 +17,8 @@ namespace Tests.Returns
         [Fact]
         public void SavedReturnsAreListedAndMissingFilesForgotten()
         {
-            string regKey = @"Software\H012rTests\" + Guid.NewGuid().ToString("N");
-            string folder = Path.Combine(Path.GetTempPath(), "h012r-returns-" + Guid.NewGuid().ToString("N"));
+            string regKey = @"Software\ReturnsTests\" + Guid.NewGuid().ToString("N");
+            string folder = Path.Combine(Path.GetTempPath(), "returns-returns-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string older = Path.Combine(folder, "Smith 2022.tax2023");
             string newer = Path.Combine(folder, "Smith 2023.tax2023");

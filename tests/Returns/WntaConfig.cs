@@ -35,7 +35,7 @@ namespace Tests.Returns
 
         private string Module(string id, IDictionary<string, string> entries)
         {
-            string file = Path.Combine(Path.GetTempPath(), "h012r-" + id + "-" + Guid.NewGuid() + ".xml");
+            string file = Path.Combine(Path.GetTempPath(), "returns-" + id + "-" + Guid.NewGuid() + ".xml");
             string xml = "<configuration>";
             foreach (var entry in entries)
                 xml += "<entry key=\"" + SecurityElement.Escape(entry.Key) + "\">" + SecurityElement.Escape(entry.Value) + "</entry>";

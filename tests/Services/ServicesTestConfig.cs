@@ -13,7 +13,7 @@ namespace Tests.Services
     /// </summary>
     internal sealed class ServicesTestConfig : IDisposable
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "h012s-" + Guid.NewGuid());
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid());
 
         // The configuration in place before (the start's, when another test started the program), put back
         // afterwards.
