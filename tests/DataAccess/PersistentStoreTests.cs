@@ -119,5 +119,20 @@ namespace Tests.DataAccess
 			Assert.Equal(1, jobs.RemoveEsdJob("job-1"));
 			Assert.False(jobs.Exists("job-1"));
 		}
+
+		[Fact]
+		public void AFreshGlobalStoreKeepsOipJobs()
+		{
+			ClientDirectoryUtilities.CommonApplicationDataDirectory = NewDirectory();
+			var oipJobs = new OipJobDataAccessor();
+
+			oipJobs.AddOipJob("job-1", "oip-1");
+			oipJobs.UpdateTransferStatus("job-1", TransferStatus.Suspended);
+
+			Assert.Equal("oip-1", oipJobs.GetOipJobId("job-1"));
+			Assert.Equal(TransferStatus.Suspended, oipJobs.GetTransferStatus("job-1"));
+			Assert.Equal(1, oipJobs.RemoveOipJob("job-1"));
+			Assert.False(oipJobs.AssociatedJobExists("job-1"));
+		}
 	}
 }

@@ -34,7 +34,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
             {
                 // Compared by the base class with the installed schema version; raise it whenever
                 // InstallCommands changes.
-                return "4.2";
+                return "4.3";
             }
         }
 
@@ -90,6 +90,14 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                     "  TransferStatus NVARCHAR(45) NOT NULL," +
                     "  SerializedError NTEXT);" +
 
+                    "CREATE TABLE OipJob (" +
+                    "  Id BIGINT PRIMARY KEY IDENTITY (1,1)," +
+
+                    "  EsdJobId NVARCHAR(50) NOT NULL," +
+                    "  OipJobId NVARCHAR(50) NOT NULL," +
+                    "  TransferStatus NVARCHAR(45) NOT NULL," +
+                    "  SerializedError NTEXT);" +
+
                     "CREATE TABLE SharedDownloadsClient (" +
                     "  Id BIGINT PRIMARY KEY IDENTITY (1,1)," +
 
@@ -122,6 +130,7 @@ namespace Intuit.Jalrato.Esd.Client.DataAccess.Portable
                     "DELETE FROM EsdJobResource;" +
                     "DELETE FROM EsdJob;" +
                     "DELETE FROM BitsJob;" +
+                    "DELETE FROM OipJob;" +
                     "DELETE FROM SharedDownloadsClient;" +
                     "DELETE FROM SharedDownloadsServer;";
 
