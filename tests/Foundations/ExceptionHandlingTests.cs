@@ -49,6 +49,26 @@ namespace Tests.Foundations
             Assert.Same(original, thrown.InnerException);
         }
 
+        // A policy name that is not configured falls back to the default policy, which the
+        // manager holds.
+        [Fact]
+        public void AnUnknownPolicyNameFallsBackToTheDefaultPolicy()
+        {
+            var configuration = SpcfExceptionManager.Configuration;
+            try
+            {
+                var manager = Intuit.Jalrato.Esd.Core.Portable.Exceptions.ExceptionManager.GetInstance("Not.Configured");
+                var spcf = (SpcfExceptionManager)manager.GetType().GetField("mManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(manager);
+
+                Assert.Equal(Intuit.Jalrato.Esd.Core.Portable.Exceptions.SpcfExceptionHandlingInitializer.DefaultPolicyName, manager.PolicyNameBeingUsed);
+                Assert.True(Intuit.Jalrato.Esd.Core.Portable.Exceptions.SpcfExceptionHandlingUtility.PolicyExists(manager.PolicyNameBeingUsed, spcf));
+            }
+            finally
+            {
+                SpcfExceptionManager.Configuration = configuration;
+            }
+        }
+
         [Fact]
         public void APortableExceptionCarriesItsDefaultMessage()
         {

@@ -33,7 +33,7 @@ namespace Intuit.Jalrato.Esd.Core.Portable.Exceptions
       // Make sure that the Portable Foundations Components are configured properly to this application.
       SpcfExceptionHandlingInitializer.Initialize();
 
-      mManager = SpcfExceptionManager.CreateInstance();
+      mManager = SpcfExceptionHandlingInitializer.CreateInstance();
       // An unknown policy name falls back to the default policy instead of failing.
       if (SpcfExceptionHandlingUtility.PolicyExists(policyName, mManager) == true) {
         mPolicyNameBeingUsed = policyName;
