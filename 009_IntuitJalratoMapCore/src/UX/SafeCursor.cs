@@ -22,9 +22,7 @@ namespace Intuit.Jalrato.Map.Core.UX
         /// Using RAII cleanup idiom to restore old cursor
         public void Dispose()
         {
-            // Disposes whichever cursor is current at that moment, which can be a shared stock
-            // cursor.
-            Cursor.Current.Dispose();
+            // The cursor shown is not this scope's to dispose: it can be a shared stock cursor.
             Cursor.Current = this.saved;
         }
     }

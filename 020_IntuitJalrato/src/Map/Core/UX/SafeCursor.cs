@@ -36,9 +36,7 @@ namespace Intuit.Jalrato.Map.Core.UX
         /// </summary>
         public void Dispose()
         {
-            // Disposes whatever cursor is current at that moment, which is the new cursor only if
-            // nothing changed it in between.
-            Cursor.Current.Dispose();
+            // The cursor shown is not this scope's to dispose: it can be a shared stock cursor.
             Cursor.Current = this.saved;
         }
 
