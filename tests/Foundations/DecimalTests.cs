@@ -23,6 +23,17 @@ namespace Tests.Foundations
             Assert.Equal("0.1", SpcfDecimal.CreateInstance(0.1).SetScale(1).ToString());
         }
 
+        // The bytes of a decimal read back as the same value, also when its twentieth of 21
+        // digits is a zero.
+        [Fact]
+        public void ADecimalReadsBackFromItsBytes()
+        {
+            foreach (string value in new[] { "1234567890123.12345678", "1234567890123.12345607", "123456789012.12345607", "-9999999999999.99999999" })
+            {
+                Assert.Equal(value, SpcfDecimal.CreateInstance(SpcfDecimal.CreateInstance(value).ToBytes()).ToString());
+            }
+        }
+
         // Milliseconds are written with three digits, so 5 ms is not read as 500 ms.
         [Fact]
         public void AnIso8601TimeWritesItsMillisecondsWithThreeDigits()

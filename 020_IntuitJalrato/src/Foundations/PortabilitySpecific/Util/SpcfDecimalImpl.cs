@@ -233,8 +233,9 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 					{
 						// Two trailing digits are packed as a two-digit decimal number, for
 						// example 4 and 7 become 47. On reading, Init appends the byte's decimal
-						// text to the leading digits.
-						dataBytes[9] = (sbyte) (mantissa[19] * 10 + mantissa[20]);
+						// text to the leading digits. A leading zero would read as one digit, so
+						// 0 and 7 become 107 and Init reads the byte less 100 as two digits.
+						dataBytes[9] = (sbyte) (mantissa[19] * 10 + mantissa[20] + (mantissa[19] == 0 ? 100 : 0));
 					}
 
 					return dataBytes;
@@ -390,7 +391,7 @@ namespace Intuit.Jalrato.Foundations.PortabilitySpecific.Util
 					}
 					if (byteSize > 9)
 					{
-						integerPartString += bytes[9].ToString();
+						integerPartString += (bytes[9] >= 100) ? (bytes[9] - 100).ToString("00") : bytes[9].ToString();
 					}
 					sbyte[] mantissa = new sbyte[integerPartString.Length];
 					for (int i = 0; i < mantissa.Length; i++)
