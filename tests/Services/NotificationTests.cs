@@ -44,5 +44,62 @@ namespace Tests.Services
                 }
             }
         }
+
+        // A dismissal is kept in its own file when the notification file's name is set, so it hides
+        // the notification and leaves the others.
+        [Fact]
+        public void DismissalKeepsItsOwnFileWhenTheNotificationFileNameIsSet()
+        {
+            WithPublishedNotifications(new[] { "Intuit.Dalvevik.Wte.Service.Notification.NotificationData", "Mine.settings" }, () =>
+            {
+                NotificationEngine.Instance.GetNotifications();
+                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
+
+                Assert.Equal("r2", Assert.Single(NotificationService.Instance.GetNotification()).ruleId);
+            });
+        }
+
+        // A fetch after the user dismissed one notification and read another returns them as the
+        // local file keeps them: the dismissed one hidden, the read one still read.
+        [Fact]
+        public void FetchKeepsDismissalsAndReadFlags()
+        {
+            WithPublishedNotifications(new string[0], () =>
+            {
+                NotificationEngine.Instance.GetNotifications();
+                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
+                NotificationService.Instance.ReadNotifications(new Message { ruleId = "r2", version = "1" });
+
+                Assert.True(Assert.Single(NotificationEngine.Instance.GetNotifications()).IsNotificationSeen);
+            });
+        }
+
+        // Runs the check with two notifications for all published by the service and the given preferences,
+        // in the test's folder (without the product's attributes the engine keeps its files in the current one).
+        private static void WithPublishedNotifications(string[] preferences, System.Action check)
+        {
+            IWebResponse previous = Ioc.TryResolve<IWebResponse>();
+            string directory = System.IO.Directory.GetCurrentDirectory();
+            using (var server = new NotificationServer())
+            using (var config = new ServicesTestConfig(
+                new[] { "Intuit.Dalvevik.Wte.Service.Notification.BaseNotificationPath", "{folder}/", "PMCS.AuthKey", "key-1" },
+                preferences,
+                new[] { "Endpoint.Notification", ServicesTestConfig.Endpoint(server.BaseUrl + "notifications") }))
+            {
+                server.Publish("{\"ruleId\":\"r1\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"Welcome\",\"message\":\"Hello\"}");
+                server.Publish("{\"ruleId\":\"r2\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"News\",\"message\":\"Read me\"}");
+                Ioc.Register<IWebResponse>(new WebResponse());
+                System.IO.Directory.SetCurrentDirectory(config.Folder);
+                try
+                {
+                    check();
+                }
+                finally
+                {
+                    System.IO.Directory.SetCurrentDirectory(directory);
+                    Ioc.Register<IWebResponse>(previous);
+                }
+            }
+        }
     }
 }

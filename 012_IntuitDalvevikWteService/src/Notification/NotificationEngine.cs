@@ -34,6 +34,7 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
         private const string PMCS_AUTH_KEY = "PMCS.AuthKey";
         private const string INTUIT_API_KEY_TAG = "Intuit_APIKey";
         private const string NotificationDataFileName = "Intuit.Dalvevik.Wte.Service.Notification.NotificationData";
+        private const string DismissedNotificationDataFileName = "Intuit.Dalvevik.Wte.Service.Notification.DismissedNotificationData";
         private const string BaseNotificationDataPath = "Intuit.Dalvevik.Wte.Service.Notification.BaseNotificationPath";
         private const string clientRequestVersion = "1.0";
         private const string clientId = "YOUR_CLIENT_ID";
@@ -106,12 +107,12 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
             // dismissals.
             if (!string.IsNullOrEmpty(startDate))
             {
-                // Must run before conversion and before Refresh reads the count, because saving is
-                // what updates NotificationCount.
+                // Must run before the read below and before Refresh reads the count, because
+                // saving is what updates NotificationCount.
                 SaveConfiguration(startDate);
-                // Parsed from the raw response, not from the merged file. This list carries no
-                // local read flags, and dismissed entries are not removed from it.
-                notifications = ConvertJSONResponseIntoObject(startDate);
+                // Read back from the merged file, so local read flags are kept and dismissed
+                // entries are removed.
+                notifications = GetLocalNotifications(true);
             }
             else
             {
@@ -685,12 +686,12 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
         }
 
         /// <summary>
-        /// Uses the same NotificationDataFileName key as GetExperimentSettingsFilePath, differing
-        /// only in the default. If the key is set, both paths name the same file.
+        /// Reads its own file name key, so the dismissed file stays apart from the notification
+        /// file of GetExperimentSettingsFilePath.
         /// </summary>
         private string GetDismissedNotificationFilePath()
         {
-            string experimentSettingsFileName = ConfigManager.GetConfiguration(ConfigConst.WntaPreferences).GetString(NotificationDataFileName, "DismissedNotification.settings");
+            string experimentSettingsFileName = ConfigManager.GetConfiguration(ConfigConst.WntaPreferences).GetString(DismissedNotificationDataFileName, "DismissedNotification.settings");
             // Falls back to the current directory when the base path is empty. Each call to
             // GetBaseExperimentPath may create the directory.
             if (string.IsNullOrEmpty(GetBaseExperimentPath()))
