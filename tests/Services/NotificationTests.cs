@@ -1,7 +1,11 @@
+using System.Collections.Generic;
 using Intuit.Dalvevik.Map.Factory;
+using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
+using Intuit.Dalvevik.Map.UI;
 using Intuit.Dalvevik.Wte.Service.Notification;
 using Intuit.Dalvevik.Wte.Service.Pmcs;
+using Intuit.Dalvevik.Wte.UseCase;
 using LocalServers;
 using Xunit;
 
@@ -74,8 +78,32 @@ namespace Tests.Services
             });
         }
 
-        // Runs the check with two notifications for all published by the service and the given preferences,
-        // in the test's folder (without the product's attributes the engine keeps its files in the current one).
+        // A feature alert shows each notification due with its stored text as it is, braces and all.
+        [Fact]
+        public void FeatureAlertsShowTheStoredText()
+        {
+            WithPublishedNotifications(new string[0], () =>
+            {
+                NotificationEngine.Instance.GetNotifications();
+                var prompts = new List<string>();
+                CommandHandler alert = (s, e) => { prompts.Add(((AlertEventArgs)e).Prompt); return e; };
+                UseCaseMeditor.CommandMediator.Subscribe(Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt, alert);
+                try
+                {
+                    Pmcs.displayBlockingFeatureNotification("All");
+                }
+                finally
+                {
+                    UseCaseMeditor.CommandMediator.Unsubscribe(Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt, alert);
+                }
+
+                Assert.Equal(new[] { "Press {F1} for help", "Read me" }, prompts);
+            });
+        }
+
+        // Runs the check with two notifications for all (each shown once) published by the service and the given
+        // preferences, in the test's folder (without the product's attributes the engine keeps its files in the
+        // current one).
         private static void WithPublishedNotifications(string[] preferences, System.Action check)
         {
             IWebResponse previous = Ioc.TryResolve<IWebResponse>();
@@ -86,8 +114,8 @@ namespace Tests.Services
                 preferences,
                 new[] { "Endpoint.Notification", ServicesTestConfig.Endpoint(server.BaseUrl + "notifications") }))
             {
-                server.Publish("{\"ruleId\":\"r1\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"Welcome\",\"message\":\"Hello\"}");
-                server.Publish("{\"ruleId\":\"r2\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"News\",\"message\":\"Read me\"}");
+                server.Publish("{\"ruleId\":\"r1\",\"version\":\"1\",\"feature\":\"All\",\"displayStepNumber\":1,\"maxDisplayNumber\":1,\"title\":\"Welcome\",\"message\":\"Press {F1} for help\"}");
+                server.Publish("{\"ruleId\":\"r2\",\"version\":\"1\",\"feature\":\"All\",\"displayStepNumber\":1,\"maxDisplayNumber\":1,\"title\":\"News\",\"message\":\"Read me\"}");
                 Ioc.Register<IWebResponse>(new WebResponse());
                 System.IO.Directory.SetCurrentDirectory(config.Folder);
                 try

@@ -133,9 +133,7 @@ namespace Intuit.Dalvevik.Wte.Service.Pmcs
 
                 if (notifText != string.Empty)
                 {
-                    // The text has no format arguments, so braces in the message would make Format
-                    // throw.
-                    AlertEventArgs args = new AlertEventArgs(string.Format(notifText), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    AlertEventArgs args = new AlertEventArgs(notifText, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     args.Caption = notifTitle;
                     CommandMediator.Publish("Intuit.Dalvevik.Wte.UseCase.Commands.AlertPrompt", null, args);
                 }
