@@ -305,6 +305,28 @@ namespace Tests.Interview
             }
         }
 
+        // The outline read from a topic list file comes back with its nested lists, read from the local folder.
+        [Fact]
+        public void OutlineReaderReturnsTheTopicListWithItsNestedLists()
+        {
+            string dir = TempFolder();
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "TP_1040TOPICLIST.xml"),
+                    "<TopicList><Topic level=\"0\" name=\"income\" description=\"Income\" /><NestedTopicList id=\"TP_WAGES.xml\" /></TopicList>");
+                File.WriteAllText(Path.Combine(dir, "TP_WAGES.xml"), "<TopicList><Topic level=\"1\" name=\"wages\" description=\"Wages\" /></TopicList>");
+
+                TopicListType outline = new OutlineReader().GenerateOutline(Path.Combine(dir, "TP_1040TOPICLIST.xml"), dir);
+
+                Assert.Equal("Income", ((TopicListEntry)outline.Items[0]).Description);
+                Assert.Equal("Wages", ((TopicListEntry)Assert.Single(((NestedTopicEntry)outline.Items[1]).TopicList.Items)).Description);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // The engine's EasyStep history, as the start registers it, records the steps of the return's
         // form sets (the active one when a step names none), a step once however often it is
         // shown, and goes back a step at a time; starting an import takes the history back to

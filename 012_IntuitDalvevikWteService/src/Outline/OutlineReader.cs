@@ -36,7 +36,8 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
         /// <param name="mainTopicListFile">The full filename of the topic list.</param>
         /// <param name="localDir">The local directory for supplemental information
         /// about the topic list.</param>
-        public void GenerateOutline(string mainTopicListFile, string localDir)
+        /// <returns>The topic list with its nested lists attached, or null if it could not be parsed.</returns>
+        public TopicListType GenerateOutline(string mainTopicListFile, string localDir)
         {
             TopicListType mainTopicList = MakeTopicList(mainTopicListFile);
             if (mainTopicList != null && mainTopicList.Items != null)
@@ -56,6 +57,7 @@ namespace Intuit.Dalvevik.Wte.Service.Outline
                     }
                 }
             }
+            return mainTopicList;
         }
 
         /// <summary>
