@@ -101,8 +101,11 @@ namespace Tests.Interview
 
             var hidden = new If { Condition = "!IsMarried" };
             hidden.ItemsList.Add(new Cell());
+            // A cell whose content is a condition shows the branch it chooses on each pass.
+            var name = new Cell();
+            name.ItemsList.Add(title);
             var grid = new Grid();
-            grid.ItemsList.Add(new Cell());
+            grid.ItemsList.Add(name);
             grid.ItemsList.Add(hidden);
 
             var screen = new Screen { UIType = ScreenUIType.EasyStep, If = title, If1 = new If { Condition = "!IsMarried" }, Grid = grid };
@@ -112,11 +115,13 @@ namespace Tests.Interview
             Assert.Equal("Your spouse", painted.Title);
             Assert.Equal("", painted.Subtitle);
             Assert.Single(painted.Grid.ItemsList);
+            Assert.Equal("Your spouse", ((Cell)painted.Grid.ItemsList[0]).ItemsList[0]);
 
             interview.SetEasyStepValue("IsMarried", "false");
             painted = EasyStepScreenProcessor.ProcessScreen(screen);
             Assert.Equal("You", painted.Title);
             Assert.Equal(2, painted.Grid.ItemsList.Count);
+            Assert.Equal("You", ((Cell)painted.Grid.ItemsList[0]).ItemsList[0]);
         }
 
         [Fact]

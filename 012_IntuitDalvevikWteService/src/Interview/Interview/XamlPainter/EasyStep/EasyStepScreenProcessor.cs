@@ -44,7 +44,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
             }
 
             // A new screen is built so that the input screen's conditional structure is left
-            // untouched, apart from the cell contents that ProcessCell rewrites in place.
+            // untouched.
             Screen outScreen = new Screen();
             
             // Copy forwards
@@ -236,6 +236,7 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
         /// <param name="c">The cell.</param>
         private static void ProcessCell(Grid g, Cell c)
         {
+            Cell outCell = new Cell { Row = c.Row, Col = c.Col, Span = c.Span, Width = c.Width, HAlign = c.HAlign, VAlign = c.VAlign, Items = c.Items };
             // A cell whose content is a conditional that resolves to nothing is left out entirely.
             // A cell with no items is still added.
             if (c.ItemsList != null && c.ItemsList.Count > 0)
@@ -253,16 +254,16 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.XamlPainter.EasyStep
                 {
                     Grid subGrid = new Grid();
                     ProcessGrid(item as Grid, subGrid);
-                    // The input cell is changed in place and that same object is added, so the
-                    // input grid's cell now holds the resolved content.
-                    c.ItemsList[0] = subGrid;
+                    // A copy of the input cell holds the resolved content, so the input keeps its
+                    // conditional for the next pass.
+                    outCell.ItemsList[0] = subGrid;
                 }
                 else
                 {
-                    c.ItemsList[0] = item;
+                    outCell.ItemsList[0] = item;
                 }
             }
-            g.ItemsList.Add(c);
+            g.ItemsList.Add(outCell);
         }
     }
 }
