@@ -300,12 +300,10 @@ namespace Intuit.Dalvevik.Wte.Service.Fuego
 
             WebPlayerContainer webPlayerContainer = null;
             PerformanceTracking.Start(FuegoMetricsEvents.FuegoPlayTopic + "." + topicName);
-            // The container is created outside the try, so an exception here still propagates and
-            // the play-topic timer is left running.
-            webPlayerContainer = WebPlayerContainer.Instance(topicName, WebPlayerContainerVM.CurrentPlayerVersion);
             try
             {                
                 PainterUtil.BuildingExternalContent = true; // This must be called before returning the fuego elment to the player which is launching fuego
+                webPlayerContainer = WebPlayerContainer.Instance(topicName, WebPlayerContainerVM.CurrentPlayerVersion);
                 PerformanceTracking.Stop(FuegoMetricsEvents.FuegoPlayTopic + "." + topicName);
                                 
                 Logger.Instance().Info(@"FuegoService.PlayTopic created the WebPlayerContainer");
