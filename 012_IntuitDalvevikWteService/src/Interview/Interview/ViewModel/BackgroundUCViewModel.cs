@@ -406,9 +406,8 @@ namespace Intuit.Dalvevik.Wte.Service.Interview.Interview.ViewModel
 
         public void UpdateSize(double width, double height)
         {
-            // Only rebuilds when both dimensions change; a change in one alone keeps the cached
-            // fill.
-            if (this.Width != width && this.Height != height)
+            // Rebuilds when either dimension changes; an unchanged size keeps the cached fill.
+            if (this.Width != width || this.Height != height)
             {
                 this.Width = width;
                 this.Height = height;
