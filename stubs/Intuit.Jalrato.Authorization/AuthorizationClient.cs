@@ -71,11 +71,17 @@ namespace Intuit.Jalrato.Authorization
         private readonly string mGroup;
         private readonly IdentityEnvironment mEnvironment;
 
-        public AuthorizationClient(DataStorageScope storageScope, IdentityEnvironment environment, string appToken, string offeringId, IntuitAppGroup appGroup)
+        public AuthorizationClient(DataStorageScope storageScope, IdentityEnvironment environment, string appToken, string offeringId, IntuitAppGroup appGroup, IEnumerable<string> scopes)
         {
             mGroup = storageScope + "/" + (appGroup == null ? "" : appGroup.Name);
             mEnvironment = environment;
+            Scopes = new ReadOnlyCollection<string>(new List<string>(scopes));
         }
+
+        /// <summary>
+        /// The scopes the client asks for.
+        /// </summary>
+        public ReadOnlyCollection<string> Scopes { get; private set; }
 
         public static TimeSpan SessionLength = TimeSpan.FromHours(1);
 

@@ -37,5 +37,17 @@ namespace Tests.Account
                 Assert.Equal("", client.GetAuthHeader());
             }
         }
+
+        // The identity client asks for the scope of the type it is made for.
+        [Fact]
+        public void AuthorizationClientAsksForTheScopeOfItsType()
+        {
+            using (new TestSettings(ConfigConst.WntaConfiguration, EntitlementServiceClientTests.OfferingIni))
+            {
+                var client = new IAMOAuth20Client();
+                Assert.Equal(new[] { "cfp01" }, client.CreateAuthorizationClient(ScopeType.CfpLongLived).Scopes);
+                Assert.Equal(new[] { "cfp00" }, client.CreateAuthorizationClient(ScopeType.CfpShortLived).Scopes);
+            }
+        }
     }
 }

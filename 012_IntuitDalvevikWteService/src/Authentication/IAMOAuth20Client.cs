@@ -457,12 +457,12 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
                 if (string.Compare(serverEnv, "preprod", StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     authorizationClient = new Intuit.Jalrato.Authorization.AuthorizationClient
-                    (DataStorageScope.Application, IdentityEnvironment.Pre_Prod, TTWinAppToken, offering_id, new IntuitAppGroup("TurboTaxDesktop"));
+                    (DataStorageScope.Application, IdentityEnvironment.Pre_Prod, TTWinAppToken, offering_id, new IntuitAppGroup("TurboTaxDesktop"), scopesToBeAdded);
                 }
                 else
                 {
                     authorizationClient = new Intuit.Jalrato.Authorization.AuthorizationClient
-                    (DataStorageScope.Application, IdentityEnvironment.Prod, TTWinAppToken, offering_id, new IntuitAppGroup("TurboTaxDesktop"));
+                    (DataStorageScope.Application, IdentityEnvironment.Prod, TTWinAppToken, offering_id, new IntuitAppGroup("TurboTaxDesktop"), scopesToBeAdded);
                 }
             }
             catch (Exception ex)
