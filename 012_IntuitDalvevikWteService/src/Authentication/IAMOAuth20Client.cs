@@ -503,10 +503,10 @@ namespace Intuit.Dalvevik.Wte.Service.Authentication
             switch (scopeType)
             {
                 case ScopeType.CfpLongLived:
-                    scope = ScopeForCfpShortLivedScope;
+                    scope = ScopeForCfpLongLivedScope;
                     break;
                 case ScopeType.CfpShortLived:
-                    scope = ScopeForCfpLongLivedScope;
+                    scope = ScopeForCfpShortLivedScope;
                     break;
                 case ScopeType.IUS:
                     scope = ScopeForIUSScope;
