@@ -81,6 +81,17 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void ConstantsExpandToTheirValuesAsWritten()
+        {
+            BaseInMemoryConfiguration constants = new BaseInMemoryConfiguration();
+            constants.SetString("Dir", @"C:\Program Files\Tax");
+            constants.SetString("Share", @"\\server\c$\Tax");
+
+            Assert.Equal(@"C:\Program Files\Tax\a.xml", BaseConfigUtils.ExpandConstant(constants, @"$$m.Dir$$\a.xml"));
+            Assert.Equal(@"\\server\c$\Tax\a.xml", BaseConfigUtils.ExpandConstant(constants, @"$$m.Share$$\a.xml"));
+        }
+
+        [Fact]
         public void SetStringIsStoredInTheLastLayer()
         {
             File.WriteAllText(Path.Combine(myDir, "base.xml"), "<Prefs><entry key='Path'>a</entry></Prefs>");

@@ -131,12 +131,11 @@ namespace Intuit.Dalvevik.Map.Base.Config
 				if (constants.ContainsKey(constantKey))
 				{
 					string constantValue = constants.GetString(constantKey);
-					// Backslashes are doubled so that Regex.Replace keeps them as literals in the
-					// replacement.
-					constantValue = constantValue.Replace("\\", "\\\\");
 					// "$" is escaped in both the pattern and the replacement: in the pattern it
-					// would anchor, and in the replacement it would start a substitution.
-					ReplaceAll(sb, EscapeDollarSign(found), EscapeDollarSign(constantValue));
+					// would anchor, and in the replacement it would start a substitution, so there
+					// it is doubled. Regex.Replace keeps backslashes in a replacement as they are.
+					constantValue = constantValue.Replace("$", "$$");
+					ReplaceAll(sb, EscapeDollarSign(found), constantValue);
 				}
 				else
 				{
