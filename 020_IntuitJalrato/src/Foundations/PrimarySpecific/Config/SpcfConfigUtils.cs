@@ -171,13 +171,13 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config
                 {
                     String value = constants.GetString(property);
                     // can't guarantee the value won't contain $, so match yields cannot figure this case.
-                    // escape the backslash
-                    String escapedValue = value.Replace("\\", "\\\\");
+                    // escape the dollar sign; a .NET replacement keeps backslashes as they are
+                    String escapedValue = value.Replace("$", "$$");
                     // replace value with the special handling
                     // WE CANNOT USE value or escapedValue to do this.  This will screw up paths like
                     // "c:\directory\spc112_core.jar" => "C:\directory\spc112_core.jar"
                     // We must extract the string we replace using constant!!
-                    builder.ReplaceAll(EscapeDollarSign(constant), EscapeDollarSign(escapedValue));
+                    builder.ReplaceAll(EscapeDollarSign(constant), escapedValue);
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace Intuit.Jalrato.Foundations.PrimarySpecific.Config
         private static string EscapeDollarSign(String value)
         {
             // '$' is escaped here so that ReplaceAll, which takes patterns, treats dollar signs in
-            // constants and values literally.
+            // constants literally.
             SpcfStringBuilder builder = SpcfFactory.Instance.CreateStringBuilder(value);
             Match match = Regex.Match(builder.ToString(), DollarSignPattern);
             if (match.Success)
