@@ -92,6 +92,13 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void FolderStrategiesLoadValuesOtherThanTextAsTheyAre()
+        {
+            Assert.Equal(5, new FolderMapperStrategy().LoadingEntry("Retries", 5));
+            Assert.Equal(true, new XmlFolderMapperStrategy().LoadingEntry("Enabled", true));
+        }
+
+        [Fact]
         public void SetStringIsStoredInTheLastLayer()
         {
             File.WriteAllText(Path.Combine(myDir, "base.xml"), "<Prefs><entry key='Path'>a</entry></Prefs>");

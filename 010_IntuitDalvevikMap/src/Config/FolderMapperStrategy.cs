@@ -40,7 +40,7 @@ namespace Intuit.Dalvevik.Map.Config
 
     public object LoadingEntry(string key, object input)
     {
-      // A non-string input becomes null and is returned as null.
+      // A non-string input is not expanded and is returned as it is.
       string uninterpretedFolder = input as string;
       string interpretedFolder = ReplaceMacroFolder(uninterpretedFolder);
 
@@ -49,7 +49,7 @@ namespace Intuit.Dalvevik.Map.Config
         ReplacedInputs[key] = uninterpretedFolder;
       }
 
-      return interpretedFolder;
+      return interpretedFolder ?? input;
     }
 
     public object StoringEntry(string key, object input)

@@ -21,8 +21,8 @@ namespace Intuit.Dalvevik.Map.Config
     /// <returns></returns>
     public object LoadingEntry(string key, object input)
     {
-      // A value that is not a string becomes null here and is returned as null, because
-      // ReplaceMacroFolder passes null through.
+      // A value that is not a string becomes null here, which ReplaceMacroFolder passes
+      // through, so the value itself is returned.
       string input_str = input as string;
       string replacedInput = ReplaceMacroFolder(input_str);
       // Only entries where a macro was actually resolved are remembered, keyed by entry name and
@@ -32,7 +32,7 @@ namespace Intuit.Dalvevik.Map.Config
         // Save replaced string
         ReplacedInputs[key] = input_str;
       }
-      return replacedInput;
+      return replacedInput ?? input;
     }
 
     /// <summary>
