@@ -113,6 +113,18 @@ namespace Tests.Framework
         }
 
         [Fact]
+        public void TextWithMarkupCharactersReadsBackAsWritten()
+        {
+            File.WriteAllText(Path.Combine(myDir, "user.xml"), "<Prefs><entry key='Help'>https://h.test/?a=1&amp;b=2</entry></Prefs>");
+            UseMetaConfiguration(myDir, XmlModule("Prefs", "user.xml"));
+
+            ConfigManager.SetString("Prefs", "Note", "a < b & c");
+
+            Assert.Equal("https://h.test/?a=1&b=2", ConfigManager.GetString("Prefs", "Help", ""));
+            Assert.Equal("a < b & c", ConfigManager.GetString("Prefs", "Note", ""));
+        }
+
+        [Fact]
         public void StoreToAFileHeldOpenElsewhereFails()
         {
             string file = Path.Combine(myDir, "user.xml");

@@ -297,8 +297,9 @@ namespace Intuit.Dalvevik.Map.Config
             XmlNode entryNode = xmlDocument.SelectSingleNode(entryXPath);
             if (entryNode != null)
             {
-                // Run through all the strategies, which can modify at any step
-                configValue = RunLoadStrategies(key, entryNode.InnerXml);
+                // Run through all the strategies, which can modify at any step. An entry of text
+                // alone gives its text, as SetXmlConfigString wrote it; other content its XML.
+                configValue = RunLoadStrategies(key, entryNode.ChildNodes.Count == 1 && entryNode.FirstChild is XmlText ? entryNode.InnerText : entryNode.InnerXml);
             }
 
             //Store the value of the key retrieved for possible cache usage in the next iteration
