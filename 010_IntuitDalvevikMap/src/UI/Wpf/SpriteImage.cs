@@ -127,14 +127,14 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
 
         /// <summary>
         /// Returns false and leaves the old frames in place when the master image is null or cannot
-        /// be converted.
+        /// be converted, or when ImagesCount is not yet set.
         /// </summary>
         public bool Initialize(Image spriteImage)
         {
             ImageSource[] imageSources = new ImageSource[this.ImagesCount];
             System.Drawing.Image sourceImage = ConvertWpfImageToImage(spriteImage);
 
-            if (sourceImage == null)
+            if (sourceImage == null || imageSources.Length == 0)
             {
                 return false;
             }
@@ -177,8 +177,7 @@ namespace Intuit.Dalvevik.Map.UI.Wpf
             }
 
             this.ImageSources = imageSources;
-            // Initialize always shows the first frame regardless of CurrentIndex; with ImagesCount
-            // 0 the array is empty and this indexing throws.
+            // Initialize always shows the first frame regardless of CurrentIndex.
             this.Source = this.ImageSources[0];
             return true;
         }
