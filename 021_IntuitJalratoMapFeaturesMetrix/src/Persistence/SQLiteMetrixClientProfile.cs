@@ -128,9 +128,9 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
 
         #region Class Methods
 
-        // The MetrixClientProfileEntitesObjectContext property returns
+        // The MetrixClientProfileEntitiesObjectContext property returns
         // a new Entity Framework data object for the database.
-        internal override MetrixClientProfileEntities MetrixClientProfileEntitesObjectContext
+        internal override MetrixClientProfileEntities MetrixClientProfileEntitiesObjectContext
         {
             get
             {
@@ -197,7 +197,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
                 }
 
                 using (MetrixClientProfileEntities metrixClientProfileEntitesObjectContext =
-                    MetrixClientProfileEntitesObjectContext)
+                    MetrixClientProfileEntitiesObjectContext)
                 {
                     Guid metrixSource = Guid.NewGuid();
                     MetrixTraceSource.Instance.Info("Metrix Source created: '" + metrixSource.ToString() + "'.");

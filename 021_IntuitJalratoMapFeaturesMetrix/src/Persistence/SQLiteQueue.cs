@@ -81,7 +81,7 @@ namespace Intuit.Jalrato.Map.Features.Metrix.Persistence
             }
         }
 
-        internal long MetrixQueueFileSize
+        internal override long MetrixQueueFileSize
         {
             get
             {
