@@ -88,10 +88,13 @@ namespace Intuit.Dalvevik.Map.Cache
 			XmlAttribute attribute = objectXmlMap.OwnerDocument.CreateAttribute(objectIdAttributeName);
 			attribute.Value = nodeId;
 			objectElement.Attributes.Append(attribute);
-			groupElement.AppendChild(objectElement);
-			// Each add uses a new id, so adding the same object twice creates two independent
-			// entries.
-			cacheStrategy[nodeId] = o;
+			lock(forLockingWhenCreatingHierarchicalCache)
+			{
+				groupElement.AppendChild(objectElement);
+				// Each add uses a new id, so adding the same object twice creates two independent
+				// entries.
+				cacheStrategy[nodeId] = o;
+			}
 		}
 
 		/// <summary>
@@ -108,7 +111,7 @@ namespace Intuit.Dalvevik.Map.Cache
 			{
 				// CreateNode re-selects every level before creating it, so a level that already
 				// exists is reused rather than duplicated.
-				lock(this)
+				lock(forLockingWhenCreatingHierarchicalCache)
 				{
 					groupNode = CreateNode(RootedXpath);
 				}
@@ -164,11 +167,14 @@ namespace Intuit.Dalvevik.Map.Cache
 			// stay.
 			XmlNodeList objectNodes = groupNode.SelectNodes("*[@objectId]");
 			string objId = "";
-			foreach (XmlNode node in objectNodes)
+			lock(forLockingWhenCreatingHierarchicalCache)
 			{
-				objId = node.Attributes[objectIdAttributeName].Value;
-				groupNode.RemoveChild(node);
-				cacheStrategy.Remove(objId);
+				foreach (XmlNode node in objectNodes)
+				{
+					objId = node.Attributes[objectIdAttributeName].Value;
+					groupNode.RemoveChild(node);
+					cacheStrategy.Remove(objId);
+				}
 			}
 
 			// check to see if we need to do any garbarge collection
@@ -203,16 +209,19 @@ namespace Intuit.Dalvevik.Map.Cache
 
 			XmlNodeList objectNodes = groupNode.SelectNodes("*[@objectId]");
 			string objId = "";
-			foreach (XmlNode node in objectNodes)
+			lock(forLockingWhenCreatingHierarchicalCache)
 			{
-				objId = node.Attributes[objectIdAttributeName].Value;
-				// Matching uses Equals, so every equal entry in the group is removed, not just
-				// one. A null argument matches entries whose stored value is null.
-				if ((o == null && cacheStrategy[objId] == null)
-					|| ((o != null) && (o.Equals(cacheStrategy[objId]))))
+				foreach (XmlNode node in objectNodes)
 				{
-					groupNode.RemoveChild(node);
-					cacheStrategy.Remove(objId);
+					objId = node.Attributes[objectIdAttributeName].Value;
+					// Matching uses Equals, so every equal entry in the group is removed, not just
+					// one. A null argument matches entries whose stored value is null.
+					if ((o == null && cacheStrategy[objId] == null)
+						|| ((o != null) && (o.Equals(cacheStrategy[objId]))))
+					{
+						groupNode.RemoveChild(node);
+						cacheStrategy.Remove(objId);
+					}
 				}
 			}
 
@@ -249,11 +258,14 @@ namespace Intuit.Dalvevik.Map.Cache
 			// before the XML subtree is discarded.
 			XmlNodeList objectNodes = groupNode.SelectNodes("descendant::*[@objectId]");
 			string objId = "";
-			foreach (XmlNode node in objectNodes)
+			lock(forLockingWhenCreatingHierarchicalCache)
 			{
-				objId = node.Attributes[objectIdAttributeName].Value;
-				node.ParentNode.RemoveChild(node);
-				cacheStrategy.Remove(objId);
+				foreach (XmlNode node in objectNodes)
+				{
+					objId = node.Attributes[objectIdAttributeName].Value;
+					node.ParentNode.RemoveChild(node);
+					cacheStrategy.Remove(objId);
+				}
 			}
 
 			// lock on creation since we are removing a node.
