@@ -179,14 +179,15 @@ namespace Intuit.Dalvevik.Map.Cache
 
 			// check to see if we need to do any garbarge collection
 
-			if (groupNode.ChildNodes.Count == 0)
+			if (groupNode.ChildNodes.Count == 0 && groupNode != objectXmlMap)
 			{
 				// This is looking suspiscious for thread coherency 
 				// lock on creation since we are removing a node.
 				lock(forLockingWhenCreatingHierarchicalCache)
 				{
 					// The group itself is dropped only when nothing is left under it, so a group
-					// that still has subgroups survives.
+					// that still has subgroups survives. The root element is kept, as in
+					// RemoveTree, so the cache remains usable.
 					groupNode.ParentNode.RemoveChild(groupNode);
 				}
 			}
@@ -227,7 +228,7 @@ namespace Intuit.Dalvevik.Map.Cache
 
 			// check to see if we need to do any garbarge collection
 
-			if (groupNode.ChildNodes.Count == 0)
+			if (groupNode.ChildNodes.Count == 0 && groupNode != objectXmlMap)
 			{
 				// This is looking suspiscious for thread coherency 
 				// lock on creation since we are removing a node.
@@ -367,7 +368,7 @@ namespace Intuit.Dalvevik.Map.Cache
 			{
 				// The setter replaces the group's direct objects. Assigning an empty collection
 				// recreates the group empty, while null leaves it removed if nothing else was
-				// under it.
+				// under it (the root is always kept).
 				Remove(xpath);
 				if (null != value)
 				{
