@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Intuit.Dalvevik.Map.Factory;
 using Intuit.Dalvevik.Map.Mediator;
 using Intuit.Dalvevik.Map.Net;
@@ -54,7 +55,7 @@ namespace Tests.Services
         [Fact]
         public void DismissalKeepsItsOwnFileWhenTheNotificationFileNameIsSet()
         {
-            WithPublishedNotifications(new[] { "Intuit.Dalvevik.Wte.Service.Notification.NotificationData", "Mine.settings" }, () =>
+            WithPublishedNotifications(new[] { "Intuit.Dalvevik.Wte.Service.Notification.NotificationData", "Mine.settings" }, _ =>
             {
                 NotificationEngine.Instance.GetNotifications();
                 NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
@@ -68,7 +69,7 @@ namespace Tests.Services
         [Fact]
         public void FetchKeepsDismissalsAndReadFlags()
         {
-            WithPublishedNotifications(new string[0], () =>
+            WithPublishedNotifications(new string[0], _ =>
             {
                 NotificationEngine.Instance.GetNotifications();
                 NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
@@ -78,11 +79,25 @@ namespace Tests.Services
             });
         }
 
+        // A fetch that gets an error page instead of the list keeps the stored notifications and their read flags.
+        [Fact]
+        public void FetchOfAnErrorPageKeepsTheStoredNotifications()
+        {
+            WithPublishedNotifications(new string[0], server =>
+            {
+                NotificationEngine.Instance.GetNotifications();
+                NotificationService.Instance.ReadNotifications(new Message { ruleId = "r2", version = "1" });
+                server.Publish("<html><body>Service unavailable</body></html>");
+
+                Assert.Equal(new[] { false, true }, NotificationEngine.Instance.GetNotifications().Select(m => m.IsNotificationSeen));
+            });
+        }
+
         // A feature alert shows each notification due with its stored text as it is, braces and all.
         [Fact]
         public void FeatureAlertsShowTheStoredText()
         {
-            WithPublishedNotifications(new string[0], () =>
+            WithPublishedNotifications(new string[0], _ =>
             {
                 NotificationEngine.Instance.GetNotifications();
                 var prompts = new List<string>();
@@ -101,10 +116,10 @@ namespace Tests.Services
             });
         }
 
-        // Runs the check with two notifications for all (each shown once) published by the service and the given
-        // preferences, in the test's folder (without the product's attributes the engine keeps its files in the
-        // current one).
-        private static void WithPublishedNotifications(string[] preferences, System.Action check)
+        // Runs the check, given the service to publish more, with two notifications for all (each shown once)
+        // published by it and the given preferences, in the test's folder (without the product's attributes the
+        // engine keeps its files in the current one).
+        private static void WithPublishedNotifications(string[] preferences, System.Action<NotificationServer> check)
         {
             IWebResponse previous = Ioc.TryResolve<IWebResponse>();
             string directory = System.IO.Directory.GetCurrentDirectory();
@@ -120,7 +135,7 @@ namespace Tests.Services
                 System.IO.Directory.SetCurrentDirectory(config.Folder);
                 try
                 {
-                    check();
+                    check(server);
                 }
                 finally
                 {

@@ -425,7 +425,7 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
 
         /// <summary>
         /// Merges with the existing file before overwriting it, so read flags survive. A merge that
-        /// fails returns an empty string, which is then written, leaving the file empty.
+        /// fails returns an empty string, and the file is then left as it was.
         /// </summary>
         internal void SaveConfiguration(string notifications)
         {
@@ -433,7 +433,10 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
             try
             {
                 notifications = EvaluateNotifications(notificationSettingsPath, notifications);
-                File.WriteAllText(notificationSettingsPath, notifications);
+                if (!string.IsNullOrEmpty(notifications))
+                {
+                    File.WriteAllText(notificationSettingsPath, notifications);
+                }
 
             }catch(Exception e)
             {
