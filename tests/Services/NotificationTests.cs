@@ -93,6 +93,23 @@ namespace Tests.Services
             });
         }
 
+        // A notification dismissed twice stays hidden, and a later fetch, also after another was read, still stores
+        // new notifications.
+        [Fact]
+        public void FetchAfterADoubleDismissalStoresNewNotifications()
+        {
+            WithPublishedNotifications(new string[0], server =>
+            {
+                NotificationEngine.Instance.GetNotifications();
+                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
+                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
+                NotificationService.Instance.ReadNotifications(new Message { ruleId = "r2", version = "1" });
+                server.Publish("{\"ruleId\":\"r3\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"New\",\"message\":\"Hi\"}");
+
+                Assert.Equal(new[] { "r2", "r3" }, NotificationEngine.Instance.GetNotifications().Select(m => m.ruleId));
+            });
+        }
+
         // A feature alert shows each notification due with its stored text as it is, braces and all.
         [Fact]
         public void FeatureAlertsShowTheStoredText()

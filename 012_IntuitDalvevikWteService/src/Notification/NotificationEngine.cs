@@ -537,7 +537,7 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
                         msg.IsNotificationSeen = false;
                         // A new ruleId keeps its dismissal only when the dismissed entry has the
                         // same version. Otherwise the dismissal is removed below.
-                        if (Enumerable.SingleOrDefault(dismissed, x => x.ruleId == msg.ruleId && x.version == msg.version) == null)
+                        if (Enumerable.FirstOrDefault(dismissed, x => x.ruleId == msg.ruleId && x.version == msg.version) == null)
                         {
                             modifiedExistingNotificationsId.Add(msg.ruleId);
                         }
@@ -559,7 +559,7 @@ namespace Intuit.Dalvevik.Wte.Service.Notification
                 dismissed.RemoveAll(notif => modifiedExistingNotificationsId.Contains(notif.ruleId));
                 foreach (Message msg in notifs)
                 {
-                    Message dismissedMessage = Enumerable.SingleOrDefault(dismissed, x => x.ruleId == msg.ruleId);
+                    Message dismissedMessage = Enumerable.FirstOrDefault(dismissed, x => x.ruleId == msg.ruleId);
                     if (!msg.IsNotificationSeen && msg.feature.Contains("All"))
                     {
                         // An unread entry whose feature contains "All" counts unless a dismissal
