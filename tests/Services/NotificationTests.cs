@@ -64,18 +64,20 @@ namespace Tests.Services
             });
         }
 
-        // A fetch after the user dismissed one notification and read another returns them as the
-        // local file keeps them: the dismissed one hidden, the read one still read.
+        // A fetch after the user dismissed one notification (twice) and read another returns them as the
+        // local file keeps them: the dismissed one hidden, the read one still read; a new one is still stored.
         [Fact]
         public void FetchKeepsDismissalsAndReadFlags()
         {
-            WithPublishedNotifications(new string[0], _ =>
+            WithPublishedNotifications(new string[0], server =>
             {
                 NotificationEngine.Instance.GetNotifications();
                 NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
+                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
                 NotificationService.Instance.ReadNotifications(new Message { ruleId = "r2", version = "1" });
+                server.Publish("{\"ruleId\":\"r3\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"New\",\"message\":\"Hi\"}");
 
-                Assert.True(Assert.Single(NotificationEngine.Instance.GetNotifications()).IsNotificationSeen);
+                Assert.Equal(new[] { "r2 True", "r3 False" }, NotificationEngine.Instance.GetNotifications().Select(m => m.ruleId + " " + m.IsNotificationSeen));
             });
         }
 
@@ -90,23 +92,6 @@ namespace Tests.Services
                 server.Publish("<html><body>Service unavailable</body></html>");
 
                 Assert.Equal(new[] { false, true }, NotificationEngine.Instance.GetNotifications().Select(m => m.IsNotificationSeen));
-            });
-        }
-
-        // A notification dismissed twice stays hidden, and a later fetch, also after another was read, still stores
-        // new notifications.
-        [Fact]
-        public void FetchAfterADoubleDismissalStoresNewNotifications()
-        {
-            WithPublishedNotifications(new string[0], server =>
-            {
-                NotificationEngine.Instance.GetNotifications();
-                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
-                NotificationService.Instance.Dismiss(new Message { ruleId = "r1", version = "1" });
-                NotificationService.Instance.ReadNotifications(new Message { ruleId = "r2", version = "1" });
-                server.Publish("{\"ruleId\":\"r3\",\"version\":\"1\",\"feature\":\"All\",\"title\":\"New\",\"message\":\"Hi\"}");
-
-                Assert.Equal(new[] { "r2", "r3" }, NotificationEngine.Instance.GetNotifications().Select(m => m.ruleId));
             });
         }
 
