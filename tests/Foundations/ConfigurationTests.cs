@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Intuit.Jalrato.Foundations.Primary.Config;
 using Xunit;
 
@@ -31,6 +33,32 @@ namespace Tests.Foundations
             Assert.Equal(@"\\server\c$\Tax\a.xml", config.GetString("share"));
             Assert.Throws<SpcfConfigEntryMissingException>(() => config.GetString("absent"));
             Assert.False(SpcfConfigurationManager.Instance.HasModuleId("Other-Module"));
+        }
+
+        // Configuration text is written and read with a dot decimal whatever the machine's
+        // culture, so a file value and a value set in memory both read back as written.
+        [Fact]
+        public void DecimalValuesReadTheSameOnACommaDecimalCulture()
+        {
+            CultureInfo previous = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                SpcfInMemoryConfiguration config = new SpcfInMemoryConfiguration();
+                config.SetString("ratio", "0.25");
+                config.SetDouble("zoom", 1.5);
+                config.SetFloat("scale", 2.5f);
+
+                Assert.Equal(0.25, config.GetDouble("ratio"));
+                Assert.Equal(0.25f, config.GetFloat("ratio"));
+                Assert.Equal(1.5, config.GetDouble("zoom"));
+                Assert.Equal("1.5", config.GetString("zoom"));
+                Assert.Equal(2.5f, config.GetFloat("scale"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previous;
+            }
         }
     }
 }

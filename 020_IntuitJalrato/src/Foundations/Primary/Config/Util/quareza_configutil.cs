@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Intuit.Jalrato.Foundations.Portability.Collections;
 
 namespace Intuit.Jalrato.Foundations.Primary.Config.Util
@@ -83,9 +84,9 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
             String tResult = GetString(key);
 			try
 			{
-				// Parsing follows the current culture, so the same text can yield a different
-				// number, or fail, on a machine with another decimal separator.
-				return System.Double.Parse(tResult);
+				// Parsing uses the invariant culture, the one GetString writes numbers in, so a dot
+				// decimal reads the same on a machine with another decimal separator.
+				return System.Double.Parse(tResult, CultureInfo.InvariantCulture);
 			}
 			catch(System.Exception cfe)
 			{
@@ -123,7 +124,7 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
 			{
 				// Out-of-range text such as "1e40" throws OverflowException under .NET Framework,
 				// which is wrapped below.
-				return System.Single.Parse(tResult);
+				return System.Single.Parse(tResult, CultureInfo.InvariantCulture);
 			}
 			catch(System.Exception cfe)
 			{
@@ -255,13 +256,13 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
 		{
 			Object obj = GetEntry(key);
 
-			// A string entry is returned as is; any other entry is rendered by its own ToString,
-			// and a null entry throws NullReferenceException there.
+			// A string entry is returned as is; any other entry is rendered with the invariant
+			// culture, so a number set by SetDouble reads, and is saved, with a dot decimal.
 			if (obj is System.String) 
 				return (String)obj;
 
 			//it's not a string, just convert it to a string
-			return obj.ToString();
+			return Convert.ToString(obj, CultureInfo.InvariantCulture);
 		}
 
 
