@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using Intuit.Jalrato.Foundations.Primary.Config;
+using Intuit.Jalrato.Foundations.Primary.Config.Util;
 using Xunit;
 
 namespace Tests.Foundations
@@ -33,6 +34,17 @@ namespace Tests.Foundations
             Assert.Equal(@"\\server\c$\Tax\a.xml", config.GetString("share"));
             Assert.Throws<SpcfConfigEntryMissingException>(() => config.GetString("absent"));
             Assert.False(SpcfConfigurationManager.Instance.HasModuleId("Other-Module"));
+        }
+
+        // A thin proxy with no provider holds no entries: a getter without a default reports the
+        // key missing, one with a default returns it.
+        [Fact]
+        public void ThinProxyWithoutProviderReportsEveryKeyMissing()
+        {
+            SpcfThinProxyConfiguration config = new SpcfThinProxyConfiguration();
+
+            Assert.Throws<SpcfConfigEntryMissingException>(() => config.GetString("absent"));
+            Assert.Equal("fallback", config.GetString("absent", "fallback"));
         }
 
         // Configuration text is written and read with a dot decimal whatever the machine's

@@ -77,16 +77,14 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
         {
             SpcfParamValidator.CheckIsNotNull(configKey, "configKey");
             Object retVal = null;
-            // With no provider, null is returned instead of throwing
-            // SpcfConfigEntryMissingException.
             if (ConfigurationEntryProvider != null)
             {
                 retVal = ConfigurationEntryProvider.GetEntry(configKey);
-                // A null returned by the provider is treated as a missing key.
-                if (retVal == null)
-                {
-                    throw new SpcfConfigEntryMissingException(configKey);
-                }
+            }
+            // A null returned by the provider, or no provider, is treated as a missing key.
+            if (retVal == null)
+            {
+                throw new SpcfConfigEntryMissingException(configKey);
             }
             return retVal;
         }
