@@ -47,6 +47,14 @@ namespace Tests.Foundations
             Assert.Equal("fallback", config.GetString("absent", "fallback"));
         }
 
+        [Fact]
+        public void ThinProxyWithoutProviderCountsNoKeys()
+        {
+            SpcfThinProxyConfiguration config = new SpcfThinProxyConfiguration();
+
+            Assert.Equal(0, config.Count);
+        }
+
         // Configuration text is written and read with a dot decimal whatever the machine's
         // culture, so a file value and a value set in memory both read back as written.
         [Fact]

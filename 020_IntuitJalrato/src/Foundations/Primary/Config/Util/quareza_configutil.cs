@@ -310,10 +310,11 @@ namespace Intuit.Jalrato.Foundations.Primary.Config.Util
             get
             {
                 // Every read walks the whole key iterator, so the cost grows with the number of
-                // keys and nothing is cached.
+                // keys and nothing is cached. A null iterator, from an empty configuration, counts
+                // zero.
                 ISpcfIterator<string> tKeys = Keys;
                 int rCounter = 0;
-                while(tKeys.HasNext())
+                while(tKeys != null && tKeys.HasNext())
                 {
                     rCounter++;
                     tKeys.Next();
