@@ -36,23 +36,16 @@ namespace Tests.Foundations
             Assert.False(SpcfConfigurationManager.Instance.HasModuleId("Other-Module"));
         }
 
-        // A thin proxy with no provider holds no entries: a getter without a default reports the
-        // key missing, one with a default returns it.
+        // A thin proxy with no provider holds no entries: it counts none, a getter without a
+        // default reports the key missing, one with a default returns it.
         [Fact]
         public void ThinProxyWithoutProviderReportsEveryKeyMissing()
         {
             SpcfThinProxyConfiguration config = new SpcfThinProxyConfiguration();
 
+            Assert.Equal(0, config.Count);
             Assert.Throws<SpcfConfigEntryMissingException>(() => config.GetString("absent"));
             Assert.Equal("fallback", config.GetString("absent", "fallback"));
-        }
-
-        [Fact]
-        public void ThinProxyWithoutProviderCountsNoKeys()
-        {
-            SpcfThinProxyConfiguration config = new SpcfThinProxyConfiguration();
-
-            Assert.Equal(0, config.Count);
         }
 
         // Configuration text is written and read with a dot decimal whatever the machine's
